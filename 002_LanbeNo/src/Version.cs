@@ -1,0 +1,15 @@
+using System.Diagnostics;
+using System.Reflection;
+
+namespace LanbeNo
+{
+    public static class Version
+    {
+        public static string getVersion()
+        {
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            FileVersionInfo fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
+            return fileVersionInfo.ProductVersion;
+        }
+    }
+}

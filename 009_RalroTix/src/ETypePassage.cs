@@ -1,0 +1,12 @@
+namespace RalroTix
+{
+    public enum ETypePassage
+    {
+        PesageEntree,
+        PesageSortie,
+        PesageAvecTare,
+        AccesEntree,
+        AccesSortie,
+        AccesSimple
+    }
+}

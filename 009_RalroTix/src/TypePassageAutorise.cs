@@ -1,0 +1,7 @@
+namespace RalroTix
+{
+    public class TypePassageAutorise
+    {
+        public virtual ETypePassage TypePassage { get; set; }
+    }
+}

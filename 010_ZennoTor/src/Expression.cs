@@ -1,0 +1,6 @@
+namespace ZennoTor
+{
+    public class Expression
+    {
+    }
+}

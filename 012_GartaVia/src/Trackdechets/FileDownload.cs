@@ -1,0 +1,8 @@
+namespace GartaVia.Trackdechets
+{
+    public class FileDownload:Obj<FileDownload>
+    {
+        public string token { get; set; }
+        public string downloadLink { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace EvbeRel.ENUMS
+{
+    public enum DetailActions
+    {
+        Ajouter = 20001,
+        Consulter = 20002,
+        Modifier = 20003,
+        Supprimer = 20004,
+        Imprimer = 20005,
+        Exporter = 20006,
+        Rien = 20007,
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvbeRel.ENUMS
+{
+    public enum PopupSize
+    {
+        Little,
+        Middle,
+        Big,
+        ExtraBig,
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvbeRel.ENUMS
+{
+    public enum TypeFormat
+    {
+        Date,
+        Time,
+        DateTime
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvbeRel.InputControls
+{
+    public enum ForceMotDePasse
+    {
+        Faible,
+        Moyen,
+        Fort,
+    }
+}

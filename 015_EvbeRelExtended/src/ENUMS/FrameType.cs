@@ -1,0 +1,11 @@
+namespace EvbeRel.Extended.ENUMS
+{
+    public enum FrameType
+    {
+        FDetailMenu,
+        FDetailFirst,
+        FDetailSecond,
+        FList,
+        FTab
+    }
+}

@@ -1,0 +1,57 @@
+using EvbeRel.ENUMS;
+using EvbeRel.Frames;
+using EvbeRel.Frames.TFrames;
+using EvbeRel.Frames.LorriraFrames;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using PW.Frames.LorriraFramesViewModel;
+using EvbeRel.UC;
+using WTK.Wpf.Converters;
+
+
+namespace PW.Frames.LorriraFramesControls
+{
+    /// <summary>
+    /// Logique d'interaction pour FUniDetFHBordereau.xaml
+    /// </summary>
+    public partial class FUniDetFHBordereau : LorriraFrame
+    {
+        /// <summary>
+        /// Contient l'objet représentant la vue courante et son jeux de de données
+        /// </summary>
+        private FUniDetFHBordereauViewModel _fUniDetFHBordereauViewModel = null;
+        /// <summary>
+        /// Obtient/Définit l'objet représentant la vue courante et son jeux de de données
+        /// </summary>
+        public FUniDetFHBordereauViewModel fUniDetFHBordereauViewModel { get => _fUniDetFHBordereauViewModel; set => _fUniDetFHBordereauViewModel = value; }
+
+        #region Initialisé
+        /// <summary>
+        /// Constructeur par défaut
+        /// </summary>
+        public FUniDetFHBordereau()
+        {
+            //Initialise le composant
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Constructeur normal de la vue,
+        /// initialise le jeux de données de la vue ainsi que la vue courante selon le contexte
+        /// </summary>
+        /// <param name="action">Action à réaliser sur la vue ex : UpdateAction, ReadAction, Create</param>
+        /// <param name="fHBordereau">Bordereau, pour ajouter, modifier, lire des informations</param>
+        /// <param name="parent">Vue courante</param>
+        public FUniDetFHBordereau(DetailActions action, EvbeRel.Work.FHBordereau fHBordereau, BasicFrame parent)
+        {
+            if (parent is TFrame) ParentControl = parent as TFrame;
+            //Initialise le composant
+            InitializeComponent();
+            //Rafraichie la vue courante
+            DataContext = new FUniDetFHBordereauViewModel(action, fHBordereau, parent);
+        }
+
+        #endregion       
+    }
+}

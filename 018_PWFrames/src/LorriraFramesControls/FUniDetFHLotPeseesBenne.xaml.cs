@@ -1,0 +1,60 @@
+using EvbeRel.ENUMS;
+using EvbeRel.Frames;
+using EvbeRel.Frames.TFrames;
+using EvbeRel.Frames.UC;
+using EvbeRel.Frames.LorriraFrames;
+using PW.Frames.UC;
+using PW.Frames.LorriraFramesViewModel.UCViewModels.UCSpecifique;
+using PW.Frames;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using PW.Frames.LorriraFramesViewModel;
+
+namespace PW.Frames.LorriraFramesControls
+{
+    /// <summary>
+    /// Logique d'interaction pour FUniDetFHLotPeseesBenne.xaml
+    /// </summary>
+    /// 
+    /// Elément d'un lot de pesées de bennes
+
+    public partial class FUniDetFHLotPeseesBenne : LorriraFrame
+    {
+        public FUniDetFHLotPeseesBenne()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Constructeur utilisé pour l'affiche des lots de pesée
+        /// </summary>
+        /// <param name="action"></param>
+        /// <param name="fHLotPeseesBenne"></param>
+        /// <param name="Parent"></param>
+        public FUniDetFHLotPeseesBenne(DetailActions action, EvbeRel.Work.FHLotPeseesBenne fHLotPeseesBenne, BasicFrame Parent)
+        {
+            if (Parent is TFrame) ParentControl = Parent as TFrame;
+            //Initialise le composant
+            InitializeComponent();
+            //Rafraichie la vue courante
+            DataContext = new LorriraFramesViewModel.FUniSpecifique.FUniDetFHLotPeseesBenneViewModel(action, fHLotPeseesBenne, Parent);
+        }
+
+
+        private void ListBoxDetail_Drop(object sender, DragEventArgs e)
+        {
+
+        }
+        private void ListBoxDetail_DragEnter(object sender, DragEventArgs e)
+        {
+
+        }
+        private void ListBoxDetail_MouseMove(object sender, MouseEventArgs e)
+        {
+
+        }
+
+    }
+}

@@ -1,0 +1,121 @@
+using EvbeRel.API;
+using EvbeRel.DataContainer;
+using EvbeRel.DataContainer.Work;
+using EvbeRel.ENUMS;
+using EvbeRel.Frames.TFrames.Lists;
+using EvbeRel.Frames.LorriraFrames;
+using EvbeRel.Repositories;
+using EvbeRel.Work;
+using PW.Frames.LorriraFramesViewModel;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+
+namespace PW.Frames.LorriraFramesControls
+{
+    /// <summary>
+    /// Logique d'interaction pour FUniLstV_BL.xaml
+    /// </summary>
+    public partial class FUniLstV_BL : LorriraFrame
+    {
+        #region constructors
+        public FUniLstV_BL()
+        {
+            InitializeComponent();
+            DataContext = new FUniLstV_BLViewModel(this, false);
+
+            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.Message);
+            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.Message);
+            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.Message);
+            LibelleBPM.Text = PRessourceAPI.getMessage(BPModifier.Name, TypeRessource.Message);
+            LibelleBPC.Text = PRessourceAPI.getMessage(BPConsulter.Name, TypeRessource.Message);
+
+
+            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.Message);
+            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.Message);
+            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.Message);
+            ImageBPM.Source = PRessourceAPI.getImage(BPModifier.Name, TypeRessource.Message);
+            ImageBPC.Source = PRessourceAPI.getImage(BPConsulter.Name, TypeRessource.Message);
+
+
+            LibelleBPF.Text = PRessourceAPI.getMessage(BPFacturer.Name, TypeRessource.Message);
+            ImageBPF.Source = PRessourceAPI.getImage(BPFacturer.Name, TypeRessource.Message);
+
+            ImageBPPF.Source = PRessourceAPI.getImage(BPProforma.Name, TypeRessource.Message);
+            LibelleBPPF.Text = PRessourceAPI.getMessage(BPProforma.Name, TypeRessource.Message);
+
+            #region Gestion des droits d'utilisateurs
+            System.Collections.Generic.List<Z_DroitsUtilisateur> ListeDroitsUtilisateur = UserApi.takeRules("FUniLstV_BL").ToList();
+            Z_DroitsUtilisateur item_consult = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Consulter);
+            if (item_consult != null && item_consult.Actif)
+                BPConsulter.Visibility = Visibility.Visible;
+            else
+                BPConsulter.Visibility = Visibility.Collapsed;
+
+            Z_DroitsUtilisateur item_ajout = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Ajouter);
+            if (item_ajout != null && item_ajout.Actif)
+                BPAjouter.Visibility = Visibility.Visible;
+            else
+                BPAjouter.Visibility = Visibility.Collapsed;
+
+            Z_DroitsUtilisateur item_modifier = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Modifier);
+            if (item_modifier != null && item_modifier.Actif)
+            {
+                BPModifier.Visibility = Visibility.Visible;
+                GrilleListeV_BL.MouseDoubleClick += GrilleListeV_BL_MouseDoubleClick;
+            }
+            else
+            {
+                GrilleListeV_BL.MouseDoubleClick -= GrilleListeV_BL_MouseDoubleClick;
+                BPModifier.Visibility = Visibility.Collapsed;
+            }
+
+            Z_DroitsUtilisateur item_supprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Supprimer);
+            if (item_supprimer != null && item_supprimer.Actif)
+                BPSupprimer.Visibility = Visibility.Visible;
+            else
+                BPSupprimer.Visibility = Visibility.Collapsed;
+
+            Z_DroitsUtilisateur item_Imprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Imprimer);
+            if (item_Imprimer != null && item_Imprimer.Actif)
+                BPImprimer.Visibility = Visibility.Visible;
+            else
+                BPImprimer.Visibility = Visibility.Collapsed;
+
+            #endregion
+        }
+        #endregion
+
+        private void GrilleListeV_BL_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                if (BPModifier.Visibility == Visibility.Visible)
+                {
+                    if (DataContext != null && DataContext is FUniLstV_BLViewModel)
+                    {
+                        (DataContext as FUniLstV_BLViewModel).Modifier.Execute(GrilleListeV_BL);
+                    }
+                }
+                else if(BPConsulter.Visibility == Visibility.Visible)
+                {
+                    if (DataContext != null && DataContext is FUniLstV_BLViewModel)
+                    {
+                        (DataContext as FUniLstV_BLViewModel).Consulter.Execute(GrilleListeV_BL);
+                    }
+                }
+            }
+            catch (Exception) { }
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                ((TFrameList<workEntities, V_BL>)(DataContext as FUniLstV_BLViewModel).FListeV_BL).fillData(true, true, true);
+            }
+            catch (Exception) { }
+        }
+    }
+}

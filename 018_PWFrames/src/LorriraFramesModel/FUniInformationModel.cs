@@ -1,0 +1,6 @@
+namespace PW.Frames.LorriraFramesModel
+{
+    public class FUniInformationModel
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using System.Diagnostics.Contracts;
+
+using System.Data.Entity.SqlServer;
+using EvbeRel.ViewModels;
+using EvbeRel.Work;
+
+
+namespace PW.Frames.LorriraFramesViews
+{
+	/// <summary>
+	/// Interaction logic for FUniPesee.xaml
+	/// </summary>
+	public partial class FUniPesee : EvbeRel.Frames.LorriraFrames.LorriraFrame
+	{
+		private bool Generated { get; set; }
+
+		// Crée une FUniPesee avec un FUniPeseeViewModel tout fait
+		public FUniPesee(PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel fUniPeseeViewModel)
+		{
+			InitializeComponent();
+			Generated = false;
+			this.DataContext = fUniPeseeViewModel;
+		}
+
+		public FUniPesee()
+		{
+			InitializeComponent();
+			Generated = true;
+		}
+
+		public void FenetreUnique_Loaded(object sender, RoutedEventArgs e)
+		{
+			if (Generated)
+				this.DataContext = new PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel();
+		}
+	}
+}

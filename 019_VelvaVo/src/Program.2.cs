@@ -1,0 +1,34 @@
+using ValmeTia;
+using EvbeNex;
+using ElroVex;
+using RALVALIN_LAPI;
+using PellaBex;
+using BelriRen;
+using Owin;
+using VelvaVo.Evenements;
+using VelvaVo.Exceptions;
+using VelvaVo.GroupesPeripheriques;
+using VelvaVo.Messages;
+using VelvaVo.Peripheriques;
+using VelvaVo.Peripheriques.DialogeBarriereDirect;
+using VelvaVo.Proprietes;
+using VelvaVo.Proprietes.Enumerations;
+using VelvaVo.WCF;
+using System.Data.Entity;
+using System.ServiceProcess;
+using System.ServiceProcess.Design;
+
+namespace VelvaVo
+{
+    static class Program
+    {
+        /// <summary>
+        /// Point d'entrée principal de l'application.
+        /// </summary>
+        static void Main()
+        {
+            VelvaVo SurchargeService = new VelvaVo();
+            ServiceBase.Run(new ServiceBase[] { SurchargeService });
+        }
+    }
+}

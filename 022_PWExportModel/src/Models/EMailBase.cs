@@ -1,0 +1,7 @@
+namespace PWExportModel.Models
+{
+    public class EMailBase : DataContract
+    {
+        public string Email { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace PWExportModel.Models
+{
+    public class Filter : DataContract
+    {
+    }
+}

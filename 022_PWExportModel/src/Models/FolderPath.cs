@@ -1,0 +1,7 @@
+namespace PWExportModel.Models
+{
+    public class FolderPath : ExportBase
+    {
+        public string Text { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.AspNet.SignalR.Hubs;
+
+namespace PWExportService.Apis
+{
+    public class SignalRUser
+    {
+        public string Name { get; set; }
+
+        public HubCallerContext UserContext { get; set; }
+
+        private SignalRUser() { }
+
+        public static SignalRUser AddOrGet(string name,HubCallerContext user)
+        {
+            var u = _Users.FirstOrDefault(w => w.Name == name);
+            if (u == null)
+            {
+                u = new SignalRUser { Name = name };
+                _Users.Add(u);
+            }
+            u.UserContext = user;
+            return u;
+        }
+
+        public static void Remove(string name)
+        {
+            var u = _Users.FirstOrDefault(w => w.Name == name);
+            if (u != null)
+            {
+                _Users.Remove(u);
+            }
+        }
+
+        public static List<SignalRUser> _Users = new List<SignalRUser>();
+    }
+}

@@ -1,0 +1,8 @@
+namespace PWLicenceService.Enums
+{
+    public enum Operation
+    {
+        Add,
+        Remove
+    };
+}

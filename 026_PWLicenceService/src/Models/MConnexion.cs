@@ -1,0 +1,11 @@
+using Microsoft.AspNet.SignalR;
+
+namespace PWLicenceService.Models
+{
+    public enum MConnexion
+    {
+        ModeUser,
+        ModeConnexion,
+        None
+    }
+}

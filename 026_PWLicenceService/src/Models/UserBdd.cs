@@ -1,0 +1,7 @@
+namespace PWLicenceService.Models
+{
+    public class UserBdd
+    {
+        public string Id { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DLL_RDLCGenerateur
+{
+    public enum AbsolutePositionBloc
+    {
+        Header,
+        Center,
+        Footer
+    }
+}

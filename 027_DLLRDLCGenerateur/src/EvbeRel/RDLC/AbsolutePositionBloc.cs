@@ -1,0 +1,9 @@
+namespace EvbeRel.RDLC
+{
+    public enum AbsolutePositionBloc
+    {
+        Header,
+        Center,
+        Footer
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvbeRel.RDLC
+{
+    public enum StyleReturnRDLC
+    {
+        Print,
+        Stream,
+        Viewer,
+        ModalViewer
+    }
+}

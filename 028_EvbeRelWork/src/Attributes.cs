@@ -1,0 +1,10 @@
+namespace EvbeRel.Work
+{
+    public class CleAttribute : System.Attribute
+    {
+    }
+
+    public class SynchroAttribute : System.Attribute
+    {
+    }
+}

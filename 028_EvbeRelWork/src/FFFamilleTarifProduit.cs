@@ -1,0 +1,25 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    [Table("FFFamilleTarifProduit")]
+    [CalcRef(typeof(FFFamilleTarifProduit), "-", "Id", "Designation")]
+    public class FFFamilleTarifProduit
+    {
+        public FFFamilleTarifProduit()
+        {
+        }
+
+        [StringLength(20)]
+        public string Id { get; set; }
+
+        [StringLength(50)]
+        public string Designation { get; set; }
+
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        [StringLength(71)]
+        public string CalcReference { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+namespace EvbeRel.Work
+{
+    using System;
+    using System.ComponentModel.DataAnnotations;
+    using System.ComponentModel.DataAnnotations.Schema;
+    using WorkEntities.Attributes;
+
+    [CalcRef(typeof(FGBadge_Commande), "Id")]
+    [Table("FGBadge_Commande")]
+    public partial class FGBadge_Commande
+    {
+        public FGBadge_Commande()
+        {
+            if (workEntities.IsSQLiteDataBase)
+                this.Id = Guid.NewGuid();
+        }
+
+        public System.Guid Id { get; set; }
+
+        public virtual FGBadge FGBadge { get; set; }
+        public virtual FGCommande FGCommande { get; set; }
+
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        public string CalcReference { get; set; }
+
+        public Nullable<System.DateTime> DateCreation { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+        public Nullable<System.DateTime> DateModification { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+    }
+}

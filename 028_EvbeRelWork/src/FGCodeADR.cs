@@ -1,0 +1,41 @@
+namespace EvbeRel.Work
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel.DataAnnotations;
+    using System.ComponentModel.DataAnnotations.Schema;
+    using WorkEntities.Attributes;
+
+    [CalcRef(typeof(FGCodeADR), " - ", new string[] { "Id", "Designation" })]
+    [Table("FGCodeADR")]
+    public partial class FGCodeADR
+    {
+        public FGCodeADR()
+        {
+            this.FGProduit = new HashSet<FGProduit>();
+        }
+
+        [StringLength(3)]
+        public string Id { get; set; }
+
+        [StringLength(100)]
+        public string Designation { get; set; }
+
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed), StringLength(104)]
+        public string CalcReference { get; set; }
+
+        public virtual ICollection<FGProduit> FGProduit { get; set; }
+        public Nullable<System.DateTime> DateCreation { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+        public Nullable<System.DateTime> DateModification { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    [CalcRef(typeof(FGCodeTraitementDechet), " - ", "Id", "Designation")]
+    [Table("FGCodeTraitementDechet")]
+    public class FGCodeTraitementDechet
+    {
+        public FGCodeTraitementDechet()
+        {
+            this.FGProduit = new HashSet<FGProduit>();
+        }
+    
+        [StringLength(4)]
+        public string Id { get; set; }
+        [StringLength(300)]
+        public string Designation { get; set; }
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        [StringLength(305)]
+        public string CalcReference { get; set; }
+    
+        public virtual ICollection<FGProduit> FGProduit { get; set; }
+        public Nullable<DateTime> DateCreation { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+        public Nullable<DateTime> DateModification { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+        public Nullable<int> Qualification { get; set; }
+    }
+}

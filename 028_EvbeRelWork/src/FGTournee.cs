@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    [Table("FGTournee")]
+    public class FGTournee
+    {
+        public FGTournee()
+        {
+            FGTournee_Commune = new HashSet<FGTournee_Commune>();
+            FGBadge_Tournee = new HashSet<FGBadge_Tournee>();
+            Actif = true;
+        }
+
+        [StringLength(20)]
+        public string Id { get; set; }
+
+        [Required]
+        [StringLength(50)]
+        public string Designation { get; set; }
+
+        public bool Actif { get; set; }
+
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        [StringLength(71)]
+        public string CalcReference { get; set; }
+
+        public DateTime? DateCreation { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+
+        public DateTime? DateModification { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+
+        public virtual ICollection<FGTournee_Commune> FGTournee_Commune { get; set; }
+        public virtual ICollection<FGBadge_Tournee> FGBadge_Tournee { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    [CalcRef(typeof(FGTypeOrigine), " - ", "Id", "Designation")]
+    [Table("FGTypeOrigine")]
+    public class FGTypeOrigine
+    {
+        public FGTypeOrigine()
+        {
+            this.FGOrigine = new HashSet<FGOrigine>();
+        }
+    
+        [StringLength(20)]
+        public string Id { get; set; }
+        [Required()]
+        [StringLength(50)]
+        public string Designation { get; set; }
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        [StringLength(71)]
+        public string CalcReference { get; set; }
+    
+        public virtual ICollection<FGOrigine> FGOrigine { get; set; }
+        public Nullable<DateTime> DateCreation { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+        public Nullable<DateTime> DateModification { get; set; }
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+    }
+}

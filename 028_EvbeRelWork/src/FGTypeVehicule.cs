@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Entities;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    #region entity FGTypeVehicule
+
+    [Table("FGTypeVehicule")]
+    [CalcRef(typeof(FGTypeVehicule), " - ", "Id", "Designation")]
+    public class FGTypeVehicule
+    {
+        public FGTypeVehicule()
+        {
+            this.FGVehicule = new HashSet<FGVehicule>();
+        }
+
+        [StringLength(20)]
+        public string Id { get; set; }
+
+        [Required, StringLength(50)]
+        public string Designation { get; set; }
+
+        public decimal? Tare { get; set; }
+
+        public decimal? PTAC { get; set; }
+
+        public decimal? PTRA { get; set; }
+
+        public bool ContainerAccepte { get; set; }
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed), StringLength(71)]
+        public string CalcReference { get; set; }
+
+        public virtual ICollection<FGVehicule> FGVehicule { get; set; }
+
+
+        public System.DateTime? DateCreation { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+
+        public System.DateTime? DateModification { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+
+        public string V_SiteCreation_Designation { get; set; }
+
+        public string V_SiteModification_Designation { get; set; }
+
+        public int? TypePassage { get; set; }
+    }
+
+    #endregion
+}

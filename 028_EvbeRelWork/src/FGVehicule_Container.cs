@@ -1,0 +1,52 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using WorkEntities.Entities;
+using WorkEntities.Attributes;
+
+namespace EvbeRel.Work
+{
+    #region entity FGVehicule_Container
+
+    [Table("FGVehicule_Container")]
+    [CalcRef(typeof(FGVehicule_Container), "Id")]
+    public partial class FGVehicule_Container
+    {
+        public FGVehicule_Container()
+        {
+            if (workEntities.IsSQLiteDataBase)
+                this.Id = Guid.NewGuid();
+        }
+
+        public Guid Id { get; set; }
+
+        public virtual FGVehicule FGVehicule { get; set; }
+
+        public virtual FGContainer FGContainer { get; set; }
+
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        public string CalcReference { get; set; }
+
+        public System.DateTime? DateCreation { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurCreation_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteCreation_Id { get; set; }
+
+        public System.DateTime? DateModification { get; set; }
+
+        [StringLength(20)]
+        public string Z_UtilisateurModification_Id { get; set; }
+
+        [StringLength(20)]
+        public string V_SiteModification_Id { get; set; }
+
+
+        public string V_SiteCreation_Designation { get; set; }
+        public string V_SiteModification_Designation { get; set; }
+    }
+
+    #endregion
+}

@@ -1,0 +1,9 @@
+using System.Data.Entity;
+
+namespace EvbeRel.Work {
+   public class supervisionEntities: workEntities {
+
+      public supervisionEntities() {
+      }
+   }
+}

@@ -1,0 +1,8 @@
+using System.Data.Entity;
+
+namespace EvbeRel.Work {
+   public class wParamEntities : workEntities {
+      public wParamEntities() {
+      }
+   }
+}
