@@ -282,7 +282,7 @@ namespace NorreVel
 
             if (portSerie != null)
             {
-                if (reserveRessource())
+                if (verrouilleRessource(timeout * 10, "RS"))
                 {
                     try
                     {
@@ -319,7 +319,7 @@ namespace NorreVel
                     }
                     finally
                     {
-                        libereRessource();
+                        deverrouilleRessource();
                     }
                 }
                 else
@@ -348,7 +348,7 @@ namespace NorreVel
 
             if (portSerie != null)
             {
-                if (reserveRessource())
+                if (verrouilleRessource(timeout * 10, "RS"))
                 {
                     try
                     {
@@ -398,7 +398,7 @@ namespace NorreVel
                     }
                     finally
                     {
-                        libereRessource();
+                        deverrouilleRessource();
                     }
                 }
                 else
@@ -419,7 +419,7 @@ namespace NorreVel
         {
             if (portSerie != null)
             {
-                if (reserveRessource())
+                if (verrouilleRessource(timeout * 10, "RS"))
                 {
                     try
                     {
@@ -463,7 +463,7 @@ namespace NorreVel
                     }
                     finally
                     {
-                        libereRessource();
+                        deverrouilleRessource();
                     }
                 }
             }
