@@ -20,7 +20,7 @@ namespace TelneTec
 
         public ModuleES(int Id, string Libelle, Liaison Liaison, int NoStation, bool Actif) : base(Id, Libelle, Liaison, NoStation, Actif)
         {
-            TypePeripherique = ETypePeripherique.ModuleES;
+            TypePeripherique = ETypePeripherique.ModuleEntreesSorties;
             noRelaisSeuilBas = 1;
             noRelaisFinPeseeEntree = null;
             noRelaisFinPeseeSortie = null;

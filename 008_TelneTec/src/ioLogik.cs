@@ -67,7 +67,7 @@ namespace TelneTec
 
         public override EReponseFonction ActiveSortie(int numero)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -131,17 +131,17 @@ namespace TelneTec
                         }
                         if (Liaison.ecrire(adresseSorties, tampon, 2))
                         {
-                            ret = EReponseFonction.Ok;
+                            ret = EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            ret = EReponseFonction.TimeOut;
+                            ret = EReponseFonction.ErreurCommunication;
                         }
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
             return ret;
@@ -149,7 +149,7 @@ namespace TelneTec
 
         public override EReponseFonction DesactiveSortie(int numero)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -212,17 +212,17 @@ namespace TelneTec
                         }
                         if (Liaison.ecrire(adresseSorties, tampon, 2))
                         {
-                            ret = EReponseFonction.Ok;
+                            ret = EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            ret = EReponseFonction.TimeOut;
+                            ret = EReponseFonction.ErreurCommunication;
                         }
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
             return ret;
@@ -242,7 +242,7 @@ namespace TelneTec
 
         public override EReponseFonction LectureEntree(int numero, ref bool valeur)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -304,12 +304,12 @@ namespace TelneTec
                                 break;
                         }
 
-                        ret = EReponseFonction.Ok;
+                        ret = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
 
@@ -318,7 +318,7 @@ namespace TelneTec
 
         public override EReponseFonction LectureEntreeCyclique(int numero, ref bool valeur, bool initialisation, int dureeMaxMs)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if ((dureeMaxMs >= 0) && (numero > 0))
             {
@@ -331,7 +331,7 @@ namespace TelneTec
                     if (numero < etatEntree.Length)
                     {
                         valeur = etatEntree[numero];
-                        ret = EReponseFonction.Ok;
+                        ret = EReponseFonction.FonctionReussie;
                     }
                 }
 
@@ -345,7 +345,7 @@ namespace TelneTec
 
                         do
                         {
-                            if (LectureEntree(numero, ref val) == EReponseFonction.Ok)
+                            if (LectureEntree(numero, ref val) == EReponseFonction.FonctionReussie)
                             {
                                 if (val) fin = true;
                             }
@@ -382,7 +382,7 @@ namespace TelneTec
 
         public override EReponseFonction LectureSortie(int numero, ref bool valeur)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -444,12 +444,12 @@ namespace TelneTec
                                 break;
                         }
 
-                        ret = EReponseFonction.Ok;
+                        ret = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
 
@@ -458,7 +458,7 @@ namespace TelneTec
 
         public override EReponseFonction EcritureSorties(List<Tuple<int, Boolean>> sorties)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -585,17 +585,17 @@ namespace TelneTec
 
                         if (Liaison.ecrire(adresseSorties, tampon, 2))
                         {
-                            ret = EReponseFonction.Ok;
+                            ret = EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            ret = EReponseFonction.TimeOut;
+                            ret = EReponseFonction.ErreurCommunication;
                         }
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
 
@@ -604,7 +604,7 @@ namespace TelneTec
 
         public override EReponseFonction LectureEntrees(List<int> entrees, ref List<bool> valeurs)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -673,12 +673,12 @@ namespace TelneTec
                             }
                         }
 
-                        ret = EReponseFonction.Ok;
+                        ret = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
 
@@ -687,7 +687,7 @@ namespace TelneTec
 
         public override EReponseFonction LectureSorties(List<int> sorties, ref List<bool> valeurs)
         {
-            EReponseFonction ret = EReponseFonction.Incompatible;
+            EReponseFonction ret = EReponseFonction.FonctionIndisponible;
 
             if (Liaison != null)
             {
@@ -757,12 +757,12 @@ namespace TelneTec
                             }
                         }
 
-                        ret = EReponseFonction.Ok;
+                        ret = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    ret = EReponseFonction.TimeOut;
+                    ret = EReponseFonction.ErreurCommunication;
                 }
             }
 

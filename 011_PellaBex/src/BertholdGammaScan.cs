@@ -39,7 +39,7 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction AcquittementAlarme()
         {
-            return RalroTix.EReponseFonction.FONCTION_SANS_OBJET;
+            return RalroTix.EReponseFonction.FonctionIndisponible;
         }
 
         public override RalroTix.EReponseFonction LectureAlarme()
@@ -59,7 +59,7 @@ namespace PellaBex
 
         private RalroTix.EReponseFonction Lecture(bool alarmeSeulement)
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.LIAISON_INDISPONIBLE;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurCommunication;
 
             if (Liaison != null)
             {
@@ -132,12 +132,12 @@ namespace PellaBex
                                     mesureMaxVoie2 = Convert.ToDecimal(listeValeurs[2].Replace(".", separateurDecimal));
                                     bruitFondVoie2 = Convert.ToDecimal(listeValeurs[3].Replace(".", separateurDecimal));
 
-                                    resultat = RalroTix.EReponseFonction.SUCCES;
+                                    resultat = RalroTix.EReponseFonction.FonctionReussie;
                                 }
                             }
                             else
                             {
-                                resultat = RalroTix.EReponseFonction.SUCCES;
+                                resultat = RalroTix.EReponseFonction.FonctionReussie;
                             }
                         }
                     }

@@ -18,17 +18,17 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction AcquittementAlarme()
         {
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
 
         public override RalroTix.EReponseFonction LectureAlarme()
         {
-            return RalroTix.EReponseFonction.FONCTION_SANS_OBJET;
+            return RalroTix.EReponseFonction.FonctionIndisponible;
         }
 
         public override RalroTix.EReponseFonction LectureMesure()
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.LECTURE_IMPOSSIBLE;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurCommandeImpossible;
             
 
             if (Monitor.TryEnter(lockLecture, 1000))
@@ -323,15 +323,15 @@ namespace PellaBex
                                 seuilVoie2 = 0;
                                 seuilVoieSomme = 0;
                             }
-                            resultat = RalroTix.EReponseFonction.SUCCES;
+                            resultat = RalroTix.EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            resultat = RalroTix.EReponseFonction.LIAISON_INDISPONIBLE;
+                            resultat = RalroTix.EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
-                        resultat = RalroTix.EReponseFonction.ECHEC;
+                        resultat = RalroTix.EReponseFonction.ErreurInconnue;
                 }
                 catch (Exception)
                 {
@@ -343,7 +343,7 @@ namespace PellaBex
             }
             else
             {
-                resultat = RalroTix.EReponseFonction.SUCCES;
+                resultat = RalroTix.EReponseFonction.FonctionReussie;
             }
 
 
@@ -352,16 +352,16 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction TestLiaison()
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.LECTURE_IMPOSSIBLE;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurCommandeImpossible;
             if (Liaison != null)
             {
                 if (Liaison.connexionOuverte())
-                    resultat = RalroTix.EReponseFonction.SUCCES;
+                    resultat = RalroTix.EReponseFonction.FonctionReussie;
                 else
-                    resultat = RalroTix.EReponseFonction.LIAISON_INDISPONIBLE;
+                    resultat = RalroTix.EReponseFonction.ErreurCommunication;
             }
             else
-                resultat = RalroTix.EReponseFonction.ECHEC;
+                resultat = RalroTix.EReponseFonction.ErreurInconnue;
 
             return resultat;
         }

@@ -24,7 +24,7 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction AcquittementAlarme()
         {
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
 
         public override RalroTix.EReponseFonction LectureAlarme()
@@ -37,23 +37,23 @@ namespace PellaBex
             if (Liaison != null)
             {
                 if (Liaison.connexionOuverte())
-                    return RalroTix.EReponseFonction.SUCCES; 
+                    return RalroTix.EReponseFonction.FonctionReussie; 
             }
-            return RalroTix.EReponseFonction.LIAISON_INDISPONIBLE;
+            return RalroTix.EReponseFonction.ErreurCommunication;
         }
 
         public override RalroTix.EReponseFonction LectureMesure()
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.LECTURE_IMPOSSIBLE;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurCommandeImpossible;
             if (Liaison != null)
             {
-                if (Liaison.verrouilleRessource(1000))
+                if (Liaison.verrouilleRessource(1000, "CanberraSYREN.LectureMesure"))
                 {
                     try
                     {
                         if (mesureRecue)
                         {
-                            resultat = RalroTix.EReponseFonction.SUCCES;
+                            resultat = RalroTix.EReponseFonction.FonctionReussie;
                             mesureRecue = false;
                         }
                         else
@@ -76,7 +76,7 @@ namespace PellaBex
                 {
                     if (Liaison != null)
                     {
-                        if (Liaison.verrouilleRessource(1000))
+                        if (Liaison.verrouilleRessource(1000, "CanberraSYREN.runTacheReception"))
                         {
                             try
                             {

@@ -28,7 +28,7 @@ namespace PellaBex
         public Detecteur(int Id, string Libelle, NorreVel.Liaison Liaison, int NoStation, bool Actif) 
             : base(Id, Libelle, Liaison, NoStation, Actif)
         {
-            TypePeripherique = RalroTix.ETypePeripherique.DETECTEUR;
+            TypePeripherique = RalroTix.ETypePeripherique.DetecteurRadioactivite;
         }
     }
 }

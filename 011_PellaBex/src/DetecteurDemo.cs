@@ -13,7 +13,7 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction AcquittementAlarme()
         {
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
 
         public override RalroTix.EReponseFonction LectureAlarme()
@@ -22,7 +22,7 @@ namespace PellaBex
             alarmeVoie2 = false;
             alarmeVoieSomme = false;
 
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
 
         public override RalroTix.EReponseFonction LectureMesure()
@@ -60,12 +60,12 @@ namespace PellaBex
                     alarmeVoieSomme = true;
                 }
             }
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
 
         public override RalroTix.EReponseFonction TestLiaison()
         {
-            return RalroTix.EReponseFonction.SUCCES;
+            return RalroTix.EReponseFonction.FonctionReussie;
         }
     }
 }

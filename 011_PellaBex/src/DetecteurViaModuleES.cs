@@ -15,20 +15,20 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction AcquittementAlarme()
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ECHEC;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurInconnue;
             if (moduleES != null)
             {
                 for (int n = 0; n < 3; n++)
                 {
                     resultat = moduleES.ActiveSortie(NoRelaisSortieAcquittement);
-                    if (resultat == RalroTix.EReponseFonction.SUCCES)
+                    if (resultat == RalroTix.EReponseFonction.FonctionReussie)
                     {
                         Task tacheDesactiveRelais = new Task(() =>
                         {
                             Thread.Sleep(TemporisationRelaisAcquittement);
                             for (int i = 0; i < 3; i++)
                             {
-                                if (moduleES.DesactiveSortie(NoRelaisSortieAcquittement) == RalroTix.EReponseFonction.SUCCES)
+                                if (moduleES.DesactiveSortie(NoRelaisSortieAcquittement) == RalroTix.EReponseFonction.FonctionReussie)
                                     return;
                             }
                         }
@@ -43,7 +43,7 @@ namespace PellaBex
 
         public override RalroTix.EReponseFonction LectureAlarme()
         {
-            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ECHEC;
+            RalroTix.EReponseFonction resultat = RalroTix.EReponseFonction.ErreurInconnue;
 
             if (moduleES != null)
             {
@@ -51,13 +51,13 @@ namespace PellaBex
                 for (int n = 0; n < 3; n++)
                 {
                     resultat = moduleES.LectureEntree(NoRelaisEntreeAlarme, ref relaisActif);
-                    if (resultat == RalroTix.EReponseFonction.SUCCES)
+                    if (resultat == RalroTix.EReponseFonction.FonctionReussie)
                     {
                         break;
                     }
                 }
                 
-                if (resultat == RalroTix.EReponseFonction.SUCCES)
+                if (resultat == RalroTix.EReponseFonction.FonctionReussie)
                 { 
                     alarmeVoie1 = relaisActif;
                     alarmeVoie2 = relaisActif;
@@ -75,9 +75,9 @@ namespace PellaBex
         public override RalroTix.EReponseFonction TestLiaison()
         {
             if (moduleES.Liaison.connexionOuverte())
-                return RalroTix.EReponseFonction.SUCCES;
+                return RalroTix.EReponseFonction.FonctionReussie;
             else
-                return RalroTix.EReponseFonction.LIAISON_INDISPONIBLE;
+                return RalroTix.EReponseFonction.ErreurCommunication;
         }
     }
 }

@@ -8,12 +8,12 @@ namespace PellaBex
     public class FichierLog
     {
         public static string repertoire { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-        public static string nomFichierLogActif { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + @"\AMK_Radioactivite.log.actif";
+        public static string nomFichierLogActif { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "AMK_Radioactivite.log.actif");
         public string nomFichier { get; private set; }
         
         public FichierLog(int id)
         {
-            nomFichier = repertoire + "\\PellaBex_" + id.ToString() + ".log";
+            nomFichier = Path.Combine(repertoire, "PellaBex_" + id.ToString() + ".log");
         }
 
         public void EcrireMessageFichierLog(string mess1, string mess2 = "")

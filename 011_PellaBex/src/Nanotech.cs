@@ -16,8 +16,8 @@ namespace PellaBex
         public ParamNanotech paramNanotech { get; set; } = null;
 
         public static string fichierParam { get; private set; } =
-            Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) +
-                @"\AMK_Radioactivite.Nanotech.json";
+            Path.Combine(Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath),
+                "AMK_Radioactivite.Nanotech.json");
 
         /// <summary>
         /// Constructeur qui set la liaison
@@ -92,7 +92,7 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction AcquittementAlarme()
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction LectureAlarme()
         {
-            EReponseFonction t = EReponseFonction.NonDefini;
+            EReponseFonction t = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -117,7 +117,7 @@ namespace PellaBex
                                 while (!sr.EndOfStream) lignes.Add(sr.ReadLine());
                                 if (lignes.Count > 0)
                                 {
-                                    t = EReponseFonction.Ok;
+                                    t = EReponseFonction.FonctionReussie;
                                     string ligne0 = lignes[0];
 
                                     if (ligne0.Contains("OK"))
@@ -130,13 +130,13 @@ namespace PellaBex
                                     }
                                     else
                                     {
-                                        return EReponseFonction.NonDefini;
+                                        return EReponseFonction.ErreurInconnue;
                                     }
                                 }
                             }
                             else
                             {
-                                t = EReponseFonction.PbLecture;
+                                t = EReponseFonction.ErreurCommandeImpossible;
                             }
                         }
                     }
@@ -156,7 +156,7 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction LectureMesure()
         {
-            EReponseFonction t = EReponseFonction.NonDefini;
+            EReponseFonction t = EReponseFonction.ErreurInconnue;
 
             if (paramNanotech != null)
             {
@@ -170,7 +170,7 @@ namespace PellaBex
                             while (!sr.EndOfStream) lignes.Add(sr.ReadLine());
                             if (lignes.Count >= 5)
                             {
-                                t = EReponseFonction.Ok;
+                                t = EReponseFonction.FonctionReussie;
                                 string ligne0 = lignes[0];
                                 if (ligne0.Contains("OK"))
                                 {
@@ -182,7 +182,7 @@ namespace PellaBex
                                 }
                                 else
                                 {
-                                    return EReponseFonction.NonDefini;
+                                    return EReponseFonction.ErreurInconnue;
                                 }
 
                                 decimal val;
@@ -207,7 +207,7 @@ namespace PellaBex
                         }
                         else
                         {
-                            t = EReponseFonction.PbLecture;
+                            t = EReponseFonction.ErreurCommandeImpossible;
                         }
                         sr.Close();
                     }
@@ -215,7 +215,7 @@ namespace PellaBex
 
                     try
                     {
-                        if (t == EReponseFonction.Ok) File.Delete(paramNanotech.getDossierFichier());
+                        if (t == EReponseFonction.FonctionReussie) File.Delete(paramNanotech.getDossierFichier());
                     }
                     catch (Exception e)
                     {
@@ -232,7 +232,7 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction TestLiaison()
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace PellaBex
 
         public string getDossierFichier()
         {
-            return dossierEchange + "\\" + fichierEchange;
+            return System.IO.Path.Combine(dossierEchange, fichierEchange);
         }
     }
 }

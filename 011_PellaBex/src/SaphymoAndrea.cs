@@ -28,37 +28,37 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction AcquittementAlarme()
         {
-            EReponseFonction t = EReponseFonction.NonDefini;
+            EReponseFonction t = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] addrW = { 0x01, 0x06 };
                 byte[] valueW = { 0xFF, 0xFF };
 
-                if (Liaison.ecrire(NoStation, addrW, valueW, 2)) t = EReponseFonction.Ok;
-                else t = EReponseFonction.PbLiaison;
+                if (Liaison.ecrire(NoStation, addrW, valueW, 2)) t = EReponseFonction.FonctionReussie;
+                else t = EReponseFonction.ErreurCommunication;
             }
             else
             {
-                t = EReponseFonction.PbLiaison;
+                t = EReponseFonction.ErreurCommunication;
             }
             return t;
         }
 
         public EReponseFonction EcritureSeuilAlarme(float seuilAlarme)
         {
-            EReponseFonction t = EReponseFonction.NonDefini;
+            EReponseFonction t = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] addrW = { 0x02, 0x18 };
                 byte[] valueW = new byte[4];
                 GetBytesSaphymo(ref valueW, 0, seuilAlarme);
 
-                if (Liaison.ecrire(NoStation, addrW, valueW, 4)) t = EReponseFonction.Ok;
-                else t = EReponseFonction.PbLiaison;
+                if (Liaison.ecrire(NoStation, addrW, valueW, 4)) t = EReponseFonction.FonctionReussie;
+                else t = EReponseFonction.ErreurCommunication;
             }
             else
             {
-                t = EReponseFonction.PbLiaison;
+                t = EReponseFonction.ErreurCommunication;
             }
             return t;
         }
@@ -90,11 +90,11 @@ namespace PellaBex
 
                         alarmeVoieSomme = Convert.ToBoolean(msgR[1] & 0x10) || Convert.ToBoolean(msgR[0] & 0x02);
 
-                        return EReponseFonction.Ok;
+                        return EReponseFonction.FonctionReussie;
                     }
                 }
             }
-            return EReponseFonction.PbLiaison;
+            return EReponseFonction.ErreurCommunication;
         }
 
         /// <summary>
@@ -103,11 +103,11 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction LectureMesure()
         {
-            EReponseFonction t = EReponseFonction.PbLiaison;
+            EReponseFonction t = EReponseFonction.ErreurCommunication;
             if (Liaison != null)
             {
                 t = LectureAlarme();
-                if (t == EReponseFonction.Ok)
+                if (t == EReponseFonction.FonctionReussie)
                 {
                     byte[] addrR = { 0x00, 0x87 }; // bruit de fond
                     byte[] msgR = new byte[20];
@@ -135,13 +135,13 @@ namespace PellaBex
 
                             bruitFondVoieSomme = d5;
 
-                            t = EReponseFonction.Ok;
+                            t = EReponseFonction.FonctionReussie;
                         }
                     }
 
                     addrR[0] = 0x00; // seuil
                     addrR[1] = 0x91;
-                    if (t == EReponseFonction.Ok)
+                    if (t == EReponseFonction.FonctionReussie)
                     {
                         if (Liaison.lire(NoStation, addrR, msgR.Length, ref msgR, ref nbOctetLu))
                         {
@@ -166,14 +166,14 @@ namespace PellaBex
 
                                 seuilVoieSomme = d5;
 
-                                t = EReponseFonction.Ok;
+                                t = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
 
                     addrR[0] = 0x00; // mesure max
                     addrR[1] = 0x9B;
-                    if (t == EReponseFonction.Ok)
+                    if (t == EReponseFonction.FonctionReussie)
                     {
                         if (Liaison.lire(NoStation, addrR, msgR.Length, ref msgR, ref nbOctetLu))
                         {
@@ -198,7 +198,7 @@ namespace PellaBex
 
                                 mesureMaxVoieSomme = d5;
 
-                                t = EReponseFonction.Ok;
+                                t = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
@@ -223,11 +223,11 @@ namespace PellaBex
                 {
                     if (nbOctetLu == msgR.Length)
                     {
-                        return EReponseFonction.Ok;
+                        return EReponseFonction.FonctionReussie;
                     }
                 }
             }
-            return EReponseFonction.PbLiaison;
+            return EReponseFonction.ErreurCommunication;
         }
 
         public static int ToInt32Saphymo(byte[] value, int startIndex)

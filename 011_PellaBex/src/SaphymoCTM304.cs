@@ -24,18 +24,18 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction AcquittementAlarme()
         {
-            EReponseFonction t = EReponseFonction.NonDefini;
+            EReponseFonction t = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] addrW = { 0x00, 0x13 };
                 byte[] valueW = { 0xFF, 0xFF };
 
-                if (Liaison.ecrire(NoStation, addrW, valueW, 2)) t = EReponseFonction.Ok;
-                else t = EReponseFonction.PbLiaison;
+                if (Liaison.ecrire(NoStation, addrW, valueW, 2)) t = EReponseFonction.FonctionReussie;
+                else t = EReponseFonction.ErreurCommunication;
             }
             else
             {
-                t = EReponseFonction.PbLiaison;
+                t = EReponseFonction.ErreurCommunication;
             }
             return t;
         }
@@ -59,11 +59,11 @@ namespace PellaBex
                         alarmeVoie2 = Convert.ToBoolean(msgR[0] & 0x04);
                         alarmeVoieSomme = Convert.ToBoolean(msgR[0] & 0x10);
 
-                        return EReponseFonction.Ok;
+                        return EReponseFonction.FonctionReussie;
                     }
                 }
             }
-            return EReponseFonction.PbLiaison;
+            return EReponseFonction.ErreurCommunication;
         }
 
         /// <summary>
@@ -72,11 +72,11 @@ namespace PellaBex
         /// <returns></returns>
         public override EReponseFonction LectureMesure()
         {
-            EReponseFonction t = EReponseFonction.PbLiaison;
+            EReponseFonction t = EReponseFonction.ErreurCommunication;
             if (Liaison != null)
             {
                 t = LectureAlarme();
-                if (t == EReponseFonction.Ok)
+                if (t == EReponseFonction.FonctionReussie)
                 {
                     byte[] addrR = { 0x00, 0x03 }; // bruit de fond
                     byte[] msgR = new byte[6];
@@ -100,7 +100,7 @@ namespace PellaBex
                                     bruitFondVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     bruitFondVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.Ok;
+                                    t = EReponseFonction.FonctionReussie;
                                 }
                             }
                         }
@@ -126,7 +126,7 @@ namespace PellaBex
                                     seuilVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     seuilVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.Ok;
+                                    t = EReponseFonction.FonctionReussie;
                                 }
                             }
                         }
@@ -152,7 +152,7 @@ namespace PellaBex
                                     mesureMaxVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     mesureMaxVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.Ok;
+                                    t = EReponseFonction.FonctionReussie;
                                 }
                             }
                         }
@@ -178,11 +178,11 @@ namespace PellaBex
                 {
                     if (nbOctetLu == msgR.Length)
                     {
-                        return EReponseFonction.Ok;
+                        return EReponseFonction.FonctionReussie;
                     }
                 }
             }
-            return EReponseFonction.PbLiaison;
+            return EReponseFonction.ErreurCommunication;
         }
     }
 }
