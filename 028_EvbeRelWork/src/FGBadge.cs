@@ -56,7 +56,7 @@ namespace EvbeRel.Work
         public Nullable<int> TypePassage { get; set; }
         public Nullable<System.DateTime> DateDebutValidite { get; set; }
         public Nullable<System.DateTime> DateFinValidite { get; set; }
-        public PBPlanning PBPlanning { get; set; }
+        public virtual PBPlanning PBPlanning { get; set; }
         public FGFichier1 FGFichier1 { get; set; }
         public FGFichier2 FGFichier2 { get; set; }
         public FGFichier3 FGFichier3 { get; set; }
@@ -70,5 +70,12 @@ namespace EvbeRel.Work
         public virtual ICollection<FGBadge_Commande> FGBadge_Commande { get; set; }
         public virtual ICollection<FGBadge_Produit> FGBadge_Produit { get; set; }
         public virtual ICollection<FGBadge_Tournee> FGBadge_Tournee { get; set; }
+
+        public enum ETypePassage
+        {
+            Inconnu = 0,
+            Entree = 1,
+            Sortie = 2
+        }
     }
 }

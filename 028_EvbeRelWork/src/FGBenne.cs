@@ -59,4 +59,9 @@ namespace EvbeRel.Work
         public Guid? FHPesees_Id { get; set; }
         public Guid? FHLotPeseesBenne_Id { get; set; }
     }
+
+    public enum EnumEtatBenne
+    {
+        Aucun = 0
+    }
 }

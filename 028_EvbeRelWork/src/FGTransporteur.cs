@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using WorkEntities.Entities;
+using EvbeRel.Work;
 using WorkEntities.Attributes;
 
 namespace EvbeRel.Work

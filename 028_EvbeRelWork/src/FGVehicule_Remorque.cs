@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using WorkEntities.Entities;
+using EvbeRel.Work;
 using WorkEntities.Attributes;
 
 namespace EvbeRel.Work

@@ -129,5 +129,11 @@ namespace EvbeRel.Work
             get;
             set;
         }
+
+        public enum EType
+        {
+            Entree = 1,
+            Sortie = 2
+        }
     }
 }

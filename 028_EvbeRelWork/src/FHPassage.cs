@@ -147,5 +147,8 @@ namespace EvbeRel.Work {
 			set;
 		}
 
+		public enum Type_E {
+			Pesée2 = 2
+		}
 	}
 }

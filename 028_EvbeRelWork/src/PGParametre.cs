@@ -63,7 +63,7 @@ namespace EvbeRel.Work
 
         public bool? EnregistrementMouvementRadioactif { get; set; }
 
-        public PBPlanning PBPlanning { get; set; }
+        public virtual PBPlanning PBPlanning { get; set; }
 
         public bool? NumeroParActivite { get; set; }
 

@@ -10,7 +10,8 @@ namespace EvbeRel.Work
         #region "---- Propriétés ----"
         public static string ConnectionString { get; set; }
         public static bool IsSQLiteDataBase { get; set; }
-        public static Type Provider { get; set; }
+        private static Type _Provider;
+        public static Type Provider { get { return _Provider; } set { _Provider = value; IsSQLiteDataBase = value.FullName.ToUpper().Contains("SQLITE"); } }
         #endregion
         public workEntities()
             : base(Activator.CreateInstance(Provider, ConnectionString) as DbConnection, true)
@@ -187,6 +188,8 @@ namespace EvbeRel.Work
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             IsSQLiteDataBase = Provider.FullName.ToUpper().Contains("SQLITE");
+            if (IsSQLiteDataBase)
+                modelBuilder.Entity<V_PeseeComplete>().Ignore(e => e.Heure1).Ignore(e => e.Heure2).Ignore(e => e.Heure);
             if (!IsSQLiteDataBase)
             {
                 modelBuilder.Entity<FGBadge_Chantier>()

@@ -20,7 +20,7 @@ namespace EvbeRel.Work
             SensPassage = 0;
             try
             {
-                Id = new WorkEntities.workEntities().PMCameraLAPI.Max(p => p.Id) + 1;
+                Id = new workEntities().PMCameraLAPI.Max(p => p.Id) + 1;
 
             }
             catch (Exception)
@@ -99,7 +99,7 @@ namespace EvbeRel.Work
             RelaisEntreeAnnulation = null;
             try
             {
-                Id = new WorkEntities.workEntities().PMIndicateur.Max(p => p.Id) + 1;
+                Id = new workEntities().PMIndicateur.Max(p => p.Id) + 1;
             }
             catch (Exception)
             {
@@ -264,7 +264,7 @@ namespace EvbeRel.Work
             NbBitsStop = 0;
             try
             {
-                Id = new WorkEntities.workEntities().PMLiaison.Max(p => p.Id) + 1;
+                Id = new workEntities().PMLiaison.Max(p => p.Id) + 1;
             }
             catch (Exception)
             {
@@ -382,7 +382,7 @@ namespace EvbeRel.Work
             RelaisAccesAutoriseBadgePesage = null;
             try
             {
-                Id = new WorkEntities.workEntities().PMModuleES.Max(p => p.Id) + 1;
+                Id = new workEntities().PMModuleES.Max(p => p.Id) + 1;
 
             }
             catch (Exception)
@@ -593,7 +593,7 @@ namespace EvbeRel.Work
             Actif = true;
             try
             {
-                Id = new WorkEntities.workEntities().PMPointPassage.Max(p => p.Id) + 1;
+                Id = new workEntities().PMPointPassage.Max(p => p.Id) + 1;
             }
             catch (Exception)
             {
@@ -626,7 +626,7 @@ namespace EvbeRel.Work
         [StringLength(20)]
         public string UrlServiceAutonome { get; set; }
 
-        public PBPlanning PBPlanning { get; set; }
+        public virtual PBPlanning PBPlanning { get; set; }
 
 
         [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
@@ -737,7 +737,7 @@ namespace EvbeRel.Work
         {
             try
             {
-                Id = new WorkEntities.workEntities().PMReseau.Max(p => p.Id) + 1;
+                Id = new workEntities().PMReseau.Max(p => p.Id) + 1;
             }
             catch (Exception)
             {
@@ -778,7 +778,7 @@ namespace EvbeRel.Work
             Actif = true;
             try
             {
-                Id = new WorkEntities.workEntities().PMTagRFID.Max(p => p.Id) + 1;
+                Id = new workEntities().PMTagRFID.Max(p => p.Id) + 1;
 
             }
             catch (Exception)
@@ -866,7 +866,7 @@ namespace EvbeRel.Work
     {
         public PPZone_GroupePeripherique()
         {
-            if (WorkEntities.workEntities.IsSQLiteDataBase)
+            if (workEntities.IsSQLiteDataBase)
                 Id = Guid.NewGuid();
         }
         public System.Guid Id { get; set; }
