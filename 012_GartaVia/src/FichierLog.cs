@@ -12,7 +12,7 @@ namespace GartaVia
         /// <summary>
         /// Nom du fichier log
         /// </summary>
-        public static string nomFichier { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + "\\GartaVia.log";
+        public static string nomFichier { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "GartaVia.log");
 
         /// <summary>
         /// Répertoire de la DLL en cours
@@ -22,7 +22,7 @@ namespace GartaVia
         /// <summary>
         /// Nom du fichier indiquant que le fichier log doit être actif
         /// </summary>
-        public static string nomFichierLogActif { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + "\\GartaVia.log.actif";
+        public static string nomFichierLogActif { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "GartaVia.log.actif");
 
         #endregion
 

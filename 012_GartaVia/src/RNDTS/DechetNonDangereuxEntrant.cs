@@ -311,6 +311,7 @@ namespace GartaVia.RNDTS
                     parametrageDD = parametrageDechetNonDangereux.DonneesSortant;
                 if (parametrageDD != null)
                 {
+                    this.identifiantMetier = getValeurString(pesee, parametrageDD.identifiantMetier);
                     this.codeDechet = getValeurString(pesee, parametrageDD.codeDechet);
                     this.codeDechetBale = getValeurString(pesee, parametrageDD.codeDechetBale);
                     this.codeTraitement = getValeurString(pesee, parametrageDD.codeTraitement);
@@ -383,7 +384,7 @@ namespace GartaVia.RNDTS
                     else
                         this.producteur = null;
                     this.quantite = (getValeur(pesee, parametrageDD.quantite) as decimal?).GetValueOrDefault();
-                    if (codeUnite.ToUpper().Contains("T"))
+                    if ((codeUnite ?? "").ToUpper().Contains("T"))
                         this.quantite = Math.Round(this.quantite / 1000m, 1);
                     else
                         this.quantite = Math.Round(this.quantite, 1);

@@ -55,7 +55,7 @@ namespace GartaVia.RNDTS
 
         public void affectationDonneesDechetSortant(EvbeRel.Work.FHPesees pesee, ParametrageDechetNonDangereux parametrageDechetNonDangereux)
         {
-            dateExpedition = ((getValeur(pesee, parametrageDechetNonDangereux.DonneesSortant.dateReception) as DateTime?) ?? DateTime.Now).ToString("yyyy-MM-dd");
+            dateExpedition = ((getValeur(pesee, parametrageDechetNonDangereux.DonneesSortant.dateExpedition) as DateTime?) ?? DateTime.Now).ToString("yyyy-MM-dd");
             destinataire = Destinataire.getNewObjectOrNull(getValeurString(pesee, parametrageDechetNonDangereux.DonneesSortant.destinataire_adresseDestination),
                                                     getValeurString(pesee, parametrageDechetNonDangereux.DonneesSortant.destinataire_raisonSociale),
                                                     getValeurString(pesee, parametrageDechetNonDangereux.DonneesSortant.destinataire_numeroIdentification),

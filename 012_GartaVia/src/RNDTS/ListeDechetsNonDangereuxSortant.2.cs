@@ -2,9 +2,8 @@ using System.Collections.Generic;
 
 namespace GartaVia.RNDTS
 {
-    public class ListeDechetsNonDangereuxSortant
+    public partial class ListeDechetsNonDangereuxSortant
     {
         public string secondPage = "";
-        public List<DechetNonDangereuxSortant> content;
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 namespace GartaVia.RNDTS
 {
-    public class ListeDechetsNonDangereuxSortant
+    public partial class ListeDechetsNonDangereuxSortant
     {
         public int totalElements;
         public int totalPages;

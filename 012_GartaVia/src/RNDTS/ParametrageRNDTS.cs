@@ -11,7 +11,7 @@ namespace GartaVia.RNDTS
 {
     public class ParametrageRNDTS
     {
-        public static string fichierParam { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + "\\GartaVia.json";
+        public static string fichierParam { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "GartaVia.json");
         
         private static ParametrageRNDTS Instance = null;
 
