@@ -15,12 +15,12 @@ namespace ElroVex
             net = 0;
             tare = 0;
 
-            fonctionDisponible[(byte)EFonctionIndicateur.EtatPesee] = true;
-            fonctionDisponible[(byte)EFonctionIndicateur.EtatPeseeAvantBlocage] = true;
-            fonctionDisponible[(byte)EFonctionIndicateur.Blocage] = true;
-            fonctionDisponible[(byte)EFonctionIndicateur.Deblocage] = true;
-            fonctionDisponible[(byte)EFonctionIndicateur.PeseeManuelle] = true;
-            fonctionDisponible[(byte)EFonctionIndicateur.PeseeAutomatique] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.poidsVolee] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.poidsImmobilite] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.miseAZero] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.effacementTare] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.tareManuelle] = true;
+            fonctionDisponible[(byte)FonctionIndicateur.tareSemiAutomatique] = true;
         }
 
         // Test de la liaison avec l'indicateur
@@ -36,7 +36,7 @@ namespace ElroVex
 
             try
             {
-                if (retour == EReponseFonction.Valide && Liaison != null)
+                if (retour == EReponseFonction.FonctionReussie && Liaison != null)
                 {
                     byte[] ecritureTrame = { Convert.ToByte('X'), Convert.ToByte('B'), 0x0D };     // XB + <CR>
 
@@ -68,27 +68,27 @@ namespace ElroVex
                                 {
                                     brut = ToKilogramme(System.Text.Encoding.ASCII.GetString(trameAttendue, 0, 9));
 
-                                    retour = EReponseFonction.Valide;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 catch (Exception)
                                 {
-                                    retour = EReponseFonction.ErreurDonnee;
+                                    retour = EReponseFonction.ErreurInconnue;
                                 }
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.LiaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -101,14 +101,14 @@ namespace ElroVex
         // Deuxième étape (optionnelle) : Lecture du poids net et de la référence peseur
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {   //      Déblocage du poids si nécessaire
                 retour = LiberePeseeImmobilite();
-                if (retour == EReponseFonction.Valide)
+                if (retour == EReponseFonction.FonctionReussie)
                 {
-                    retour = EReponseFonction.ErreurDonnee;
+                    retour = EReponseFonction.ErreurInconnue;
 
                     if (Liaison != null)
                     {   //  Envoi requête de pesée MP
@@ -156,7 +156,7 @@ namespace ElroVex
                                                                 detarage = true;
                                                             }
 
-                                                            retour = EReponseFonction.NonValide;
+                                                            retour = EReponseFonction.ErreurCommandeImpossible;
                                                         }
                                                         else
                                                         {   //      Lecture de la référence peseur
@@ -180,7 +180,7 @@ namespace ElroVex
                                                             pTare = 0;
                                                             pDateHeure = System.DateTime.Now;
 
-                                                            retour = EReponseFonction.Valide;
+                                                            retour = EReponseFonction.FonctionReussie;
                                                         }
                                                     }
                                                 }
@@ -204,18 +204,18 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.LiaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
             }
             catch (Exception)
             {
-                retour = EReponseFonction.ErreurDonnee;
+                retour = EReponseFonction.ErreurInconnue;
             }
 
             return retour;
@@ -225,20 +225,20 @@ namespace ElroVex
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
             //  Fonction non disponible
-            return EReponseFonction.NonAutorise;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         //  Ecriture du seuil bas dans l'indicateur
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
             //  Fonction non disponible
-            return EReponseFonction.NonAutorise;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         //  Lecture de l'état courant de l'indicateur : immobilité, surcharge, zéro, etc...
         public EReponseFonction LectureEtat()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -321,17 +321,17 @@ namespace ElroVex
                                 affichageBrut = true;
                                 erreurReference = (Convert.ToBoolean(etatDocompose[2] & 0x4) || Convert.ToBoolean(etatDocompose[3] & 0x2));
 
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.LiaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
             }
@@ -345,7 +345,7 @@ namespace ElroVex
         //  Envoi de la mise à zéro
         public override EReponseFonction MiseAZero()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -362,18 +362,18 @@ namespace ElroVex
                         {
                             if (nbOctets == trameAttendue.Length && trameAttendue[0] == 0x4F && trameAttendue[1] == 0x4B && trameAttendue[2] == 0x0D && trameAttendue[3] == 0x0A)
                             {
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -386,7 +386,7 @@ namespace ElroVex
         //  Envoi de la tare semi-automatique
         public override EReponseFonction TareSemiAutomatique()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -403,19 +403,19 @@ namespace ElroVex
                         {
                             if (nbOctets == trameAttendue.Length && trameAttendue[0] == 0x4F && trameAttendue[1] == 0x4B && trameAttendue[2] == 0x0D && trameAttendue[3] == 0x0A)
                             {
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                                 LectureTare();
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -428,7 +428,7 @@ namespace ElroVex
         //  Envoi de la tare manuelle
         public override EReponseFonction TareManuelle(decimal tare)
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -456,18 +456,18 @@ namespace ElroVex
                             if (nbOctets == trameAttendue.Length && trameAttendue[0] == 0x4F && trameAttendue[1] == 0x4B && trameAttendue[2] == 0x0D && trameAttendue[3] == 0x0A)
                             {
                                 this.tare = tare;
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -480,7 +480,7 @@ namespace ElroVex
         //  Envoi de l'effacement de la tare
         public override EReponseFonction EffacementTare()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -499,13 +499,13 @@ namespace ElroVex
                             {   //  Maj des informations sur l'état de l'indicateur
                                 net = 0;
                                 tare = 0;
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
-                    else retour = EReponseFonction.LiaisonIndisponible;
+                    else retour = EReponseFonction.ErreurCommunication;
                 }
-                else retour = EReponseFonction.LiaisonIndisponible;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception)
             {
@@ -517,7 +517,7 @@ namespace ElroVex
         //  Lecture de la tare
         protected EReponseFonction LectureTare()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -534,33 +534,33 @@ namespace ElroVex
 
                         if (Liaison.lire(trameAttendue.Length, ref trameAttendue, ref nbOctets))
                         {   //  Vérification trame
-                            if (nbOctets == trameAttendue.Length && trameAttendue[12] == ecritureTrame[1] && trameAttendue[14] == 0x0D && trameAttendue[15] == 0x0A)
+                            if (nbOctets == trameAttendue.Length && trameAttendue[13] == ecritureTrame[1] && trameAttendue[14] == 0x0D && trameAttendue[15] == 0x0A)
                             {   //  Maj des informations sur l'état de l'indicateur
                                 try
                                 {
                                     tare = ToKilogramme(System.Text.Encoding.ASCII.GetString(trameAttendue, 0, 9));
 
-                                    retour = EReponseFonction.Valide;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 catch (Exception)
                                 {
-                                    retour = EReponseFonction.ErreurDonnee;
+                                    retour = EReponseFonction.ErreurInconnue;
                                 }
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.LiaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -573,7 +573,7 @@ namespace ElroVex
         //  Envoi de la commande débloquer une pesée immobilité sur l'indicateur
         protected EReponseFonction LiberePeseeImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.ErreurDonnee;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -592,22 +592,22 @@ namespace ElroVex
                         {
                             if (nbOctets == trameAttendue.Length && trameAttendue[0] == 0x4F && trameAttendue[1] == 0x4B && trameAttendue[2] == 0x0D && trameAttendue[3] == 0x0A)
                             {
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else if (nbOctets == trameAttendue.Length && trameAttendue[0] == 0x3F && trameAttendue[1] == 0x3F && trameAttendue[2] == 0x0D && trameAttendue[3] == 0x0A)
                             {
-                                retour = EReponseFonction.Valide;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.LiaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.LiaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)

@@ -21,13 +21,13 @@ namespace ElroVex
         {
             if (NoStation >= 0 && NoStation <= 9) this.NoStation = NoStation;
             else this.NoStation = 0;
-            fonctionDisponible[(int)EFonction.Test_Liaison] = true;
-            fonctionDisponible[(int)EFonction.Mise_A_Zero] = true;
-            fonctionDisponible[(int)EFonction.Tare_Manuelle] = true;
-            fonctionDisponible[(int)EFonction.Effacement_Tare] = true;
-            fonctionDisponible[(int)EFonction.Poids_Immobilite] = true;
-            fonctionDisponible[(int)EFonction.Poids_Volee] = true;
-            fonctionDisponible[(int)EFonction.Ecriture_Date_Heure] = true;
+            fonctionDisponible[(int)FonctionIndicateur.testLiaison] = true;
+            fonctionDisponible[(int)FonctionIndicateur.miseAZero] = true;
+            fonctionDisponible[(int)FonctionIndicateur.tareManuelle] = true;
+            fonctionDisponible[(int)FonctionIndicateur.effacementTare] = true;
+            fonctionDisponible[(int)FonctionIndicateur.poidsImmobilite] = true;
+            fonctionDisponible[(int)FonctionIndicateur.poidsVolee] = true;
+            fonctionDisponible[(int)FonctionIndicateur.ecritureDateHeure] = true;
         }
         #endregion
 
@@ -38,7 +38,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction MiseAZero()
         {
-            EReponseFonction erreur = EReponseFonction.Fonction_Impossible;
+            EReponseFonction erreur = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -80,7 +80,7 @@ namespace ElroVex
                                     if (reponse[3] == tupleChecksum.Item1 && reponse[4] == tupleChecksum.Item2)
                                     {
                                         // c'est c'est bon !
-                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.OK;
+                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -101,7 +101,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction TareSemiAutomatique()
         {
-            EReponseFonction erreur = EReponseFonction.Fonction_Impossible;
+            EReponseFonction erreur = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -143,7 +143,7 @@ namespace ElroVex
                                     if (reponse[3] == tupleChecksum.Item1 && reponse[4] == tupleChecksum.Item2)
                                     {
                                         // c'est c'est bon !
-                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.OK;
+                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -165,7 +165,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction TareManuelle(decimal tare)
         {
-            EReponseFonction erreur = EReponseFonction.Fonction_Impossible;
+            EReponseFonction erreur = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -213,7 +213,7 @@ namespace ElroVex
                                     if (reponse[3] == tupleChecksum.Item1 && reponse[4] == tupleChecksum.Item2)
                                     {
                                         // c'est c'est bon !
-                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.OK;
+                                        if (reponse[1] == 'O' || reponse[1] == 'o') erreur = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -243,7 +243,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction enumReponse = EReponseFonction.Fonction_Impossible;
+            EReponseFonction enumReponse = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -314,12 +314,12 @@ namespace ElroVex
                                         if (Int32.TryParse(sno_dsd, out dsd))
                                         {
                                             this.noDSD = dsd;
-                                            enumReponse = EReponseFonction.OK;
+                                            enumReponse = EReponseFonction.FonctionReussie;
                                         }
                                         else
                                         {
                                             this.noDSD = -1;
-                                            enumReponse = EReponseFonction.Fonction_Impossible;
+                                            enumReponse = EReponseFonction.ErreurInconnue;
                                         }
                                         string sdate = "";
                                         string sheure = "";
@@ -341,7 +341,7 @@ namespace ElroVex
                                         }
 
                                         // Indicateur accessible = poids bons
-                                        enumReponse = EReponseFonction.OK;
+                                        enumReponse = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -362,7 +362,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction enumReponse = EReponseFonction.Fonction_Impossible;
+            EReponseFonction enumReponse = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -495,7 +495,7 @@ namespace ElroVex
                                         this.erreurReference = false;
 
                                         // Indicateur accessible = poids bons
-                                        enumReponse = EReponseFonction.OK;
+                                        enumReponse = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -517,7 +517,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            EReponseFonction enumReponse = EReponseFonction.Fonction_Impossible;
+            EReponseFonction enumReponse = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -572,7 +572,7 @@ namespace ElroVex
                                     if (reponse[3] == tupleChecksum.Item1 && reponse[4] == tupleChecksum.Item2)
                                     {
                                         // c'est c'est bon !
-                                        if (reponse[1] == 'O' || reponse[1] == 'o') enumReponse = EReponseFonction.OK;
+                                        if (reponse[1] == 'O' || reponse[1] == 'o') enumReponse = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -594,7 +594,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.Non_Implemente;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -603,7 +603,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction TestLiaison()
         {
-            EReponseFonction erreur = EReponseFonction.Fonction_Impossible;
+            EReponseFonction erreur = EReponseFonction.ErreurInconnue;
             try
             {
                 if (priseDeLigne() == true)
@@ -645,7 +645,7 @@ namespace ElroVex
                                     if (reponse[9] == tupleChecksum.Item1 && reponse[10] == tupleChecksum.Item2)
                                     {
                                         // c'est c'est bon !
-                                        erreur = EReponseFonction.OK;
+                                        erreur = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }

@@ -19,11 +19,11 @@ namespace ElroVex
             else
                 nbDecimal = 0;
             unitePoids = UnitePoids;
-            fonctionDisponible[(int)FonctionDisponible.POIDS_VOLEE] = true;
-            fonctionDisponible[(int)FonctionDisponible.POIDS_IMMOBILITE] = true;
-            fonctionDisponible[(int)FonctionDisponible.TARE_SEMI_AUTO] = true;
-            fonctionDisponible[(int)FonctionDisponible.EFFACEMENT_TARE] = true;
-            fonctionDisponible[(int)FonctionDisponible.TEST_LIAISON] = true;
+            fonctionDisponible[(int)FonctionIndicateur.poidsVolee] = true;
+            fonctionDisponible[(int)FonctionIndicateur.poidsImmobilite] = true;
+            fonctionDisponible[(int)FonctionIndicateur.tareSemiAutomatique] = true;
+            fonctionDisponible[(int)FonctionIndicateur.effacementTare] = true;
+            fonctionDisponible[(int)FonctionIndicateur.testLiaison] = true;
             try
             {
                 string s = "NoStation=" + this.NoStation.ToString() + ";";
@@ -35,7 +35,7 @@ namespace ElroVex
 
         public override EReponseFonction TestLiaison()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             byte[] trameEmission = new byte[3];
             int lgTrameEmission = 1;
             DateTime debut = DateTime.Now;
@@ -70,7 +70,7 @@ namespace ElroVex
                             {    //trame valide
                                 if (verificationChecksum(trameReponse, lgReponse) == true)
                                 {   //checksum OK
-                                    retour = EReponseFonction.OK;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
@@ -80,19 +80,19 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.INDICATEUR;
+                            retour = EReponseFonction.ErreurCommunication;
                             receptionTrame = "False;";
                             receptionTrame += "LgReponse=" + lgReponse.ToString() + ";";
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.INDICATEUR;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -100,7 +100,7 @@ namespace ElroVex
             try
             {
                 bool ecrire = true;
-                if (retour == EReponseFonction.OK)
+                if (retour == EReponseFonction.FonctionReussie)
                 {
                     if (nbTrameTropCycliqueReussie-- < 1)
                         nbTrameTropCycliqueReussie = trameTropCyclique1TrameSurX;
@@ -126,7 +126,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             byte[] trameEmission = new byte[3];
             trameEmission[0] = Convert.ToByte('A');
             int lgTrameEmission = 1;
@@ -207,7 +207,7 @@ namespace ElroVex
                                         else
                                             net = ToKilogramme(sNet);
                                         erreurReference = false;
-                                        retour = EReponseFonction.OK;
+                                        retour = EReponseFonction.FonctionReussie;
                                     }
                                     else
                                     {
@@ -217,14 +217,14 @@ namespace ElroVex
                             }
                             else
                             {
-                                retour = EReponseFonction.INDICATEUR;
+                                retour = EReponseFonction.ErreurCommunication;
                                 receptionTrame = "False;";
                                 receptionTrame += "LgReponse=" + lgReponse.ToString() + ";";
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.INDICATEUR;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
@@ -292,7 +292,7 @@ namespace ElroVex
                                         }
                                         net = ToKilogramme(sNet);
                                         erreurReference = false;
-                                        retour = EReponseFonction.OK;
+                                        retour = EReponseFonction.FonctionReussie;
                                     }
                                     else
                                     {
@@ -302,20 +302,20 @@ namespace ElroVex
                             }
                             else
                             {
-                                retour = EReponseFonction.INDICATEUR;
+                                retour = EReponseFonction.ErreurCommunication;
                                 receptionTrame = "False;";
                                 receptionTrame += "LgReponse=" + lgReponse.ToString() + ";";
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.INDICATEUR;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -323,7 +323,7 @@ namespace ElroVex
             try
             {
                 bool ecrire = true;
-                if (retour == EReponseFonction.OK)
+                if (retour == EReponseFonction.FonctionReussie)
                 {
                     if (nbTrameTropCycliqueReussie-- < 1)
                         nbTrameTropCycliqueReussie = trameTropCyclique1TrameSurX;
@@ -349,7 +349,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debut = DateTime.Now;
             string receptionTrame = "";
             byte[] trameEmission = new byte[3];
@@ -434,12 +434,12 @@ namespace ElroVex
                                         if (int.TryParse(s, out i))
                                         {
                                             noDSD = i;
-                                            retour = EReponseFonction.OK;
+                                            retour = EReponseFonction.FonctionReussie;
                                         }
                                         else
                                         {
                                             noDSD = -1;
-                                            retour = EReponseFonction.ERREUR;
+                                            retour = EReponseFonction.ErreurInconnue;
                                         }
 
                                         string date = "", heure = "";
@@ -473,7 +473,7 @@ namespace ElroVex
                                         pNet = 0;
                                         pTare = 0;
                                         pDateHeure = new DateTime(0);
-                                        retour = EReponseFonction.MOUVEMENT;
+                                        retour = EReponseFonction.ErreurCommandeImpossible;
                                     }
                                 }
                                 else
@@ -484,19 +484,19 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.INDICATEUR;
+                            retour = EReponseFonction.ErreurCommunication;
                             receptionTrame = "False;";
                             receptionTrame += "LgReponse=" + lgReponse.ToString() + ";";
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.INDICATEUR;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -517,7 +517,7 @@ namespace ElroVex
 
         public override EReponseFonction MiseAZero()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -541,26 +541,26 @@ namespace ElroVex
                     if (Liaison.ecrire(trameEmission, lgTrameEmission))
                     {
                         System.Threading.Thread.Sleep(250);
-                        if (PoidsVolee() == EReponseFonction.OK)
+                        if (PoidsVolee() == EReponseFonction.FonctionReussie)
                         {
                             if (brut == 0)
                             {
-                                retour = EReponseFonction.OK;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
-                                retour = EReponseFonction.MOUVEMENT;
+                                retour = EReponseFonction.ErreurCommandeImpossible;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.INDICATEUR;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -570,7 +570,7 @@ namespace ElroVex
 
         public override EReponseFonction TareSemiAutomatique()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -594,26 +594,26 @@ namespace ElroVex
                     if (Liaison.ecrire(trameEmission, lgTrameEmission))
                     {
                         System.Threading.Thread.Sleep(250);
-                        if (PoidsVolee() == EReponseFonction.OK)
+                        if (PoidsVolee() == EReponseFonction.FonctionReussie)
                         {
                             if (brut == tare && net == 0)
                             {
-                                retour = EReponseFonction.OK;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
-                                retour = EReponseFonction.MOUVEMENT;
+                                retour = EReponseFonction.ErreurCommandeImpossible;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.INDICATEUR;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -623,7 +623,7 @@ namespace ElroVex
 
         public override EReponseFonction EffacementTare()
         {
-            EReponseFonction retour = EReponseFonction.ERREUR;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -647,26 +647,26 @@ namespace ElroVex
                     if (Liaison.ecrire(trameEmission, lgTrameEmission))
                     {
                         System.Threading.Thread.Sleep(250);
-                        if (PoidsVolee() == EReponseFonction.OK)
+                        if (PoidsVolee() == EReponseFonction.FonctionReussie)
                         {
                             if (brut == net && tare == 0)
                             {
-                                retour = EReponseFonction.OK;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
-                                retour = EReponseFonction.MOUVEMENT;
+                                retour = EReponseFonction.ErreurCommandeImpossible;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.INDICATEUR;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.INDICATEUR;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -676,12 +676,12 @@ namespace ElroVex
 
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.IMPOSSIBLE;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.IMPOSSIBLE;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         protected bool verificationChecksum(byte[] trame, int lgTrame)

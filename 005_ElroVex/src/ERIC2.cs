@@ -49,7 +49,7 @@ namespace ElroVex
         /// <returns></returns>
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction enumReponse = EReponseFonction.Fonction_Impossible;
+            EReponseFonction enumReponse = EReponseFonction.ErreurInconnue;
             DateTime heureDebut = DateTime.Now;
             string stxtLog = "";
             byte[] data = new byte[3];
@@ -98,32 +98,32 @@ namespace ElroVex
                                                 else
                                                 {
                                                     noDSD = -1;
-                                                    enumReponse = EReponseFonction.Fonction_Impossible;
+                                                    enumReponse = EReponseFonction.ErreurInconnue;
                                                 }
                                                 if (noDSD <= 0)
                                                 {
                                                     noDSD = -1;
                                                     immobilite = false;
-                                                    enumReponse = EReponseFonction.Non_Effectuee;
+                                                    enumReponse = EReponseFonction.ErreurCommandeImpossible;
                                                 }
                                                 else
                                                 {
                                                     if (NoDSDPrecedent == -1)
                                                     {
                                                         NoDSDPrecedent = noDSD;
-                                                        enumReponse = EReponseFonction.Non_Effectuee;
+                                                        enumReponse = EReponseFonction.ErreurCommandeImpossible;
                                                     }
                                                     else
                                                         if (noDSD == NoDSDPrecedent)
                                                     {
                                                         noDSD = -1;
                                                         immobilite = false;
-                                                        enumReponse = EReponseFonction.Non_Effectuee;
+                                                        enumReponse = EReponseFonction.ErreurCommandeImpossible;
                                                     }
                                                     else
                                                     {
                                                         // Indicateur accessible = poids bons
-                                                        enumReponse = EReponseFonction.OK;
+                                                        enumReponse = EReponseFonction.FonctionReussie;
                                                         // Mémorisation du numéro de DSD pour détecter un poids d'immobilité
                                                         NoDSDPrecedent = noDSD;
                                                         immobilite = true;
@@ -181,7 +181,7 @@ namespace ElroVex
                                                 pNet = 0M;
                                                 pTare = 0M;
                                                 this.pDateHeure = new DateTime();
-                                                enumReponse = EReponseFonction.Non_Effectuee;
+                                                enumReponse = EReponseFonction.ErreurCommandeImpossible;
                                             }
                                         }
                                         else
@@ -191,14 +191,14 @@ namespace ElroVex
                                     }
                                     else
                                     {
-                                        enumReponse = EReponseFonction.Erreur_Communication;
+                                        enumReponse = EReponseFonction.ErreurCommunication;
                                         stxtLog = "False;";
                                         stxtLog += "LgReponse=" + nblu.ToString() + ";";
                                     }
                                 }
                                 else
                                 {
-                                    enumReponse = EReponseFonction.Erreur_Communication;
+                                    enumReponse = EReponseFonction.ErreurCommunication;
                                     stxtLog = "False;";
                                     stxtLog += "LgReponse=" + nblu.ToString() + ";";
                                 }
@@ -206,13 +206,13 @@ namespace ElroVex
                         }
                         else
                         {
-                            enumReponse = EReponseFonction.Fonction_Impossible;
+                            enumReponse = EReponseFonction.ErreurInconnue;
                         }
                     }
                 }
                 else
                 {
-                    enumReponse = EReponseFonction.Erreur_Communication;
+                    enumReponse = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -242,7 +242,7 @@ namespace ElroVex
         {
             if (VersionProtocole == EVersionProtocole.IDX_Industrie)
             {
-                EReponseFonction erreur = EReponseFonction.Fonction_Impossible;
+                EReponseFonction erreur = EReponseFonction.ErreurInconnue;
                 try
                 {
                     if (Liaison != null)
@@ -257,26 +257,26 @@ namespace ElroVex
                         if (Liaison.ecrire(trame, longueur) == true)
                         {
                             System.Threading.Thread.Sleep(250);
-                            if (PoidsVolee() == EReponseFonction.OK)
+                            if (PoidsVolee() == EReponseFonction.FonctionReussie)
                             {
                                 if (this.brut == this.net && this.tare == 0.0M)
                                 {
-                                    erreur = EReponseFonction.OK;
+                                    erreur = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
-                                    erreur = EReponseFonction.Non_Effectuee;
+                                    erreur = EReponseFonction.ErreurCommandeImpossible;
                                 }
                             }
                         }
                         else
                         {
-                            erreur = EReponseFonction.Erreur_Communication;
+                            erreur = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        erreur = EReponseFonction.Erreur_Communication;
+                        erreur = EReponseFonction.ErreurCommunication;
                     }
                 }
                 catch (Exception)

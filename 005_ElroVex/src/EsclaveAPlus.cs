@@ -45,12 +45,12 @@ namespace ElroVex
         public EsclaveAPlus(int Id, string Libelle, Liaison Liaison, bool Actif, int NoStation) : base(Id, Libelle, Liaison, NoStation, Actif)
         {
             //Les autres fonctions ne sont pas disponibles
-            this.fonctionDisponible[(int)EFonction.PoidsVolee] = true;
-            this.fonctionDisponible[(int)EFonction.PoidsImmobilite] = true;
-            this.fonctionDisponible[(int)EFonction.MiseAZero] = true;
-            this.fonctionDisponible[(int)EFonction.tareManuelle] = true;
-            this.fonctionDisponible[(int)EFonction.TareSemiAutomatique] = true;
-            this.fonctionDisponible[(int)EFonction.EffacementTare] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.poidsVolee] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.poidsImmobilite] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.miseAZero] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.tareManuelle] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.tareSemiAutomatique] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.effacementTare] = true;
 
             ecrireLog("Constructeur EsclaveAPlus", "");
             String message = "sleepDemandeStatus=" + sleepDemandeStatus.ToString() + " ms;";
@@ -72,15 +72,15 @@ namespace ElroVex
 
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.pasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.pasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
         public override EReponseFonction TestLiaison()
         {
-            return EReponseFonction.pasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace ElroVex
                 {
                     this.fonctionDemarrageReussie = true;
                 }
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
             }
             Byte[] trame = new Byte[16];
             int lgReponseAttendu = 46;
@@ -119,7 +119,7 @@ namespace ElroVex
 
             EReponseFonction retour = LectureNBloc(trame, trame.Length, lgReponseAttendu, ref reponse);
 
-            if (retour == EReponseFonction.ok)
+            if (retour == EReponseFonction.FonctionReussie)
             {
                 erreurReference = false;
                 String decimalSep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
@@ -168,7 +168,7 @@ namespace ElroVex
                     log += "40=<" + reponse[40].ToString("X2") + ">;";
                     log += "41=<" + reponse[41].ToString("X2") + ">;";
                     ecrireLog("PoidsVolee", log);
-                    return EReponseFonction.erreurRetourIndicateur;
+                    return EReponseFonction.ErreurInconnue;
                 }
 
                 if ((reponse[13] == 0x2) && (reponse[14] == 0x30) && (reponse[15] == 0x32))
@@ -177,7 +177,7 @@ namespace ElroVex
                     wTare = wTare.Replace(".", decimalSep);
                     this.tare = Convert.ToDecimal(wTare);
                 }
-                else return EReponseFonction.erreurRetourIndicateur;
+                else return EReponseFonction.ErreurInconnue;
 
                 if ((reponse[26] == 0x2) && (reponse[27] == 0x30) && (reponse[28] == 0x33))
                 {
@@ -187,7 +187,7 @@ namespace ElroVex
                     if (boolNegatif) net = d * decimal.MinusOne;
                     else net = d;
                 }
-                else return EReponseFonction.erreurRetourIndicateur;
+                else return EReponseFonction.ErreurInconnue;
 
                 if ((reponse[0] == 0x2) && (reponse[1] == 0x30) && (reponse[2] == 0x31))
                 {
@@ -201,14 +201,14 @@ namespace ElroVex
                     if (boolNegatif && ((tare + net) < 0M)) brut = d * decimal.MinusOne;
                     else brut = d;
                 }
-                else return EReponseFonction.erreurRetourIndicateur;
+                else return EReponseFonction.ErreurInconnue;
             }
             return retour;
         }
 
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.erreurRetourIndicateur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debutFonction = DateTime.Now;
             ecrireLog("PoidsImmobilite Début", "");
             try
@@ -242,7 +242,7 @@ namespace ElroVex
                             Boolean wErreur = false;
                             if (acquittementActif)
                             {
-                                if (!recoitAcquittement()) return EReponseFonction.immobiliteNonAtteinte;
+                                if (!recoitAcquittement()) return EReponseFonction.ErreurCommandeImpossible;
                             }
                             if (!wErreur)
                             {
@@ -290,7 +290,7 @@ namespace ElroVex
                                                         wBrut = wBrut.Replace(".", decimalSep);
                                                         brut = Convert.ToDecimal(wBrut);
                                                         if(bNeg && ((tare + net) < 0M)) brut = brut * decimal.MinusOne;
-                                                        retour = EReponseFonction.ok;
+                                                        retour = EReponseFonction.FonctionReussie;
                                                         traitementReussi = true;
                                                     }
                                                     else if ((buffer[k] == 0x2) && (buffer[k + 1] == 0x30) && (buffer[k + 2] == 0x32))
@@ -334,7 +334,7 @@ namespace ElroVex
                                     messageLog += ";";
                                     messageLog += "LgReponse=" + bufferCounter.ToString() + ";";
                                     limit = 0;
-                                    retour = EReponseFonction.erreurCommunication;
+                                    retour = EReponseFonction.ErreurCommunication;
                                 }
                             }
                             else
@@ -344,7 +344,7 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.erreurCommunication;
+                            retour = EReponseFonction.ErreurCommunication;
                             limit -= 1;
                         }
                         try
@@ -359,7 +359,7 @@ namespace ElroVex
                         catch (Exception) { }
                     }
                     while ((!traitementReussi) && (limit > 0));
-                    if (traitementReussi && retour == EReponseFonction.ok)
+                    if (traitementReussi && retour == EReponseFonction.FonctionReussie)
                     {
                         this.noDSD = noDSD;
                         this.pBrut = brut;
@@ -376,7 +376,7 @@ namespace ElroVex
                     }
                     catch (Exception) { }
                 }
-                else retour = EReponseFonction.erreurCommunication;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception) { }
             return retour;
@@ -396,7 +396,7 @@ namespace ElroVex
         }
         public override EReponseFonction TareManuelle(decimal tare)
         {
-            EReponseFonction retour = EReponseFonction.erreurRetourIndicateur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             try
             {
                 if (Liaison != null)
@@ -409,10 +409,10 @@ namespace ElroVex
                     String decimalSep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
                     String strTare = tare.ToString("#0.###").Replace(decimalSep, ".");
                     if (!strTare.Contains(".")) strTare = strTare + ".";
-                    if (strTare.Length > 7) return EReponseFonction.immobiliteNonAtteinte;
+                    if (strTare.Length > 7) return EReponseFonction.ErreurCommandeImpossible;
                     if (strTare.Length < 7) strTare = strTare.Insert(0, new string('0', 7 - strTare.Length));
                     Byte[] btare = System.Text.Encoding.ASCII.GetBytes(strTare);
-                    if (btare.Length != 7) return EReponseFonction.immobiliteNonAtteinte;
+                    if (btare.Length != 7) return EReponseFonction.ErreurCommandeImpossible;
                     for (int i = 0; i < btare.Length; i++) cmd[i + 3] = btare[i];
 
                     cmd[10] = 0x6B;
@@ -421,14 +421,14 @@ namespace ElroVex
                     if (envoieTrame(cmd, lgCommande))
                     {
                         for (int j = 0; j < 5; j++) System.Threading.Thread.Sleep(sleepDemandeStatus);
-                        if (PoidsVolee() == EReponseFonction.ok)
+                        if (PoidsVolee() == EReponseFonction.FonctionReussie)
                         {
-                            if (this.tare == tare) return EReponseFonction.ok;
+                            if (this.tare == tare) return EReponseFonction.FonctionReussie;
                         }
                     }
-                    else retour = EReponseFonction.erreurCommunication;
+                    else retour = EReponseFonction.ErreurCommunication;
                 }
-                else retour = EReponseFonction.erreurCommunication;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception) { }
             return retour;
@@ -437,7 +437,7 @@ namespace ElroVex
         //Execution bloc sans trame 16 (indiceBloc en 0)
         private EReponseFonction LectureNBloc(Byte[] donneesBlocs, int lgDonneesBlocs, int lgDonneesReponse, ref Byte[] reponse)
         {
-            EReponseFonction retour = EReponseFonction.erreurRetourIndicateur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debut = DateTime.Now;
             String log = "";
             try
@@ -477,13 +477,13 @@ namespace ElroVex
                                 //Vérification checksum
                                 if ((checksumActif && verificationChk(trameRecue, lgReponse)) || !checksumActif)
                                 {
-                                    retour = EReponseFonction.ok;
+                                    retour = EReponseFonction.FonctionReussie;
                                     Array.Copy(trameRecue, premierOctetUtile, reponse, 0, lgDonneesReponse);
                                 }
                                 else
                                 {
                                     log += "verificationChk=False;";
-                                    retour = EReponseFonction.immobiliteNonAtteinte;
+                                    retour = EReponseFonction.ErreurCommandeImpossible;
                                 }
 
                             }
@@ -491,15 +491,15 @@ namespace ElroVex
                             {
                                 log = "False;";
                                 log += "LgReponse=" + lgReponse.ToString() + ";";
-                                retour = EReponseFonction.erreurCommunication;
+                                retour = EReponseFonction.ErreurCommunication;
                             }
                         }
-                        else retour = EReponseFonction.erreurCommunication;
+                        else retour = EReponseFonction.ErreurCommunication;
 
                         try
                         {
                             Boolean ecrireLogActif = true;
-                            if (retour == EReponseFonction.ok)
+                            if (retour == EReponseFonction.FonctionReussie)
                             {
                                 if ((nbTrameTropCycliqueReussie--) < 1)
                                 {
@@ -520,9 +520,9 @@ namespace ElroVex
                         }
                         catch (Exception) { }
                     }
-                    else retour = EReponseFonction.erreurCommunication;
+                    else retour = EReponseFonction.ErreurCommunication;
                 }
-                else retour = EReponseFonction.erreurCommunication;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception) { }
             return retour;
@@ -530,7 +530,7 @@ namespace ElroVex
 
         private EReponseFonction LectureBloc(Byte[] bloc, int lgDonneesReponse, ref Byte[] reponse, Boolean donneesImprimees = false)
         {
-            EReponseFonction retour = EReponseFonction.erreurRetourIndicateur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debut = DateTime.Now;
             String log = "";
             try
@@ -572,13 +572,13 @@ namespace ElroVex
                                 //Vérification checksum
                                 if ((checksumActif && verificationChk(trameRecue, lgReponse)) || !checksumActif)
                                 {
-                                    retour = EReponseFonction.ok;
+                                    retour = EReponseFonction.FonctionReussie;
                                     Array.Copy(trameRecue, premierOctetUtile, reponse, 0, lgDonneesReponse);
                                 }
                                 else
                                 {
                                     log += "verificationChk=False;";
-                                    retour = EReponseFonction.immobiliteNonAtteinte;
+                                    retour = EReponseFonction.ErreurCommandeImpossible;
                                 }
 
                             }
@@ -586,10 +586,10 @@ namespace ElroVex
                             {
                                 log = "False;";
                                 log += "LgReponse=" + lgReponse.ToString() + ";";
-                                retour = EReponseFonction.erreurCommunication;
+                                retour = EReponseFonction.ErreurCommunication;
                             }
                         }
-                        else retour = EReponseFonction.erreurCommunication;
+                        else retour = EReponseFonction.ErreurCommunication;
 
                         try
                         {
@@ -602,9 +602,9 @@ namespace ElroVex
                         }
                         catch (Exception) { }
                     }
-                    else retour = EReponseFonction.erreurCommunication;
+                    else retour = EReponseFonction.ErreurCommunication;
                 }
-                else retour = EReponseFonction.erreurCommunication;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception) { }
             return retour;
@@ -612,7 +612,7 @@ namespace ElroVex
 
         private EReponseFonction ExecuteCommande(Byte[] cmd, int sleepAttenteTraitementReponse = 0)
         {
-            EReponseFonction retour = EReponseFonction.erreurRetourIndicateur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debut = DateTime.Now;
             try
             {
@@ -639,7 +639,7 @@ namespace ElroVex
                         {
                             if (this.acquittementActif)
                             {
-                                if (!recoitAcquittement()) return EReponseFonction.immobiliteNonAtteinte;
+                                if (!recoitAcquittement()) return EReponseFonction.ErreurCommandeImpossible;
                             }
                             //Si le temps d'attente est trop long, les essais suivant ne serons jamais effectués
                             if (sleepAttenteTraitementReponse > 0)
@@ -678,13 +678,13 @@ namespace ElroVex
                                     else
                                     {
                                         limit = 0;
-                                        retour = EReponseFonction.erreurCommunication;
+                                        retour = EReponseFonction.ErreurCommunication;
                                     }
                                 }
                                 else
                                 {
                                     limit = 0;
-                                    retour = EReponseFonction.erreurCommunication;
+                                    retour = EReponseFonction.ErreurCommunication;
                                 }
                             }
                             //200[Word ACK "t" Word ]
@@ -693,12 +693,12 @@ namespace ElroVex
 
                             if (reponseConfirmee)
                             {
-                                if (reponse[premierOctetUtile] == 0X74) retour = EReponseFonction.ok;
-                                else if (reponse[premierOctetUtile] == 0x72) retour = EReponseFonction.immobiliteNonAtteinte;
-                                else retour = EReponseFonction.erreurRetourIndicateur;
+                                if (reponse[premierOctetUtile] == 0X74) retour = EReponseFonction.FonctionReussie;
+                                else if (reponse[premierOctetUtile] == 0x72) retour = EReponseFonction.ErreurCommandeImpossible;
+                                else retour = EReponseFonction.ErreurInconnue;
                             }
                         }
-                        else retour = EReponseFonction.erreurCommunication;
+                        else retour = EReponseFonction.ErreurCommunication;
                         try
                         {
                             String log = "retour=" + retour.ToString() + ";";
@@ -708,9 +708,9 @@ namespace ElroVex
                         }
                         catch (Exception) { }
                     }
-                    else retour = EReponseFonction.erreurCommunication;
+                    else retour = EReponseFonction.ErreurCommunication;
                 }
-                else retour = EReponseFonction.erreurCommunication;
+                else retour = EReponseFonction.ErreurCommunication;
             }
             catch (Exception) { }
             return retour;
@@ -850,7 +850,7 @@ namespace ElroVex
                             tramePoidsVoleTrie[1] = 0X31;
                             int lgReponseAttendu = 13;
                             Byte[] reponse = new Byte[lgReponseAttendu];
-                            if (LectureBloc(tramePoidsVoleTrie, lgReponseAttendu, ref reponse) == EReponseFonction.ok)
+                            if (LectureBloc(tramePoidsVoleTrie, lgReponseAttendu, ref reponse) == EReponseFonction.FonctionReussie)
                             {
                                 ecrireLog("Automatisation", "PoidsVolee standard ok sans binaire");
                                 retour = true;
@@ -858,7 +858,7 @@ namespace ElroVex
                             else
                             {
                                 checksumActif = true;
-                                if (LectureBloc(tramePoidsVoleTrie, lgReponseAttendu, ref reponse) == EReponseFonction.ok)
+                                if (LectureBloc(tramePoidsVoleTrie, lgReponseAttendu, ref reponse) == EReponseFonction.FonctionReussie)
                                 {
                                     ecrireLog("Automatisation", "PoidsVolee status checksum avec binaire");
                                     retour = true;

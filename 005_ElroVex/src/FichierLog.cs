@@ -8,8 +8,8 @@ namespace ElroVex
     {
         // Statiques
         public static string repertoire { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-        public static string nomFichierLogActif { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath)
-                                                                        + "\\ElroVex.log.actif";
+        public static string nomFichierLogActif { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath),
+                                                                        "ElroVex.log.actif");
         // Attributs
         public string nomFichier { get; private set; }
 
@@ -19,7 +19,7 @@ namespace ElroVex
         /// <param name="idIndicateur">l'identifiant de l'indicateur associé au fichier de log</param>
         public FichierLog(int idIndicateur)
         {
-            nomFichier = repertoire + "\\" + "ElroVex_" + idIndicateur.ToString() + ".log";
+            nomFichier = Path.Combine(repertoire, "ElroVex_" + idIndicateur.ToString() + ".log");
         }
 
         /// <summary>

@@ -30,7 +30,8 @@ namespace ElroVex
             repriseCycle = 14,
             annulationCycle = 15,
             lectureEtatCycle = 16,
-            lectureEssieux = 17
+            lectureEssieux = 17,
+            testLiaison = 18
         }
         public enum UnitePoids
         {
@@ -111,7 +112,7 @@ namespace ElroVex
         public Indicateur(int Id, string Libelle, Liaison Liaison, int NoStation, bool Actif)
             : base(Id, Libelle, Liaison, NoStation, Actif)
         {
-            TypePeripherique = ETypePeripherique.indicateurPoids;
+            TypePeripherique = ETypePeripherique.Indicateur;
             for (int i = 0; i < fonctionDisponible.Length; i++)
             {
                 fonctionDisponible[i] = false;
@@ -160,7 +161,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction PoidsVolee()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -169,7 +170,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction PoidsImmobilite()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -177,7 +178,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction LectureSeuilBas(ref decimal seuil)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -185,7 +186,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -193,7 +194,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -201,7 +202,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction LectureEssieux()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         // Méthodes vituelles à surcharches : Commandes
@@ -212,7 +213,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction MiseAZero()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -221,7 +222,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction TareSemiAutomatique()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -230,7 +231,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction TareManuelle(decimal tare)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -239,7 +240,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public virtual EReponseFonction EffacementTare()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -259,7 +260,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -267,7 +268,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction DepartCycle(bool ChargementBrut, decimal consigne, decimal pv, decimal edj)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -275,7 +276,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction SuspensionCycle()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -283,7 +284,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction RepriseCycle()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -291,7 +292,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction AnnulationCycle()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -299,7 +300,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction LectureEtatCycleChargement(ref EtatCycleChargement etatCycle)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -307,7 +308,7 @@ namespace ElroVex
         /// </summary>
         public virtual EReponseFonction EffacementEssieux()
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         // Méthode de gestion du log

@@ -58,12 +58,12 @@ namespace ElroVex
 
         public override EReponseFonction TestLiaison()
         {
-            return EReponseFonction.Reussi;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -74,7 +74,7 @@ namespace ElroVex
                 surcharge = false;
                 affichageBrut = true;
 
-                retour = EReponseFonction.Reussi;
+                retour = EReponseFonction.FonctionReussie;
             }
             catch (Exception) { }
 
@@ -83,7 +83,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.Reussi;
+            EReponseFonction retour = EReponseFonction.FonctionReussie;
 
             noDSD = -1;
             pBrut = brut;
@@ -98,7 +98,7 @@ namespace ElroVex
         {
             setPoidsBrut(0, 0, 0);
 
-            return EReponseFonction.Reussi;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction TareSemiAutomatique()
@@ -111,7 +111,7 @@ namespace ElroVex
             this.tare = tare;
             net = brut - this.tare;
 
-            return EReponseFonction.Reussi;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction EffacementTare()
@@ -119,17 +119,17 @@ namespace ElroVex
             tare = 0M;
             net = brut;
 
-            return EReponseFonction.Reussi;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (noRelais >= 1 && noRelais <= nbRelaisEntrees)
             {
                 actif = entrees[noRelais - 1];
-                retour = EReponseFonction.Reussi;
+                retour = EReponseFonction.FonctionReussie;
             }
 
             return retour;
@@ -137,12 +137,12 @@ namespace ElroVex
 
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (noRelais >= 1 && noRelais <= nbRelaisSorties)
             {
                 actif = sorties[noRelais - 1];
-                retour = EReponseFonction.Reussi;
+                retour = EReponseFonction.FonctionReussie;
             }
 
             return retour;
@@ -150,12 +150,12 @@ namespace ElroVex
 
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (noRelais >= 1 && noRelais <= nbRelaisSorties)
             {
                 sorties[noRelais - 1] = actif;
-                retour = EReponseFonction.Reussi;
+                retour = EReponseFonction.FonctionReussie;
             }
 
             return retour;
@@ -163,12 +163,12 @@ namespace ElroVex
 
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération EReponseFonction</returns>
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             try
             {
                 if (Liaison != null)
@@ -106,17 +106,17 @@ namespace ElroVex
                             this.tare = PoidsIndicateurToKilogramme(ConversionTableauOctets.ToInt32(donnees, 12));
                             this.net = PoidsIndicateurToKilogramme(ConversionTableauOctets.ToInt32(donnees, 16));
                             this.erreurReference = false;
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.erreurLiaison;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.erreurLiaison;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)
@@ -132,7 +132,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             byte[] commande = new byte[8];
             commande[0] = 0;
@@ -145,7 +145,7 @@ namespace ElroVex
             }
 
             retour = ecritureCommande(commande);
-            if (retour == EReponseFonction.ok)
+            if (retour == EReponseFonction.FonctionReussie)
             {
                 if (Liaison != null)
                 {
@@ -169,7 +169,7 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.erreurPeseeNonStable;
+                            retour = EReponseFonction.ErreurCommandeImpossible;
                             this.noDSD = -1;
                             this.pBrut = 0;
                             this.pNet = 0;
@@ -179,12 +179,12 @@ namespace ElroVex
                     }
                     else
                     {
-                        retour = EReponseFonction.erreurLiaison;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.erreurLiaison;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             return retour;
@@ -268,11 +268,11 @@ namespace ElroVex
         /// </summary>
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (noRelais >= 1 && noRelais <= nbRelaisEntrees)
             {
                 retour = PoidsVolee();
-                if (retour == EReponseFonction.ok)
+                if (retour == EReponseFonction.FonctionReussie)
                 {
                     actif = this.entrees[noRelais - 1];
                 }
@@ -285,11 +285,11 @@ namespace ElroVex
         /// </summary>
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (noRelais >= 1 && noRelais <= nbRelaisSorties)
             {
                 retour = PoidsVolee();
-                if (retour == EReponseFonction.ok)
+                if (retour == EReponseFonction.FonctionReussie)
                 {
                     actif = this.sorties[noRelais - 1];
                 }
@@ -302,7 +302,7 @@ namespace ElroVex
         /// </summary>
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (noRelais >= 1 && noRelais <= nbRelaisSorties)
             {
                 byte[] commande = new byte[8];
@@ -337,7 +337,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.erreurFoncNonDispo;
+            return EReponseFonction.FonctionIndisponible;
         }
 
 
@@ -447,7 +447,7 @@ namespace ElroVex
         /// </summary>
         protected EReponseFonction ecritureCommande(byte[] commande, ref byte[] donneeReponse)
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (commande.Length < 8 || donneeReponse.Length < 4)
                 return retour;
@@ -501,7 +501,7 @@ namespace ElroVex
                         {
                             if (commande[3] == 0)
                             {
-                                retour = EReponseFonction.ok;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
@@ -524,13 +524,13 @@ namespace ElroVex
                                             {
                                                 Array.Copy(donnees, 4, donneeReponse, 0, 4);
                                                 attenteLectureFait = true;
-                                                retour = EReponseFonction.ok;
+                                                retour = EReponseFonction.FonctionReussie;
                                             }
                                             // erreur sur la commande envoyée
                                             else if (donnees[3] == 2)
                                             {
                                                 attenteLectureFait = true;
-                                                retour = EReponseFonction.erreurLectureEcriture;
+                                                retour = EReponseFonction.ErreurInconnue;
                                             }
                                             // Cas ou le bloc de réponse n'a pas été lu correctement
                                             else
@@ -541,13 +541,13 @@ namespace ElroVex
                                         else
                                         {
                                             attenteLectureFait = true;
-                                            retour = EReponseFonction.erreurLectureEcriture;
+                                            retour = EReponseFonction.ErreurInconnue;
                                         }
                                     }
                                     else
                                     {
                                         attenteLectureFait = true;
-                                        retour = EReponseFonction.erreurLiaison;
+                                        retour = EReponseFonction.ErreurCommunication;
                                     }
                                 }
                                 while (!attenteLectureFait);
@@ -555,17 +555,17 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.erreurLiaison;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.erreurLiaison;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.erreurLiaison;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)

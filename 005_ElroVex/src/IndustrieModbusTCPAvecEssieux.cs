@@ -25,7 +25,7 @@ namespace ElroVex
         /// <returns>Retourne une des valeurs de l'énumération ReponseFonction</returns>
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             byte[] commande = new byte[8];
             commande[0] = 0;
@@ -38,7 +38,7 @@ namespace ElroVex
             }
 
             retour = ecritureCommande(commande);
-            if (retour == EReponseFonction.ok)
+            if (retour == EReponseFonction.FonctionReussie)
             {
                 if (Liaison != null)
                 {
@@ -80,7 +80,7 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.erreurPeseeNonStable;
+                            retour = EReponseFonction.ErreurCommandeImpossible;
                             this.noDSD = -1;
                             this.pBrut = 0;
                             this.pNet = 0;
@@ -91,12 +91,12 @@ namespace ElroVex
                     }
                     else
                     {
-                        retour = EReponseFonction.erreurLiaison;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.erreurLiaison;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             return retour;
@@ -125,7 +125,7 @@ namespace ElroVex
         /// </summary>
         public override EReponseFonction LectureEssieux()
         {
-            EReponseFonction retour = EReponseFonction.erreurLectureEcriture;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             try
             {
                 if (Liaison != null)
@@ -189,17 +189,17 @@ namespace ElroVex
                                 }
                             }
                             this.essieux = nouvEssieux;
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.erreurLiaison;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.erreurLiaison;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception)

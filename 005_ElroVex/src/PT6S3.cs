@@ -29,7 +29,7 @@ namespace ElroVex
 
         public override EReponseFonction TestLiaison()
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -51,7 +51,7 @@ namespace ElroVex
                             {
                                 if (verificationChecksum(msgResp, n))
                                 {
-                                    retour = EReponseFonction.Reussi;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
@@ -87,7 +87,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -201,16 +201,16 @@ namespace ElroVex
                                     net = brut;
                                     erreurReference = false;
 
-                                    retour = EReponseFonction.Reussi;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.ErreurValeur;
+                                    retour = EReponseFonction.ErreurCommandeImpossible;
                                 }
                             }
                             else
                             {
-                                retour = EReponseFonction.ErreurValeur;
+                                retour = EReponseFonction.ErreurCommandeImpossible;
                             }
                         }
                         else
@@ -237,7 +237,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -368,12 +368,12 @@ namespace ElroVex
                                         if (Int32.TryParse(sNoDSD, out noDSDInt))
                                         {
                                             noDSD = noDSDInt;
-                                            retour = EReponseFonction.Reussi;
+                                            retour = EReponseFonction.FonctionReussie;
                                         }
                                         else
                                         {
                                             noDSD = -1;
-                                            retour = EReponseFonction.NonAbouti;
+                                            retour = EReponseFonction.ErreurInconnue;
                                         }
 
                                         pDateHeure = DateTime.Now;
@@ -385,17 +385,17 @@ namespace ElroVex
                                         pNet = 0;
                                         pTare = 0;
                                         pDateHeure = new DateTime(0);
-                                        retour = EReponseFonction.ErreurValeur;
+                                        retour = EReponseFonction.ErreurCommandeImpossible;
                                     }
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.NonAbouti;
+                                    retour = EReponseFonction.ErreurInconnue;
                                 }
                             }
                             else
                             {
-                                retour = EReponseFonction.NonAbouti;
+                                retour = EReponseFonction.ErreurInconnue;
                             }
                         }
                         else
@@ -422,7 +422,7 @@ namespace ElroVex
 
         public override EReponseFonction MiseAZero()
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -446,18 +446,18 @@ namespace ElroVex
                                 if (verificationChecksum(msgResp, n))
                                 {
                                     if (msgResp[1] == (byte)'m')
-                                        retour = EReponseFonction.Reussi;
+                                        retour = EReponseFonction.FonctionReussie;
                                     else
-                                        retour = EReponseFonction.ErreurValeur;
+                                        retour = EReponseFonction.ErreurCommandeImpossible;
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.NonAbouti;
+                                    retour = EReponseFonction.ErreurInconnue;
                                 }
                             }
                             else
                             {
-                                retour = EReponseFonction.NonAbouti;
+                                retour = EReponseFonction.ErreurInconnue;
                             }
                         }
                         else
@@ -484,22 +484,22 @@ namespace ElroVex
 
         public override EReponseFonction TareSemiAutomatique()
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EffacementTare()
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         private bool verificationChecksum(byte[] trame, int lgTrame)

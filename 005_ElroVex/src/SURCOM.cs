@@ -50,7 +50,7 @@ namespace ElroVex
         public override EReponseFonction PoidsImmobilite()
         {
             EReponseFonction reponse = DemandePoidsImmobilite(false);
-            if (reponse == EReponseFonction.NonAbouti)
+            if (reponse == EReponseFonction.ErreurInconnue)
                 reponse = DemandePoidsImmobilite(true);
 
             return reponse;
@@ -58,7 +58,7 @@ namespace ElroVex
 
         private EReponseFonction DemandePoidsImmobilite(bool reinterrogation)
         {
-            EReponseFonction retour = EReponseFonction.NonAbouti;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             try
             {
@@ -122,12 +122,12 @@ namespace ElroVex
                                                 if (Int32.TryParse(sNoDSD, out noDSDInt))
                                                 {
                                                     noDSD = noDSDInt;
-                                                    retour = EReponseFonction.Reussi;
+                                                    retour = EReponseFonction.FonctionReussie;
                                                 }
                                                 else
                                                 {
                                                     noDSD = -1;
-                                                    retour = EReponseFonction.NonAbouti;
+                                                    retour = EReponseFonction.ErreurInconnue;
                                                 }
 
                                                 //Date / Heure
@@ -176,7 +176,7 @@ namespace ElroVex
                                                 break;
                                         }
 
-                                        retour = EReponseFonction.Reussi;
+                                        retour = EReponseFonction.FonctionReussie;
                                     }
                                 }
                             }
@@ -302,17 +302,17 @@ namespace ElroVex
 
         public override EReponseFonction EcritureDateHeure(DateTime dateHeure)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction TestLiaison()
         {
-            return EReponseFonction.PasDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
     }
 }

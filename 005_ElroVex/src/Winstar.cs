@@ -62,32 +62,32 @@ namespace ElroVex
             this.adresseParametresChargement[0] = 0x17;
             this.adresseParametresChargement[1] = 0x16;
 
-            this.fonctionDisponible[(int)EFonction.testLiaison] = true;
-            this.fonctionDisponible[(int)EFonction.poidsVolee] = true;
-            this.fonctionDisponible[(int)EFonction.poidsImmobilite] = true;
-            this.fonctionDisponible[(int)EFonction.miseAZero] = true;
-            this.fonctionDisponible[(int)EFonction.effacementTare] = true;
-            this.fonctionDisponible[(int)EFonction.tareSemiAutomat] = true;
-            this.fonctionDisponible[(int)EFonction.tareManuelle] = true;
-            this.fonctionDisponible[(int)EFonction.ecritureSeuilBas] = true;
-            this.fonctionDisponible[(int)EFonction.lectureSeuilBas] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.testLiaison] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.poidsVolee] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.poidsImmobilite] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.miseAZero] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.effacementTare] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.tareSemiAutomatique] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.tareManuelle] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.ecritureSeuilBas] = true;
+            this.fonctionDisponible[(int)FonctionIndicateur.lectureSeuilBas] = true;
 
             switch (carteOption)
             {
                 case CarteOption.chargementVrac:
-                    this.fonctionDisponible[(int)EFonction.auto] = true;
-                    this.fonctionDisponible[(int)EFonction.gotoA] = true;
-                    this.fonctionDisponible[(int)EFonction.lectureErreurPont] = true;
-                    this.fonctionDisponible[(int)EFonction.ARAZ] = true;
-                    this.fonctionDisponible[(int)EFonction.lectureEtatCycleChargement] = true;
-                    this.fonctionDisponible[(int)EFonction.lectureRelaisEntree] = true;
-                    this.fonctionDisponible[(int)EFonction.lectureRelaisSortie] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.departCycle] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.suspensionCycle] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.repriseCycle] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.annulationCycle] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.lectureEtatCycle] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.lectureRelaisEntree] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.lectureRelaisSortie] = true;
                     adresseEntreesSorties[0] = 0x17;
                     adresseEntreesSorties[1] = 0x12;
                     break;
                 case CarteOption.carte4I4O:
-                    this.fonctionDisponible[(int)EFonction.lectureRelaisSortie] = true;
-                    this.fonctionDisponible[(int)EFonction.ecritureRelaisSortie] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.lectureRelaisSortie] = true;
+                    this.fonctionDisponible[(int)FonctionIndicateur.ecritureRelaisSortie] = true;
                     adresseEntreesSorties[0] = 0x16;
                     adresseEntreesSorties[1] = 0x8A;
                     this.entrees = new bool[4];
@@ -113,7 +113,7 @@ namespace ElroVex
             typeIndicateur = TIndicateur;
             if (typeIndicateur == TypeIndicateur.IDM)
             {
-                this.fonctionDisponible[(int)EFonction.poidsVolee] = false;
+                this.fonctionDisponible[(int)FonctionIndicateur.poidsVolee] = false;
             }
         }
 
@@ -124,7 +124,7 @@ namespace ElroVex
 
         public override EReponseFonction PoidsVolee()
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debutOp = DateTime.Now;
             string sLog = "";
             try
@@ -134,7 +134,7 @@ namespace ElroVex
 
                 if (this.Liaison != null)
                 {
-                    if (this.Liaison.verrouilleRessource(attenteVerrouRessourceLiaison))
+                    if (this.Liaison.verrouilleRessource(attenteVerrouRessourceLiaison, "Winstar.PoidsVolee"))
                     {
                         if (this.typeIndicateur == TypeIndicateur.IDE200)
                         {
@@ -187,12 +187,12 @@ namespace ElroVex
                                     else
                                         this.net = this.PoidsIndicateurToKilogramme(Convert.ToInt32(sNet));
 
-                                    retour = EReponseFonction.ok;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                             }
                             else
                             {
-                                retour = EReponseFonction.liaisonIndisponible;
+                                retour = EReponseFonction.ErreurCommunication;
                             }
                         }
                         else
@@ -241,7 +241,7 @@ namespace ElroVex
                                     this.tare = this.PoidsIndicateurToKilogramme(ConversionTableauOctets.ToInt32(reponse, 8));
                                     this.net = this.PoidsIndicateurToKilogramme(ConversionTableauOctets.ToInt32(reponse, 12));
 
-                                    retour = EReponseFonction.ok;
+                                    retour = EReponseFonction.FonctionReussie;
 
                                     if (this.estPremierPoidsVoleeReussi)
                                     {
@@ -249,11 +249,11 @@ namespace ElroVex
                                         {
                                             this.typeIndicateur = TypeIndicateur.IDE200;
                                             bool trouve = false;
-                                            if (this.PoidsVolee() == EReponseFonction.ok)
+                                            if (this.PoidsVolee() == EReponseFonction.FonctionReussie)
                                             {
                                                 if (this.brut != 0)
                                                 {
-                                                    if (this.PoidsImmobilite() == EReponseFonction.ok)
+                                                    if (this.PoidsImmobilite() == EReponseFonction.FonctionReussie)
                                                     {
                                                         if (this.brut == pBrut)
                                                         {
@@ -274,26 +274,26 @@ namespace ElroVex
                             }
                             else
                             {
-                                retour = EReponseFonction.liaisonIndisponible;
+                                retour = EReponseFonction.ErreurCommunication;
                             }
                         }
                         this.Liaison.deverrouilleRessource();
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
 
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
 
                 try
                 {
                     bool log = true;
-                    if (retour == EReponseFonction.ok)
+                    if (retour == EReponseFonction.FonctionReussie)
                     {
                         if ((this.nbTrameTropCycliqueReussie--) < 1)
                             this.nbTrameTropCycliqueReussie = trameTropCyclique1TrameSurX;
@@ -318,13 +318,13 @@ namespace ElroVex
 
         public override EReponseFonction PoidsImmobilite()
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             ecrireLog("PoidsImmobilite Début", "");
 
             byte[] reponse = new byte[38];
             retour = this.ecritureCommande(new byte[] { 0x00, 0x40 }, ref reponse);
 
-            if (retour == EReponseFonction.ok)
+            if (retour == EReponseFonction.FonctionReussie)
             {
                 try
                 {
@@ -371,7 +371,7 @@ namespace ElroVex
                         this.pNet = 0;
                         this.pTare = 0;
                         this.pDateHeure = DateTime.Now;
-                        retour = EReponseFonction.erreurCommande;
+                        retour = EReponseFonction.ErreurCommandeImpossible;
                     }
                 }
                 catch (Exception)
@@ -381,7 +381,7 @@ namespace ElroVex
                     this.pNet = 0;
                     this.pTare = 0;
                     this.pDateHeure = DateTime.Now;
-                    retour = EReponseFonction.erreur;
+                    retour = EReponseFonction.ErreurInconnue;
                 }
             }
 
@@ -423,7 +423,7 @@ namespace ElroVex
 
         public override EReponseFonction EcritureSeuilBas(decimal seuil)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             try
             {
                 if (this.Liaison != null)
@@ -432,16 +432,16 @@ namespace ElroVex
                     NorreVel.ConversionTableauOctets.GetBytes(ref donnees, 0, this.KilogrammeToPoidsIndicateur(seuil));
                     if (this.Liaison.ecrire(this.NoStation, this.adresseSeuilBas, donnees, 4))
                     {
-                        retour = EReponseFonction.ok;
+                        retour = EReponseFonction.FonctionReussie;
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -450,7 +450,7 @@ namespace ElroVex
 
         public override EReponseFonction LectureSeuilBas(ref decimal seuil)
         {
-            EReponseFonction retour = EReponseFonction.erreur; ;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue; ;
             try
             {
                 if (this.Liaison != null)
@@ -462,17 +462,17 @@ namespace ElroVex
                         if (nbLu == donnees.Length)
                         {
                             seuil = this.PoidsIndicateurToKilogramme(Convert.ToInt32(NorreVel.ConversionTableauOctets.ToUInt32(donnees, 0)));
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -497,7 +497,7 @@ namespace ElroVex
 
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (this.carteOption == CarteOption.chargementVrac)
             {
                 if (this.Liaison != null)
@@ -526,29 +526,29 @@ namespace ElroVex
                                     actif = false;
                                     break;
                             }
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                retour = EReponseFonction.nonImplementee;
+                retour = EReponseFonction.FonctionIndisponible;
             }
             return retour;
         }
 
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (this.carteOption == CarteOption.carte4I4O || this.carteOption == CarteOption.chargementVrac)
             {
                 if (this.Liaison != null)
@@ -577,29 +577,29 @@ namespace ElroVex
                                     actif = false;
                                     break;
                             }
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                retour = EReponseFonction.nonImplementee;
+                retour = EReponseFonction.FonctionIndisponible;
             }
             return retour;
         }
 
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (this.carteOption == CarteOption.carte4I4O)
             {
                 if (this.Liaison != null)
@@ -624,7 +624,7 @@ namespace ElroVex
                                         donnees[1] = Convert.ToByte(donnees[1] | 0b00001000);
                                         break;
                                     default:
-                                        return EReponseFonction.erreurCommande;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
                             }
                             else
@@ -644,28 +644,28 @@ namespace ElroVex
                                         donnees[1] = Convert.ToByte(donnees[1] & 0b11110111);
                                         break;
                                     default:
-                                        return EReponseFonction.erreurCommande;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
                             }
                             if (this.Liaison.ecrire(this.NoStation, this.adresseEntreesSorties, donnees, donnees.Length))
-                                retour = EReponseFonction.ok;
+                                retour = EReponseFonction.FonctionReussie;
                             else
-                                retour = EReponseFonction.liaisonIndisponible;
+                                retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                retour = EReponseFonction.nonImplementee;
+                retour = EReponseFonction.FonctionIndisponible;
             }
             return retour;
         }
@@ -687,12 +687,12 @@ namespace ElroVex
                 }
                 else
                 {
-                    return EReponseFonction.liaisonIndisponible;
+                    return EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                return EReponseFonction.liaisonIndisponible;
+                return EReponseFonction.ErreurCommunication;
             }
         }
 
@@ -713,7 +713,7 @@ namespace ElroVex
 
         public override EReponseFonction LectureEtatCycleChargement(ref EtatCycleChargement etatCycle)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             byte[] reponse = new byte[2];
             int nbLu = 0;
             if (this.Liaison != null)
@@ -722,7 +722,7 @@ namespace ElroVex
                 {
                     if (nbLu == reponse.Length)
                     {
-                        retour = EReponseFonction.ok;
+                        retour = EReponseFonction.FonctionReussie;
                         if (reponse[0] == 0x00 && reponse[1] == 0x00)
                         {
                             etatCycle = EtatCycleChargement.rienEnCours;
@@ -774,12 +774,12 @@ namespace ElroVex
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                retour = EReponseFonction.liaisonIndisponible;
+                retour = EReponseFonction.ErreurCommunication;
             }
             return retour;
         }
@@ -877,7 +877,7 @@ namespace ElroVex
 
         private EReponseFonction ecritureCommande(byte[] commande, ref byte[] donneeReponse)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime debutOp = DateTime.Now;
             string sLog = "";
             if (commande.Length < 2 || commande.Length > 40 || donneeReponse.Length < 36)
@@ -895,7 +895,7 @@ namespace ElroVex
                         {
                             if (commande[0] == 0x00 && commande[1] == 0x00)
                             {
-                                retour = EReponseFonction.ok;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
@@ -920,24 +920,24 @@ namespace ElroVex
                                                 Array.Copy(donnees2, 2, donneeReponse, 0, 36);
  
                                                 termine = true;
-                                                retour = EReponseFonction.ok;
+                                                retour = EReponseFonction.FonctionReussie;
                                             }
                                             else if (donnees2[0] == 0x00 && donnees2[1] == 0x01)
                                             {
                                                 termine = true;
-                                                retour = EReponseFonction.erreurCommande;
+                                                retour = EReponseFonction.ErreurCommandeImpossible;
                                             }
                                         }
                                         else
                                         {
                                             termine = true;
-                                            retour = EReponseFonction.erreur;
+                                            retour = EReponseFonction.ErreurInconnue;
                                         }
                                     }
                                     else
                                     {
                                         termine = true;
-                                        retour = EReponseFonction.liaisonIndisponible;
+                                        retour = EReponseFonction.ErreurCommunication;
                                     }
                                 }
                                 while (!termine);
@@ -945,18 +945,18 @@ namespace ElroVex
                         }
                         else
                         {
-                            retour = EReponseFonction.liaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
 
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }
@@ -977,7 +977,7 @@ namespace ElroVex
 
         private EReponseFonction ecritureCommandeChargement(byte[] commande)
         {
-            EReponseFonction retour = EReponseFonction.erreur;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (commande.Length < 2)
                 return retour;
@@ -992,21 +992,21 @@ namespace ElroVex
                     {
                         if (this.Liaison.ecrire(this.NoStation, this.adresseCommandeChargement, commande, commande.Length))
                         {
-                            retour = EReponseFonction.ok;
+                            retour = EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            retour = EReponseFonction.liaisonIndisponible;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.liaisonIndisponible;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.liaisonIndisponible;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
             catch (Exception) { }

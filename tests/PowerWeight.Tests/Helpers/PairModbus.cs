@@ -18,6 +18,8 @@ namespace PowerWeight.Tests.Helpers
         public bool Muet;
         public int Port => ((IPEndPoint)ecoute.LocalEndpoint).Port;
         public List<byte[]> Recues = new List<byte[]>();
+        /// <summary>Appelé après chaque écriture (fonction 16) avec l'adresse et le nombre de mots : la réaction du périphérique</summary>
+        public Action<int, int> ApresEcriture;
 
         private readonly TcpListener ecoute = new TcpListener(IPAddress.Loopback, 0);
         private volatile bool fin;
@@ -98,6 +100,7 @@ namespace PowerWeight.Tests.Helpers
             {
                 for (int i = 0; i < nbMots; i++)
                     EcrireMots(adresse + i, (ushort)((pdu[6 + i * 2] << 8) | pdu[7 + i * 2]));
+                ApresEcriture?.Invoke(adresse, nbMots);
                 return new byte[] { 16, pdu[1], pdu[2], pdu[3], pdu[4] };
             }
             return new byte[] { (byte)(fonction | 0x80), 1 };
