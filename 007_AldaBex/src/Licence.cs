@@ -249,9 +249,9 @@ namespace AldaBex
                 if (Get().Proprietes.Version == 1)
                     Get().SetValue("ModeApplication", Utils.API.ModeApplication.Demo);
                 else
-                    Get().SetValue("ModeApplication", Utils.API.ModeApplication.Vrai);
+                    Get().SetValue("ModeApplication", Utils.API.ModeApplication.Standard);
             }
-            bool resultatVerification = true;
+            bool resultatVerification = cleok1Ok & cleof2 & VeriCodeLicience;
 
             return resultatVerification;
         }

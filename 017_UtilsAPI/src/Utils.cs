@@ -50,13 +50,13 @@ namespace Utils.API
             try
             {
                 StreamWriter sw = null;
-                string logPath = DirectoryName + "\\" + FileName + ".log";
+                string logPath = Path.Combine(DirectoryName, FileName + ".log");
                 try
                 {
                     FileInfo fi = new FileInfo(logPath);
                     if (fi.Length >= (1048576))
                     {
-                        string fileMoved = DirectoryName + "\\" + DateTime.Now.ToString("ddMMyyyy") + "_" + DateTime.Now.ToString("HHmmss") + FileName + ".log";
+                        string fileMoved = Path.Combine(DirectoryName, DateTime.Now.ToString("ddMMyyyy") + "_" + DateTime.Now.ToString("HHmmss") + FileName + ".log");
                         File.Move(logPath, fileMoved);
                     }
                 }
@@ -344,7 +344,11 @@ namespace Utils.API
         CONSOLE = 1,
         SERVICE = 2,
         WINFORM = 3,
-        WPF = 4
+        WPF = 4,
+        Api = 5,
+        Web = 6,
+        Android = 7,
+        Maui = 8
     };
 
     public enum ModeApplication
@@ -354,7 +358,15 @@ namespace Utils.API
         [System.ComponentModel.Description("Light")]
         Light = 1,
         [System.ComponentModel.Description("Standard")]
-        Standard = 2
+        Standard = 2,
+        [System.ComponentModel.Description("Inconnu")]
+        Inconnu = 3,
+        [System.ComponentModel.Description("Démo restreinte")]
+        DemoRestreinte = 4,
+        [System.ComponentModel.Description("Autonome")]
+        Autonome = 5,
+        [System.ComponentModel.Description("Synchro")]
+        Synchro = 6
     }
     public enum SpreadsheetDocumentReturn
     {

@@ -86,7 +86,7 @@ namespace VelvaVo
         public VelvaVo()
         {
             InitializeComponent();
-            AppTypeApi.New(AppType.Service);
+            AppTypeApi.New(AppType.SERVICE);
         }
 
 

@@ -45,7 +45,7 @@ namespace PWExportService
 
             string[] connections = new string[] { "workEntities", "paramEntities" };
             if (CryptConfig(connections))
-                configurationBuild(connections, CryptoEnum.Decrypt);
+                configurationBuild(connections, CryptoEnum.Aes);
             else
             {
                 PopupApi.CloseWaitForm();

@@ -72,7 +72,7 @@ namespace PWLicenceService
                     if (CryptageApi.CryptConfig(connectionStringsName))
                     {
 
-                        CryptageApi.configurationBuild(connectionStringsName, CryptageApi.CryptoEnum.SALT1);
+                        CryptageApi.configurationBuild(connectionStringsName, CryptageApi.CryptoEnum.Aes);
 
                     }
                     else

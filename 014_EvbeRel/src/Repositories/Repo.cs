@@ -90,7 +90,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-7-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -124,7 +124,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             break;
                         case AppType.Web:
                             break;
@@ -154,7 +154,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-8-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -187,7 +187,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             break;
                         case AppType.Web:
                             break;
@@ -225,7 +225,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             break;
                         case AppType.Web:
                             break;
@@ -258,7 +258,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             break;
                         case AppType.Web:
                             break;
@@ -292,7 +292,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-12-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -332,7 +332,7 @@ namespace EvbeRel.Repositories
                             {
                                 case AppType.Api:
                                     break;
-                                case AppType.Wpf:
+                                case AppType.WPF:
                                     Console.WriteLine("StaticRepo-13-" + e.Message);
                                     if (e.InnerException != null)
                                         Console.WriteLine(e.InnerException.Message);
@@ -356,7 +356,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-14-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -388,7 +388,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-15-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -420,7 +420,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-16-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -452,7 +452,7 @@ namespace EvbeRel.Repositories
                     {
                         case AppType.Api:
                             break;
-                        case AppType.Wpf:
+                        case AppType.WPF:
                             Console.WriteLine("StaticRepo-17-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);

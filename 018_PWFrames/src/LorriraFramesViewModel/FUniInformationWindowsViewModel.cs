@@ -169,7 +169,7 @@ namespace PW.Frames.LorriraFramesViewModel
             #endregion
             #region Licences
             //Info Demo ou complet + nb licence
-            if (PWLicenceApi.ModeApplication == Utils.API.ModeApplication.UN_POSTE_DEMO)
+            if (PWLicenceApi.ModeApplication == Utils.API.ModeApplication.Demo)
             {
                 this.LblLicenceDetails += PRessourceAPI.getMessage("LLicenceDemo");
             }

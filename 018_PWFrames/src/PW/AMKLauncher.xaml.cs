@@ -60,7 +60,7 @@ namespace PW
             #endregion
 
             // initialisation descriptif de connexion header / http connexion initialization
-            Utils.API.AppTypeApi.New(Utils.API.AppType.csv);
+            Utils.API.AppTypeApi.New(Utils.API.AppType.WPF);
 
             #endregion
 

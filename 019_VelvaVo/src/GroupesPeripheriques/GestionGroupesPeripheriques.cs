@@ -96,7 +96,7 @@ namespace VelvaVo.GroupesPeripheriques
             try
             {
 
-                if (valeurs.ModeApplication == Utils.API.ModeApplication.giveback)
+                if (valeurs.ModeApplication == Utils.API.ModeApplication.Inconnu)
                 {
                     pesageAutomatiqueAutorise = false;
                 }

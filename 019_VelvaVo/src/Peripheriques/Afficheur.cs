@@ -14,7 +14,7 @@ namespace VelvaVo.Peripheriques
         public Afficheur(PMAfficheur PMAfficheur)
             : base(PMAfficheur.Id,PMAfficheur.Designation, PMAfficheur.Actif)
         {
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.Demo)
             {
                 if (PMAfficheur.PMLiaison != null)
                     this.Liaison = GestionLiaisons.getLiaison(PMAfficheur.PMLiaison.Id);

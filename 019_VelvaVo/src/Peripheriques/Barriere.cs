@@ -19,7 +19,7 @@ namespace VelvaVo.Peripheriques
 
         public Barriere(PMBarriere PMBarriere) : base(PMBarriere.Id,PMBarriere.Designation, PMBarriere.Actif)
         {
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.Demo)
             {
                 if (PMBarriere.PMLiaison != null)
                     this.Liaison = GestionLiaisons.getLiaison(PMBarriere.PMLiaison.Id);

@@ -39,7 +39,7 @@ namespace VelvaVo.Peripheriques
 
         public Borne(PMBorne PMBorne) : base(PMBorne.Id, PMBorne.Designation, PMBorne.Actif)
         {
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication == Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication == Utils.API.ModeApplication.Demo)
             {
                 this.NoStation = PMBorne.NoStation;
                 this.NoBorne = PMBorne.NoBorne;

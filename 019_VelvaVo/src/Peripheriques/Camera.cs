@@ -8,7 +8,7 @@ namespace VelvaVo.Peripheriques
     {
         public Camera(PMCamera PMCamera) : base(PMCamera.Id, PMCamera.Designation,  PMCamera.Actif)
         {
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.Demo)
             {
                 if (PMCamera.PMLiaison != null)
                     this.Liaison = GestionLiaisons.getLiaison(PMCamera.PMLiaison.Id);

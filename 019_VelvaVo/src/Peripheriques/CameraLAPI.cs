@@ -41,7 +41,7 @@ namespace VelvaVo.Peripheriques
         public CameraLAPI(PMCameraLAPI PMCameraLAPI)
             : base(PMCameraLAPI.Id,PMCameraLAPI.Designation, PMCameraLAPI.Actif)
         {
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.Demo)
             {
                 if (PMCameraLAPI.PMLiaison != null)
                     this.Liaison = GestionLiaisons.getLiaison(PMCameraLAPI.PMLiaison.Id);

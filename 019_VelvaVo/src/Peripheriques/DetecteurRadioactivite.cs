@@ -35,7 +35,7 @@ namespace VelvaVo.Peripheriques
             {
                 SensPassagePriseMesure = PMDetecteurRadioactivite.SensPassagePriseMesure;
             }
-            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication == Utils.API.ModeApplication.DEMO)
+            if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication == Utils.API.ModeApplication.Demo)
             {
                 this.SensPassagePriseMesure = 0;
                 this.RalroTix = new DetecteurDemo(this.Id, this.Designation, null, NoStation, this.Actif);
