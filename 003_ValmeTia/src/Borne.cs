@@ -2,6 +2,7 @@ using RalroTix;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace ValmeTia
 {
@@ -84,7 +85,12 @@ namespace ValmeTia
         public int nbLignesAfficheur
         {
             get { return _nbLignesAfficheur; }
-            protected set { _nbLignesAfficheur = value; }
+            protected set
+            {
+                _nbLignesAfficheur = value;
+                messageAffiche = Enumerable.Repeat("", value).ToArray();
+                dernierMessageAffiche = Enumerable.Repeat("", value).ToArray();
+            }
         }
 
         public int nbCaracteresLigneAfficheur

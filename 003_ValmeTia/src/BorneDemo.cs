@@ -42,121 +42,121 @@ namespace ValmeTia
                 catch (Exception)
                 {
                 }
-                return EReponseFonction.Ok;
+                return EReponseFonction.FonctionReussie;
             }
             else
             {
-                return EReponseFonction.Erreur;
+                return EReponseFonction.ErreurCommandeImpossible;
             }
         }
 
         public override EReponseFonction AfficheDernierMessage(int noLigne)
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction LectureMessageAffiche()
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
         public override EReponseFonction EffaceBadge()
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureBadge(ref byte[] codeBadge, ref int lgCodeBadge)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureBadge(ref string codeBadge)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction Impression(string texte, bool finLigne)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction Impression(byte[] tableau, int longueur)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction ImpressionSautLigne(int nbLignes)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction ImpressionDecoupePapier(bool partielle)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureTouche(ref byte touche, bool effacer)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction AnnuleSaisie()
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LanceSaisie(bool numerique, int nbCaracteresMax, int noLigne, int noColonne)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LanceSaisieListe(List<string> liste, bool avecSaisieIntuitive, string valeurPreRenseignee)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LanceSaisieBoutons(List<Tuple<string, byte[]>> liste)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureEtatSaisieEnCours(ref bool enCours)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureEtatSaisie(ref bool valider, ref bool annuler, ref bool enCours, ref string saisie)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction LectureBorneHorsService()
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
 
         public override EReponseFonction LectureDefautImprimante()
         {
-            return EReponseFonction.NonImplantee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         public override EReponseFonction TestLiaison()
         {
-            return EReponseFonction.Ok;
+            return EReponseFonction.FonctionReussie;
         }
     }
 }

@@ -57,7 +57,7 @@ namespace ValmeTia
         {
             if (noLigne > 0 && noLigne <= this.nbLignesAfficheur)
                 return AfficheMessage(noLigne, this.dernierMessageAffiche[noLigne - 1]);
-            else return EReponseFonction.ArgumentIncorrect;
+            else return EReponseFonction.ErreurCommandeImpossible;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace ValmeTia
         /// <returns>réponse sur l'écriture du dsn.</returns>
         public EReponseFonction EcritureChaineConnexion(string chaineConnexion)
         {
-            return EReponseFonction.NonImplementee;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         private void AuthentificationClientWCF()
@@ -80,13 +80,13 @@ namespace ValmeTia
                 if (Liaison is WCFClient<IDivaServiceCommunication>)
                 {
                     AuthentificationClientWCF();
-                    return EReponseFonction.CommunicationImpossible;
+                    return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -100,7 +100,7 @@ namespace ValmeTia
             if (noLigne > 0 && noLigne <= nbLignesAfficheur)
                 return AfficheMessage(noLigne, dernierMessageAffiche[noLigne - 1]);
             else
-                return EReponseFonction.ParametreKO;
+                return EReponseFonction.ErreurCommandeImpossible;
         }
 
         /// <summary>
@@ -150,18 +150,18 @@ namespace ValmeTia
                             {
                             }
 
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -206,21 +206,21 @@ namespace ValmeTia
                                 {
                                 }
 
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -240,17 +240,17 @@ namespace ValmeTia
                     // envoie de la commande au clien wcf
                     if ((Liaison as WCFClient<IDivaServiceCommunication>).execute("EffaceBadge", ref tBoolReturn, new object[0]))
                         if (Convert.ToBoolean(tBoolReturn))
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -290,21 +290,21 @@ namespace ValmeTia
                                 else
                                     lgCodeBadge = 0;
 
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -331,21 +331,21 @@ namespace ValmeTia
                             {
                                 //on remplit le code badge
                                 codeBadge = (tReturn as LectureBadgeResponse).codeBadge;
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -372,21 +372,21 @@ namespace ValmeTia
                         if (tBoolReturn != null)
                         {
                             if (Convert.ToBoolean(tBoolReturn))
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     }
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -413,21 +413,21 @@ namespace ValmeTia
                         if (tBoolReturn != null)
                         {
                             if (Convert.ToBoolean(tBoolReturn))
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     }
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -453,21 +453,21 @@ namespace ValmeTia
                         if (tBoolReturn != null)
                         {
                             if (Convert.ToBoolean(tBoolReturn))
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     }
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -493,21 +493,21 @@ namespace ValmeTia
                         if (tBoolReturn != null)
                         {
                             if (Convert.ToBoolean(tBoolReturn))
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     }
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -535,21 +535,21 @@ namespace ValmeTia
                             if ((tReturn as LectureToucheResponse).LectureToucheResult)
                             {
                                 touche = (tReturn as LectureToucheResponse).touche;
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -570,18 +570,18 @@ namespace ValmeTia
                         if (Convert.ToBoolean(tBoolReturn))
                         {
                             SaisieEnCours = false;
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -607,17 +607,17 @@ namespace ValmeTia
                         ref tBoolReturn,
                         new object[] { numerique, nbCaracteresMax }))
                         if (Convert.ToBoolean(tBoolReturn))
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -642,17 +642,17 @@ namespace ValmeTia
                         ref tBoolReturn,
                         new object[] { liste.ToArray(), avecSaisieIntuitive, valeurPreRenseignee }))
                         if (Convert.ToBoolean(tBoolReturn))
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -677,17 +677,17 @@ namespace ValmeTia
                         ref tBoolReturn,
                         new object[] { tArg }))
                         if (Convert.ToBoolean(tBoolReturn))
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -721,21 +721,21 @@ namespace ValmeTia
                                 {
                                 }
 
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -771,7 +771,7 @@ namespace ValmeTia
                                 saisie = (tReturn as LectureEtatSaisieResponse).saisie;
 
                                 EReponseFonction tRetourEnCours = LectureEtatSaisieEnCours(ref enCours);
-                                if (tRetourEnCours == EReponseFonction.Ok)
+                                if (tRetourEnCours == EReponseFonction.FonctionReussie)
                                 {
                                     try
                                     {
@@ -788,18 +788,18 @@ namespace ValmeTia
                                 return tRetourEnCours;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -822,20 +822,20 @@ namespace ValmeTia
                         if (tBoolReturn != null)
                         {
                             if (Convert.ToBoolean(tBoolReturn))
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -863,21 +863,21 @@ namespace ValmeTia
                             if ((tReturn as LectureRelaisSortieResponse).LectureRelaisSortieResult)
                             {
                                 actif = (tReturn as LectureRelaisSortieResponse).actif;
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -905,21 +905,21 @@ namespace ValmeTia
                             if ((tReturn as LectureRelaisEntreeResponse).LectureRelaisEntreeResult)
                             {
                                 actif = (tReturn as LectureRelaisEntreeResponse).actif;
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -942,18 +942,18 @@ namespace ValmeTia
                         if (Convert.ToBoolean(tBoolReturn))
                         {
                             horsService = false;
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -977,21 +977,21 @@ namespace ValmeTia
                             if ((tReturn as LectureDefautImprimanteResponse).LectureDefautImprimanteResult)
                             {
                                 defautImprimante = (tReturn as LectureDefautImprimanteResponse).defaut;
-                                return EReponseFonction.Ok;
+                                return EReponseFonction.FonctionReussie;
                             }
                             else
-                                return EReponseFonction.ParametreKO;
+                                return EReponseFonction.ErreurCommandeImpossible;
                         }
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
 
@@ -1029,18 +1029,18 @@ namespace ValmeTia
                         }
 
                         if (Convert.ToBoolean(tBoolReturn))
-                            return EReponseFonction.Ok;
+                            return EReponseFonction.FonctionReussie;
                         else
-                            return EReponseFonction.ParametreKO;
+                            return EReponseFonction.ErreurCommandeImpossible;
                     }
                     else
-                        return EReponseFonction.CommunicationImpossible;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
-                    return EReponseFonction.NonImplementee;
+                    return EReponseFonction.FonctionIndisponible;
             }
             else
-                return EReponseFonction.CommunicationImpossible;
+                return EReponseFonction.ErreurCommunication;
             //-----------------------------------------------------------
         }
     }

@@ -15,7 +15,7 @@ namespace ValmeTia
         /// </summary>
         public static string repertoire { get { return _repertoire; } private set { } }
 
-        private static string _nomFichierLogActif = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath)+"\\ValmeTia.log.actif";
+        private static string _nomFichierLogActif = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "ValmeTia.log.actif");
         /// <summary>
         /// Retourne le nom du fichier log actif (existence du fichier permettant de savoir si le log est actif)
         /// </summary>
@@ -32,7 +32,7 @@ namespace ValmeTia
         /// <param name="idBorne"></param>
         public FichierLog(int idBorne)
         {
-            this.nomFichier = _repertoire + "\\ValmeTia_" + idBorne.ToString() + ".log";
+            this.nomFichier = Path.Combine(_repertoire, "ValmeTia_" + idBorne.ToString() + ".log");
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction AfficheDernierMessage(int noLigne)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction AfficheMessage(int noLigne, string message)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureMessageAffiche()
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
 
@@ -95,7 +95,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction EffaceBadge()
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime d = System.DateTime.Now;
 
             if (Liaison != null)
@@ -110,11 +110,11 @@ namespace ValmeTia
                     {
                         /* efface l'état des codes */
                         if (Liaison.ecrire(NoStation, adresseEtatBadge, new byte[2], 2))
-                            retour = EReponseFonction.Reussite;
+                            retour = EReponseFonction.FonctionReussie;
                         else
-                            retour = EReponseFonction.EnErreur;
+                            retour = EReponseFonction.ErreurCommunication;
                     }
-                    else retour = EReponseFonction.EnErreur;
+                    else retour = EReponseFonction.ErreurCommunication;
 
                     Liaison.deverrouilleRessource();
                 }
@@ -123,7 +123,7 @@ namespace ValmeTia
                 if (t.TotalSeconds >= 1)
                 {
                     ecrireLog(new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name, t.TotalSeconds.ToString() + " s");
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
 
             }
@@ -139,7 +139,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureBadge(ref byte[] codeBadge, ref int lgCodeBadge)
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime d = System.DateTime.Now;
 
             if (Liaison != null)
@@ -163,36 +163,36 @@ namespace ValmeTia
                                     if (lgCodeBadge > 0)
                                         this.codeBadge = Encoding.Default.GetString(codeBadge, 0, lgCodeBadge);
                                     else this.codeBadge = "";
-                                    retour = EReponseFonction.Reussite;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.EnErreur;
+                                    retour = EReponseFonction.ErreurCommunication;
                                 }
                             }
                             else
                             {
                                 this.codeBadge = "";
                                 lgCodeBadge = 0;
-                                retour = EReponseFonction.Reussite;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
                     else
                     {
-                        retour = EReponseFonction.EnErreur;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                     Liaison.deverrouilleRessource();
                 }
                 else
                 {
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
                 TimeSpan t = System.DateTime.Now - d;
                 if (t.TotalSeconds >= 1)
                 {
                     ecrireLog(new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name, t.TotalSeconds.ToString() + " s");
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
 
             }
@@ -207,12 +207,12 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureBadge(ref string codeBadge)
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             int lgCodeBadge = 0;
             byte[] datasBadge = new byte[255];
 
             retour = this.LectureBadge(ref datasBadge, ref lgCodeBadge);
-            if (retour == EReponseFonction.Reussite)
+            if (retour == EReponseFonction.FonctionReussie)
             {
                 if (lgCodeBadge > 0)
                 {
@@ -235,7 +235,7 @@ namespace ValmeTia
         /// <returns></returns>
 		public EReponseFonction LectureSaisie(ref byte[] code, ref int lgCode)
 		{
-			EReponseFonction retour = EReponseFonction.NonExecute;
+			EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
 
 			if (Liaison != null)
@@ -256,34 +256,34 @@ namespace ValmeTia
                                 /* lit le code clavier à l'adresse de lecture des codes saisis de la GARDIANE */
                                 if (Liaison.lire(NoStation, adresseLectureBadge, 24, ref code, ref lgCode))
                                 {
-                                    retour = EReponseFonction.Reussite;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.EnErreur;
+                                    retour = EReponseFonction.ErreurCommunication;
                                 }
 	                        }
 	                        else
 	                        {
 	                            lgCode = 0;
-	                            retour = EReponseFonction.Reussite;
+	                            retour = EReponseFonction.FonctionReussie;
 	                        }
                         }
                     }
 	                else
 	                {
-	                    retour = EReponseFonction.EnErreur;
+	                    retour = EReponseFonction.ErreurCommunication;
 	                }
 	            	Liaison.deverrouilleRessource();
 				}
 	            else
 	            {
-	                retour = EReponseFonction.EnErreur;
+	                retour = EReponseFonction.ErreurCommunication;
 	            }
 			}
 			else
 			{
-				retour = EReponseFonction.EnErreur;
+				retour = EReponseFonction.ErreurCommunication;
 			}
 
 			return retour;
@@ -307,7 +307,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureTouche(ref byte touche, bool effacer = true)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction AnnuleSaisie()
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LanceSaisie(bool numerique, int nbCaracteresMax, int noLigne, int noColonne)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LanceSaisieListe(List<string> liste, bool avecSaisieIntuitive, string valeurPreRenseignee)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LanceSaisieBoutons(List<Tuple<string, byte[]>> liste)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureEtatSaisieEnCours(ref bool enCours)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -376,7 +376,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureEtatSaisie(ref bool valider, ref bool annuler, ref bool enCours, ref string saisie)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction Impression(string texte, bool finLigne=false)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -398,7 +398,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction Impression(byte[] tableau, int longueur)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction ImpressionSautLigne(int nbLignes)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction ImpressionDecoupePapier(bool partielle = true)
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
 
@@ -430,7 +430,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime d = System.DateTime.Now;
 
             if (noRelais > 0 && noRelais <= nbRelaisSorties)
@@ -491,42 +491,42 @@ namespace ValmeTia
                                         }
                                         break;
                                     default:
-                                        return EReponseFonction.ArgumentIncorrect;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
                                 if (Liaison.ecrire(NoStation, adresseSorties, datas, 2))
                                 {
-                                    retour = EReponseFonction.Reussite;
+                                    retour = EReponseFonction.FonctionReussie;
                                 }
                                 else
                                 {
-                                    retour = EReponseFonction.EnErreur;
+                                    retour = EReponseFonction.ErreurCommunication;
                                 }
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.EnErreur;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
 
                         Liaison.deverrouilleRessource();
                     }
                     else
                     {
-                        retour = EReponseFonction.EnErreur;
+                        retour = EReponseFonction.ErreurCommunication;
                     }
                 }
                 else
                 {
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
-            else retour = EReponseFonction.ArgumentIncorrect;
+            else retour = EReponseFonction.ErreurCommandeImpossible;
 
             TimeSpan t = System.DateTime.Now - d;
             if (t.TotalSeconds >= 1)
             {
                 ecrireLog(new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name, t.TotalSeconds.ToString() + " s");
-                retour = EReponseFonction.EnErreur;
+                retour = EReponseFonction.ErreurCommunication;
             }
 
             return retour;
@@ -541,7 +541,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime d = System.DateTime.Now;
             if (noRelais > 0 && noRelais <= nbRelaisSorties)
             {
@@ -573,14 +573,14 @@ namespace ValmeTia
                                         actif = Convert.ToBoolean(datas[1] & 0x08);
                                         break;
                                     default:
-                                        return EReponseFonction.ArgumentIncorrect;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
-                                retour = EReponseFonction.Reussite;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.EnErreur;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
 
                         Liaison.deverrouilleRessource();
@@ -588,16 +588,16 @@ namespace ValmeTia
                 }
                 else
                 {
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
-            else retour = EReponseFonction.ArgumentIncorrect;
+            else retour = EReponseFonction.ErreurCommandeImpossible;
 
             TimeSpan t = System.DateTime.Now - d;
             if (t.TotalSeconds >= 1)
             {
                 ecrireLog(new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name, t.TotalSeconds.ToString() + " s");
-                retour = EReponseFonction.EnErreur;
+                retour = EReponseFonction.ErreurCommunication;
             }
 
             return retour;
@@ -612,7 +612,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             DateTime d = System.DateTime.Now;
             if (noRelais > 0 && noRelais <= nbRelaisEntrees)
             {
@@ -645,14 +645,14 @@ namespace ValmeTia
                                         actif = Convert.ToBoolean(datas[1] & 0x50);
                                         break;
                                     default:
-                                        return EReponseFonction.ArgumentIncorrect;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
-                                retour = EReponseFonction.Reussite;
+                                retour = EReponseFonction.FonctionReussie;
                             }
                         }
                         else
                         {
-                            retour = EReponseFonction.EnErreur;
+                            retour = EReponseFonction.ErreurCommunication;
                         }
 
                         Liaison.deverrouilleRessource();
@@ -660,16 +660,16 @@ namespace ValmeTia
                 }
                 else
                 {
-                    retour = EReponseFonction.EnErreur;
+                    retour = EReponseFonction.ErreurCommunication;
                 }
             }
-            else retour = EReponseFonction.ArgumentIncorrect;
+            else retour = EReponseFonction.ErreurCommandeImpossible;
 
             TimeSpan t = System.DateTime.Now - d;
             if (t.TotalSeconds >= 1)
             {
                 ecrireLog(new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name, t.TotalSeconds.ToString() + " s");
-                retour = EReponseFonction.EnErreur;
+                retour = EReponseFonction.ErreurCommunication;
             }
 
             return retour;
@@ -682,7 +682,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureBorneHorsService()
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
 
@@ -692,7 +692,7 @@ namespace ValmeTia
         /// <returns></returns>
         public override EReponseFonction LectureDefautImprimante()
         {
-            return EReponseFonction.FonctionNonDisponible;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace ValmeTia
         public override EReponseFonction TestLiaison()
         {
             /* test la liaison à travers la lecture de l'état d'un badge */
-            EReponseFonction retour = EReponseFonction.NonExecute;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
             if (Liaison != null)
             {
@@ -713,14 +713,14 @@ namespace ValmeTia
 
                     /* lit l'état des codes à l'adresse d'état de la GARDIANE */
                     if (Liaison.lire(NoStation, adresseEtatBadge, 2, ref etatBadge, ref lg))
-                        retour = EReponseFonction.Reussite;
+                        retour = EReponseFonction.FonctionReussie;
                     else
-                        retour = EReponseFonction.EnErreur;
+                        retour = EReponseFonction.ErreurCommunication;
 
                     Liaison.deverrouilleRessource();
                 }
             }
-            else retour = EReponseFonction.EnErreur;
+            else retour = EReponseFonction.ErreurCommunication;
 
             return retour;
         }

@@ -121,7 +121,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.erreurParametres : noLigne est soit <= 0, soit > au nombre de lignes de l'afficheur, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction AfficheMessage(int noLigne, string message)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
 
             if (Liaison != null)
             {
@@ -154,7 +154,7 @@ namespace ValmeTia
                     }
                     else
                     {
-                        return EReponseFonction.erreurParametres;
+                        return EReponseFonction.ErreurCommandeImpossible;
                     }
                     if (message != null)
                     {
@@ -184,11 +184,11 @@ namespace ValmeTia
                                 {
                                 }
 
-                                resultat = EReponseFonction.terminee;
+                                resultat = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
-                                resultat = EReponseFonction.erreurCommunication;
+                                resultat = EReponseFonction.ErreurCommunication;
                             }
                         }
                         else
@@ -221,39 +221,39 @@ namespace ValmeTia
                                             {
                                             }
 
-                                            resultat = EReponseFonction.terminee;
+                                            resultat = EReponseFonction.FonctionReussie;
                                         }
                                         else
                                         {
-                                            resultat = EReponseFonction.erreurCommunication;
+                                            resultat = EReponseFonction.ErreurCommunication;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    resultat = EReponseFonction.erreurCommunication;
+                                    resultat = EReponseFonction.ErreurCommunication;
                                 }
                                 Liaison.deverrouilleRessource();
                             }
                             else
                             {
-                                resultat = EReponseFonction.erreurCommunication;
+                                resultat = EReponseFonction.ErreurCommunication;
                             }
                         }
                     }
                     else
                     {
-                        resultat = EReponseFonction.erreurParametres;
+                        resultat = EReponseFonction.ErreurCommandeImpossible;
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurParametres;
+                    resultat = EReponseFonction.ErreurCommandeImpossible;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -268,12 +268,12 @@ namespace ValmeTia
             if (noLigne > 0 && noLigne <= nbLignesAfficheur)
                 return AfficheMessage(noLigne, dernierMessageAffiche[noLigne - 1]);
             else
-                return EReponseFonction.erreurParametres;
+                return EReponseFonction.ErreurCommandeImpossible;
         }
 
         public override EReponseFonction LectureMessageAffiche()
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 for (int noLigne = 1; noLigne <= nbLignesAfficheur; noLigne += 2)
@@ -298,11 +298,11 @@ namespace ValmeTia
                         }
                         else
                         {
-                            return EReponseFonction.erreurParametres;
+                            return EReponseFonction.ErreurCommandeImpossible;
                         }
                         if (Liaison.lire(NoStation, adresseEcriture, tableauALire.Length, ref tableauALire, ref nbLus))
                         {
-                            resultat = EReponseFonction.terminee;
+                            resultat = EReponseFonction.FonctionReussie;
                             if (tableauALire.Length == nbLus)
                             {
                                 string ligne1 = Encoding.UTF8.GetString(tableauALire, 0, tableauALire.Length / 2);
@@ -319,18 +319,18 @@ namespace ValmeTia
                         }
                         else
                         {
-                            resultat = EReponseFonction.erreurCommunication;
+                            resultat = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        resultat = EReponseFonction.erreurParametres;
+                        resultat = EReponseFonction.ErreurCommandeImpossible;
                     }
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -349,14 +349,14 @@ namespace ValmeTia
                 tabEffacement[i] = 0;
             }
             if (Liaison == null)
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
             if (Liaison.ecrire(NoStation, adresseLectureBadge, tabEffacement, tabEffacement.Length))
             {
-                return EReponseFonction.terminee;
+                return EReponseFonction.FonctionReussie;
             }
             else
             {
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
             }
         }
 
@@ -368,9 +368,9 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.erreurCommunication : erreur de communication avec l'automate,EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureBadge(ref byte[] codeBadge, ref int lgCodeBadge)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison == null)
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] tabEauLue = new byte[2];
             int nbOctetsLus = 0;
@@ -394,31 +394,31 @@ namespace ValmeTia
                                     this.codeBadge = System.Text.Encoding.Default.GetString(codeBadge, 0, lgCodeBadge);
                                 else
                                     this.codeBadge = "";
-                                resultat = EReponseFonction.terminee;
+                                resultat = EReponseFonction.FonctionReussie;
                             }
                             else
                             {
-                                resultat = EReponseFonction.erreurCommunication;
+                                resultat = EReponseFonction.ErreurCommunication;
                             }
                         }
                         else
                         {
                             //flag de validation mis à 0 : pas de badge lu
                             this.codeBadge = "";
-                            resultat = EReponseFonction.terminee;
+                            resultat = EReponseFonction.FonctionReussie;
                             lgCodeBadge = 0;
                         }
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
                 Liaison.deverrouilleRessource();
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -430,12 +430,12 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate,EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureBadge(ref string codeBadge)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             int nbOctetsLus = 0;
             byte[] tabBadgeLu = new byte[255];
 
             resultat = LectureBadge(ref tabBadgeLu, ref nbOctetsLus);
-            if (resultat == EReponseFonction.terminee)
+            if (resultat == EReponseFonction.FonctionReussie)
             {
                 if (nbOctetsLus > 0)
                 {
@@ -496,7 +496,7 @@ namespace ValmeTia
             }
             else
             {
-                return EReponseFonction.erreurParametres;
+                return EReponseFonction.ErreurCommandeImpossible;
             }
         }
 
@@ -518,16 +518,16 @@ namespace ValmeTia
                 }
                 if (Liaison.ecrire(NoStation, adresseImpression, tabAImprimer, 128))
                 {
-                    return EReponseFonction.terminee;
+                    return EReponseFonction.FonctionReussie;
                 }
                 else
                 {
-                    return EReponseFonction.erreurCommunication;
+                    return EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
             }
         }
 
@@ -574,7 +574,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureTouche(ref byte touche, bool effacer)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
 
             if (Liaison != null)
             {
@@ -590,36 +590,36 @@ namespace ValmeTia
                             {
                                 if (Liaison.ecrire(NoStation, adresseLectureTouche, new byte[2], 2))
                                 {
-                                    resultat = EReponseFonction.terminee;
+                                    resultat = EReponseFonction.FonctionReussie;
                                     touche = tabLecture[1];
                                     this.touche = touche;
                                 }
                                 else
                                 {
-                                    resultat = EReponseFonction.erreurCommunication;
+                                    resultat = EReponseFonction.ErreurCommunication;
                                 }
                             }
                             else
                             {
                                 touche = tabLecture[1];
-                                resultat = EReponseFonction.terminee;
+                                resultat = EReponseFonction.FonctionReussie;
                             }
                         }
                     }
                     else
                     {
-                        resultat = EReponseFonction.erreurCommunication;
+                        resultat = EReponseFonction.ErreurCommunication;
                     }
                     Liaison.deverrouilleRessource();
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -637,9 +637,9 @@ namespace ValmeTia
             int noLigneSaisie;
 
             if (Liaison == null)
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
 
-            if (resultat == EReponseFonction.terminee)
+            if (resultat == EReponseFonction.FonctionReussie)
             {
                 if (enCours)
                 {
@@ -683,17 +683,17 @@ namespace ValmeTia
                                     catch (Exception e) { }
 
                                     SaisieEnCours = false;
-                                    resultat = EReponseFonction.terminee;
+                                    resultat = EReponseFonction.FonctionReussie;
                                 }
                                 else
-                                    resultat = EReponseFonction.erreurCommunication;
+                                    resultat = EReponseFonction.ErreurCommunication;
                             }
                         }
                         Liaison.deverrouilleRessource();
                     }
                     else
                     {
-                        return EReponseFonction.erreurCommunication;
+                        return EReponseFonction.ErreurCommunication;
                     }
                 }
             }
@@ -731,13 +731,13 @@ namespace ValmeTia
             if (Liaison != null)
             {
                 if (Liaison.ecrire(NoStation, adresseGestionSaisies, tabEcriture, tabEcriture.Length))
-                    return EReponseFonction.terminee;
+                    return EReponseFonction.FonctionReussie;
                 else
-                    return EReponseFonction.erreurCommunication;
+                    return EReponseFonction.ErreurCommunication;
             }
             else
             {
-                return EReponseFonction.erreurCommunication;
+                return EReponseFonction.ErreurCommunication;
             }
         }
 
@@ -747,7 +747,7 @@ namespace ValmeTia
         /// <param name="liste">Liste des colonnes d'affichage avec les images associées</param>
         public override EReponseFonction LanceSaisieBoutons(List<Tuple<string, byte[]>> liste)
         {
-            return EReponseFonction.execution;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -760,7 +760,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureEtatSaisie(ref bool valider, ref bool annuler, ref bool enCours, ref string saisie)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabLus = new byte[24];
@@ -817,12 +817,12 @@ namespace ValmeTia
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -834,7 +834,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureEtatSaisieEnCours(ref bool enCours)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabLire = new byte[2];
@@ -845,7 +845,7 @@ namespace ValmeTia
                     if (nbOctetsLus == tabLire.Length)
                     {
                         enCours = Convert.ToBoolean(tabLire[0] & 0x4);
-                        resultat = EReponseFonction.terminee;
+                        resultat = EReponseFonction.FonctionReussie;
                         //Mémorisation dans le flag saisieEnCours
                         try
                         {
@@ -859,12 +859,12 @@ namespace ValmeTia
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
 
             return resultat;
@@ -879,7 +879,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LanceSaisieListe(List<string> liste, bool avecSaisieIntuitive, string valeurPreRenseignee)
         {
-            return EReponseFonction.execution;
+            return EReponseFonction.FonctionIndisponible;
         }
 
         /// <summary>
@@ -890,7 +890,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction EcritureRelaisSortie(int noRelais, bool actif)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 if (Liaison.verrouilleRessource(attenteVerrouRessourceLiaison, new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name))
@@ -925,7 +925,7 @@ namespace ValmeTia
                                         break;
                                     default:
                                         Liaison.deverrouilleRessource();
-                                        return EReponseFonction.erreurParametres;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
 
                                 if (feuxRP75HLVert) tabEcriture[0] = 0x4;
@@ -954,30 +954,30 @@ namespace ValmeTia
                                         break;
                                     default:
                                         Liaison.deverrouilleRessource();
-                                        return EReponseFonction.erreurParametres;
+                                        return EReponseFonction.ErreurCommandeImpossible;
                                 }
                                 if (feuxRP75HLVert) tabEcriture[0] = 0x4;
                             }
                             if (Liaison.ecrire(NoStation, adresseSorties, tabEcriture, 2))
-                                resultat = EReponseFonction.terminee;
+                                resultat = EReponseFonction.FonctionReussie;
                             else
-                                resultat = EReponseFonction.erreurCommunication;
+                                resultat = EReponseFonction.ErreurCommunication;
                         }
                     }
                     else
                     {
-                        resultat = EReponseFonction.erreurCommunication;
+                        resultat = EReponseFonction.ErreurCommunication;
                     }
                     Liaison.deverrouilleRessource();
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -990,7 +990,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureRelaisSortie(int noRelais, ref bool actif)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabEcriture = new byte[2];
@@ -1018,17 +1018,17 @@ namespace ValmeTia
                                 actif = false;
                                 break;
                         }
-                        resultat = EReponseFonction.terminee;
+                        resultat = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -1041,7 +1041,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : ok, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureRelaisEntree(int noRelais, ref bool actif)
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabEcriture = new byte[2];
@@ -1069,17 +1069,17 @@ namespace ValmeTia
                                 actif = false;
                                 break;
                         }
-                        resultat = EReponseFonction.terminee;
+                        resultat = EReponseFonction.FonctionReussie;
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -1090,7 +1090,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : resultat mis à jour sinon valeur précédente, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureBorneHorsService()
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabEcriture = new byte[2];
@@ -1102,18 +1102,18 @@ namespace ValmeTia
                     {
                         //HorsService = Mode Exploitation déconnecté ou Mode Vigile Hors service
                         bool horsServ = Convert.ToBoolean(tabEcriture[0] & 0x8) || !Convert.ToBoolean(tabEcriture[0] & 0x80);
-                        resultat = EReponseFonction.terminee;
+                        resultat = EReponseFonction.FonctionReussie;
                         horsService = horsServ;
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -1124,7 +1124,7 @@ namespace ValmeTia
         /// <returns>EReponseFonction.terminee : resultat mis à jour sinon valeur précédente, EReponseFonction.liaisonAbsente : liaison non renseignée ou message non émis, EReponseFonction.erreurCommunication : erreur de communication avec l'automate, EReponseFonction.non_gere : Non géré</returns>
         public override EReponseFonction LectureDefautImprimante()
         {
-            EReponseFonction resultat = EReponseFonction.non_gere;
+            EReponseFonction resultat = EReponseFonction.ErreurInconnue;
             if (Liaison != null)
             {
                 byte[] tabEcriture = new byte[2];
@@ -1135,18 +1135,18 @@ namespace ValmeTia
                     if (nbOctetsLus == tabEcriture.Length)
                     {
                         bool defaut = !Convert.ToBoolean(tabEcriture[0] & 0x40);
-                        resultat = EReponseFonction.terminee;
+                        resultat = EReponseFonction.FonctionReussie;
                         defautImprimante = defaut;
                     }
                 }
                 else
                 {
-                    resultat = EReponseFonction.erreurCommunication;
+                    resultat = EReponseFonction.ErreurCommunication;
                 }
             }
             else
             {
-                resultat = EReponseFonction.erreurCommunication;
+                resultat = EReponseFonction.ErreurCommunication;
             }
             return resultat;
         }
@@ -1169,16 +1169,16 @@ namespace ValmeTia
                         bool paramDefaut = Convert.ToBoolean(tabEcriture[0] & 0x80);
                         if (paramDefaut)
                         {
-                            return EReponseFonction.terminee;
+                            return EReponseFonction.FonctionReussie;
                         }
                         else
                         {
-                            return EReponseFonction.erreurParametres;
+                            return EReponseFonction.ErreurCommandeImpossible;
                         }
                     }
                 }
             }
-            return EReponseFonction.erreurCommunication;
+            return EReponseFonction.ErreurCommunication;
         }
     }
 }
