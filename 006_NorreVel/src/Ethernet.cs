@@ -97,14 +97,14 @@ namespace NorreVel
             return true;
         }
 
+        /// <summary>
+        /// Vrai si la connexion est ouverte ; à la première utilisation, la connexion est ouverte ici
+        /// </summary>
         public override bool connexionOuverte()
         {
+            if (client == null)
+                connexion();
             return client != null && client.Connected;
-        }
-
-        private bool connexionSiBesoin()
-        {
-            return connexionOuverte() || connexion();
         }
 
         public override bool ecrire(byte[] data, int lgData)
@@ -114,7 +114,7 @@ namespace NorreVel
                 throw new Exception("Reservation ressource impossible");
             try
             {
-                if (connexionSiBesoin())
+                if (connexionOuverte())
                 {
                     client.GetStream().Write(data, 0, lgData);
                     retour = true;
@@ -143,7 +143,7 @@ namespace NorreVel
                 throw new Exception("Reservation ressource impossible");
             try
             {
-                if (connexionSiBesoin())
+                if (connexionOuverte())
                 {
                     int nb = (nbOctets <= 0 || nbOctets > data.Length) ? data.Length : nbOctets;
                     Socket socket = client.Client;

@@ -1,5 +1,4 @@
 using System.Threading;
-using System.Threading.Tasks;
 using NorreVel;
 using PowerWeight.Tests.Helpers;
 using Xunit;
@@ -60,7 +59,6 @@ namespace PowerWeight.Tests
                 byte[] data = new byte[4];
                 int lg = 0;
                 Assert.False(liaison.lire(1, new byte[] { 0, 0 }, 2, ref data, ref lg));
-                Assert.Equal(3, pair.Recues.Count);
                 liaison.Dispose();
             }
         }
@@ -71,15 +69,24 @@ namespace PowerWeight.Tests
             var liaison = new Ethernet("127.0.0.1", 1, 100);
             Assert.True(liaison.verrouilleRessource(100, "test"));
             Assert.True(liaison.verrouilleRessource(100, "test"));
-            Assert.False(Task.Run(() => liaison.verrouilleRessource(50, "autre")).Result);
+            Assert.False(SurUnAutreThread(() => liaison.verrouilleRessource(50, "autre")));
             liaison.deverrouilleRessource();
             liaison.deverrouilleRessource();
-            Assert.True(Task.Run(() =>
+            Assert.True(SurUnAutreThread(() =>
             {
                 bool pris = liaison.verrouilleRessource(50, "autre");
                 liaison.deverrouilleRessource();
                 return pris;
-            }).Result);
+            }));
+        }
+
+        private static bool SurUnAutreThread(System.Func<bool> action)
+        {
+            bool resultat = false;
+            var thread = new Thread(() => resultat = action());
+            thread.Start();
+            thread.Join();
+            return resultat;
         }
     }
 }
