@@ -8,7 +8,7 @@ namespace RenleNix
 		public	Afficheur( int Id,string Libelle,NorreVel.Liaison Liaison,int NoStation,int NoAfficheur,bool Actif ) : base( Id,Libelle,Liaison,NoStation,Actif )
 		{
 			this.NoAfficheur=NoAfficheur;
-			TypePeripherique=ETypePeripherique.AFFICHEUR_ANNONCE;
+			TypePeripherique=ETypePeripherique.Afficheur;
 			messageAffiche=new string[nbLignesAfficheur];
 			dernierMessageAffiche=new string[nbLignesAfficheur];
 			for( int i=0;i<nbLignesAfficheur; i++ )

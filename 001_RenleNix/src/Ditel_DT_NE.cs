@@ -15,7 +15,7 @@ namespace RenleNix
 			nbCaracteresLigneAfficheur	=20;
 			adresseLigne				=new byte[1];
 
-			TypePeripherique=ETypePeripherique.AFFICHEUR_ANNONCE;
+			TypePeripherique=ETypePeripherique.Afficheur;
 			messageAffiche=new string[nbLignesAfficheur];
 			dernierMessageAffiche=new string[nbLignesAfficheur];
 			for( int i=0;i<nbLignesAfficheur; i++ )
@@ -35,7 +35,7 @@ namespace RenleNix
 		//Méthodes Publiques
 		public	override	EReponseFonction	AfficheLignes( string[] lignes )
 		{
-			EReponseFonction retour=EReponseFonction.ERF_ERREUR;
+			EReponseFonction retour=EReponseFonction.ErreurInconnue;
 
 			try
 			{
@@ -123,23 +123,23 @@ namespace RenleNix
 						{
 							if ( octetLu[0]==6 ) 
 							{
-								retour	=EReponseFonction.ERF_OK;
+								retour	=EReponseFonction.FonctionReussie;
 								dernierMessageAffiche=lignes;
 							}
 							else
 							{
-								retour=EReponseFonction.ERF_NOK;
+								retour=EReponseFonction.ErreurCommandeImpossible;
 							}
 						}					
 						else
 						{
-							retour=EReponseFonction.ERF_NOK;
+							retour=EReponseFonction.ErreurCommandeImpossible;
 						}
 						break;
 					}
 					else
 					{
-						retour=EReponseFonction.ERF_LOCK;
+						retour=EReponseFonction.ErreurCommunication;
 					}
 				}
 				#endregion
@@ -147,8 +147,8 @@ namespace RenleNix
 			catch( Exception )
 			{
 			}
-			horsService=(retour!=EReponseFonction.ERF_OK);
-			ErreurCommunication=(retour!=EReponseFonction.ERF_OK);
+			horsService=(retour!=EReponseFonction.FonctionReussie);
+			ErreurCommunication=(retour!=EReponseFonction.FonctionReussie);
 			return retour;
 		}
 

@@ -26,16 +26,16 @@ namespace LanbeNo
         public override EReponseFonction ActiverModeAutomatique()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] commande = new byte[2];
             commande[0] = 0;
             commande[1] = 0;
             if (!Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             bloqueeFermeProcess = false;
-            return EReponseFonction.OK;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -45,16 +45,16 @@ namespace LanbeNo
         public override EReponseFonction BloquerFerme()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] commande = new byte[2];
             commande[0] = 0x00;
             commande[1] = 0x40;
             if (!Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             bloqueeFermeProcess = false;
-            return EReponseFonction.OK;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -64,13 +64,13 @@ namespace LanbeNo
         public override EReponseFonction BloquerFermeProcess()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             EReponseFonction rep = LectureEtat();
-            if (rep == EReponseFonction.OK)
+            if (rep == EReponseFonction.FonctionReussie)
             {
                 if (!modeAutomatique || bloqueeOuvert || bloqueeFerme)
-                    return EReponseFonction.OK;
+                    return EReponseFonction.FonctionReussie;
             }
             else
                 return rep;
@@ -79,10 +79,10 @@ namespace LanbeNo
             commande[0] = 0x00;
             commande[1] = 0x40;
             if (!Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             bloqueeFermeProcess = true;
-            return EReponseFonction.OK;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -92,16 +92,16 @@ namespace LanbeNo
         public override EReponseFonction BloquerOuvert()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] commande = new byte[2];
             commande[0] = 0x00;
             commande[1] = 0x80;
             if (!Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             bloqueeFermeProcess = false;
-            return EReponseFonction.OK;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace LanbeNo
         public override EReponseFonction Ouvrir()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             if (bloqueeFermeProcess)
             {
@@ -124,10 +124,10 @@ namespace LanbeNo
             commande[1] = 0x04;
             if (Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
             {
-                return EReponseFonction.OK;
+                return EReponseFonction.FonctionReussie;
             }
             else
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
         }
 
         /// <summary>
@@ -137,17 +137,17 @@ namespace LanbeNo
         public EReponseFonction SuppressionBoucleOuverture()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] commande = new byte[2];
             commande[0] = 0x02;
             commande[1] = 0x00;
             if (Liaison.ecrire(NoStation, adresseCommande, commande, commande.Length))
             {
-                return EReponseFonction.OK;
+                return EReponseFonction.FonctionReussie;
             }
             else
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace LanbeNo
         public override EReponseFonction Fermer()
         {
             // Non utilisable avec cet équipement
-            return EReponseFonction.ERREUR_COMMANDE_INEXISTANTE;
+            return EReponseFonction.FonctionIndisponible;
         }
        
         /// <summary>
@@ -167,12 +167,12 @@ namespace LanbeNo
         public override EReponseFonction LectureEtat()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] data = new byte[2];
             int nbByteLu = 0;
 
-            EReponseFonction retour = EReponseFonction.ERREUR_LECTURE;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if(Liaison.lire(NoStation, adresseEtat, data.Length, ref data, ref nbByteLu))
             {
                 if (nbByteLu == data.Length)
@@ -187,11 +187,11 @@ namespace LanbeNo
                     if (bloqueeFerme && bloqueeFermeProcess)
                         bloqueeFerme = false;
 
-                    retour = EReponseFonction.OK;
+                    retour = EReponseFonction.FonctionReussie;
                 }
             }
             else
-                retour = EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                retour = EReponseFonction.ErreurCommunication;
 
             return retour;
         }
@@ -203,12 +203,12 @@ namespace LanbeNo
         public override EReponseFonction LectureCommande()
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] data = new byte[2];
             int nbByteLu = 0;
 
-            EReponseFonction retour = EReponseFonction.ERREUR_LECTURE;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
             if (Liaison.lire(NoStation, adresseCommande, data.Length, ref data, ref nbByteLu))
             {
                 if (nbByteLu == data.Length)
@@ -225,11 +225,11 @@ namespace LanbeNo
                     if (Convert.ToBoolean(data[1] & 0x0004))
                         commandeEnCours = LanbeNo.Barriere.ECommandeEnCours.Ouvrir;
 
-                    retour = EReponseFonction.OK;
+                    retour = EReponseFonction.FonctionReussie;
                 }
             }
             else
-                retour = EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                retour = EReponseFonction.ErreurCommunication;
 
             return retour;
         }
@@ -242,14 +242,14 @@ namespace LanbeNo
         public override EReponseFonction SimuTraitementCommande(bool defaut)
         {
             if (Liaison == null)
-                return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                return EReponseFonction.ErreurCommunication;
 
             byte[] data = new byte[2];
             int nbByteLu = 0;
 
-            EReponseFonction retour = EReponseFonction.ERREUR_LECTURE;
+            EReponseFonction retour = EReponseFonction.ErreurInconnue;
 
-            if(LectureEtat() == EReponseFonction.OK)
+            if(LectureEtat() == EReponseFonction.FonctionReussie)
             {
                 if(simuDerniereCommandeEffectue != this.commandeEnCours)
                 {
@@ -304,13 +304,13 @@ namespace LanbeNo
                                 modeAutomatique = true;
                                 this.commandeEnCours = LanbeNo.Barriere.ECommandeEnCours.ActiverModeAutomatique;
                                 simuDerniereCommandeEffectue = this.commandeEnCours;
-                                return EReponseFonction.OK;
+                                return EReponseFonction.FonctionReussie;
                             }
                         }
-                        return EReponseFonction.OK;
+                        return EReponseFonction.FonctionReussie;
                     }
                     else
-                        return EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                        return EReponseFonction.ErreurCommunication;
                 }
                 else
                 {
@@ -330,12 +330,12 @@ namespace LanbeNo
                             }
                         }
                     }
-                    return EReponseFonction.OK;
+                    return EReponseFonction.FonctionReussie;
                 }
             }
             else
             {
-                retour = EReponseFonction.ERREUR_LIAISON_NON_EXISTANTE;
+                retour = EReponseFonction.ErreurCommunication;
                 return retour;
             }
         }

@@ -73,7 +73,7 @@ namespace LanbeNo
         /// <param name="NoStation">Numéro de l'automate sur le bus</param>
         public Barriere(int Id, string Libelle, NorreVel.Liaison Liaison, int NoStation, bool Actif) : base(Id, Libelle, Liaison, NoStation, Actif)
         {
-            TypePeripherique = RalroTix.ETypePeripherique.BARRIERE;
+            TypePeripherique = RalroTix.ETypePeripherique.Barriere;
         }
 
         /// <summary>
@@ -116,10 +116,10 @@ namespace LanbeNo
         {
             if (bloqueeFermeProcess)
             {
-                if (ActiverModeAutomatique() == EReponseFonction.OK)
+                if (ActiverModeAutomatique() == EReponseFonction.FonctionReussie)
                     bloqueeFermeProcess = false;
             }
-            return EReponseFonction.OK;
+            return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace LanbeNo
             if (!bloqueeOuvert && !bloqueeFerme)
                 return Ouvrir();
             else
-                return EReponseFonction.OK;
+                return EReponseFonction.FonctionReussie;
         }
 
         /// <summary>

@@ -7,12 +7,12 @@ namespace BelriRen
 	public class FichierLog
 	{
 		public static string repertoire { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-		public static string nomFichierLogActif { get; private set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + @"\AMK_TagRFID.log.actif";
+		public static string nomFichierLogActif { get; private set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "AMK_TagRFID.log.actif");
 		public string nomFichier { get; private set; }
 
 		public FichierLog(int idTagRFID)
 		{
-			this.nomFichier = repertoire + @"\AMK_TagRFID_" + idTagRFID + @".log";
+			this.nomFichier = Path.Combine(repertoire, "AMK_TagRFID_" + idTagRFID + @".log");
 		}
 
 		public void EcrireMessageFichierLog(string mess1, string mess2 = "")

@@ -15,7 +15,7 @@ namespace BelriRen
 		public TagRFID(int Id, string Libelle, Liaison Liaison, int NoStation, bool Actif)
 			: base(Id, Libelle, Liaison, NoStation, Actif)
 		{
-			this.TypePeripherique = ETypePeripherique.TagRFID;
+			this.TypePeripherique = ETypePeripherique.TagRFID_RecepteurTelecommande;
 			this.fLog = new FichierLog(Id);
 		}
 
