@@ -1,4 +1,5 @@
 using System;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,9 +22,9 @@ namespace VelvaVo
             try
             {
                 string pathR = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-                string path = pathR + "\\UPDATE";
-                string pathSave = path + "\\ARCHIVE";
-                string pathErr = path + "\\ERREUR";
+                string path = Path.Combine(pathR, "UPDATE");
+                string pathSave = Path.Combine(path, "ARCHIVE");
+                string pathErr = Path.Combine(path, "ERREUR");
                 if (Directory.Exists(path))
                 {
                     if (!Directory.Exists(pathErr))
@@ -58,13 +59,28 @@ namespace VelvaVo
                 {
                     var aa = EvbeRel.Param.paramsEntities.ConnectionString;
                     var bb = EvbeRel.Param.paramsEntities.Provider;
+                    wk1 = aa; wk2 = bb;
                 }
-
+                using (DbConnection cnx = Activator.CreateInstance(wk2, wk1) as DbConnection)
+                {
+                    cnx.Open();
+                    using (DbTransaction transaction = cnx.BeginTransaction())
+                    using (DbCommand commande = cnx.CreateCommand())
+                    {
+                        commande.Transaction = transaction;
+                        commande.CommandText = File.ReadAllText(fichier);
+                        commande.ExecuteNonQuery();
+                        transaction.Commit();
+                    }
+                }
+                bRes = true;
             }
             catch (Exception)
             {
             }
-                     
+            string destination = Path.Combine(Path.GetDirectoryName(fichier), bRes ? "ARCHIVE" : "ERREUR", Path.GetFileName(fichier));
+            File.Delete(destination);
+            File.Move(fichier, destination);
             return bRes;
         }
     }
