@@ -4,5 +4,5 @@
 INSERT OR IGNORE INTO "V_Site" ("Id", "Designation", "CalcReference", "ServerType") VALUES ('SITE1', 'Site principal', 'SITE1 - Site principal', 1);
 INSERT OR IGNORE INTO "PGParametre" ("Id", "ModeFonctionnementActivite", "AutorisationSaisiePoidsParOperateur", "ModeCalculPoidsNet", "GestionCodeSiteSurBadge", "LongueurCodeBadge", "ForcerPeseesBorneEnDoublePesee", "LongueurCodeAleatoire", "NumeroParActivite", "V_Site_Id")
 VALUES (1, 0, 0, 0, 0, 5, 0, 4, 0, 'SITE1');
-INSERT INTO "Z_Parametre" ("Id", "Langue_Id") SELECT randomblob(16), 'FR' WHERE NOT EXISTS (SELECT 1 FROM "Z_Parametre");
+INSERT INTO "Z_Parametre" ("Id", "Langue_Id") SELECT '5a0f3c1e-7d2b-4e8a-9c61-0b4d2f8e6a13', 'FR' WHERE NOT EXISTS (SELECT 1 FROM "Z_Parametre");
 INSERT OR IGNORE INTO "Z_Utilisateur" ("Id", "MotDePasse") VALUES ('ADMIN', 'ADMIN');

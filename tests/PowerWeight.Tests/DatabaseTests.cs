@@ -32,8 +32,8 @@ namespace PowerWeight.Tests
             }
             using (var ctx = new workEntities())
             {
-                FHPesees relue = ctx.FHMouvement.OfType<FHPesees>().Single(w => w.Numero == 2);
-                Assert.Equal(ids[1], relue.Id);
+                FHPesees relue = (FHPesees)ctx.FHMouvement.Find(ids[1]);
+                Assert.Equal(2, relue.Numero);
                 Assert.Equal(12340.5m, relue.Poids1);
                 Assert.Equal("AB-123-CD", relue.FGVehicule_Id);
                 V_PeseeComplete vue = ctx.V_PeseeComplete.Single(w => w.Numero == 1);

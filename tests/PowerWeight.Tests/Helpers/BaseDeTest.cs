@@ -25,7 +25,7 @@ namespace PowerWeight.Tests.Helpers
             Directory.CreateDirectory(Path.Combine(update, "ERREUR"));
             foreach (string script in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(BaseDeTest).Assembly.Location), "UPDATE"), "*.sql"))
                 File.Copy(script, Path.Combine(update, Path.GetFileName(script)));
-            string connexion = "Data Source=" + Path.Combine(update, "..", "PowerWeight.db");
+            string connexion = "Data Source=" + Path.Combine(update, "..", "PowerWeight.db") + ";BinaryGUID=False";
             workEntities.Provider = paramsEntities.Provider = typeof(SQLiteConnection);
             workEntities.ConnectionString = paramsEntities.ConnectionString = connexion;
             MethodInfo executeScript = typeof(VelvaVo.GestionMajBDD).GetMethod("executeScript", BindingFlags.NonPublic | BindingFlags.Static);
