@@ -1,6 +1,3 @@
-using EvbeRel.Attributes;
-using EvbeRel.Bases;
-using EvbeRel.PrintPanel;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;

@@ -1,4 +1,3 @@
-using EvbeRel.WpfApi;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

@@ -7,7 +7,6 @@ using EvbeRel.ENUMS;
 using System.Data.Entity.Migrations;
 using System.Linq;
 using System.Linq.Expressions;
-using EvbeRel.Interfaces;
 using EvbeRel.ViewModels;
 using Utils.API;
 
@@ -100,7 +99,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -130,7 +129,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -163,7 +162,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -195,7 +194,7 @@ namespace EvbeRel.Repositories
                         case AppType.Maui:
                             var ex = ExceptionManager<TDbContext>.getLastException(e);
                             if(ex.NeedMessageBox)
-                                PopupApi.ShowModal(PopupType.Erreur, false, ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message, PopupSize.Little);
+                                afficherErreur(ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message);
                             Console.WriteLine("StaticRepo-9-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -232,7 +231,7 @@ namespace EvbeRel.Repositories
                         case AppType.Android:
                         case AppType.Maui:
                             var ex = ExceptionManager<TDbContext>.getLastException(e);
-                            PopupApi.ShowModal(PopupType.Erreur,false, ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message, PopupSize.Little);
+                            afficherErreur(ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message);
                             Console.WriteLine(e.Message);
                             WContext().Entry(element).State = EntityState.Unchanged;
                             break;
@@ -265,7 +264,7 @@ namespace EvbeRel.Repositories
                         case AppType.Android:
                         case AppType.Maui:
                             var ex = ExceptionManager<TDbContext>.getLastException(e);
-                            PopupApi.ShowModal(PopupType.Erreur, false, ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message, PopupSize.Little);
+                            afficherErreur(ex.ExceptionType.Name + " : " + typeof(W).Name, ex.Message);
                             Console.WriteLine("StaticRepo-11-" + e.Message);
                             if (e.InnerException != null)
                                 Console.WriteLine(e.InnerException.Message);
@@ -302,7 +301,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -342,7 +341,7 @@ namespace EvbeRel.Repositories
                                     break;
                                 case AppType.Android:
                                 case AppType.Maui:
-                                    PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                                    afficherErreur(typeof(W).Name, e.Message);
                                     break;
                             }
                             return false;
@@ -365,7 +364,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -397,7 +396,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return default(W);
@@ -429,7 +428,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;
@@ -461,7 +460,7 @@ namespace EvbeRel.Repositories
                             break;
                         case AppType.Android:
                         case AppType.Maui:
-                            PopupApi.ShowModal(PopupType.Erreur, false, typeof(W).Name, e.Message, PopupSize.Little);
+                            afficherErreur(typeof(W).Name, e.Message);
                             break;
                     }
                     return false;

@@ -86,6 +86,6 @@ namespace EvbeRel.API
                 }
             }
         }
-        internal static string Notwrited = "#undefined";
+        public static string Notwrited = "#undefined";
     }
 }
