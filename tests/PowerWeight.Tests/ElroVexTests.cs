@@ -15,11 +15,19 @@ namespace PowerWeight.Tests
 {
     public class ElroVexTests
     {
+        /// <summary>Sous Mono, l'ouverture d'une connexion attend un fil du pool (occupé par les tests voisins) : on la réessaie</summary>
+        public static Ethernet Relier(int port, int timeout, Protocole protocole = null)
+        {
+            var liaison = new Ethernet(protocole, "127.0.0.1", port, timeout);
+            for (int i = 0; i < 10 && !liaison.connexion(); i++) { }
+            return liaison;
+        }
+
         [Fact]
         public void Winstar_pese_commande_et_pilote_ses_relais_en_ModbusTCP()
         {
             using (var pair = new PairModbus())
-            using (var liaison = new Ethernet(new ModbusTCP(), "127.0.0.1", pair.Port, 1000))
+            using (var liaison = Relier(pair.Port, 500, new ModbusTCP()))
             {
                 // volée : immobile, kg, 0 décimale ; brut 1234, tare 200, net 1034
                 pair.EcrireMots(0x1692, 0x4000, 0x006B, 0, 1234, 0, 200, 0, 1034);
@@ -72,7 +80,7 @@ namespace PowerWeight.Tests
         public void IndustrieModbusTCP_et_essieux_pesent_commandent_et_lisent_les_relais()
         {
             using (var pair = new PairModbus())
-            using (var liaison = new Ethernet(new ModbusTCP(), "127.0.0.1", pair.Port, 1000))
+            using (var liaison = Relier(pair.Port, 500, new ModbusTCP()))
             {
                 // E/S (entrées 1 et 3, sortie 2), état commande, DSD 42, brut 1500, tare 500, net 1000, immobile, essieux 400 et 300 kg
                 pair.EcrireMots(0, 0x0025, 0, 0, 42, 0, 1500, 0, 500, 0, 1000, 0x0400, 4000, 3000);
@@ -113,7 +121,7 @@ namespace PowerWeight.Tests
         {
             var appareil = new AppareilEric();
             using (var pair = new PairIndicateurSerie(appareil.Repondre))
-            using (var liaison = new Ethernet("127.0.0.1", pair.Port, 1000))
+            using (var liaison = Relier(pair.Port, 500))
             {
                 var eric = new ERIC(1, "ERIC", liaison, true, 0, 0, UnitePoids.kilogramme);
                 Assert.Equal(FonctionReussie, eric.TestLiaison());
@@ -150,7 +158,7 @@ namespace PowerWeight.Tests
         {
             var appareil = new AppareilPT6S3();
             using (var pair = new PairIndicateurSerie(appareil.Repondre))
-            using (var liaison = new Ethernet("127.0.0.1", pair.Port, 1000))
+            using (var liaison = Relier(pair.Port, 500))
             {
                 var ind = new PT6S3(1, "PT6S3", liaison, true, 0, 0, UnitePoids.kilogramme);
                 Assert.Equal(FonctionReussie, ind.PoidsVolee());
@@ -169,7 +177,7 @@ namespace PowerWeight.Tests
         {
             var appareil = new AppareilBilanciai();
             using (var pair = new PairIndicateurSerie(appareil.Repondre))
-            using (var liaison = new Ethernet("127.0.0.1", pair.Port, 1000))
+            using (var liaison = Relier(pair.Port, 500))
             {
                 var ind = new BilanciaiD410(1, "D410", liaison, true);
                 Assert.Equal(FonctionReussie, ind.PoidsVolee());
@@ -235,7 +243,7 @@ namespace PowerWeight.Tests
         {
             var appareil = new AppareilEsclaveAPlus();
             using (var pair = new PairIndicateurSerie(appareil.Repondre))
-            using (var liaison = new Ethernet("127.0.0.1", pair.Port, 300))
+            using (var liaison = ElroVexTests.Relier(pair.Port, 300))
             {
                 var ind = new EsclaveAPlus(1, "A+", liaison, true, 0);
                 Assert.Equal(ErreurCommunication, ind.PoidsVolee()); // premier appel : initialisation de la communication
