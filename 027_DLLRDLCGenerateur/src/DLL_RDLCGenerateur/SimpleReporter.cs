@@ -304,7 +304,6 @@ namespace DLL_RDLCGenerateur
 
             XTW.XMLEnd();
             XTW.XMLEnd();
-            XTW.XMLEnd();
             if (!withData) {
                 XTW.XMLStart("Style");
                 XTW.XMElement(new XMLTuple[] { XMLTuple.Xt("TextAlign", "Center") });
