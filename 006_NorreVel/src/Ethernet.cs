@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
@@ -25,7 +26,7 @@ namespace NorreVel
 
         #region membres privés
 
-        private TcpClient client;
+        private Socket client;
         private FichierLog fichierLog;
 
         #endregion
@@ -63,14 +64,24 @@ namespace NorreVel
                             return false;
                     }
                 }
-                TcpClient nouveau = new TcpClient();
-                IAsyncResult resultat = nouveau.BeginConnect(adresseIP, portTCP, null, null);
-                if (!resultat.AsyncWaitHandle.WaitOne(Math.Max(timeout, 100)))
+                // connexion non bloquante attendue par Poll : ne dépend pas du pool de threads
+                IPAddress adresse;
+                if (!IPAddress.TryParse(adresseIP, out adresse))
+                    adresse = Dns.GetHostAddresses(adresseIP)[0];
+                Socket nouveau = new Socket(adresse.AddressFamily, SocketType.Stream, ProtocolType.Tcp) { Blocking = false };
+                try
+                {
+                    nouveau.Connect(adresse, portTCP);
+                }
+                catch (SocketException er) when (er.SocketErrorCode == SocketError.WouldBlock || er.SocketErrorCode == SocketError.InProgress)
+                {
+                }
+                if (!nouveau.Poll(Math.Max(timeout, 100) * 1000, SelectMode.SelectWrite) || !nouveau.Connected)
                 {
                     nouveau.Close();
                     return false;
                 }
-                nouveau.EndConnect(resultat);
+                nouveau.Blocking = true;
                 nouveau.NoDelay = true;
                 client = nouveau;
                 return true;
@@ -116,7 +127,7 @@ namespace NorreVel
             {
                 if (connexionOuverte())
                 {
-                    client.GetStream().Write(data, 0, lgData);
+                    client.Send(data, 0, lgData, SocketFlags.None);
                     retour = true;
                     fichierLog.EcrireMessageFichierLog("Ethernet.Ecrire", "Lg=" + lgData.ToString() + ";Trame=" + FichierLog.ToHexString(data, lgData) + ";");
                 }
@@ -146,7 +157,7 @@ namespace NorreVel
                 if (connexionOuverte())
                 {
                     int nb = (nbOctets <= 0 || nbOctets > data.Length) ? data.Length : nbOctets;
-                    Socket socket = client.Client;
+                    Socket socket = client;
                     int attente = Math.Max(timeout, 0);
                     while (lgData < nb && socket.Poll(attente * 1000, SelectMode.SelectRead))
                     {
@@ -184,7 +195,7 @@ namespace NorreVel
                 {
                     byte[] tampon = new byte[256];
                     while (client.Available > 0)
-                        client.Client.Receive(tampon, Math.Min(tampon.Length, client.Available), SocketFlags.None);
+                        client.Receive(tampon, Math.Min(tampon.Length, client.Available), SocketFlags.None);
                 }
             }
             catch (Exception)
