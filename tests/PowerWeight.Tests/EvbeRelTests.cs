@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Linq;
 using EvbeRel.API;
 using EvbeRel.MultiSite;
+using EvbeRel.RDLC;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
 using EvbeRel.Work;
@@ -129,6 +132,43 @@ namespace PowerWeight.Tests
                 Assert.Equal("Suppression", evenement.Action_Libelle);
                 Assert.Equal("FHPesees : 1", evenement.Enregistrement);
             }
+        }
+
+        [Fact]
+        public void RDLCFlatGenerator_TicketEnRapportRDLC()
+        {
+            BaseDeTest.Creer();
+            var ticket = new TKTicket
+            {
+                Font = "Arial", Format = 5, Paysage = true, LeftMargin = 1.5m,
+                TKObjet = new List<TKObjet>
+                {
+                    new TKTextBlockValeur { Id = 1, Libelle = "Ticket \"pesée\"", Top = 1m, Left = 2.5m, Width = 4m, Height = 0.5m, FontSize = 12, FontStyle = "Bold|Italic", Align = "Center", Cadre = true },
+                    new TKTextBlockPropriete { Id = 2, Propriete = "FGVehicule_Id", Top = 2m, Left = 1m, Width = 4m, Height = 0.5m, FontSize = 10 },
+                    new TKTextBlockPropriete { Id = 3, Propriete = "Poids1", StringFormat = "{0:0} kg", Top = 3m, Left = 1m, Width = 4m, Height = 0.5m, FontSize = 10 },
+                    new TKTextBlockPropertiesList { Id = 4, PropertyCollection = "FHMouvement_Container", Colonnes = "FGContainer_Id", Concat = true, Top = 4m, Left = 1m, Width = 8m, Height = 0.5m, FontSize = 10 },
+                    new TKCadre { Id = 5, Top = 0.5m, Left = 0.5m, Width = 10m, Height = 5m },
+                }
+            };
+            var pesee = new FHPesees { FGVehicule_Id = "AB-123-CD", Poids1 = 12340m };
+            pesee.FHMouvement_Container.Add(new FHMouvement_Container { FGContainer_Id = "C1" });
+            pesee.FHMouvement_Container.Add(new FHMouvement_Container { FGContainer_Id = "C2" });
+
+            Stream rdlc = new RDLCFlatGenerator().getReport(ticket, pesee);
+            rdlc.Position = 0;
+            XNamespace ns = "http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition";
+            XElement report = XDocument.Load(rdlc).Root;
+            XElement page = report.Element(ns + "Page");
+            Assert.Equal("21cm", page.Element(ns + "PageWidth").Value);
+            Assert.Equal("14.8cm", page.Element(ns + "PageHeight").Value);
+            Assert.Equal("1.5cm", page.Element(ns + "LeftMargin").Value);
+            XElement[] textes = report.Descendants(ns + "Textbox").ToArray();
+            Assert.Equal(new[] { "Ticket  pesée ", "AB-123-CD", "12340 kg", "C1, C2" }, textes.Select(w => w.Descendants(ns + "Value").Single().Value));
+            Assert.Equal("2.5cm", textes[0].Element(ns + "Left").Value);
+            Assert.Equal(new[] { "Arial", "12pt", "Bold", "Italic" }, textes[0].Descendants(ns + "TextRun").Single().Element(ns + "Style").Elements().Select(w => w.Value));
+            Assert.Equal("Center", textes[0].Descendants(ns + "TextAlign").Single().Value);
+            Assert.Equal("Solid", textes[0].Element(ns + "Style").Element(ns + "Border").Element(ns + "Style").Value);
+            Assert.Equal("10cm", report.Descendants(ns + "Rectangle").Single().Element(ns + "Width").Value);
         }
 
         [Fact]

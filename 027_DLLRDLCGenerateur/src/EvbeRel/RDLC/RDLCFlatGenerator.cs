@@ -10,6 +10,7 @@ namespace EvbeRel.RDLC
     using System.Linq;
     using System.Linq.Expressions;
     using EvbeRel.API;
+    using DLL_RDLCGenerateur;
     using EvbeRel.Param;
     using Work;
     using System.Globalization;
