@@ -108,7 +108,7 @@ namespace AldaBex
             return (T)GetValue(propertyName);
         }
 
-        private static bool CanWeigh()
+        public static bool CanWeigh()
         {
             bool result = false;
             CheckDay();
@@ -124,7 +124,7 @@ namespace AldaBex
             return result;
         }
 
-        private static void CheckDay()
+        public static void CheckDay()
         {
             DateTime temp = DateTime.Today;
             DateTime jour = new DateTime(temp.Year, temp.Month, 1);

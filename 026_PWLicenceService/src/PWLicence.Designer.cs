@@ -34,7 +34,7 @@ namespace PWLicenceService
             // 
             // PWLicence
             // 
-            this.ServiceName = "Service1";
+            this.ServiceName = "PWLicenceService";
             ((System.ComponentModel.ISupportInitialize)(this.eventLog)).EndInit();
 
         }

@@ -15,7 +15,7 @@ namespace PWLicenceService
 
         private static ReservationLicence Instance { get; set; } = null;
 
-        private static string fichierConfig { get; set; } = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + @"\" + "ReservationLicence.json";
+        private static string fichierConfig { get; set; } = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "ReservationLicence.json");
 
         public List<ReservationAdresseIP> listePostes = new List<ReservationAdresseIP>();
 

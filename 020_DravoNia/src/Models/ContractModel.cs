@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DravoNia.MVVM;
+using EvbeRel.MVVM;
 
 namespace DravoNia.Models
 {

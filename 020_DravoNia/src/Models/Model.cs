@@ -16,6 +16,13 @@ namespace DravoNia.Models
             this.Tag = Tag;
         }
         /// <summary>
+        /// Modèle vide portant le message d'une erreur
+        /// </summary>
+        public Model(string message)
+        {
+            Message = message;
+        }
+        /// <summary>
         /// Pour encopsuler à coups sûrs des object de contexte EntityFramework
         /// </summary>
         public static Model EntityModel(object entity, object tag = null)
@@ -26,6 +33,7 @@ namespace DravoNia.Models
         public object Tag { get; set; }
         public string TypeName { get; set; }
         public object Object { get; set; }
+        public string Message { get; set; }
 
 
 

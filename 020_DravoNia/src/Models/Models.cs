@@ -1,4 +1,4 @@
-using DravoNia.MVVM;
+using EvbeRel.MVVM;
 using System;
 using System.Collections.Generic;
 using System.Linq;

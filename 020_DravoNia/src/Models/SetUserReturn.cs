@@ -1,4 +1,4 @@
-using DravoNia.MVVM;
+using EvbeRel.MVVM;
 
 namespace DravoNia.Models
 {

@@ -260,7 +260,9 @@ namespace PWLicenceService.Hubs
                 bool.TryParse(request.Headers["TskUser"], out IsTaskUser);
             }
 
-            if (CheckUser(name, password, addressIP) || (IsTaskUser && password == "<task-user-password>" || request.Url.Segments.Last() == "abort"))
+            // une connexion établie tient déjà sa place : seules la négociation et la connexion en demandent une
+            bool nouvelleConnexion = request.Url.Segments.Last() == "negotiate" || request.Url.Segments.Last() == "connect";
+            if (CheckUser(name, password, addressIP, nouvelleConnexion) || (IsTaskUser && password == Properties.Settings.Default.TaskUserPassword || request.Url.Segments.Last() == "abort"))
             {
                 return true;
             }
@@ -272,11 +274,11 @@ namespace PWLicenceService.Hubs
             return true;
         }
 
-        public bool CheckUser(string id, string pwd, string AdresseIp)
+        public bool CheckUser(string id, string pwd, string AdresseIp, bool nouvelleConnexion = true)
         {
             bool canConnect = false;
 
-            if(CanUserConnect(AdresseIp))
+            if(!nouvelleConnexion || CanUserConnect(AdresseIp))
             switch (ModeConnexion.MConnexion)
             {
                 case MConnexion.ModeUser:

@@ -209,23 +209,7 @@ namespace PWLicenceService.Hubs
         /// <returns></returns>
         public bool CanWeigh()
         {
-            var canWeigh = false;
-            var licence = Licence.Get();
-            CheckDay();
-
-            //Verify mode application
-            if (licence.GetValue<ModeApplication>(@"ModeApplication") == ModeApplication.Demo)
-            {
-                var nbFlux = licence.GetValue<Int32>(@"FluxActuel");
-                var limiteFlux = licence.GetValue<Int32>(@"LimitationFlux");
-                canWeigh = nbFlux < limiteFlux;
-            }
-            else
-            {
-                canWeigh = true;
-            }
-
-            return canWeigh;
+            return Licence.CanWeigh();
         }
 
         /// <summary>
@@ -233,15 +217,7 @@ namespace PWLicenceService.Hubs
         /// </summary>
         public void CheckDay()
         {
-            var licence = Licence.Get();
-            var date = DateTime.Today;
-            var currentDay = new DateTime(date.Year, date.Month, 1);
-            var initDay = licence.GetValue<DateTime>("InitDay");
-            if (initDay < currentDay)
-            {
-                licence.SetValue("FluxActuel", 0);
-                licence.SetValue("InitDay", date);
-            }
+            Licence.CheckDay();
         }
 
         /// <summary>
@@ -250,21 +226,7 @@ namespace PWLicenceService.Hubs
         /// <returns></returns>
         public bool CanSetWeight()
         {
-            var canSetWeight = false;
-
-            if (CanWeigh())
-            {
-                var licence = Licence.Get();
-                var nbFlux = licence.GetValue<Int32>(@"FluxActuel") + 1;
-                licence.SetValue("FluxActuel", nbFlux);
-                canSetWeight = true;
-            }
-            else
-            {
-                canSetWeight = false;
-            }
-
-            return canSetWeight;
+            return Licence.CanSetWeight();
         }
 
         /// <summary>
@@ -283,6 +245,9 @@ namespace PWLicenceService.Hubs
 
                 if (Keys != null)
                 {
+                    // les clés entières arrivent du JSON en long
+                    Keys = Keys.Select(k => k is long l ? (object)(int)l : k).ToArray();
+
                     if (Keys.Count() == 1)
                     {
                         result = context.Find(dbSetName, Keys.FirstOrDefault());
