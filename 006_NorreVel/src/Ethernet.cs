@@ -108,14 +108,25 @@ namespace NorreVel
             return true;
         }
 
-        /// <summary>
-        /// Vrai si la connexion est ouverte ; à la première utilisation, la connexion est ouverte ici
-        /// </summary>
         public override bool connexionOuverte()
         {
-            if (client == null)
-                connexion();
             return client != null && client.Connected;
+        }
+
+        /// <summary>
+        /// La connexion est ouverte à la première utilisation
+        /// </summary>
+        private bool connexionSiBesoin()
+        {
+            return connexionOuverte() || connexion();
+        }
+
+        /// <summary>
+        /// Referme puis rouvre la connexion
+        /// </summary>
+        public override void reinitialisation()
+        {
+            connexion();
         }
 
         public override bool ecrire(byte[] data, int lgData)
@@ -125,7 +136,7 @@ namespace NorreVel
                 throw new Exception("Reservation ressource impossible");
             try
             {
-                if (connexionOuverte())
+                if (connexionSiBesoin())
                 {
                     client.Send(data, 0, lgData, SocketFlags.None);
                     retour = true;
@@ -154,7 +165,7 @@ namespace NorreVel
                 throw new Exception("Reservation ressource impossible");
             try
             {
-                if (connexionOuverte())
+                if (connexionSiBesoin())
                 {
                     int nb = (nbOctets <= 0 || nbOctets > data.Length) ? data.Length : nbOctets;
                     Socket socket = client;
