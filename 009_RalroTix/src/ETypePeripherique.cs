@@ -10,6 +10,8 @@ namespace RalroTix
         LAPI,
         Barriere,
         TagRFID_RecepteurTelecommande,
-        Afficheur
+        Afficheur,
+        Eclairage,
+        LecteurCarteCodeBarre
     }
 }

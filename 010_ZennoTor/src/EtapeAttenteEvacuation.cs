@@ -154,7 +154,7 @@ namespace ZennoTor
                 {
                     if (commande.Retour != null)
                     {
-                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.Ok.ToString())
+                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.FonctionReussie.ToString())
                         {
                             Touche = (byte)parametres[0];
                             Resultat = true;

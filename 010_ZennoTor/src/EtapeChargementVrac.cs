@@ -105,7 +105,7 @@ namespace ZennoTor
                         {
                             if (commande.Retour != null)
                             {
-                                if (commande.Retour.ToString() == RalroTix.EReponseFonction.Ok.ToString())
+                                if (commande.Retour.ToString() == RalroTix.EReponseFonction.FonctionReussie.ToString())
                                 {
                                     etatCycleChargement = (ElroVex.Indicateur.EtatCycleChargement)Parametres[0];
                                     read = true;
@@ -162,19 +162,17 @@ namespace ZennoTor
                                     //Control Dep en premier
                                     switch (etatCycleChargement)
                                     {
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursGravitaire:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursEnvoiPulseurEtCollecteurPoussieres:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursPesage:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursOuverturePortes:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursVerificationPesage:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursFermeturePortes:
+                                        case ElroVex.Indicateur.EtatCycleChargement.gv:
+                                        case ElroVex.Indicateur.EtatCycleChargement.autoriseACharger:
+                                        case ElroVex.Indicateur.EtatCycleChargement.tarageOk:
+                                        case ElroVex.Indicateur.EtatCycleChargement.chargementEnCours:
+                                        case ElroVex.Indicateur.EtatCycleChargement.pv:
+                                        case ElroVex.Indicateur.EtatCycleChargement.cycleSuspendu:
                                             //force un refus si le cycle est en cours
                                             Resultat = EResultatEtape.Echec;
                                             break;
-                                        case ElroVex.Indicateur.EtatCycleChargement.AttenteDepart:
-                                        case ElroVex.Indicateur.EtatCycleChargement.AttenteLancementChargementBrut:
-                                        case ElroVex.Indicateur.EtatCycleChargement.Termine:
-                                        case ElroVex.Indicateur.EtatCycleChargement.PhaseChargementAnnulee:
+                                        case ElroVex.Indicateur.EtatCycleChargement.rienEnCours:
+                                        case ElroVex.Indicateur.EtatCycleChargement.cycleAnnule:
                                             //on lance le cycle dans ces cas-là uniquement, sinon on fait une erreur
                                         { 
                                                 object[] parametres = { ChargementBrut, Consigne, PV, EDJ };
@@ -183,7 +181,7 @@ namespace ZennoTor
                                                 {
                                                     if (commande2.Retour != null)
                                                     {
-                                                        if (commande2.Retour.ToString() == RalroTix.EReponseFonction.Ok.ToString())
+                                                        if (commande2.Retour.ToString() == RalroTix.EReponseFonction.FonctionReussie.ToString())
                                                         {
                                                             EtatChargementVrac = EEtatChargementVrac.ChargementEnCours;
                                                         }
@@ -201,16 +199,15 @@ namespace ZennoTor
                                 case EEtatChargementVrac.ChargementEnCours:
                                     switch (etatCycleChargement)
                                     {
-                                        case ElroVex.Indicateur.EtatCycleChargement.AttenteDepart:
-                                        case ElroVex.Indicateur.EtatCycleChargement.AttenteLancementChargementBrut:
+                                        case ElroVex.Indicateur.EtatCycleChargement.rienEnCours:
                                             Resultat = EResultatEtape.Reussie;
                                             break;
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursGravitaire:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursEnvoiPulseurEtCollecteurPoussieres:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursPesage:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursOuverturePortes:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursVerificationPesage:
-                                        case ElroVex.Indicateur.EtatCycleChargement.EnCoursFermeturePortes:
+                                        case ElroVex.Indicateur.EtatCycleChargement.gv:
+                                        case ElroVex.Indicateur.EtatCycleChargement.autoriseACharger:
+                                        case ElroVex.Indicateur.EtatCycleChargement.tarageOk:
+                                        case ElroVex.Indicateur.EtatCycleChargement.chargementEnCours:
+                                        case ElroVex.Indicateur.EtatCycleChargement.pv:
+                                        case ElroVex.Indicateur.EtatCycleChargement.cycleSuspendu:
                                             if (ToucheAnnulation != null)
                                             {
                                                 var Bornes = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == RalroTix.ETypePeripherique.Borne && w.EnCoursDUtilisation);
@@ -233,8 +230,7 @@ namespace ZennoTor
                                             }
                                             //On NE change PAS le resultat, on reste en cours
                                             break;
-                                        case ElroVex.Indicateur.EtatCycleChargement.Termine:
-                                        case ElroVex.Indicateur.EtatCycleChargement.PhaseChargementAnnulee:
+                                        case ElroVex.Indicateur.EtatCycleChargement.cycleAnnule:
                                         default:
                                             Resultat = EResultatEtape.Echec;
                                             break;
@@ -318,7 +314,7 @@ namespace ZennoTor
                 {
                     if (commande.Retour != null)
                     {
-                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.Ok.ToString())
+                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.FonctionReussie.ToString())
                         {
                             Touche = (byte)parametres[0];
                             Resultat = true;
@@ -347,7 +343,7 @@ namespace ZennoTor
                 {
                     if (commande.Retour != null)
                     {
-                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.Ok.ToString())
+                        if (commande.Retour.ToString() == RalroTix.EReponseFonction.FonctionReussie.ToString())
                         {
                             Resultat = true;
                         }

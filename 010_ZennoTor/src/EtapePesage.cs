@@ -43,7 +43,7 @@ namespace ZennoTor
                         {
                             if (cmd.Retour != null)
                             {
-                                if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                 {
                                     resu = EResultatEtape.Reussie;
                                 }

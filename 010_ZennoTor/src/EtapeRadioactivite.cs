@@ -32,7 +32,7 @@ namespace ZennoTor
             EResultatEtape resu = EResultatEtape.EnCours;
             try
             {
-                Detecteur detecteur = groupePeripherique.Peripherique.FirstOrDefault(w => w.TypePeripherique == ETypePeripherique.Radioactivite) as Detecteur;
+                Detecteur detecteur = groupePeripherique.Peripherique.FirstOrDefault(w => w.TypePeripherique == ETypePeripherique.DetecteurRadioactivite) as Detecteur;
                 if (detecteur != null)
                 {
                     if (detecteur.Actif)

@@ -94,7 +94,7 @@ namespace ZennoTor
             {
                 try
                 {
-                    return TachePeripherique.nbErreurCommunicationAutorise;
+                    return GestionPeripheriques.TachePeripherique.nbErreurCommunicationAutorise;
                 }
                 catch (Exception ex)
                 {
@@ -106,7 +106,7 @@ namespace ZennoTor
                 try
                 {
                     if (value >= 1 && value <= 10)
-                        TachePeripherique.nbErreurCommunicationAutorise = value;
+                        GestionPeripheriques.TachePeripherique.nbErreurCommunicationAutorise = value;
                 }
                 catch (Exception ex)
                 {
@@ -532,13 +532,13 @@ namespace ZennoTor
                                     strPoid = Watter.brut.ToString();
                                     switch (Watter.unitePoids)
                                     {
-                                        case Indicateur.UnitePoids.grammes:
+                                        case Indicateur.UnitePoids.gramme:
                                             strPoid += " g";
                                             break;
-                                        case Indicateur.UnitePoids.kilogrammes:
+                                        case Indicateur.UnitePoids.kilogramme:
                                             strPoid += " kg";
                                             break;
-                                        case Indicateur.UnitePoids.tonnes:
+                                        case Indicateur.UnitePoids.tonne:
                                             strPoid += " t";
                                             break;
                                         default:

@@ -1,7 +1,6 @@
 using System;
 
 using RalroTix.GroupesPeripheriques;
-using Oracle.DataAccess.Client;
 
 namespace ZennoTor.Actions
 {

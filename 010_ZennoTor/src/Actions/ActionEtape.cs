@@ -1,9 +1,7 @@
 using System;
 
-using RALVALIN_BDDOracle.Bdd;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
-using RalroTix.Base;
 
 using ZennoTor.Actions;
 using ZennoTor;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using RALVALIN_BDDOracle.Bdd;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
-using RalroTix.Base;
 
 using ZennoTor.Actions;
 using ZennoTor;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using RALVALIN_BDDOracle.Bdd;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
-using RalroTix.Base;
 
 using ZennoTor.Actions;
 using ZennoTor;
@@ -150,7 +148,7 @@ namespace ZennoTor.Controles
             }
             catch (Exception e)
             {
-                GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id,groupePeripherique.GetType(), null, null, "", e.Message));
+                GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id,groupePeripherique.GetType(), null, null, "", e.Message));
                 retour = EResultatEtape.Echec; ;
             }
 
@@ -166,10 +164,11 @@ namespace ZennoTor.Controles
             //Pas d'action a faire sur cette etape à l'initialisation.
             try
             {
+                indiceControleEnCours = 0;
             }
             catch (Exception e)
             {
-                GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id,groupePeripherique.GetType(), null, null, "", e.Message));
+                GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id,groupePeripherique.GetType(), null, null, "", e.Message));
             }
         }
 

@@ -1,11 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 
 using RalroTix;
 
@@ -63,7 +58,7 @@ namespace ZennoTor.GestionPeripheriques
         /// <param name="SleepTache">Timing de fonctionnement de la boucle des threads.</param>
         public TachePeripherique(Peripherique Peripherique, Int32 SleepTache)
         {
-            GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id,Peripherique.GetType(), "TachePeripherique Constructeur", ""));
+            GestionEvenements.Enfile(new Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id,Peripherique.GetType(), "TachePeripherique Constructeur", ""));
             this.Peripherique = Peripherique;
             this.Peripherique.ErreurCommunication = true;
             
@@ -83,7 +78,7 @@ namespace ZennoTor.GestionPeripheriques
         /// </summary>
         ~TachePeripherique()
         {
-            GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id, Peripherique.GetType(), "TachePeripherique Destructeur", ""));
+            GestionEvenements.Enfile(new Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id, Peripherique.GetType(), "TachePeripherique Destructeur", ""));
             Dispose();
            
         }
@@ -144,7 +139,7 @@ namespace ZennoTor.GestionPeripheriques
                 {
                 
 
-                    GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id, Peripherique.GetType(),
+                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Information, DateTime.Now, "", null, null, Peripherique.Id, Peripherique.GetType(),
                         "Mot de vie " + Peripherique.Id.ToString() + "-" + Peripherique.Libelle + ": " + motDeVie.ToString(), ""));
                 }
             }
@@ -208,7 +203,7 @@ namespace ZennoTor.GestionPeripheriques
                                     Object retour = commandeEnCours.Methode.Invoke(Peripherique, commandeEnCours.Parametres);
                                     if (retour is EReponseFonction)
                                     {
-                                        if (retour.ToString() == EReponseFonction.TimeOut.ToString())
+                                        if (retour.ToString() == EReponseFonction.ErreurCommunication.ToString())
                                         {
                                             nbErreurCommunicationConsecutive++;
                                             
@@ -216,12 +211,12 @@ namespace ZennoTor.GestionPeripheriques
                                                 break;
                                             }
                                         }
-                                        else if (retour.ToString() == EReponseFonction.Succes.ToString())
+                                        else if (retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                         {
                                             Peripherique.ErreurCommunication = false;
                                             nbErreurCommunicationConsecutive = 0;
                                         }
-                                        else if (retour.ToString() == EReponseFonction.Erreur.ToString())
+                                        else if (retour.ToString() == EReponseFonction.ErreurInconnue.ToString())
                                             nbErreurCommunicationConsecutive++;
 
                                         if (nbErreurCommunicationConsecutive >= nbErreurCommunicationAutorise)
@@ -241,7 +236,7 @@ namespace ZennoTor.GestionPeripheriques
                             catch (Exception e)
                             {
 
-                                GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(), "", e.Message));
+                                GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(), "", e.Message));
                             }
 
 
@@ -260,7 +255,7 @@ namespace ZennoTor.GestionPeripheriques
                 catch (Exception e)
                 {
 
-                    GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(),"", e.Message));
+                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(),"", e.Message));
                 }
 
                 if (endThread)
@@ -298,7 +293,7 @@ namespace ZennoTor.GestionPeripheriques
 
 
             }
-            GestionEvenements.Enfile(new RALVALIN_GestionEvenements.Evenement(ETypeEvenement.Avertissement, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(), "", "Fin de la tache"));
+            GestionEvenements.Enfile(new Evenement(ETypeEvenement.Avertissement, DateTime.Now, this.GetType().ToString(), null, null, Peripherique.Id,Peripherique.GetType(), "", "Fin de la tache"));
 
 
 

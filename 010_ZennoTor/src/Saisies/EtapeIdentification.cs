@@ -42,7 +42,7 @@ namespace ZennoTor.Saisies
                 // Attendre la présence d'un véhicule
                 try
                 {
-                    string s = Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, 60031);
+                    string s = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, 60031);
                     groupePeripherique.setMessage(3, s);
                 }
                 catch (Exception)
@@ -66,7 +66,7 @@ namespace ZennoTor.Saisies
                                     {
                                         if (cmd.Retour != null)
                                         {
-                                            if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                            if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                             {
                                                 string donneeLue = Encoding.ASCII.GetString((byte[])obj[0], 0, (int)obj[1]);
                                                 if (donneeLue.Length > 0)
@@ -118,7 +118,7 @@ namespace ZennoTor.Saisies
                                     {
                                         if (cmdE.Retour != null)
                                         {
-                                            if (cmdE.Retour.ToString() == EReponseFonction.OK.ToString())
+                                            if (cmdE.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                             {
                                                 bool pSaisie = (bool)objE[0];
                                                 bool pSaisieEnCours = (bool)objE[1];
@@ -171,7 +171,7 @@ namespace ZennoTor.Saisies
                                                     // on affiche le titre
                                                     object[] objAMT = new object[2];
                                                     objAMT[0] = ((SaisieClavier)saisie).NoLigneTitre;
-                                                    objAMT[1] = Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
+                                                    objAMT[1] = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
                                                     CommandePeripherique cmdAMT = new CommandePeripherique(peripheriqueBorne, peripheriqueBorne.GetType().GetMethod("AfficheMessage"), objAMT);
                                                     GestionCommandes.ExecuteAsync(cmdAMT);
 
@@ -186,7 +186,7 @@ namespace ZennoTor.Saisies
                                                         {
                                                             if (cmdE.Retour != null)
                                                             {
-                                                                if (cmdE.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                                if (cmdE.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                 {
                                                                     saisie.EnCours = true;
                                                                     lanceSaisie = true;
@@ -206,7 +206,7 @@ namespace ZennoTor.Saisies
                                                         {
                                                             if (cmdE.Retour != null)
                                                             {
-                                                                if (cmdE.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                                if (cmdE.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                 {
                                                                     saisie.EnCours = true;
                                                                     lanceSaisie = true;
@@ -229,7 +229,7 @@ namespace ZennoTor.Saisies
                                                         {
                                                             if (cmdE.Retour != null)
                                                             {
-                                                                if (cmdE.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                                if (cmdE.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                 {
                                                                     saisie.EnCours = true;
                                                                     lanceSaisie = true;
@@ -270,7 +270,7 @@ namespace ZennoTor.Saisies
                                     {
                                         if (cmd.Retour != null)
                                         {
-                                            if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                            if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                             {
                                                 bool etatRelaisEntree = (bool)obj[1];
                                                 if (etatRelaisEntree == true)
@@ -324,7 +324,7 @@ namespace ZennoTor.Saisies
                                     {
                                         if (cmd.Retour != null)
                                         {
-                                            if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                            if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                             {
                                                 bool etatRelaisEntree = (bool)obj[1];
                                                 if (etatRelaisEntree == true)
@@ -419,7 +419,7 @@ namespace ZennoTor.Saisies
 
                         if (saisie is LectureRFID)
                         {
-                            var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.RFID);
+                            var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                             if (RFID != null)
                             {
                                 foreach (Peripherique RFIDPeripherique in RFID)
@@ -554,12 +554,12 @@ namespace ZennoTor.Saisies
                                         objAMT[0] = ((SaisieClavier)saisie).NoLigneTitre;
                                         if (peripheriqueBorne is Vigile && (((SaisieClavier)saisie).NoLigneTitre == 1 || ((SaisieClavier)saisie).NoLigneTitre == 3))
                                         {
-                                            string s = Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
+                                            string s = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
                                             if (s.Length < 16) s += new string(' ', 16);
                                             objAMT[1] = s.Substring(0, 16) + new string(' ', 16);
                                         }
                                         else
-                                            objAMT[1] = Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
+                                            objAMT[1] = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(((SaisieClavier)saisie).TitreMessageId));
                                         CommandePeripherique cmdAMT = new CommandePeripherique(peripheriqueBorne, peripheriqueBorne.GetType().GetMethod("AfficheMessage"), objAMT);
                                         GestionCommandes.ExecuteAsync(cmdAMT);
 
@@ -575,7 +575,7 @@ namespace ZennoTor.Saisies
                                             {
                                                 if (cmd.Retour != null)
                                                 {
-                                                    if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                    if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -594,7 +594,7 @@ namespace ZennoTor.Saisies
                                             {
                                                 if (cmd.Retour != null)
                                                 {
-                                                    if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                    if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -615,7 +615,7 @@ namespace ZennoTor.Saisies
                                             {
                                                 if (cmd.Retour != null)
                                                 {
-                                                    if (cmd.Retour.ToString() == EReponseFonction.OK.ToString())
+                                                    if (cmd.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -642,7 +642,7 @@ namespace ZennoTor.Saisies
                         }
                         if (saisie is LectureRFID)
                         {
-                            var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.RFID);
+                            var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                             if (RFID != null)
                             {
                                 foreach (Peripherique RFIDPeripherique in RFID)
@@ -660,7 +660,7 @@ namespace ZennoTor.Saisies
                     // on bloque le process afin de ne pas avoir d'action en attendant
                     if (groupePeripherique is Pont)
                     {
-                        var pont = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.Pont);
+                        var pont = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.Barriere);
                         if (pont != null)
                         {
                             foreach (Peripherique ponts in pont)
@@ -675,7 +675,7 @@ namespace ZennoTor.Saisies
                 try
                 {
                     // Attendre la présence d'un véhicule
-                    string s = Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, 60031);
+                    string s = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, 60031);
                     groupePeripherique.setMessage(3, s);
                 }
                 catch (Exception) { }
@@ -720,7 +720,7 @@ namespace ZennoTor.Saisies
 
                 }
 
-                var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.RFID);
+                var RFID = groupePeripherique.Peripherique.Where(w => w.Actif == true && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                 if (RFID != null)
                 {
                     foreach (Peripherique RFIDPeripherique in RFID)

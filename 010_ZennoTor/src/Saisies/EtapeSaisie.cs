@@ -1,7 +1,6 @@
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
 using ZennoTor.Actions;
-using ZennoTor.ConnecteurCentreControle;
 using ZennoTor.GestionPeripheriques;
 using ZennoTor.Messages;
 using System;
@@ -96,7 +95,7 @@ namespace ZennoTor.Saisies
                                             if (commandeEtatSaisie.Retour != null)
                                             {
                                                 // Si la commande s'est bien déroulée
-                                                if (commandeEtatSaisie.Retour.ToString() == EReponseFonction.Ok.ToString())
+                                                if (commandeEtatSaisie.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                 {
                                                     // Lecture de la réponse de la commande Etat de Saisie
                                                     bool abandonnee = false;
@@ -221,7 +220,7 @@ namespace ZennoTor.Saisies
                                                 if (commandeListeBoutons.Retour != null)
                                                 {
                                                     // Si la commande s'est bien déroulée
-                                                    if (commandeListeBoutons.Retour.ToString() == EReponseFonction.Ok.ToString())
+                                                    if (commandeListeBoutons.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisieEnCours.EnCours = true;
                                                         ok = true;
@@ -247,7 +246,7 @@ namespace ZennoTor.Saisies
                                                 if (commandeListe.Retour != null)
                                                 {
                                                     // Si la commande s'est bien déroulée
-                                                    if (commandeListe.Retour.ToString() == EReponseFonction.Ok.ToString())
+                                                    if (commandeListe.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisieEnCours.EnCours = true;
                                                         ok = true;
@@ -274,7 +273,7 @@ namespace ZennoTor.Saisies
                                                 if (commande.Retour != null)
                                                 {
                                                     // Si la commande s'est bien déroulée
-                                                    if (commande.Retour.ToString() == EReponseFonction.Ok.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisieEnCours.EnCours = true;
                                                         ok = true;

@@ -1,7 +1,6 @@
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
 using ZennoTor.Actions;
-using ZennoTor.ConnecteurCentreControle;
 using ZennoTor.GestionPeripheriques;
 using System;
 using System.Collections.Generic;
@@ -52,10 +51,10 @@ namespace ZennoTor.Saisies
                             if (peripherique.Actif)
                             {
                                 // Lecture des relais d'entrée de validation et de sortie de validation
-                                Int32? relaisEntreeValidation = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidation);
-                                Int32? relaisSortieValidation = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.SortieValidation);
+                                Int32? relaisEntreeValidation = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationEntree);
+                                Int32? relaisSortieValidation = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationSortie);
                                 
-                                Int32? relaisAbandon = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.Abandon);
+                                Int32? relaisAbandon = peripherique.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeAnnulation);
 
                                 // Si le relais d'entrée de validation est défini
                                 if (relaisEntreeValidation != null)
@@ -180,10 +179,10 @@ namespace ZennoTor.Saisies
                             if (eclairage.Actif)
                             {
                                 // Lecture des relais d'entrée de validation et de sortie de validation d'éclairage
-                                Int32? relaisEntreeValidation = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidation);
-                                Int32? relaisSortieValidation = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.SortieValidation);
+                                Int32? relaisEntreeValidation = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationEntree);
+                                Int32? relaisSortieValidation = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationSortie);
                                
-                                Int32? relaisAbandon = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.Abandon);
+                                Int32? relaisAbandon = eclairage.LectureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeAnnulation);
 
                                 // Si le relais d'entrée de validation est défini
                                 if (relaisEntreeValidation != null)

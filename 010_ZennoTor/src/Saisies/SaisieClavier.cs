@@ -11,7 +11,7 @@ namespace ZennoTor.Saisies
     {
         private Func<GroupePeripherique, Peripherique, object, string, Tuple<bool, List<ActionEtape>>> FonctionValidationSaisie;
         private Func<GroupePeripherique, Peripherique, object, List<string>> FonctionGetListe;
-        private Func<GroupePeripherique, Peripherique, object, List<Tuple<string, Image>>> FonctionGetBoutons;
+        private Func<GroupePeripherique, Peripherique, object, List<Tuple<string, byte[]>>> FonctionGetBoutons;
         public virtual Boolean Numerique { get; private set; }
         public virtual Int32 NbCaracteresMax { get; private set; }
         public virtual Int32 TitreMessageId { get; private set; }
@@ -72,7 +72,7 @@ namespace ZennoTor.Saisies
             Boolean Numerique,
             int NbCaracteresMax,
             Int32 NoLigneSaisie,
-            Int32 NoColonneSaisie, Boolean SaisieParBoutonsSiPossible, Func<GroupePeripherique, Peripherique, object, List<Tuple<string, Image>>> FonctionGetBoutons, Func<GroupePeripherique, Peripherique, object, string, Tuple<bool, List<ActionEtape>>> FonctionValidationSaisie, string ValeurPreRenseignee)
+            Int32 NoColonneSaisie, Boolean SaisieParBoutonsSiPossible, Func<GroupePeripherique, Peripherique, object, List<Tuple<string, byte[]>>> FonctionGetBoutons, Func<GroupePeripherique, Peripherique, object, string, Tuple<bool, List<ActionEtape>>> FonctionValidationSaisie, string ValeurPreRenseignee)
             : this(Id, Active, RetenterSiEchec, TitreMessageId, NoLigneTitre, Numerique, NbCaracteresMax, NoLigneSaisie, NoColonneSaisie, FonctionValidationSaisie, ValeurPreRenseignee)
         {
             this.SaisieParBoutonsSiPossible = SaisieParBoutonsSiPossible;
@@ -94,12 +94,12 @@ namespace ZennoTor.Saisies
                 return new List<string>();
         }
 
-        public List<Tuple<string, Image>> GetBoutons(GroupePeripherique groupePeripherique, Peripherique peripherique)
+        public List<Tuple<string, byte[]>> GetBoutons(GroupePeripherique groupePeripherique, Peripherique peripherique)
         {
             if (FonctionGetBoutons != null)
                 return FonctionGetBoutons(groupePeripherique, peripherique, this.Id);
             else
-                return new List<Tuple<string, Image>>();
+                return new List<Tuple<string, byte[]>>();
         }
     }
 }
