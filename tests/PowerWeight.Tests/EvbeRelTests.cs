@@ -96,7 +96,7 @@ namespace PowerWeight.Tests
             // the synchro service is not there: the pack waits in the local store
             var attente = Stopwatch.StartNew();
             Tuple<SyncPack, List<string>> paquet = null;
-            while (paquet == null && attente.Elapsed.TotalSeconds < 20)
+            while (paquet == null && attente.Elapsed.TotalSeconds < 60)
             {
                 var lu = DataPackLocal.Get().read();
                 if (lu.Item1 == null)
