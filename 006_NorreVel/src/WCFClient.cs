@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.Transactions;
 
 namespace NorreVel
 {
@@ -21,6 +22,7 @@ namespace NorreVel
         public override bool connexion()
         {
             deconnexion();
+            Transaction ambiante = Transaction.Current;
             try
             {
                 canal = fabrique.CreateChannel();
@@ -31,6 +33,12 @@ namespace NorreVel
             {
                 deconnexion();
                 return false;
+            }
+            finally
+            {
+                // sous Mono, l'ouverture d'une fabrique net.tcp laisse sa propre transaction comme transaction ambiante du thread :
+                // la base ouverte ensuite sur ce thread s'y enrôlerait et garderait son verrou
+                Transaction.Current = ambiante;
             }
         }
 

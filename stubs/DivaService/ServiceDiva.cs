@@ -10,6 +10,7 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
+using System.Transactions;
 using ValmeTia.ServiceReferenceDiva;
 
 namespace DivaService
@@ -50,10 +51,12 @@ namespace DivaService
                 libre.Stop();
             }
             Port = port;
+            Transaction ambiante = Transaction.Current; // Mono's net.tcp listener leaves its own transaction as the thread's ambient one
             hote = new ServiceHost(this);
             hote.AddServiceEndpoint(typeof(IDivaServiceCommunication), new NetTcpBinding(SecurityMode.None),
                 "net.tcp://" + ip + ":" + port + "/DivaServiceCommunication/ServiceDiva");
             hote.Open();
+            Transaction.Current = ambiante;
         }
 
         #region la personne et le câblage à la borne

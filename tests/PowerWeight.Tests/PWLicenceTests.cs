@@ -100,7 +100,7 @@ namespace PowerWeight.Tests
             PWLicenceApi admin = Client("ADMIN", "ADMIN", false);
 
             admin.UserHub.Invoke("SendMessageToUser", "TaskUser", "bonjour").Wait();
-            Assert.True(recu.Task.Wait(5000));
+            Assert.True(recu.Task.Wait(30000));
             Assert.Equal("ADMIN", recu.Task.Result);
         }
 

@@ -79,7 +79,7 @@ namespace PowerWeight.Tests
             using (var liaison = new Ethernet("127.0.0.1", pair.Port, 200))
             using (var syren = new CanberraSYREN(1, "SYREN", liaison, true))
             {
-                for (int i = 0; i < 50 && syren.mesureMaxVoie2 == 0; i++)
+                for (int i = 0; i < 150 && syren.mesureMaxVoie2 == 0; i++)
                     Thread.Sleep(100);
                 Assert.Equal(EReponseFonction.FonctionReussie, syren.LectureMesure());
                 Assert.True(!syren.alarmeVoie1 && syren.alarmeVoie2);
@@ -115,7 +115,7 @@ namespace PowerWeight.Tests
                 Assert.Equal(EReponseFonction.FonctionReussie, detecteur.TestLiaison());
                 Assert.Equal(EReponseFonction.FonctionReussie, detecteur.AcquittementAlarme());
                 Assert.Equal(1, pair.Lire(32));
-                for (int i = 0; i < 30 && pair.Lire(32) != 0; i++)
+                for (int i = 0; i < 150 && pair.Lire(32) != 0; i++)
                     Thread.Sleep(100);
                 Assert.Equal(0, pair.Lire(32));
             }

@@ -186,6 +186,8 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, d.ImpressionDecoupePapier(true));
                 Assert.Equal("Ticket 42\r\n", service.Tickets[0]);
                 Assert.Equal(FonctionReussie, d.TestLiaison());
+                // the link leaves no transaction of its own on the thread: a database opened next would enlist in it and keep its lock
+                Assert.Null(System.Transactions.Transaction.Current);
             }
         }
 
