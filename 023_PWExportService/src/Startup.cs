@@ -48,7 +48,6 @@ namespace PWExportService
                 configurationBuild(connections, CryptoEnum.Aes);
             else
             {
-                PopupApi.CloseWaitForm();
                 return;
             }
             ConnectionStringSettings wCs = getConnectionString(connections[0]);

@@ -69,7 +69,7 @@ namespace Microsoft.Owin.Hosting
             var app = new global::Owin.AppBuilder();
             typeof(TStartup).GetMethod("Configuration", new[] { typeof(global::Owin.IAppBuilder) })
                 .Invoke(Activator.CreateInstance(typeof(TStartup), true), new object[] { app });
-            return new SignalRServer(options.Urls, app.SignalR, app.Cors != null);
+            return new SignalRServer(options.Urls, app.SignalR, app.Cors != null, typeof(TStartup).Assembly);
         }
     }
 }

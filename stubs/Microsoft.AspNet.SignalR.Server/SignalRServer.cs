@@ -66,13 +66,14 @@ namespace Microsoft.AspNet.SignalR
         private const int KeepAlive = 10, KeepAliveTimeout = 20, DisconnectTimeout = 30, ConnectionTimeout = 110;
         private readonly HttpListener _listener = new HttpListener();
         private readonly bool _signalR, _cors;
-        private readonly Lazy<Dictionary<string, HubDescriptor>> _hubs = new Lazy<Dictionary<string, HubDescriptor>>(FindHubs);
+        private readonly Lazy<Dictionary<string, HubDescriptor>> _hubs;
         private readonly ConcurrentDictionary<string, ServerConnection> _connections = new ConcurrentDictionary<string, ServerConnection>();
         private readonly Timer _sweeper;
         private volatile bool _stopped;
 
-        public SignalRServer(IEnumerable<string> urls, bool signalR, bool cors)
+        public SignalRServer(IEnumerable<string> urls, bool signalR, bool cors, Assembly startup = null)
         {
+            _hubs = new Lazy<Dictionary<string, HubDescriptor>>(() => FindHubs(startup));
             _signalR = signalR;
             _cors = cors;
             foreach (var url in urls)
@@ -103,11 +104,12 @@ namespace Microsoft.AspNet.SignalR
         }
 
         // Hubs: every concrete Hub of the loaded assemblies that use this one, by HubName or class name
-        private static Dictionary<string, HubDescriptor> FindHubs()
+        // (two hubs of one name, as when a test process loads two services: the Startup's assembly's wins)
+        private static Dictionary<string, HubDescriptor> FindHubs(Assembly startup)
         {
             var me = typeof(Hub).Assembly;
             var hubs = new Dictionary<string, HubDescriptor>(StringComparer.OrdinalIgnoreCase);
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && (a == me || a.GetReferencedAssemblies().Any(n => n.Name == me.GetName().Name))))
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && (a == me || a.GetReferencedAssemblies().Any(n => n.Name == me.GetName().Name))).OrderBy(a => a == startup))
             {
                 Type[] types;
                 try { types = a.GetTypes(); }

@@ -12,6 +12,7 @@ namespace PWExportModel.Models
         public ModelOutput() { }
         public ModelOutput(Model model)
         {
+            Id = model.Id;
             Name = model.Name;
         }
     }

@@ -24,9 +24,9 @@ namespace PWExportService.Apis
             return u;
         }
 
-        public static void Remove(string name)
+        public static void Remove(string connectionId)
         {
-            var u = _Users.FirstOrDefault(w => w.Name == name);
+            var u = _Users.FirstOrDefault(w => w.UserContext.ConnectionId == connectionId);
             if (u != null)
             {
                 _Users.Remove(u);

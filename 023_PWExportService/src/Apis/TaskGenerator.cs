@@ -95,6 +95,7 @@ namespace PWExportService.Apis
                     waitHandle.WaitOne(0);
                 }
             });
+            Timers.Clear();
             foreach (var pack in PacksAndModels.Packs)
             {
                 if (pack == null || pack.Recurrence == null) continue;

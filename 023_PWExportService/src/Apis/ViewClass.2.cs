@@ -129,11 +129,13 @@ namespace PWExportService.Apis
                             break;
                         case "Hebdomadaire":
                             DateApi.getSemaineDerniere(ref dateBegin, ref dateEnd);
+                            dateEnd = dateEnd.AddDays(1);
                             filtre = _Model.DateField.Column + "|GreaterThanOrEqual|" + dateBegin.ToString() + "&" + _Model.DateField.Column + "|LessThan|" + dateEnd.ToString();
                             HistoFilter = ReflectionAPI.selectorObjectByT<T>(FilterInitApi.getSelector(filtre));
                             break;
                         case "Mensuel":
                             DateApi.getMoisDernier(ref dateBegin, ref dateEnd);
+                            dateEnd = dateEnd.AddDays(1);
                             filtre = _Model.DateField.Column + "|GreaterThanOrEqual|" + dateBegin.ToString() + "&" + _Model.DateField.Column + "|LessThan|" + dateEnd.ToString();
                             HistoFilter = ReflectionAPI.selectorObjectByT<T>(FilterInitApi.getSelector(filtre));
                             break;
