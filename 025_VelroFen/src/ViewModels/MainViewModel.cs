@@ -1,6 +1,6 @@
 using VelroFen.Apis;
 using VelroFen.Enums;
-using VelroFen.MVVM;
+using EvbeRel.MVVM;
 using VelroFen.Models;
 using VelroFen.Views;
 using System;

@@ -1,5 +1,5 @@
 using VelroFen.Apis;
-using VelroFen.MVVM;
+using EvbeRel.MVVM;
 using System.Windows.Input;
 
 namespace VelroFen.ViewModels

@@ -1,0 +1,10 @@
+namespace VelroFen.Enums
+{
+    public enum SaveState
+    {
+        NotSaved,
+        Checked,
+        Saved,
+        SavedWithErrors
+    }
+}
