@@ -21,9 +21,9 @@ namespace PWExportApp.ViewModels
         {
             get => _BPValidate; set { _BPValidate = value; Raise("BPValidate"); }
         }
-        private static EvbeRel.ViewModels.PRessourceViewModel _BPAdd = EvbeRel.API.PRessourceAPI.getRessource("BPAjouter", EvbeRel.ViewModels.TypeRessource.BPConfig);
-        private static EvbeRel.ViewModels.PRessourceViewModel _BPRemove = EvbeRel.API.PRessourceAPI.getRessource("BPAnnuler", EvbeRel.ViewModels.TypeRessource.BPConfig);
-        private static EvbeRel.ViewModels.PRessourceViewModel _BPValidate = EvbeRel.API.PRessourceAPI.getRessource("BPValider", EvbeRel.ViewModels.TypeRessource.BPConfig);
+        private static EvbeRel.ViewModels.PRessourceViewModel _BPAdd = EvbeRel.API.PRessourceAPI.getRessource("BPAjouter", EvbeRel.ViewModels.TypeRessource.PRessource);
+        private static EvbeRel.ViewModels.PRessourceViewModel _BPRemove = EvbeRel.API.PRessourceAPI.getRessource("BPAnnuler", EvbeRel.ViewModels.TypeRessource.PRessource);
+        private static EvbeRel.ViewModels.PRessourceViewModel _BPValidate = EvbeRel.API.PRessourceAPI.getRessource("BPValider", EvbeRel.ViewModels.TypeRessource.PRessource);
         public ICommand Validation { get; set; }
         public ICommand Close { get; set; }        
         internal DataContract Result { get; set; }
