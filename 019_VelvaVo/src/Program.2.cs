@@ -6,13 +6,9 @@ using PellaBex;
 using BelriRen;
 using Owin;
 using VelvaVo.Evenements;
-using VelvaVo.Exceptions;
 using VelvaVo.GroupesPeripheriques;
 using VelvaVo.Messages;
 using VelvaVo.Peripheriques;
-using VelvaVo.Peripheriques.DialogeBarriereDirect;
-using VelvaVo.Proprietes;
-using VelvaVo.Proprietes.Enumerations;
 using VelvaVo.WCF;
 using System.Data.Entity;
 using System.ServiceProcess;
@@ -27,7 +23,7 @@ namespace VelvaVo
         /// </summary>
         static void Main()
         {
-            VelvaVo SurchargeService = new VelvaVo();
+            ServiceVelvaVo SurchargeService = new ServiceVelvaVo();
             ServiceBase.Run(new ServiceBase[] { SurchargeService });
         }
     }

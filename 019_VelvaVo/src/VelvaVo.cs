@@ -39,7 +39,7 @@ using ZennoTor;
 
 namespace VelvaVo
 {
-    public class VelvaVo : ServiceBase
+    public class ServiceVelvaVo : ServiceBase
     {
 
 
@@ -83,7 +83,7 @@ namespace VelvaVo
 
 
 
-        public VelvaVo()
+        public ServiceVelvaVo()
         {
             InitializeComponent();
             AppTypeApi.New(AppType.SERVICE);
@@ -181,7 +181,7 @@ namespace VelvaVo
                             try
                             {
                                 //on se connecte
-                                if (PWLicenceApi.Connect("TaskUser", "<licence-password>", true))
+                                if (PWLicenceApi.Connect("TaskUser", Settings.Default.TaskUserPassword, true))
                                 {
                                     b = true;
                                 }
@@ -568,8 +568,8 @@ namespace VelvaVo
                     }
                     if (cs_paramEntities != null)
                     {
-                        PPowerWeightDBEntities.ConnectionString = cs_paramEntities.ConnectionString;
-                        PPowerWeightDBEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
+                        paramsEntities.ConnectionString = cs_paramEntities.ConnectionString;
+                        paramsEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
                         paramsEntities.ConnectionString = cs_paramEntities.ConnectionString;
                         paramsEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
                     }
@@ -593,8 +593,8 @@ namespace VelvaVo
                     ConnectionStringSettings connectionStringSettings_paramEntities = CryptageApi.getConnectionString(connectionStringsName[1]);
                     if (connectionStringSettings_paramEntities != null)
                     {
-                        PPowerWeightDBEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
-                        PPowerWeightDBEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
+                        paramsEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
+                        paramsEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
                         paramsEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
                         paramsEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
                     }
@@ -694,7 +694,7 @@ namespace VelvaVo
 
                                     if (result != null && result.Length > 0)
                                     {
-                                        PPowerWeightDBEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
+                                        paramsEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
                                         paramsEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
                                         wparam = true;
                                         FichierLog.ecrireMessageFichierLog("taskLocalDb", "param OK !!!");

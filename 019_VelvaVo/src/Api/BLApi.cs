@@ -14,7 +14,7 @@ namespace VelvaVo.Api
             try
             {
                 int etatPiece = 0;
-                using (PowerWeightDBEntities pwBDD = new PowerWeightDBEntities())
+                using (workEntities pwBDD = new workEntities())
                 {
                     if (fHPesees is FHPesees && !string.IsNullOrEmpty(fHPesees.FGTiers_Id))
                     {

@@ -84,7 +84,7 @@ namespace VelvaVo.Evenements
         {
             try
             {
-                using (PowerWeightDBEntities pwdbe = new PowerWeightDBEntities())
+                using (workEntities pwdbe = new workEntities())
                 {
                     var FHAlarmeProcess = Repository<FHAlarmeProcess>.Get(pwdbe, w => w.Acquittement == false && w.Niveau == (int)NiveauAlarme && w.Description.Contains(Description) && w.GroupePeripherique_Designation == GroupePeripherique_Designation && w.Designation == Designation);
                     if (FHAlarmeProcess != null)
@@ -156,7 +156,7 @@ namespace VelvaVo.Evenements
         {
             try
             {
-                using (PowerWeightDBEntities pwdbe = new PowerWeightDBEntities())
+                using (workEntities pwdbe = new workEntities())
                 {
                     var alarme = Repository<FHAlarmeProcess>.GetFirstOrDefault(pwdbe, w => w.Description.Contains(Description));
                     if (alarme == null)
@@ -182,7 +182,7 @@ namespace VelvaVo.Evenements
         {
             try
             {
-                using (PowerWeightDBEntities pwdbe = new PowerWeightDBEntities())
+                using (workEntities pwdbe = new workEntities())
                 {
                     var alarme = Repository<FHAlarmeProcess>.GetFirstOrDefault(pwdbe, w => w.Description.Contains(Description));
                     if (alarme != null)

@@ -363,7 +363,7 @@ namespace VelvaVo.Gestion
 
                                     if (Controler)
                                     {
-                                        using (PowerWeightDBEntities PowerWeightDBEntities = new PowerWeightDBEntities())
+                                        using (workEntities PowerWeightDBEntities = new workEntities())
                                         {
                                             FHRadioactivite DerniereMesure = PowerWeightDBEntities.FHRadioactivite.OrderByDescending(w => w.Numero).FirstOrDefault();
 

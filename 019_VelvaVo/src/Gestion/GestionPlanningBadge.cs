@@ -36,7 +36,7 @@ namespace VelvaVo.Gestion
                     DayOfWeek day = dateTime.DayOfWeek;
                     TimeSpan heureActuel = dateTime.TimeOfDay;
 
-                    using (var context = new PowerWeightDBEntities())
+                    using (var context = new workEntities())
                     {
                         List<PBPlanning_Plage> liste_pbplanning_plage = Repository<PBPlanning_Plage>.Get(context, w => w.PBPlanning.Id == pBPlanning.Id);
                         if (liste_pbplanning_plage != null && liste_pbplanning_plage.Count > 0)

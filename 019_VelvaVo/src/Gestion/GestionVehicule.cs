@@ -9,7 +9,7 @@ namespace VelvaVo.Gestion
         {
             if (pesee.FGVehicule != null && pesee.FGVehicule.Id != null && pesee.FGVehicule.Id.Trim().Length > 0)
             {
-                using (var context = new PowerWeightDBEntities())
+                using (var context = new workEntities())
                 {
                     var vehicule = Repository<EvbeRel.Work.FGVehicule>.GetFirstOrDefault(context, w => w.Id == pesee.FGVehicule.Id);
                     if (vehicule == null)

@@ -51,7 +51,7 @@ namespace VelvaVo.Gestion
                                        string sIdEmplacement = getValue(dataContent, "Emplacement");
                                        if (sIdEmplacement != null)
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -107,7 +107,7 @@ namespace VelvaVo.Gestion
                                        string sIdProduit = getValue(kvs, "Produit");
                                        if ((sIdEmplacement != null) && (sIdProduit != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -157,7 +157,7 @@ namespace VelvaVo.Gestion
                                        int iEtat = 0;
                                        if ((sIdBenne != null) && (int.TryParse(sEtat, out iEtat)))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                FGBenne _benne = VelvaVo.Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.Id == sIdBenne);
                                                if (_benne != null)
@@ -189,7 +189,7 @@ namespace VelvaVo.Gestion
                                        string sIdBenne = getValue(kvs, "Benne");
                                        if ((sIdEmplacement != null) && (sIdBenne != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                var _benne = Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.Id == sIdBenne);
@@ -224,7 +224,7 @@ namespace VelvaVo.Gestion
                                        string ssDistance = getValue(kvs, "percent");
                                        if ((sIdEmplacement != null) && (sIdBenneNo2 != null) && (ssDistance != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -402,7 +402,7 @@ namespace VelvaVo.Gestion
                                        string sIdEmplacement = getValue(kvs, "Emplacement");
                                        if (sIdEmplacement != null)
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)

@@ -3,12 +3,9 @@ using TelneTec;
 using ZennoTor;
 using PellaBex;
 using EvbeRel;
-using EvbeRel.Utils;
 using VelvaVo.Api;
-using VelvaVo.Disponibilite;
 using VelvaVo.Evenements;
 using VelvaVo.Gestion;
-using VelvaVo.Giveback;
 using VelvaVo.Messages;
 using VelvaVo.ModeAutonome;
 using VelvaVo.Peripheriques;
@@ -593,7 +590,7 @@ namespace VelvaVo.GroupesPeripheriques
                                 {
                                     // Lancer une demande d'initialisation des parametres
                                     GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Erreur, "PROBLEME TACHE PROCESS GENERAL: " + processGeneral.GroupePeripherique.Libelle + " - Demande réinit", "");
-                                    VelvaVo.DemandeInitialisationParametres();
+                                    ServiceVelvaVo.DemandeInitialisationParametres();
 
                                     demandeInitialisationDemande = true;
                                 }

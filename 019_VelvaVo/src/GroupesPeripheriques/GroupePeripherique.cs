@@ -9,23 +9,16 @@ using VelvaVo.Evenements;
 using System.Diagnostics;
 using System.Linq;
 using RalroTix.GroupesPeripheriques;
-using VelvaVo.DefautsPesees;
 using VelvaVo.Parametrage;
-using ZennoTor.Operations;
 using VelvaVo.Peripheriques;
 using VelvaVo.Historiques;
 using EvbeRel.Params;
-using VelvaVo.Planning;
-using VelvaVo.Utile;
 using System.Data.Entity.Validation;
 using VelvaVo.Messages;
 using VelvaVo.Gestion;
 using EvbeRel.Work;
-using EvbeRel.Extended.Work;
-using GartaVia.entities;
 using System.Runtime.InteropServices.WindowsRuntime;
-using VelvaVo.Tables;
-using AMK_LAPI;
+using RALVALIN_LAPI;
 
 namespace VelvaVo.GroupesPeripheriques
 {

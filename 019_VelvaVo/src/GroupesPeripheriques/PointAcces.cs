@@ -460,7 +460,7 @@ namespace VelvaVo.GroupesPeripheriques
             {
                 if (PMPont_Id != null)
                 {
-                    using (PowerWeightDBEntities _Context = new PowerWeightDBEntities())
+                    using (workEntities _Context = new workEntities())
                     {
                         System.Collections.Generic.List<FHAcces> ListeAcces = _Context.FHAcces
                             .Where(w => w.Type == 1 && w.Annule == false).ToList();
@@ -954,7 +954,7 @@ namespace VelvaVo.GroupesPeripheriques
 
                     try
                     {
-                        using (PowerWeightDBEntities _Context = new PowerWeightDBEntities())
+                        using (workEntities _Context = new workEntities())
                         {
                             FHPeseesE = Repository<FHPesees>.GetFirstOrDefault(_Context, w =>
                                 w.Type == 1 &&
@@ -1003,7 +1003,7 @@ namespace VelvaVo.GroupesPeripheriques
                 {
                     try
                     {
-                        using (PowerWeightDBEntities _Context = new PowerWeightDBEntities())
+                        using (workEntities _Context = new workEntities())
                         {
                             FHPesees FHPeseesE = Repository<FHPesees>.GetFirstOrDefault(_Context, w =>
                                 w.Type == 1 &&
@@ -1159,7 +1159,7 @@ namespace VelvaVo.GroupesPeripheriques
                                 {
                                     try
                                     {
-                                        using (PowerWeightDBEntities _Contexte = new PowerWeightDBEntities())
+                                        using (workEntities _Contexte = new workEntities())
                                         {
                                             FHAcces FHAccesE = null;
                                             Guid? FHAccesId = (this.Mouvement as Acces).Id;
@@ -1237,13 +1237,13 @@ namespace VelvaVo.GroupesPeripheriques
                 try
                 {
                     System.Collections.Generic.List<RalroTix.Peripherique> ListePeripheriquesLAPI = GroupePeripherique.Peripherique
-                        .Where(w => w is AMK_LAPI.LAPI)
+                        .Where(w => w is RALVALIN_LAPI.LAPI)
                         .ToList();
                     if (ListePeripheriquesLAPI != null)
                     {
                         foreach (RalroTix.Peripherique peripherique in ListePeripheriquesLAPI)
                         {
-                            (peripherique as AMK_LAPI.LAPI).Clear();
+                            (peripherique as RALVALIN_LAPI.LAPI).Clear();
                         }
                     }
                 }

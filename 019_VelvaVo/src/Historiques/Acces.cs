@@ -1,10 +1,8 @@
-using RenleNix.Programme;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
 using EvbeRel.Work;
 using VelvaVo.Donnees;
 using VelvaVo.Evenements;
-using VelvaVo.Helpers;
 using VelvaVo.Parametrage;
 using System;
 using System.Diagnostics;
@@ -222,7 +220,7 @@ namespace VelvaVo.Historiques
             {
 
                 FHAcces fhacces = null;
-                using (PowerWeightDBEntities ctx = new PowerWeightDBEntities())
+                using (workEntities ctx = new workEntities())
                 {
 
                     if (Id == null
@@ -334,7 +332,7 @@ namespace VelvaVo.Historiques
             return inexistant;
         }
 
-        protected void PreparationAvantEnregistrementEnBaseDeDonnees(PowerWeightDBEntities PowerWeightDBEntities, ref FHAcces FHAcces)
+        protected void PreparationAvantEnregistrementEnBaseDeDonnees(workEntities PowerWeightDBEntities, ref FHAcces FHAcces)
         {
             if (FHAcces != null)
             {

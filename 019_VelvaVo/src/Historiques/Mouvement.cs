@@ -1368,7 +1368,7 @@ namespace VelvaVo.Historiques
                 FHMouvement.FGTournee_Designation = null;
             }
         }
-        protected virtual void PreparationAvantEnregistrementEnBaseDeDonnees(PowerWeightDBEntities PowerWeightDBEntities, ref FHMouvement FHMouvement)
+        protected virtual void PreparationAvantEnregistrementEnBaseDeDonnees(workEntities PowerWeightDBEntities, ref FHMouvement FHMouvement)
         {
             if (FHMouvement != null)
             {

@@ -428,7 +428,7 @@ namespace VelvaVo.Historiques
             try
             {
                 FHPesees lp = null;
-                using (PowerWeightDBEntities PowerWeightDBEntities = new PowerWeightDBEntities())
+                using (workEntities PowerWeightDBEntities = new workEntities())
                 {
                     if (Id == null || Id == Guid.Empty)
                     {
@@ -558,7 +558,7 @@ namespace VelvaVo.Historiques
                                                     }
                                                     if(!Repository<FHPesees>.Update(PowerWeightDBEntities, lp))
                                                     {
-                                                        GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.ErreurBDD, "BL : Erreur update FHPesees;FHPesees.Id=" + lp.Id.ToString() + ";FHPiece.Id=" + BL.Id.ToString(), new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name);
+                                                        GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.ExceptionBDD, "BL : Erreur update FHPesees;FHPesees.Id=" + lp.Id.ToString() + ";FHPiece.Id=" + BL.Id.ToString(), new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name);
                                                     }
                                                 }
                                             }
@@ -771,7 +771,7 @@ namespace VelvaVo.Historiques
             return retVal;
         }
 
-        protected void PreparationAvantEnregistrementEnBaseDeDonnees(PowerWeightDBEntities PowerWeightDBEntities, ref FHPesees FHPesees)
+        protected void PreparationAvantEnregistrementEnBaseDeDonnees(workEntities PowerWeightDBEntities, ref FHPesees FHPesees)
         {
             if (FHPesees != null)
             {

@@ -1,5 +1,6 @@
 using ZennoTor.Messages;
 using VelvaVo.Donnees;
+using EvbeRel.Param;
 using System;
 using System.Collections.Generic;
 using System.Linq;

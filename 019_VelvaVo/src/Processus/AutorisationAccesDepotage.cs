@@ -1,23 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using RalroTix.ChargeDecharges;
 using RalroTix.GroupesPeripheriques;
 using ZennoTor;
 using ZennoTor.Actions;
 using ZennoTor.Controles;
-using ZennoTor.Evenements;
 using ZennoTor.Saisies;
-using ZennoTor.Saisies.Types;
 using VelvaVo.Evenements;
 using VelvaVo.GroupesPeripheriques;
 using VelvaVo.Historiques;
-using VelvaVo.Modeles.Interne;
 using VelvaVo.Processus.Etapes;
 using RalroTix;
-using RalroTix.Afficheurs;
-using VelvaVo.Acces;
 using VelvaVo.Gestion;
+using GroupePeripherique = VelvaVo.GroupesPeripheriques.GroupePeripherique;
+using PointAcces = VelvaVo.GroupesPeripheriques.PointAcces;
+using Process = ZennoTor.Process;
 
 namespace VelvaVo.Processus
 {

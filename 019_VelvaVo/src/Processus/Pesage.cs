@@ -502,7 +502,7 @@ namespace VelvaVo.Processus
                                                     var pontOrigines = GroupesPeripheriques.GestionGroupesPeripheriques.getGroupesPeripheriques<PointAcces>().Where(w => ((PointAcces)w).PMPont_Id == Pont.Id);
                                                     if (pontOrigines != null && pontOrigines.Count() > 0 && Pesee.TypePesee == Pesee.ETypePesee.PeseeSortie)
                                                     {
-                                                        using (PowerWeightDBEntities entities = new PowerWeightDBEntities())
+                                                        using (workEntities entities = new workEntities())
                                                         {
                                                             EvbeRel.Work.FHAcces acces = entities.FHAcces.FirstOrDefault(w => w.Type == (int)EvbeRel.Work.FHAcces.EType.Entree
                                                                                                                                 && w.Annule == false

@@ -53,7 +53,7 @@ namespace VelvaVo.RegistresDechets
                 bool ok = true;
                 try
                 {
-                    using (PowerWeightDBEntities bdd = new PowerWeightDBEntities())
+                    using (workEntities bdd = new workEntities())
                     {
                         //Les pesées en mode data
                         int nbEnvoyees = 0;
@@ -114,7 +114,7 @@ namespace VelvaVo.RegistresDechets
         public static bool EcriturePesee(Guid guid)
         {
             bool ret = false;
-            using (PowerWeightDBEntities entities = new PowerWeightDBEntities())
+            using (workEntities entities = new workEntities())
             {
                 ret = EcriturePesee(entities, guid);
             }
@@ -127,7 +127,7 @@ namespace VelvaVo.RegistresDechets
         /// <param name="workEntities">Contexte de base de données</param>
         /// <param name="guid">Identifiant de la pesée</param>
         /// <returns>Faux en cas d'erreur fatale (serveur injoignable)</returns>
-        static bool EcriturePesee(PowerWeightDBEntities workEntities, Guid guid)
+        static bool EcriturePesee(workEntities workEntities, Guid guid)
         {
             bool fatalError = false;
 

@@ -22,9 +22,9 @@ namespace VelvaVo.WCF
                 Id = GroupePeripherique.Id;
                 Designation = GroupePeripherique.Designation;
                 Actif = GroupePeripherique.Actif && !GroupePeripherique.getHorsService();
-                if (GroupePeripherique.RALVALINProcessGeneral != null && GroupePeripherique.RALVALINProcessGeneral.EtapeEnCours != null)
+                if (GroupePeripherique.AMKProcessGeneral != null && GroupePeripherique.AMKProcessGeneral.EtapeEnCours != null)
                 {
-                    EtapeEnCours = GroupePeripherique.RALVALINProcessGeneral.EtapeEnCours.ToString();
+                    EtapeEnCours = GroupePeripherique.AMKProcessGeneral.EtapeEnCours.ToString();
                 }
             }
         }

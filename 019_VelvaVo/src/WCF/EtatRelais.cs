@@ -38,7 +38,7 @@ namespace VelvaVo.WCF
 
         public void Lecture<T>(GroupePeripherique groupePeripherique, RalroTix.Peripherique peripherique) where T : RalroTix.Peripherique
         {
-            if (groupePeripherique != null && peripherique != null && groupePeripherique.RALVALINProcessGeneral != null)
+            if (groupePeripherique != null && peripherique != null && groupePeripherique.AMKProcessGeneral != null)
             {
                 Task tache = new Task(() => LectureRelais<T>(groupePeripherique, peripherique));
                 tache.Start();

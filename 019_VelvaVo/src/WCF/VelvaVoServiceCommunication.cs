@@ -10,8 +10,6 @@ using ZennoTor.GestionPeripheriques;
 using PellaBex;
 using BelriRen;
 using EvbeRel.Work;
-using VelvaVo.Authentifications;
-using VelvaVo.Communications;
 using VelvaVo.Donnees;
 using VelvaVo.Evenements;
 using VelvaVo.GroupesPeripheriques;
@@ -95,7 +93,7 @@ namespace VelvaVo.WCF
                 return false;
 
             GestionEvenement.AjoutEvenement(ETypeEvenement.Action, GestionMessages.getMessage(91009), new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name);
-            return VelvaVo.DemandeInitialisationParametres();
+            return ServiceVelvaVo.DemandeInitialisationParametres();
         }
 
         public bool RedemarrerService()
@@ -104,7 +102,7 @@ namespace VelvaVo.WCF
                 return false;
 
             GestionEvenement.AjoutEvenement(ETypeEvenement.Action, GestionMessages.getMessage(91057), new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name);
-            return VelvaVo.RedemarrerService();
+            return ServiceVelvaVo.RedemarrerService();
         }
         public ResultatPesage PesageAvecSaisiePoids(FHPesees FHPesees, string PAActivite_Id, List<DataImpression> Impressions, List<DataAction> Actions)
         {
@@ -1801,7 +1799,7 @@ namespace VelvaVo.WCF
                     if (MailApi.SendMail(GestionMessages.getMessage(20020) + code, new List<string> { strMailDestinataire }, null, null, new List<System.Net.Mail.Attachment>() { new System.Net.Mail.Attachment(memoryStream, GestionMessages.getMessage(20022) + ".png", "image/png") }, new string[] { GestionMessages.getMessage(20021) }))
                     {
                         badge.EmailDejaEnvoye = true;
-                        using (PowerWeightDBEntities entities = new PowerWeightDBEntities())
+                        using (workEntities entities = new workEntities())
                         {
                             badge.EmailDejaEnvoye = true;
                             Repository<FGBadge>.Update(entities, badge);

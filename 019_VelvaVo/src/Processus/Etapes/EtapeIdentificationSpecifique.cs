@@ -9,11 +9,10 @@ using ZennoTor.Saisies;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
 using System.Linq;
-using AMK_LAPI;
+using RALVALIN_LAPI;
 using System.Text;
 using ValmeTia;
 using TelneTec;
-using Utils.Logs;
 using System.IO;
 
 namespace VelvaVo.Processus.Etapes

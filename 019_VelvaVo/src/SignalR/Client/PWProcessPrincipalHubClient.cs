@@ -44,7 +44,7 @@ namespace VelvaVo.SignalR.Client
             Console.WriteLine("Receive_RedemarrerService");
             try
             {
-                VelvaVo.RedemarrerService();
+                ServiceVelvaVo.RedemarrerService();
             }
             catch (Exception)
             {
