@@ -23,6 +23,28 @@ namespace RalroTix
         EntreeIdentificationEntree,
         EntreeIdentificationSortie,
         AccesAutoriseBadgeAcces,
-        AccesAutoriseBadgePesage
+        AccesAutoriseBadgePesage,
+        //VelvaVo : relais lus par le process (feux, barrières, écrans, évacuation du pont...)
+        Autorisation_evacuation_Entree,
+        Autorisation_evacuation_Sortie,
+        Autorisation_evacuation_Tare,
+        Autorisation_evacuation_PL,
+        BarriereOuverte,
+        BarriereOuverte2,
+        BarriereFerme,
+        BarriereFerme2,
+        BarriereAutomatique,
+        BarriereBloqueeFerme,
+        FeuRouge,
+        FeuVert,
+        FeuEntreeVert,
+        PointAccesVert,
+        EcranPont,
+        HorsService,
+        CodeAttente,
+        CodeIncorrect,
+        SortieAuto,
+        Synchro_Mise_Automatique,
+        Synchro_Mise_Manuel_En_Auto
     }
 }

@@ -91,6 +91,7 @@ namespace RalroTix
         public Int32? noRelaisPeseeEnCours { get; protected set; } = 4; // Relative au Pont
         public Int32? noRelaisAccesAutorise { get; protected set; } = 1; // Relative au PointAcces
         public Int32? noRelaisAccesRefuse { get; protected set; } = 2; // Relative au PointAcces
+        private Dictionary<ETypeActionRelais, Int32?> noRelaisAutresActions = new Dictionary<ETypeActionRelais, Int32?>(); // Les autres actions (feux, barrières...)
 
         public void EcritureNoRelaisPourUnTypeAction(ETypeActionRelais TypeActionRelais, Int32? NoRelais)
         {
@@ -149,6 +150,9 @@ namespace RalroTix
                     break;
                 case ETypeActionRelais.EntreeIdentificationSortie:
                     noRelaisEntreeIdentificationSortie = NoRelais;
+                    break;
+                default:
+                    noRelaisAutresActions[TypeActionRelais] = NoRelais;
                     break;
             }
         }
@@ -211,6 +215,9 @@ namespace RalroTix
                     break;
                 case ETypeActionRelais.EntreeIdentificationSortie:
                     NoRelais = noRelaisEntreeIdentificationSortie;
+                    break;
+                default:
+                    noRelaisAutresActions.TryGetValue(TypeActionRelais, out NoRelais);
                     break;
             }
             return NoRelais;

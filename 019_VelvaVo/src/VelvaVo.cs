@@ -36,6 +36,7 @@ using System.Security.Principal;
 using Newtonsoft.Json;
 using System.Linq;
 using ZennoTor;
+using Process = System.Diagnostics.Process;
 
 namespace VelvaVo
 {
@@ -122,11 +123,11 @@ namespace VelvaVo
                         Z_PersoTable perso = personnalisationTables.FirstOrDefault(w => w.Table == dico.RefTable);
                         if (perso != null && perso.Libelle != null)
                         {
-                            PRessourceAPI.setMessage(dico.RefTable, TypeRessource.TableTitre, perso.Libelle);
+                            PRessourceAPI.setMessage(dico.RefTable, TypeRessource.PDicoTable, perso.Libelle);
                         }
                         if (perso != null && perso.Icone != null)
                         {
-                            PRessourceAPI.setImage(dico.RefTable, TypeRessource.TableTitre, PRessourceAPI.getImage(perso.Icone));
+                            PRessourceAPI.setImage(dico.RefTable, TypeRessource.PDicoTable, PRessourceAPI.getImage(perso.Icone));
                         }
                         if (perso != null && EvbeRel.API.Messages.getMessage(dico.PMessage_Id, false) != perso.Libelle)
                         {

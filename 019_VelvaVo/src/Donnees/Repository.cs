@@ -109,6 +109,25 @@ namespace VelvaVo.Donnees
             }
         }
 
+        public static bool Update(workEntities context, List<T> entities)
+        {
+            try
+            {
+                foreach (T entity in entities)
+                {
+                    if (context.Entry(entity).State == EntityState.Detached)
+                        context.Set<T>().Attach(entity);
+                    context.Entry(entity).State = EntityState.Modified;
+                }
+                context.SaveChangesExt();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public static bool Delete(Expression<Func<T, bool>> predicate)
         {
             using (workEntities context = new workEntities())

@@ -45,7 +45,7 @@ namespace VelvaVo.Evenements
                                     typeEvenement = GestionEvenement.ETypeEvenement.Avertissement;
                                     break;
 
-                                case ETypeEvenement.Action:
+                                case ETypeEvenement.Commande:
                                     typeEvenement = GestionEvenement.ETypeEvenement.Action;
                                     break;
 
@@ -189,14 +189,14 @@ namespace VelvaVo.Evenements
 
                             switch (alarme.alarme)
                             {
-                                case EAlarme.Defaut:
-                                case EAlarme.AlarmeAcquittee:
+                                case EAlarme.PerteCommunication:
+                                case EAlarme.RepriseCommunication:
                                     niveauAlarme = GestionAlarme.ENiveauAlarme.DefautMateriel;
                                     information = GestionMessages.getMessage(91044, true, "FR");
-                                    acquittement = alarme.alarme == EAlarme.AlarmeAcquittee;
+                                    acquittement = alarme.alarme == EAlarme.RepriseCommunication;
                                     break;
 
-                                case EAlarme.Information:
+                                case EAlarme.PassagePontSansPesee:
                                     niveauAlarme = GestionAlarme.ENiveauAlarme.Information;
                                     information = GestionMessages.getMessage(91046, true, "FR");
                                     break;

@@ -44,7 +44,7 @@ namespace VelvaVo.Gestion
                         if (FHPesee == null)
                             Mouvement = new Pesee(FGBadge);
                         else
-                            Mouvement = new Pesee(FHPesee);
+                            Mouvement = new Pesee(FHPesee, false);
                     }
                     catch (Exception ex) { Console.WriteLine(ex.Message); }
                 }
@@ -127,7 +127,7 @@ namespace VelvaVo.Gestion
                     if (FHPesee == null)
                         Mouvement = new Pesee(FGVehicule);
                     else
-                        Mouvement = new Pesee(FHPesee);
+                        Mouvement = new Pesee(FHPesee, false);
                 }
                 catch (Exception ex) { }
             }
@@ -193,7 +193,7 @@ namespace VelvaVo.Gestion
             try
             {
                 if (FHPesee != null)
-                    Mouvement = new Pesee(FHPesee);
+                    Mouvement = new Pesee(FHPesee, false);
                 else
                 {
                     // Pesee autonome si le FGVehicule correpond à sa lecture

@@ -1,5 +1,6 @@
 using VelvaVo.Donnees;
 using System;
+using EvbeRel.Work;
 
 namespace VelvaVo.Gestion
 {

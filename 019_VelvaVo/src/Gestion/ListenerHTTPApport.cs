@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using Peripherique = VelvaVo.Peripheriques.Peripherique;
 
 namespace VelvaVo.Gestion
 {
@@ -80,8 +81,8 @@ namespace VelvaVo.Gestion
 														{
 															// Affichage du message hors ligne sur afficheur piéton
 															List<ActionEtape> listeActionsAffichagePietonLibre = new List<ActionEtape>();
-															listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 3, 60021, false));
-															listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.AfficheurPieton, 0, 60021));
+															listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60021, false));
+															listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60021));
 
 															// Avant de libérer le groupe, affichage du message
 															etapeLiberationGroupe = new ZennoTor.EtapeAttenteEvacuation(false, listeActionsAffichagePietonLibre, null, 5);
@@ -94,7 +95,7 @@ namespace VelvaVo.Gestion
 														if (groupe.demandeReservation(new TimeSpan(0, 0, 10), ref idOperation))
 														{
 															// Ouverture de la barrière
-															if(((LanbeNo.Barriere)((Barriere)barriere).RalroTix).Ouvrir() == EReponseFonction.SUCCES)
+															if(((LanbeNo.Barriere)((Barriere)barriere).RalroTix).Ouvrir() == EReponseFonction.FonctionReussie)
 															{
 																retour = "true";
 															}
@@ -131,8 +132,8 @@ namespace VelvaVo.Gestion
 															{
 																// Affichage du message hors ligne sur afficheur piéton
 																List<ActionEtape> listeActionsAffichagePietonLibre = new List<ActionEtape>();
-																listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 3, 60021, false));
-																listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.AfficheurPieton, 0, 60021));
+																listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60021, false));
+																listeActionsAffichagePietonLibre.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60021));
 
 																// Avant de libérer le groupe, affichage du message
 																etapeLiberationGroupe = new ZennoTor.EtapeAttenteEvacuation(false, listeActionsAffichagePietonLibre, null, 5);
@@ -145,7 +146,7 @@ namespace VelvaVo.Gestion
 															if (groupe.demandeReservation(new TimeSpan(0, 0, 10), ref idOperation))
 															{
 																// Ouverture de la barrière
-																if (((LanbeNo.Barriere)((Barriere)barriere).RalroTix).Ouvrir() == EReponseFonction.SUCCES)
+																if (((LanbeNo.Barriere)((Barriere)barriere).RalroTix).Ouvrir() == EReponseFonction.FonctionReussie)
 																{
 																	retour = "true";
 																}
@@ -178,7 +179,7 @@ namespace VelvaVo.Gestion
 											{
 												// Gestion de l'impression
 												Impressions impression = new Impressions(new Apport(apport));
-												if (impression.LanceImpressionsAutomatiques())
+												if (impression.LanceImpressionsAutomatiques(null))
 												{
 													retour = "true";
 												}

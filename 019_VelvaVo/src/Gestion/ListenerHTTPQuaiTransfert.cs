@@ -12,6 +12,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Peripherique = VelvaVo.Peripheriques.Peripherique;
 
 namespace VelvaVo.Gestion
 {
@@ -353,7 +354,7 @@ namespace VelvaVo.Gestion
                                                                                        for (int i = 0; i < 3; i++)
                                                                                        {
                                                                                            TelneTec.ModuleES _moduleES = (per as ModuleES).RalroTix as TelneTec.ModuleES;
-                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                                break;
                                                                                            System.Threading.Thread.Sleep(250);
                                                                                        }
@@ -372,7 +373,7 @@ namespace VelvaVo.Gestion
                                                                                for (int i = 0; i < 3; i++)
                                                                                {
                                                                                    TelneTec.ModuleES _moduleES = _gp.ModuleES_QuaiTransfert.RalroTix as TelneTec.ModuleES;
-                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                        break;
                                                                                    System.Threading.Thread.Sleep(250);
                                                                                }
@@ -501,7 +502,7 @@ namespace VelvaVo.Gestion
                                                                                        for (int i = 0; i < 3; i++)
                                                                                        {
                                                                                            TelneTec.ModuleES _moduleES = (per as ModuleES).RalroTix as TelneTec.ModuleES;
-                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                                break;
                                                                                            System.Threading.Thread.Sleep(250);
                                                                                        }
@@ -520,7 +521,7 @@ namespace VelvaVo.Gestion
                                                                                for (int i = 0; i < 3; i++)
                                                                                {
                                                                                    TelneTec.ModuleES _moduleES = _gp.ModuleES_QuaiTransfert.RalroTix as TelneTec.ModuleES;
-                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                        break;
                                                                                    System.Threading.Thread.Sleep(250);
                                                                                }

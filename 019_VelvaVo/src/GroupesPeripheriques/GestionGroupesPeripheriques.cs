@@ -499,7 +499,7 @@ namespace VelvaVo.GroupesPeripheriques
         /// <typeparam name="T">Type du Peripherique Afficheur, Borne,Camera,GestionStateLeds,Lecteur,Radioactivite,Rfid</typeparam>
         /// <param name="Id">Id du Peripherique //Peripherique.Id</param>
         /// <returns>Un Peripherique ou null si non trouve</returns>
-        public static Peripherique getPeripherique<T>(int Id)
+        public static T getPeripherique<T>(int Id) where T : Peripherique
         {
             Peripherique p = null;
 
@@ -525,7 +525,7 @@ namespace VelvaVo.GroupesPeripheriques
                 GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Exception, Exp.Message, new System.Diagnostics.StackFrame().GetMethod().ReflectedType.Name + "." + new System.Diagnostics.StackFrame().GetMethod().Name);
             }
 
-            return p;
+            return p as T;
         }
 
         /// <summary>

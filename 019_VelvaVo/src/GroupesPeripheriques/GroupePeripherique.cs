@@ -435,7 +435,7 @@ namespace VelvaVo.GroupesPeripheriques
             return false;
         }
 
-        public bool finReservation(int IdReservation, Etape etapeApres)
+        public bool finReservation(int IdReservation, Etape etapeApres = null)
         {
             if (AMKProcessGeneral != null)
             {
@@ -477,8 +477,8 @@ namespace VelvaVo.GroupesPeripheriques
                 {
                     ret = false;
 
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                     message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeLu;
@@ -503,20 +503,20 @@ namespace VelvaVo.GroupesPeripheriques
 
                         ret = true;
                         String message = MessagesBorne.GetMessageConstruit(MessagesBorne.GetLibelleTable("FGBadge", true), codeLu, ": ", false);
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                     }
                     else
                     {
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60007));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60007));
                         ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     }
                 }
                 else
                 {
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60011, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60011));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60011, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60011));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeDesactive).Trim();
                     message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeLu;
@@ -589,8 +589,8 @@ namespace VelvaVo.GroupesPeripheriques
                     // Erreur : code site non lisible
                     ret = false;
 
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                     message += "\r" + GestionMessages.getMessage(10094, true, "FR") + " : " + codeSite;
@@ -629,13 +629,13 @@ namespace VelvaVo.GroupesPeripheriques
                             String message = MessagesBorne.GetMessageConstruit(GestionMessages.getMessage(90072, true, "FR"), IdentificationPar2DCode, ": ", false);
 
                             // affichage du message sur le drive
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message, true));
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }
@@ -659,8 +659,8 @@ namespace VelvaVo.GroupesPeripheriques
                         {
                             ret = false;
 
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                             String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                             message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -690,20 +690,20 @@ namespace VelvaVo.GroupesPeripheriques
 
                                     // affichage du message sur le drive
                                     ListeActions.Clear();
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 }
                                 else
                                 {
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60007));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60007));
                                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                                 }
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60041, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60041));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60041, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60041));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                                 String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.PeriodeNonValide).Trim();
                                 message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -712,8 +712,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60011, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60011));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60011, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60011));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                             String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeDesactive).Trim();
                             message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -739,10 +739,10 @@ namespace VelvaVo.GroupesPeripheriques
                     switch ((Mouvement as Acces).FGBadge.TypePassage)
                     {
                         case 1:
-                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.TelneTec, ETypeActionRelais.Synchro_Mise_Manuel_En_Auto, true));
+                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Synchro_Mise_Manuel_En_Auto, true));
                             break;
                         case 2:
-                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.TelneTec, ETypeActionRelais.Synchro_Mise_Automatique, true));
+                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Synchro_Mise_Automatique, true));
                             break;
                     }
                 }
@@ -899,8 +899,8 @@ namespace VelvaVo.GroupesPeripheriques
 
             if (!ret)
             {
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60041, true));
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60041));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60041, true));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60041));
                 ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
 
                 GestionAlarme.AjoutAlarme(GestionAlarme.ENiveauAlarme.ErreurPesage, alarme, Designation, messageAlarme);
@@ -939,8 +939,8 @@ namespace VelvaVo.GroupesPeripheriques
 
             if (!ret)
             {
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60023, true));
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60023));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60023, true));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60023));
                 ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
 
                 String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ZoneInterdite).Trim();
@@ -976,7 +976,7 @@ namespace VelvaVo.GroupesPeripheriques
                         {
                             if (itemCam.Actif)
                             {
-                                if (itemCam.ModeFonctionnement == ETypeFonctionnement.Verification && Mouvement.FGVehicule != null)
+                                if (itemCam.ModeFonctionnement == (int)ModeFonctionnement.Verification && Mouvement.FGVehicule != null)
                                 {
                                     String immatriculation = Mouvement.FGVehicule.Id;
                                     if (immatriculation.Length > 0)
@@ -1003,8 +1003,8 @@ namespace VelvaVo.GroupesPeripheriques
 
                                             String message = MessagesBorne.GetMessageConstruit(MessagesBorne.GetLibelleTable("FGVehicule", true), MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ErreurPlaque).Trim(), ": ", false);
 
-                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                             ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
                                             String message2 = MessagesBorne.GetLibelleTable("FGVehicule", true) + " : " + MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ErreurPlaque).Trim();
                                             if (Mouvement != null && Mouvement.PAActivite != null)
@@ -1015,7 +1015,7 @@ namespace VelvaVo.GroupesPeripheriques
                                         }
                                     }
                                 }
-                                else if (itemCam.ModeFonctionnement == ETypeFonctionnement.Enregistrement)
+                                else if (itemCam.ModeFonctionnement == (int)ModeFonctionnement.Enregistrement)
                                 {
                                     bool enregistrement = false;
                                     if (itemCam.SensPassage == 0)
@@ -1153,14 +1153,14 @@ namespace VelvaVo.GroupesPeripheriques
                             // gestion du message sur borne + drive
                             if (message.Length > 0)
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationCourteMessage));
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60001, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60001));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60001, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60001));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, 1));
                             }
 
@@ -1168,8 +1168,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60014, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60014));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60014, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60014));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }
@@ -1185,14 +1185,14 @@ namespace VelvaVo.GroupesPeripheriques
                             // gestion du message sur borne + drive
                             if (message.Length > 0)
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationCourteMessage));
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60001, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60001));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60001, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60001));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, 1));
                             }
 
@@ -1200,8 +1200,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60014, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60014));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60014, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60014));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }

@@ -22,6 +22,11 @@ namespace VelvaVo.GroupesPeripheriques
     public class PointAcces : GroupePeripherique
     {
         public int Type { get; private set; }
+
+        /// <summary>
+        /// Type du point d'accès (PMPointAcces.Type ; 3 et 4 : haut et bas de quai)
+        /// </summary>
+        public enum ETypePointAcces { Entree = 0, Depotage = 1, EntreeSortie = 2 }
         public int? PMPont_Id { get; private set; }
         public string FGDestination_Id { get; private set; } = "";
         public int? DelaiAccesPont { get; private set; } = 20;
@@ -145,9 +150,9 @@ namespace VelvaVo.GroupesPeripheriques
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, 0, 1, 60001));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, 0, 3, 60012));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.HorsService));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.HorsService, true));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionRelais(true, false, false,
-                   RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.HorsService));
+                   RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.HorsService, true));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60012));
                 EtapeHorsService EtapeAttenteSortieTransfert = new EtapeHorsService(true, ListeEtapeAttenteSortieTransfert);
 
@@ -224,9 +229,9 @@ namespace VelvaVo.GroupesPeripheriques
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, 0, 1, 60001));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, 0, 3, 60012));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.HorsService));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.HorsService, true));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionRelais(true, false, false,
-                   RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.HorsService));
+                   RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.HorsService, true));
                 ListeEtapeAttenteSortieTransfert.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60001));
                 EtapeHorsService EtapeAttenteSortieTransfert = new EtapeHorsService(true, ListeEtapeAttenteSortieTransfert);
 
@@ -260,12 +265,12 @@ namespace VelvaVo.GroupesPeripheriques
                 ListeCodeIncorrect.Add(new ActionUnique(false, true, false, ReservationPointAccesPont));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuRouge, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuVert, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuRouge, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuVert, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuRouge, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuVert, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeIncorrect, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeAttente, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeIncorrect, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeAttente, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeIncorrect, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeAttente, false));
 
                 //Saisies
                 System.Collections.Generic.List<Saisie> ListeSaisies = new System.Collections.Generic.List<Saisie>();
@@ -326,16 +331,16 @@ namespace VelvaVo.GroupesPeripheriques
                         if (peripherique is ModuleES)
                         {
                             relaisEnAttente = (peripherique as ModuleES).RalroTix.LectureNoRelaisPourUnTypeAction(
-                                RalroTix.ETypeActionRelais.Attente);
+                                RalroTix.ETypeActionRelais.CodeAttente);
                             relaisAnomalie = (peripherique as ModuleES).RalroTix.LectureNoRelaisPourUnTypeAction(
-                                RalroTix.ETypeActionRelais.Uncek);
+                                RalroTix.ETypeActionRelais.CodeIncorrect);
                         }
                         else if (peripherique is Borne)
                         {
                             relaisEnAttente = (peripherique as Borne).RalroTix.LectureNoRelaisPourUnTypeAction(
-                                RalroTix.ETypeActionRelais.Attente);
+                                RalroTix.ETypeActionRelais.CodeAttente);
                             relaisAnomalie = (peripherique as Borne).RalroTix.LectureNoRelaisPourUnTypeAction(
-                                RalroTix.ETypeActionRelais.Uncek);
+                                RalroTix.ETypeActionRelais.CodeIncorrect);
                         }
 
                         if (relaisEnAttente != null && relaisAnomalie != null && relaisEnAttente == relaisAnomalie)
@@ -404,15 +409,15 @@ namespace VelvaVo.GroupesPeripheriques
                 System.Collections.Generic.List<ActionEtape> ListeEtapeAccesRefuse = new System.Collections.Generic.List<ActionEtape>();
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuRouge, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuVert, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuRouge, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuVert, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuRouge, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuVert, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeIncorrect, false));
                 ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeAttente, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeIncorrect, false));
-                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeAttente, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeIncorrect, false));
+                ListeCodeIncorrect.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeAttente, false));
                 ListeEtapeAccesRefuse.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 1, 60001));
                 ListeEtapeAccesRefuse.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60012));
-                ListeEtapeAccesRefuse.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.HorsService, false));
+                ListeEtapeAccesRefuse.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.HorsService, false));
                 ListeEtapeAccesRefuse.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, RalroTix.ETypeActionRelais.HorsService, false));
                 ListeEtapeAccesRefuse.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60012));
                 EtapeHorsService EtapeHorsService = new EtapeHorsService(true, ListeEtapeAccesRefuse);
@@ -679,11 +684,11 @@ namespace VelvaVo.GroupesPeripheriques
                 result.Item2.Add(new ActionAfficheMessage(false, false, true,
                     ETypePeripherique.Afficheur, 0, 60022, null, null));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
-                    ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuRouge, true, true));
+                    ETypePeripherique.Borne, global::RalroTix.ETypeActionRelais.FeuRouge, true, true));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
-                   ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuRouge, true));
+                   ETypePeripherique.ModuleEntreesSorties, global::RalroTix.ETypeActionRelais.FeuRouge, true));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
-                   ETypePeripherique.Barriere, RalroTix.ETypeActionRelais.FeuRouge, true));
+                   ETypePeripherique.Indicateur, global::RalroTix.ETypeActionRelais.FeuRouge, true));
                 result.Item2.Add(new ActionTemporisation(false, false, true, this.TemporisationLongueMessage));
             }
 
@@ -702,9 +707,9 @@ namespace VelvaVo.GroupesPeripheriques
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
                     ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuRouge, true, true));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
-                   ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuRouge, true));
+                   ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuRouge, true));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
-                   ETypePeripherique.Barriere, RalroTix.ETypeActionRelais.FeuRouge, true));
+                   ETypePeripherique.Indicateur, RalroTix.ETypeActionRelais.FeuRouge, true));
             }
 
             return result;
@@ -1012,7 +1017,7 @@ namespace VelvaVo.GroupesPeripheriques
 
                             if (FHPeseesE != null && FHPeseesE.FGDestination_Id == GestionQuaiTransfert.GetInstance().destinationBasQuai)
                             {
-                                Guid? FGProduitId = FHPeseesE.FGProduit_Id;
+                                string FGProduitId = FHPeseesE.FGProduit_Id;
                                 System.Collections.Generic.List<FGBenne> ListeBenne = null;
 
                                 if (string.IsNullOrEmpty(Parametres.V_SiteId))
@@ -1099,9 +1104,9 @@ namespace VelvaVo.GroupesPeripheriques
                 //Saisies
                 System.Collections.Generic.List<ZennoTor.Saisies.Saisie> ListeSaisies = new System.Collections.Generic.List<ZennoTor.Saisies.Saisie>();
                 ListeSaisies.Add(new SaisieClavier(1, true, true, 60036, 3, false, 15,
-                    4, 1, true, true, FonctionGetListeBenne, FonctionValidationSaisieBenne));
+                    4, 1, true, true, FonctionGetListeBenne, FonctionValidationSaisieBenne, ""));
                 ListeSaisies.Add(new SaisieClavier(2, true, true, 60037, 3, false, 15,
-                    4, 1, true, true, FonctionGetListeBenne, FonctionValidationSaisieBenne));
+                    4, 1, true, true, FonctionGetListeBenne, FonctionValidationSaisieBenne, ""));
 
 
 
@@ -1257,17 +1262,17 @@ namespace VelvaVo.GroupesPeripheriques
                 message.Add(new ActionRelais(true, false, false,
                     RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.FeuVert, false));
                 message.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuRouge, false));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuRouge, false));
                 message.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.FeuVert, false));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuVert, false));
                 message.Add(new ActionRelais(true, false, false,
                     RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeIncorrect, false));
                 message.Add(new ActionRelais(true, false, false,
                     RalroTix.ETypePeripherique.Borne, RalroTix.ETypeActionRelais.CodeAttente, false));
                 message.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeIncorrect, false));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeIncorrect, false));
                 message.Add(new ActionRelais(true, false, false,
-                    RalroTix.ETypePeripherique.ModuleES, RalroTix.ETypeActionRelais.CodeAttente, false));
+                    RalroTix.ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.CodeAttente, false));
             }
 
 

@@ -98,7 +98,7 @@ namespace VelvaVo.Historiques
                 if (FHAcces.FHRadioactivite2 != null)
                     FHRadioactivite2_Id = FHAcces.FHRadioactivite2.Id;
 
-                AffectationDonneesGestion(FHAcces, AvecDonnees: true, AvecIdentification: AccesManuel);
+                AffectationDonneesGestion(FHAcces, AvecRecherche: true, MouvementManuel: AccesManuel);
 
                 #endregion Chargement de la base de donnees
             }

@@ -14,7 +14,7 @@ namespace VelvaVo.Historiques
                 Numero = fHApport.Numero;
                 DateHeure = fHApport.DateHeure;
 
-                AffectationDonneesGestion(fHApport, AvecDonnees: true);
+                AffectationDonneesGestion(fHApport, AvecRecherche: true);
             }
         }
     }

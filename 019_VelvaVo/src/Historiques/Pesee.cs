@@ -539,7 +539,7 @@ namespace VelvaVo.Historiques
                                 {
                                     if (TypePesee == ETypePesee.PeseeSortie || TypePesee == ETypePesee.PeseeAvecTare)
                                     {
-                                        Guid? BL_Id = BLApi.creationBL(lp);
+                                        Guid? BL_Id = BLApi.creationBL(lp, null);
 
                                         if (BL_Id != null)
                                         {

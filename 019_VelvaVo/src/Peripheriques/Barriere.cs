@@ -17,6 +17,11 @@ namespace VelvaVo.Peripheriques
 
         public int SensPassageOuverture { get; protected set; }
 
+        /// <summary>
+        /// Pesées pour lesquelles la barrière s'ouvre (PMBarriere.SensPassageOuverture), les autres valeurs : toutes
+        /// </summary>
+        public enum ESensPassageOuverture { Entree = 1, Sortie = 2, Tare = 3, EntreeEtTare = 4, SortieEtTare = 5 }
+
         public Barriere(PMBarriere PMBarriere) : base(PMBarriere.Id,PMBarriere.Designation, PMBarriere.Actif)
         {
             if ((Api.PWLicenceApiExt.Get() as Api.PWLicenceApiExt).ModeApplication != Utils.API.ModeApplication.Demo)

@@ -15,6 +15,11 @@ namespace VelvaVo.Peripheriques
 
         public int SensPassage { get; protected set; }
 
+        /// <summary>
+        /// Sens de passage de la borne (PMBorne.SensPassage), valeurs des types de pesée
+        /// </summary>
+        public enum ESensPassage { Entree = 1, Sortie = 2 }
+
         public bool Imprimante { get; protected set; }
 
         public int? TypeImprimante { get; protected set; }
@@ -97,16 +102,16 @@ namespace VelvaVo.Peripheriques
                         this.TemporisationRelais = (PMBorne.TemporisationRelais * 1000);
                     if (RalroTix != null)
                     {
-                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.BarreSeuilBas, PMBorne.RelaisSeuilBas);
+                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.SeuilBas, PMBorne.RelaisSeuilBas);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.FinPesee, PMBorne.RelaisFinPesee);
-                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.FinPeseeTare, PMBorne.RelaisFinPeseeAvecTare);
+                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.FinPeseeAvecTare, PMBorne.RelaisFinPeseeAvecTare);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.FinPeseeEntree, PMBorne.RelaisFinPeseeEntree);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.FinPeseeSortie, PMBorne.RelaisFinPeseeSortie);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.PeseeEnCours, PMBorne.RelaisPeseeEnCours);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.AccesAutorise, PMBorne.RelaisAccesAutorise);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.AccesRefuse, PMBorne.RelaisAccesRefuse);
-                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.Defaut, PMBorne.RelaisEnService);
-                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationentree, PMBorne.RelaisEntreeValidationEntree);
+                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EnService, PMBorne.RelaisEnService);
+                        RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationEntree, PMBorne.RelaisEntreeValidationEntree);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeValidationSortie, PMBorne.RelaisEntreeValidationSortie);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeAnnulation, PMBorne.RelaisEntreeAnnulation);
                         RalroTix.EcritureNoRelaisPourUnTypeAction(ETypeActionRelais.EntreeIdentificationEntree, PMBorne.RelaisEntreeIdentificationEntree);

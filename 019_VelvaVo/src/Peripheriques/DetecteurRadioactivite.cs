@@ -90,7 +90,7 @@ namespace VelvaVo.Peripheriques
                 RalroTix.EReponseFonction reponse = (((Detecteur)RalroTix).LectureMesure());
                 switch (reponse)
                 {
-                    case RalroTix.EReponseFonction.Ok:
+                    case global::RalroTix.EReponseFonction.FonctionReussie:
                         var historique = new FHRadioactivite();
                         historique.Alarme = ((Detecteur)RalroTix).alarme;
                         historique.AlarmeVoie1 = ((Detecteur)RalroTix).alarmeVoie1;
@@ -117,17 +117,17 @@ namespace VelvaVo.Peripheriques
                         }
                         AlarmeEnCours = ((Detecteur)RalroTix).alarme;
                         break;
-                    case RalroTix.EReponseFonction.OkPesee:
+                    case global::RalroTix.EReponseFonction.ErreurCommandeImpossible:
                         break;
-                    case RalroTix.EReponseFonction.ReussiteSansImage:
+                    case global::RalroTix.EReponseFonction.FonctionIndisponible:
                         break;
-                    case RalroTix.EReponseFonction.PasAction:
+                    case global::RalroTix.EReponseFonction.ErreurInconnue:
                         break;
-                    case RalroTix.EReponseFonction.Echec:
+                    case global::RalroTix.EReponseFonction.ErreurCommunication:
                         break;
 
                 }
-                if (reponse == RalroTix.EReponseFonction.Echec)
+                if (reponse == global::RalroTix.EReponseFonction.ErreurCommunication)
                 {
                     nbErreurCommunication++;
                     if (nbErreurCommunication > Settings.Default.PeripheriqueNbTramesErreurComMax)

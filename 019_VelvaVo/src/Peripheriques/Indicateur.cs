@@ -25,7 +25,7 @@ namespace VelvaVo.Peripheriques
             {
                 NoStation = PMIndicateur.NoStation;
 
-                RalroTix = new IndicateurDemo(Id, Designation, Actif, NoStation, 0, ElroVex.Indicateur.UnitePoids.Kg);
+                RalroTix = new IndicateurDemo(Id, Designation, Actif, NoStation, 0, ElroVex.Indicateur.UnitePoids.kilogramme);
                 return;
             }
 
@@ -58,15 +58,15 @@ namespace VelvaVo.Peripheriques
                     break;
 
                 case 1: // Eric
-                    RalroTix = new ERIC(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, seuil, ElroVex.Indicateur.UnitePoids.Kg);
+                    RalroTix = new ERIC(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, seuil, ElroVex.Indicateur.UnitePoids.kilogramme);
                     break;
 
                 case 2: // IndustrieModbusTCP
-                    RalroTix = new IndustrieModbusTCP(Id, Designation, Liaison?.NorreVel ?? null, NoStation, Actif, ElroVex.Indicateur.UnitePoids.Kg);
+                    RalroTix = new IndustrieModbusTCP(Id, Designation, Liaison?.NorreVel ?? null, NoStation, Actif, ElroVex.Indicateur.UnitePoids.kilogramme);
                     break;
 
                 case 3: // PT6S3
-                    RalroTix = new PT6S3(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, seuil, ElroVex.Indicateur.UnitePoids.Kg);
+                    RalroTix = new PT6S3(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, seuil, ElroVex.Indicateur.UnitePoids.kilogramme);
                     break;
 
                 case 4: // BilanciaiD410
@@ -78,11 +78,11 @@ namespace VelvaVo.Peripheriques
                     break;
 
                 case 6: // Eric2
-                    RalroTix = new ERIC2(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, 1, seuil, ElroVex.Indicateur.UnitePoids.Kg);
+                    RalroTix = new ERIC2(Id, Designation, Liaison?.NorreVel ?? null, Actif, NoStation, 1, seuil, ElroVex.Indicateur.UnitePoids.kilogramme);
                     break;
 
                 case 7: // IndustrieModbusTCPAvecEssieux
-                    RalroTix = new ElroVex.IndustrieModbusTCPAvecEssieux(Id, Designation, Liaison?.NorreVel ?? null, NoStation, Actif, ElroVex.Indicateur.UnitePoids.Kg);
+                    RalroTix = new ElroVex.IndustrieModbusTCPAvecEssieux(Id, Designation, Liaison?.NorreVel ?? null, NoStation, Actif, ElroVex.Indicateur.UnitePoids.kilogramme);
                     break;
             }
 
@@ -99,26 +99,26 @@ namespace VelvaVo.Peripheriques
 
                 if (RalroTix != null)
                 {
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.ValideSeuilBas, PMIndicateur.RelaisSeuilBas);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.SeuilBas, PMIndicateur.RelaisSeuilBas);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPesee, PMIndicateur.RelaisFinPesee);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeAvecTare, PMIndicateur.RelaisFinPeseeAvecTare);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeEntree, PMIndicateur.RelaisFinPeseeEntree);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeSortie, PMIndicateur.RelaisFinPeseeSortie);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPesee, PMIndicateur.RelaisFinPesee);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeAvecTare, PMIndicateur.RelaisFinPeseeAvecTare);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeEntree, PMIndicateur.RelaisFinPeseeEntree);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeSortie, PMIndicateur.RelaisFinPeseeSortie);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.PeseeEnCours, PMIndicateur.RelaisPeseeEnCours);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.PeseeEnCours, PMIndicateur.RelaisPeseeEnCours);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesAutoriseStandard, null);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesRefuseStandard, null);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesAutorise, null);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesRefuse, null);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EnService, PMIndicateur.RelaisEnService);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EnService, PMIndicateur.RelaisEnService);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeValidationEntree, PMIndicateur.RelaisEntreeValidationEntree);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeValidationSortie, PMIndicateur.RelaisEntreeValidationSortie);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeValidationEntree, PMIndicateur.RelaisEntreeValidationEntree);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeValidationSortie, PMIndicateur.RelaisEntreeValidationSortie);
 
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeAnnulation, PMIndicateur.RelaisEntreeAnnulation);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeIdentificationEntree, PMIndicateur.RelaisEntreeIdentificationEntree);
-                    RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeIdentificationSortie, PMIndicateur.RelaisEntreeIdentificationSortie);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeAnnulation, PMIndicateur.RelaisEntreeAnnulation);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeIdentificationEntree, PMIndicateur.RelaisEntreeIdentificationEntree);
+                    RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeIdentificationSortie, PMIndicateur.RelaisEntreeIdentificationSortie);
                 }
             }
         }

@@ -59,32 +59,32 @@ namespace VelvaVo.Peripheriques
 
                         if (RalroTix != null)
                         {
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.ValideSeuilBas, PMModuleES.RelaisSeuilBas);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.SeuilBas, PMModuleES.RelaisSeuilBas);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPesee, PMModuleES.RelaisFinPesee);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeAvecTare, PMModuleES.RelaisFinPeseeAvecTare);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeEntree, PMModuleES.RelaisFinPeseeEntree);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.FinPeseeSortie, PMModuleES.RelaisFinPeseeSortie);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPesee, PMModuleES.RelaisFinPesee);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeAvecTare, PMModuleES.RelaisFinPeseeAvecTare);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeEntree, PMModuleES.RelaisFinPeseeEntree);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.FinPeseeSortie, PMModuleES.RelaisFinPeseeSortie);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.PeseeEnCours, PMModuleES.RelaisPeseeEnCours);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.PeseeEnCours, PMModuleES.RelaisPeseeEnCours);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesAutoriseStandard, PMModuleES.RelaisAccesAutorise);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesRefuseStandard, PMModuleES.RelaisAccesRefuse);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesAutorise, PMModuleES.RelaisAccesAutorise);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesRefuse, PMModuleES.RelaisAccesRefuse);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.ForceFerme, PMModuleES.RelaisForceFerme);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.ForceOuvert, PMModuleES.RelaisForceOuvert);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.ForcerFerme, PMModuleES.RelaisForceFerme);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.ForcerOuvert, PMModuleES.RelaisForceOuvert);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EnService, PMModuleES.RelaisEnService);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EnService, PMModuleES.RelaisEnService);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeValidationEntree, PMModuleES.RelaisEntreeValidationEntree);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeValidationSortie, PMModuleES.RelaisEntreeValidationSortie);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeValidationEntree, PMModuleES.RelaisEntreeValidationEntree);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeValidationSortie, PMModuleES.RelaisEntreeValidationSortie);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeAnnulation, PMModuleES.RelaisEntreeAnnulation);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeIdentificationEntree, PMModuleES.RelaisEntreeIdentificationEntree);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.EntreeIdentificationSortie, PMModuleES.RelaisEntreeIdentificationSortie);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeAnnulation, PMModuleES.RelaisEntreeAnnulation);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeIdentificationEntree, PMModuleES.RelaisEntreeIdentificationEntree);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.EntreeIdentificationSortie, PMModuleES.RelaisEntreeIdentificationSortie);
 
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesAutoriseBadgeAcces, PMModuleES.RelaisAccesAutoriseBadgeAcces);
-                            RalroTix.EcritureNoRelaisPourUnTypeAction(RalroTix.ETypeActionRelais.AccesAutoriseBadgePesage, PMModuleES.RelaisAccesAutoriseBadgePesage);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesAutoriseBadgeAcces, PMModuleES.RelaisAccesAutoriseBadgeAcces);
+                            RalroTix.EcritureNoRelaisPourUnTypeAction(global::RalroTix.ETypeActionRelais.AccesAutoriseBadgePesage, PMModuleES.RelaisAccesAutoriseBadgePesage);
                         }
                     }
                 }

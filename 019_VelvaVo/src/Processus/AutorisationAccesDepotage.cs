@@ -14,6 +14,7 @@ using RalroTix;
 using VelvaVo.Gestion;
 using GroupePeripherique = VelvaVo.GroupesPeripheriques.GroupePeripherique;
 using PointAcces = VelvaVo.GroupesPeripheriques.PointAcces;
+using Pont = VelvaVo.GroupesPeripheriques.Pont;
 using Process = ZennoTor.Process;
 
 namespace VelvaVo.Processus
@@ -49,16 +50,16 @@ namespace VelvaVo.Processus
                     actionControle.Add(new ControleUnique((GroupePeripherique as PointAcces).FonctionExecuteControleDepotage));
                 actionControle.Add(new ControleUnique(GroupePeripherique.FonctionExecuteControleLAPI));
 
-                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 3, 60016, true));
-                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.PanneauEclairage, 0, 60016));
+                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60016, true));
+                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60016));
                 actionEtape.Add(new ActionUnique(false, true, false, GroupePeripherique.FonctionEnregistrementAcces));
                 if (!Gestion.GestionApport.GetInstance().Active)
                 {
-                    actionEtape.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Afficheur, 3, 60022, true));
-                    actionEtape.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.PanneauEclairage, 0, 60022));
+                    actionEtape.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Borne, 3, 60022, true));
+                    actionEtape.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Afficheur, 0, 60022));
                 }
-                actionEtape.Add(new ActionRelais(false, false, true, ETypePeripherique.Afficheur, ETypeActionRelais.EcranPont, true, true));
-                actionEtape.Add(new ActionRelais(false, false, true, ETypePeripherique.Feu, ETypeActionRelais.EcranPont, true));
+                actionEtape.Add(new ActionRelais(false, false, true, ETypePeripherique.Borne, ETypeActionRelais.EcranPont, true, true));
+                actionEtape.Add(new ActionRelais(false, false, true, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.EcranPont, true));
                 actionEtape.Add(new ActionTemporisation(false, false, true, GroupePeripherique.TemporisationMessage));
 
                 process.Add(new EtapeControle(false, actionEtape, actionControle));
@@ -85,13 +86,13 @@ namespace VelvaVo.Processus
 
                 if (!Gestion.GestionApport.GetInstance().Active)
                 {
-                    actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 3, 60021, true));
-                    actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.PanneauEclairage, 0, 60021));
-                    actionEtape.Add(new ActionRelais(true, false, false, ETypePeripherique.Afficheur, ETypeActionRelais.FeuVert, true, true));
-                    actionEtape.Add(new ActionRelais(true, false, false, ETypePeripherique.Feu, ETypeActionRelais.FeuVert, true));
+                    actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60021, true));
+                    actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60021));
+                    actionEtape.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.FeuVert, true, true));
+                    actionEtape.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.FeuVert, true));
                     if (!(GroupePeripherique is PointAcces && (GroupePeripherique as PointAcces).PMPont_Id != null))
                         process.Add(new EtapeControle(false, new List<ActionEtape>(), new List<Controle>() { new ControleUnique(GroupePeripherique.FonctionActivationRelaisSpecifique) }));
-                    actionEtape.Add(new ActionPeripherique(true, false, false, ETypePeripherique.BarriereAvantPont, "OuvrirSiNonBloquee"));
+                    actionEtape.Add(new ActionPeripherique(true, false, false, ETypePeripherique.Barriere, "OuvrirSiNonBloquee"));
                 }
 
                 int? delaiEvacuationPont = null;
@@ -130,8 +131,8 @@ namespace VelvaVo.Processus
             try
             {
                 List<ActionEtape> actionEtape = new List<ActionEtape>();
-                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 3, 60007, true));
-                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.PanneauEclairage, 0, 60007));
+                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60007, true));
+                actionEtape.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60007));
 
                 actionEtape.Add(new ActionTemporisation(true, false, false, GroupePeripherique.TemporisationMessage));
                 process.Add(new EtapePontLibre(false, actionEtape));

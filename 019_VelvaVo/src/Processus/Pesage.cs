@@ -26,6 +26,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using EvbeRel.Work;
+using Peripherique = RalroTix.Peripherique;
 
 namespace VelvaVo.Processus
 {
@@ -76,7 +78,7 @@ namespace VelvaVo.Processus
                     if (Pesee.IdentificationParCameraLAPI)
                     {
                         List<ActionEtape> actionsLAPI = new List<ActionEtape>();
-                        actionsLAPI.Add(new ZennoTor.Actions.ActionAfficheMessage(false, true, false, ETypePeripherique.General, 3, 60004, false));
+                        actionsLAPI.Add(new ZennoTor.Actions.ActionAfficheMessage(false, true, false, ETypePeripherique.Borne, 3, 60004, false));
                         bool afficher_entree = true;
                         bool afficher_sortie = true;
                         switch (Pesee.SensPassageCameraLAPI)
@@ -102,8 +104,8 @@ namespace VelvaVo.Processus
                 controles.Add(new ControleUnique(Pont.FonctionExecuteControleSensPassage));
                 controles.Add(new ControleUnique(Pont.FonctionExecuteControleRadioactivite));
                 controles.Add(new ControleUnique(Pont.FonctionExecuteControleLAPI));
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.General, 3, 60016, true));
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Imprimante, 0, 60016));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60016, true));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60016));
                 if (controles.Count > 0)
                     etapes.Add(new EtapeControle(false, actions, controles));
                 #endregion
@@ -125,10 +127,10 @@ namespace VelvaVo.Processus
 
                 #region EtapePesage
                 actions = new List<ActionEtape>();
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.General, 3, 60006, true));
-                actions.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.General, 3, 60007, true));
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Imprimante, 0, 60006));
-                actions.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Imprimante, 0, 60007));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60006, true));
+                actions.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Borne, 3, 60007, true));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60006));
+                actions.Add(new ActionAfficheMessage(false, false, true, ETypePeripherique.Afficheur, 0, 60007));
                 actions.Add(new ActionTemporisation(true, false, true, Pont.TemporisationCourteMessage));
                 etapes.Add(new EtapePesage(false,
                                                             actions,
@@ -184,7 +186,7 @@ namespace VelvaVo.Processus
                 #region ImpressionPesee
                 List<ActionEtape> actions6 = new List<ActionEtape>();
                 List<ZennoTor.Impressions.Impression> impressions = new List<ZennoTor.Impressions.Impression>();
-                impressions.Add(new ZennoTor.Impressions.Impression(ETypePeripherique.General, true, null, 0, Pont.ImpressionPesee));
+                impressions.Add(new ZennoTor.Impressions.Impression(ETypePeripherique.Borne, true, null, 0, Pont.ImpressionPesee));
                 actions6.Add(new ActionTemporisation(false, true, false, Pont.TemporisationCourteMessage));
                 etapes.Add(new EtapeImpression(false, actions6, impressions));
                 #endregion
@@ -200,12 +202,12 @@ namespace VelvaVo.Processus
                 }
                 else
                 {
-                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.General, 3, 60009));
-                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Imprimante, 0, 60009));
+                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60009));
+                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60009));
                 }
-                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_PL, true, true));
-                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_PL, true, true));
-                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_PL, true));
+                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_PL, true, true));
+                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_PL, true, true));
+                actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_PL, true));
                 try
                 {
                     IEnumerable<Peripherique> result = Pont.AMKGroupePeripherique.Peripherique.Where(w => w is LanbeNo.Barriere);
@@ -270,30 +272,30 @@ namespace VelvaVo.Processus
                 switch (Pesee.TypePesee)
                 {
                     case Pesee.ETypePesee.PeseeAutonome:
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Entree, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Tare, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Entree, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Tare, true));
                         break;
                     case Pesee.ETypePesee.PeseeEntree:
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Entree, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Entree, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Entree, true));
                         break;
                     case Pesee.ETypePesee.PeseeSortie:
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Sortie, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
                         break;
                     case Pesee.ETypePesee.PeseeAvecTare:
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
-                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Tare, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Tare, true, true));
+                        actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Tare, true));
                         break;
                     case Pesee.ETypePesee.Inconnu:
                         break;
@@ -323,8 +325,8 @@ namespace VelvaVo.Processus
             {
                 #region Messages d'erreur
                 List<ActionEtape> actions = new List<ActionEtape>();
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.General, 3, 60007, true));
-                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Imprimante, 0, 60007));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60007, true));
+                actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60007));
                 actions.Add(new ActionTemporisation(true, false, false, Pont.TemporisationMessage));
                 byte? evac = null;
                 int? temp = null;
@@ -383,15 +385,15 @@ namespace VelvaVo.Processus
                             });
                             tbornes.Start();
 
-                            EReponseFonction eReponse = EReponseFonction.Erreur;
+                            EReponseFonction eReponse = EReponseFonction.ErreurInconnue;
                             for (int i = 0; i < 3; i++)
                             {
                                 eReponse = indicateur.PoidsImmobilite();
-                                if (eReponse == EReponseFonction.OK)
+                                if (eReponse == EReponseFonction.FonctionReussie)
                                     break;
                                 System.Threading.Thread.Sleep(250);
                             }
-                            if (eReponse == EReponseFonction.OK)
+                            if (eReponse == EReponseFonction.FonctionReussie)
                             {
                                 ResultatPrisePoidsImmobilite.PesageImmobilite = true;
 
@@ -459,15 +461,15 @@ namespace VelvaVo.Processus
                                 tbornes.Start();
 
 
-                                EReponseFonction eReponse = EReponseFonction.Erreur;
+                                EReponseFonction eReponse = EReponseFonction.ErreurInconnue;
                                 for (int i = 0; i < 3; i++)
                                 {
                                     eReponse = indicateur.PoidsImmobilite();
-                                    if (eReponse == EReponseFonction.OK)
+                                    if (eReponse == EReponseFonction.FonctionReussie)
                                         break;
                                     System.Threading.Thread.Sleep(250);
                                 }
-                                if (eReponse == EReponseFonction.OK)
+                                if (eReponse == EReponseFonction.FonctionReussie)
                                 {
                                     ResultatPesage.PesageImmobilite = true;
 
@@ -480,7 +482,7 @@ namespace VelvaVo.Processus
                                     Pesee Pesee = new Pesee(FHPesees, true, PAActivite_Id, false);
                                     try
                                     {
-                                        if (indicateur.FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.LectureEssieux))
+                                        if (indicateur.FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.lectureEssieux))
                                             Pesee.setEssieux(indicateur_pBrut, indicateur.essieux);
                                     }
                                     catch (Exception) { }
@@ -541,41 +543,41 @@ namespace VelvaVo.Processus
                                                         List<string> messages = new List<string>();
                                                         messages.Add(MessagesBorne.GetMessageConstruit(MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.Identifiant), Pesee.CodeAleatoire.ToString(), " ", false));
                                                         messages.Add(MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.AttenteEvacuationPont));
-                                                        actions.Add(new ActionAfficheMessageAlternant(false, false, false, true, ETypePeripherique.General, 3, messages, 3, false));
+                                                        actions.Add(new ActionAfficheMessageAlternant(false, false, false, true, ETypePeripherique.Borne, 3, messages, 3, false));
                                                     }
-                                                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.General, 3, 60009, false));
-                                                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Imprimante, 0, 60009));
-                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_PL, true, false, Borne_Id));
-                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_PL, true, false));
-                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_PL, true));
+                                                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60009, false));
+                                                    actions.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60009));
+                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_PL, true, false, Borne_Id));
+                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_PL, true, false));
+                                                    actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_PL, true));
                                                     actions.Add(new ActionPeripherique(true, false, false, ETypePeripherique.Barriere, "OuvrirSiNonBloquee", null));
                                                     switch (Pesee.TypePesee)
                                                     {
                                                         case Pesee.ETypePesee.PeseeAutonome:
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Entree, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Entree, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Entree, true));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Tare, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Tare, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Tare, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Entree, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Entree, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Entree, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Tare, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Tare, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Tare, true));
                                                             break;
                                                         case Pesee.ETypePesee.PeseeEntree:
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Entree, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Entree, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Entree, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Entree, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Entree, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Entree, true));
                                                             break;
                                                         case Pesee.ETypePesee.PeseeSortie:
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Sortie, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Sortie, true));
                                                             break;
                                                         case Pesee.ETypePesee.PeseeAvecTare:
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.General, ETypeActionRelais.Autorisation_evacuation_Tare, true, false, Borne_Id));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Entree, ETypeActionRelais.Autorisation_evacuation_Tare, true, false));
-                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Ecran_Sortie, ETypeActionRelais.Autorisation_evacuation_Tare, true));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Borne, ETypeActionRelais.Autorisation_evacuation_Tare, true, false, Borne_Id));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Autorisation_evacuation_Tare, true, false));
+                                                            actions.Add(new ActionRelais(true, false, false, ETypePeripherique.Indicateur, ETypeActionRelais.Autorisation_evacuation_Tare, true));
                                                             break;
                                                         case Pesee.ETypePesee.Inconnu:
                                                             break;

@@ -39,7 +39,7 @@ namespace VelvaVo.WCF
         [DataMember]
         public decimal PeseeNet;
         [DataMember]
-        public ElroVex.Indicateur.UnitePoids UnitePoids = ElroVex.Indicateur.UnitePoids.Kg;
+        public ElroVex.Indicateur.UnitePoids UnitePoids = ElroVex.Indicateur.UnitePoids.kilogramme;
         [DataMember]
         public DateTime PeseeDateHeure = new DateTime(0L);
         [DataMember]
@@ -75,7 +75,7 @@ namespace VelvaVo.WCF
 
                     try
                     {
-                        if (indicateur.FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.PeseeEssieux))
+                        if (indicateur.FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.lectureEssieux))
                         {
                             decimal poidsTotal = Brut;
                             if (PeseeBrut > 0 && PeseeNoDSD > 0)

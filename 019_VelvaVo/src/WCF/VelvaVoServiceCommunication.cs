@@ -1546,7 +1546,7 @@ namespace VelvaVo.WCF
                 resultat = false;
             else if (peripherique.RalroTix is LanbeNo.Barriere)
             {
-                if ((peripherique.RalroTix as LanbeNo.Barriere).LectureEtat() == EReponseFonction.Ok)
+                if ((peripherique.RalroTix as LanbeNo.Barriere).LectureEtat() == EReponseFonction.FonctionReussie)
                 {
                     if ((peripherique.RalroTix as LanbeNo.Barriere).bloqueeOuvert == true)
                         position = 1;
@@ -1589,17 +1589,17 @@ namespace VelvaVo.WCF
             {
                 if (position == 1)
                 {
-                    if ((peripherique.RalroTix as LanbeNo.Barriere).BloquerOuvert() == EReponseFonction.Ok)
+                    if ((peripherique.RalroTix as LanbeNo.Barriere).BloquerOuvert() == EReponseFonction.FonctionReussie)
                         resultat = true;
                 }
                 else if (position == 2)
                 {
-                    if ((peripherique.RalroTix as LanbeNo.Barriere).BloquerFerme() == EReponseFonction.Ok)
+                    if ((peripherique.RalroTix as LanbeNo.Barriere).BloquerFerme() == EReponseFonction.FonctionReussie)
                         resultat = true;
                 }
                 else
                 {
-                    if ((peripherique.RalroTix as LanbeNo.Barriere).ActiverModeAutomatique() == EReponseFonction.Ok)
+                    if ((peripherique.RalroTix as LanbeNo.Barriere).ActiverModeAutomatique() == EReponseFonction.FonctionReussie)
                         resultat = true;
                 }
             }
@@ -2164,7 +2164,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.MiseAZero))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.miseAZero))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as ElroVex.Indicateur, (peripherique.RalroTix as ElroVex.Indicateur).GetType().GetMethod("MiseAZero"), null, false);
@@ -2198,7 +2198,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.PoidsVolee))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.poidsVolee))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as ElroVex.Indicateur, (peripherique.RalroTix as ElroVex.Indicateur).GetType().GetMethod("PoidsVolee"), null, false);
@@ -2236,7 +2236,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.PoidsImmobilite))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.poidsImmobilite))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as ElroVex.Indicateur, (peripherique.RalroTix as ElroVex.Indicateur).GetType().GetMethod("PoidsImmobilite"), null, false);
@@ -2272,7 +2272,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.TareSemiAutomatique))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.tareSemiAutomatique))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as ElroVex.Indicateur, (peripherique.RalroTix as ElroVex.Indicateur).GetType().GetMethod("TareSemiAutomatique"), null, false);
@@ -2306,7 +2306,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.TareManuelle))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.tareManuelle))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[1] { Tare };
@@ -2342,7 +2342,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.EffacementTare))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.effacementTare))
                 if (groupe.AMKProcessGeneral != null)
                 {
 
@@ -2377,7 +2377,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.EcritureSeuilBas))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.ecritureSeuilBas))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[1] { SeuilBas };
@@ -2413,7 +2413,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.LectureSeuilBas))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.lectureSeuilBas))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[1] { SeuilBas };
@@ -2453,7 +2453,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.EcritureDateHeure))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.ecritureDateHeure))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[1] { DateHeure };
@@ -2489,7 +2489,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.LectureRelaisEntree))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.lectureRelaisEntree))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[2] { NoRelais, Actif };
@@ -2529,7 +2529,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.LectureRelaisSortie))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.lectureRelaisSortie))
                 if (groupe.AMKProcessGeneral != null)
                 {
                     object[] Parametres = new object[2] { NoRelais, Actif };
@@ -2570,7 +2570,7 @@ namespace VelvaVo.WCF
             var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
             if (groupe == null || peripherique == null || peripherique.RalroTix == null)
                 resultat = false;
-            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.EcritureRelaisSortie))
+            else if ((peripherique.RalroTix as ElroVex.Indicateur).FonctionEstDisponible(ElroVex.Indicateur.FonctionIndicateur.ecritureRelaisSortie))
                 if (groupe.AMKProcessGeneral != null)
                 {
 

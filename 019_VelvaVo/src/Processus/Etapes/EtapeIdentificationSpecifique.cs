@@ -95,7 +95,7 @@ namespace VelvaVo.Processus.Etapes
                                 }
                             }
                             listeBorne.FirstOrDefault().EnCoursDUtilisation = true;
-                            return EResultatEtape.Succes;
+                            return EResultatEtape.Reussie;
                         }
                     }
                 }
@@ -123,7 +123,7 @@ namespace VelvaVo.Processus.Etapes
                                 {
                                     if (commande.Retour != null)
                                     {
-                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                         {
                                             bool saisieSouhaitee = (bool)parametres[0];
                                             bool saisieEnCours = (bool)parametres[1];
@@ -156,7 +156,7 @@ namespace VelvaVo.Processus.Etapes
                                                     {
                                                         if (commande.Retour != null)
                                                         {
-                                                            if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                            if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                             {
 
                                                             }
@@ -187,7 +187,7 @@ namespace VelvaVo.Processus.Etapes
                                                     {
                                                         if (commande.Retour != null)
                                                         {
-                                                            if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                            if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                             {
 
                                                             }
@@ -196,12 +196,12 @@ namespace VelvaVo.Processus.Etapes
                                                 }
                                                 else
                                                 {
-                                                    return EResultatEtape.Erreur;
+                                                    return EResultatEtape.Echec;
                                                 }
                                             }
                                             else if (saisieEnCours)
                                             {
-                                                return EResultatEtape.Erreur;
+                                                return EResultatEtape.Echec;
                                             }
                                             else if (!saisieLueComplete)
                                             {
@@ -220,7 +220,7 @@ namespace VelvaVo.Processus.Etapes
                                                 {
                                                     if (commande.Retour != null)
                                                     {
-                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                         {
 
                                                         }
@@ -242,7 +242,7 @@ namespace VelvaVo.Processus.Etapes
 
 
 
-                EResultatEtape resultat = EResultatEtape.Wait;
+                EResultatEtape resultat = EResultatEtape.EnCours;
                 try
                 {
                     foreach (Saisie saisie in Saisie)
@@ -265,7 +265,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         // On récupère le code badge
                                                         string codeBadge = Encoding.ASCII.GetString((byte[])param[0], 0, (int)param[1]);
@@ -276,7 +276,7 @@ namespace VelvaVo.Processus.Etapes
                                                             {
                                                                 if (commande.Retour != null)
                                                                 {
-                                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                     {
                                                                         p.EnCoursDUtilisation = true;
                                                                         // On vérifie le code
@@ -293,12 +293,12 @@ namespace VelvaVo.Processus.Etapes
                                                                         }
                                                                         if (resultatValidation.Item1)
                                                                         {
-                                                                            return EResultatEtape.Succes;
+                                                                            return EResultatEtape.Reussie;
                                                                         }
                                                                         else
                                                                         {
                                                                             p.EnCoursDUtilisation = false;
-                                                                            return EResultatEtape.Erreur;
+                                                                            return EResultatEtape.Echec;
                                                                         }
                                                                     }
                                                                 }
@@ -329,7 +329,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         bool saisieSouhaitee = (bool)parametres[0];
                                                         bool saisieEnCours = (bool)parametres[1];
@@ -357,12 +357,12 @@ namespace VelvaVo.Processus.Etapes
                                                             if (resultatValidation.Item1)
                                                             {
                                                                 p.EnCoursDUtilisation = true;
-                                                                return EResultatEtape.Succes;
+                                                                return EResultatEtape.Reussie;
                                                             }
                                                             else
                                                             {
                                                                 p.EnCoursDUtilisation = false;
-                                                                return EResultatEtape.Erreur;
+                                                                return EResultatEtape.Echec;
                                                             }
                                                         }
                                                         else if (!saisieLueComplete)
@@ -388,7 +388,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -407,7 +407,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -427,7 +427,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -437,7 +437,7 @@ namespace VelvaVo.Processus.Etapes
                                                             }
                                                             if (!pasDeProblemeLancementSaisie)
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                             }
                                                         }
                                                     }
@@ -464,7 +464,7 @@ namespace VelvaVo.Processus.Etapes
                                         {
                                             if (commande.Retour != null)
                                             {
-                                                if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                 {
                                                     if ((bool)parametres[1])
                                                     {
@@ -484,18 +484,18 @@ namespace VelvaVo.Processus.Etapes
                                                             if (r.Item1)
                                                             {
                                                                 borne.EnCoursDUtilisation = true;
-                                                                resultat = EResultatEtape.Succes;
+                                                                resultat = EResultatEtape.Reussie;
                                                                 break;
                                                             }
                                                             else
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                                 break;
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            resultat = EResultatEtape.Erreur;
+                                                            resultat = EResultatEtape.Echec;
                                                             break;
                                                         }
                                                     }
@@ -513,7 +513,7 @@ namespace VelvaVo.Processus.Etapes
                                         {
                                             if (commande.Retour != null)
                                             {
-                                                if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                 {
                                                     if ((bool)parametres[1])
                                                     {
@@ -533,18 +533,18 @@ namespace VelvaVo.Processus.Etapes
                                                             if (r.Item1)
                                                             {
                                                                 module.EnCoursDUtilisation = true;
-                                                                resultat = EResultatEtape.Succes;
+                                                                resultat = EResultatEtape.Reussie;
                                                                 break;
                                                             }
                                                             else
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                                 break;
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            resultat = EResultatEtape.Erreur;
+                                                            resultat = EResultatEtape.Echec;
                                                             break;
                                                         }
                                                     }
@@ -564,7 +564,7 @@ namespace VelvaVo.Processus.Etapes
                                     foreach (Peripherique p in listeLAPI)
                                     {
                                         // On teste le mode de fonctionnement
-                                        if ((p as LAPI).ModeFonctionnement == 1 || (p as LAPI).ModeFonctionnement == 2)
+                                        if ((int)(p as LAPI).ModeFonctionnement == 1 || (int)(p as LAPI).ModeFonctionnement == 2)
                                         {
                                             CommandePeripherique commande = new CommandePeripherique(p, p.GetType().GetMethod("Pop"), null, false);
                                             if (GestionCommandes.Execute(commande, Etape.TimeoutCmdPeripherique))
@@ -591,7 +591,7 @@ namespace VelvaVo.Processus.Etapes
                                                             if (resultatValidation.Item1)
                                                             {
                                                                 p.EnCoursDUtilisation = true;
-                                                                if ((p as LAPI).ModeFonctionnement == 2)
+                                                                if ((int)(p as LAPI).ModeFonctionnement == 2)
                                                                 {
                                                                     var listeBorne = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.Borne);
                                                                     if (listeBorne != null)
@@ -602,12 +602,12 @@ namespace VelvaVo.Processus.Etapes
                                                                         }
                                                                     }
                                                                 }
-                                                                return EResultatEtape.Succes;
+                                                                return EResultatEtape.Reussie;
                                                             }
                                                             else
                                                             {
                                                                 p.EnCoursDUtilisation = false;
-                                                                return EResultatEtape.Erreur;
+                                                                return EResultatEtape.Echec;
                                                             }
                                                         }
                                                     }
@@ -621,7 +621,7 @@ namespace VelvaVo.Processus.Etapes
 
                             if (saisie is LectureRFID)
                             { // Lecture tag RFID
-                                var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID);
+                                var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                                 if (listeRFID != null)
                                 {
                                     foreach (Peripherique p in listeRFID)
@@ -672,7 +672,7 @@ namespace VelvaVo.Processus.Etapes
                                                         if (resultatValidation.Item1)
                                                         {
                                                             p.EnCoursDUtilisation = true;
-                                                            return EResultatEtape.Succes;
+                                                            return EResultatEtape.Reussie;
                                                         }
                                                         else
                                                         {
@@ -690,7 +690,7 @@ namespace VelvaVo.Processus.Etapes
                                                             catch (Exception) { }
 
                                                             p.EnCoursDUtilisation = false;
-                                                            return EResultatEtape.Erreur;
+                                                            return EResultatEtape.Echec;
                                                         }
                                                     }
                                                 }
@@ -704,8 +704,8 @@ namespace VelvaVo.Processus.Etapes
                 }
                 catch (Exception ex)
                 {
-                    ZennoTor.GestionEvenements.Enfile(new Evenement(ETypeEvenement.Erreur, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
-                    resultat = EResultatEtape.Erreur;
+                    ZennoTor.GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
+                    resultat = EResultatEtape.Echec;
                 }
                 return resultat;
             }
@@ -793,7 +793,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -811,7 +811,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -830,7 +830,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -856,7 +856,7 @@ namespace VelvaVo.Processus.Etapes
                         }
                         if (saisie.Active && saisie is LectureRFID)
                         { // Lecture tag RFID
-                            var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID);
+                            var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                             if (listeRFID != null)
                             {
                                 foreach (Peripherique p in listeRFID)
@@ -882,7 +882,7 @@ namespace VelvaVo.Processus.Etapes
                 }
                 catch (Exception ex)
                 {
-                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Erreur, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
+                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
                 }
             }
             else
