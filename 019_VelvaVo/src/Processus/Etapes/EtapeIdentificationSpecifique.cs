@@ -566,7 +566,7 @@ namespace VelvaVo.Processus.Etapes
                                         // On teste le mode de fonctionnement
                                         if ((int)(p as LAPI).ModeFonctionnement == 1 || (int)(p as LAPI).ModeFonctionnement == 2)
                                         {
-                                            CommandePeripherique commande = new CommandePeripherique(p, p.GetType().GetMethod("Pop"), null, false);
+                                            CommandePeripherique commande = new CommandePeripherique(p, p.GetType().GetMethod("Dequeue"), null, false);
                                             if (GestionCommandes.Execute(commande, Etape.TimeoutCmdPeripherique))
                                             {
                                                 if (commande.Retour != null)
