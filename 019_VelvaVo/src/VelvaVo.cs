@@ -36,10 +36,11 @@ using System.Security.Principal;
 using Newtonsoft.Json;
 using System.Linq;
 using ZennoTor;
+using Process = System.Diagnostics.Process;
 
 namespace VelvaVo
 {
-    public class VelvaVo : ServiceBase
+    public class ServiceVelvaVo : ServiceBase
     {
 
 
@@ -83,7 +84,7 @@ namespace VelvaVo
 
 
 
-        public VelvaVo()
+        public ServiceVelvaVo()
         {
             InitializeComponent();
             AppTypeApi.New(AppType.SERVICE);
@@ -122,11 +123,11 @@ namespace VelvaVo
                         Z_PersoTable perso = personnalisationTables.FirstOrDefault(w => w.Table == dico.RefTable);
                         if (perso != null && perso.Libelle != null)
                         {
-                            PRessourceAPI.setMessage(dico.RefTable, TypeRessource.TableTitre, perso.Libelle);
+                            PRessourceAPI.setMessage(dico.RefTable, TypeRessource.PDicoTable, perso.Libelle);
                         }
                         if (perso != null && perso.Icone != null)
                         {
-                            PRessourceAPI.setImage(dico.RefTable, TypeRessource.TableTitre, PRessourceAPI.getImage(perso.Icone));
+                            PRessourceAPI.setImage(dico.RefTable, TypeRessource.PDicoTable, PRessourceAPI.getImage(perso.Icone));
                         }
                         if (perso != null && EvbeRel.API.Messages.getMessage(dico.PMessage_Id, false) != perso.Libelle)
                         {
@@ -181,7 +182,7 @@ namespace VelvaVo
                             try
                             {
                                 //on se connecte
-                                if (PWLicenceApi.Connect("TaskUser", "<licence-password>", true))
+                                if (PWLicenceApi.Connect("TaskUser", Settings.Default.TaskUserPassword, true))
                                 {
                                     b = true;
                                 }
@@ -568,8 +569,8 @@ namespace VelvaVo
                     }
                     if (cs_paramEntities != null)
                     {
-                        PPowerWeightDBEntities.ConnectionString = cs_paramEntities.ConnectionString;
-                        PPowerWeightDBEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
+                        paramsEntities.ConnectionString = cs_paramEntities.ConnectionString;
+                        paramsEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
                         paramsEntities.ConnectionString = cs_paramEntities.ConnectionString;
                         paramsEntities.Provider = CryptageApi.getProvider(cs_paramEntities.ProviderName);
                     }
@@ -593,8 +594,8 @@ namespace VelvaVo
                     ConnectionStringSettings connectionStringSettings_paramEntities = CryptageApi.getConnectionString(connectionStringsName[1]);
                     if (connectionStringSettings_paramEntities != null)
                     {
-                        PPowerWeightDBEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
-                        PPowerWeightDBEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
+                        paramsEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
+                        paramsEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
                         paramsEntities.ConnectionString = CryptageApi.Decrypt(connectionStringSettings_paramEntities.ConnectionString);
                         paramsEntities.Provider = CryptageApi.getProvider(connectionStringSettings_paramEntities.ProviderName);
                     }
@@ -694,7 +695,7 @@ namespace VelvaVo
 
                                     if (result != null && result.Length > 0)
                                     {
-                                        PPowerWeightDBEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
+                                        paramsEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
                                         paramsEntities.ConnectionString = paramsEntities.ConnectionString.Replace(vsource, result);
                                         wparam = true;
                                         FichierLog.ecrireMessageFichierLog("taskLocalDb", "param OK !!!");

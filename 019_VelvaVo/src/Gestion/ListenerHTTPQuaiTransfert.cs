@@ -12,6 +12,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Peripherique = VelvaVo.Peripheriques.Peripherique;
 
 namespace VelvaVo.Gestion
 {
@@ -51,7 +52,7 @@ namespace VelvaVo.Gestion
                                        string sIdEmplacement = getValue(dataContent, "Emplacement");
                                        if (sIdEmplacement != null)
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -107,7 +108,7 @@ namespace VelvaVo.Gestion
                                        string sIdProduit = getValue(kvs, "Produit");
                                        if ((sIdEmplacement != null) && (sIdProduit != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -157,7 +158,7 @@ namespace VelvaVo.Gestion
                                        int iEtat = 0;
                                        if ((sIdBenne != null) && (int.TryParse(sEtat, out iEtat)))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                FGBenne _benne = VelvaVo.Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.Id == sIdBenne);
                                                if (_benne != null)
@@ -189,7 +190,7 @@ namespace VelvaVo.Gestion
                                        string sIdBenne = getValue(kvs, "Benne");
                                        if ((sIdEmplacement != null) && (sIdBenne != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                var _benne = Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.Id == sIdBenne);
@@ -224,7 +225,7 @@ namespace VelvaVo.Gestion
                                        string ssDistance = getValue(kvs, "percent");
                                        if ((sIdEmplacement != null) && (sIdBenneNo2 != null) && (ssDistance != null))
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -353,7 +354,7 @@ namespace VelvaVo.Gestion
                                                                                        for (int i = 0; i < 3; i++)
                                                                                        {
                                                                                            TelneTec.ModuleES _moduleES = (per as ModuleES).RalroTix as TelneTec.ModuleES;
-                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                                break;
                                                                                            System.Threading.Thread.Sleep(250);
                                                                                        }
@@ -372,7 +373,7 @@ namespace VelvaVo.Gestion
                                                                                for (int i = 0; i < 3; i++)
                                                                                {
                                                                                    TelneTec.ModuleES _moduleES = _gp.ModuleES_QuaiTransfert.RalroTix as TelneTec.ModuleES;
-                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                        break;
                                                                                    System.Threading.Thread.Sleep(250);
                                                                                }
@@ -402,7 +403,7 @@ namespace VelvaVo.Gestion
                                        string sIdEmplacement = getValue(kvs, "Emplacement");
                                        if (sIdEmplacement != null)
                                        {
-                                           using (PowerWeightDBEntities _db = new PowerWeightDBEntities())
+                                           using (workEntities _db = new workEntities())
                                            {
                                                var _emplacement = VelvaVo.Donnees.Repository<PMEmplacement>.GetFirstOrDefault(_db, w => w.Id == sIdEmplacement);
                                                if (_emplacement != null)
@@ -501,7 +502,7 @@ namespace VelvaVo.Gestion
                                                                                        for (int i = 0; i < 3; i++)
                                                                                        {
                                                                                            TelneTec.ModuleES _moduleES = (per as ModuleES).RalroTix as TelneTec.ModuleES;
-                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                           if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                                break;
                                                                                            System.Threading.Thread.Sleep(250);
                                                                                        }
@@ -520,7 +521,7 @@ namespace VelvaVo.Gestion
                                                                                for (int i = 0; i < 3; i++)
                                                                                {
                                                                                    TelneTec.ModuleES _moduleES = _gp.ModuleES_QuaiTransfert.RalroTix as TelneTec.ModuleES;
-                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.Succes)
+                                                                                   if (_moduleES.EcritureSortie((int)_emplacement.NoRelais, false) == EReponseFonction.FonctionReussie)
                                                                                        break;
                                                                                    System.Threading.Thread.Sleep(250);
                                                                                }

@@ -3,12 +3,9 @@ using TelneTec;
 using ZennoTor;
 using PellaBex;
 using EvbeRel;
-using EvbeRel.Utils;
 using VelvaVo.Api;
-using VelvaVo.Disponibilite;
 using VelvaVo.Evenements;
 using VelvaVo.Gestion;
-using VelvaVo.Giveback;
 using VelvaVo.Messages;
 using VelvaVo.ModeAutonome;
 using VelvaVo.Peripheriques;
@@ -502,7 +499,7 @@ namespace VelvaVo.GroupesPeripheriques
         /// <typeparam name="T">Type du Peripherique Afficheur, Borne,Camera,GestionStateLeds,Lecteur,Radioactivite,Rfid</typeparam>
         /// <param name="Id">Id du Peripherique //Peripherique.Id</param>
         /// <returns>Un Peripherique ou null si non trouve</returns>
-        public static Peripherique getPeripherique<T>(int Id)
+        public static T getPeripherique<T>(int Id) where T : Peripherique
         {
             Peripherique p = null;
 
@@ -528,7 +525,7 @@ namespace VelvaVo.GroupesPeripheriques
                 GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Exception, Exp.Message, new System.Diagnostics.StackFrame().GetMethod().ReflectedType.Name + "." + new System.Diagnostics.StackFrame().GetMethod().Name);
             }
 
-            return p;
+            return p as T;
         }
 
         /// <summary>
@@ -593,7 +590,7 @@ namespace VelvaVo.GroupesPeripheriques
                                 {
                                     // Lancer une demande d'initialisation des parametres
                                     GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Erreur, "PROBLEME TACHE PROCESS GENERAL: " + processGeneral.GroupePeripherique.Libelle + " - Demande réinit", "");
-                                    VelvaVo.DemandeInitialisationParametres();
+                                    ServiceVelvaVo.DemandeInitialisationParametres();
 
                                     demandeInitialisationDemande = true;
                                 }

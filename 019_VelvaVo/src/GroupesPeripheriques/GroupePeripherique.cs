@@ -9,23 +9,16 @@ using VelvaVo.Evenements;
 using System.Diagnostics;
 using System.Linq;
 using RalroTix.GroupesPeripheriques;
-using VelvaVo.DefautsPesees;
 using VelvaVo.Parametrage;
-using ZennoTor.Operations;
 using VelvaVo.Peripheriques;
 using VelvaVo.Historiques;
 using EvbeRel.Params;
-using VelvaVo.Planning;
-using VelvaVo.Utile;
 using System.Data.Entity.Validation;
 using VelvaVo.Messages;
 using VelvaVo.Gestion;
 using EvbeRel.Work;
-using EvbeRel.Extended.Work;
-using GartaVia.entities;
 using System.Runtime.InteropServices.WindowsRuntime;
-using VelvaVo.Tables;
-using AMK_LAPI;
+using RALVALIN_LAPI;
 
 namespace VelvaVo.GroupesPeripheriques
 {
@@ -442,7 +435,7 @@ namespace VelvaVo.GroupesPeripheriques
             return false;
         }
 
-        public bool finReservation(int IdReservation, Etape etapeApres)
+        public bool finReservation(int IdReservation, Etape etapeApres = null)
         {
             if (AMKProcessGeneral != null)
             {
@@ -484,8 +477,8 @@ namespace VelvaVo.GroupesPeripheriques
                 {
                     ret = false;
 
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                     message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeLu;
@@ -510,20 +503,20 @@ namespace VelvaVo.GroupesPeripheriques
 
                         ret = true;
                         String message = MessagesBorne.GetMessageConstruit(MessagesBorne.GetLibelleTable("FGBadge", true), codeLu, ": ", false);
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                     }
                     else
                     {
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60007));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                        ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60007));
                         ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     }
                 }
                 else
                 {
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60011, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60011));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60011, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60011));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeDesactive).Trim();
                     message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeLu;
@@ -596,8 +589,8 @@ namespace VelvaVo.GroupesPeripheriques
                     // Erreur : code site non lisible
                     ret = false;
 
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                     String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                     message += "\r" + GestionMessages.getMessage(10094, true, "FR") + " : " + codeSite;
@@ -636,13 +629,13 @@ namespace VelvaVo.GroupesPeripheriques
                             String message = MessagesBorne.GetMessageConstruit(GestionMessages.getMessage(90072, true, "FR"), IdentificationPar2DCode, ": ", false);
 
                             // affichage du message sur le drive
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message, true));
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }
@@ -666,8 +659,8 @@ namespace VelvaVo.GroupesPeripheriques
                         {
                             ret = false;
 
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60010, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60010));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60010, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60010));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                             String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeInconnu).Trim();
                             message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -697,20 +690,20 @@ namespace VelvaVo.GroupesPeripheriques
 
                                     // affichage du message sur le drive
                                     ListeActions.Clear();
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 }
                                 else
                                 {
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60007, true));
-                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60007));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60007, true));
+                                    ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60007));
                                     ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                                 }
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60041, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60041));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60041, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60041));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                                 String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.PeriodeNonValide).Trim();
                                 message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -719,8 +712,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60011, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60011));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60011, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60011));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                             String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.CodeDesactive).Trim();
                             message += "\r" + MessagesBorne.GetLibelleTable("FGBadge", false) + " : " + codeBadge;
@@ -746,10 +739,10 @@ namespace VelvaVo.GroupesPeripheriques
                     switch ((Mouvement as Acces).FGBadge.TypePassage)
                     {
                         case 1:
-                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.TelneTec, ETypeActionRelais.Synchro_Mise_Manuel_En_Auto, true));
+                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Synchro_Mise_Manuel_En_Auto, true));
                             break;
                         case 2:
-                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.TelneTec, ETypeActionRelais.Synchro_Mise_Automatique, true));
+                            ListeActions.Add(new ActionRelais(true, false, false, ETypePeripherique.ModuleEntreesSorties, ETypeActionRelais.Synchro_Mise_Automatique, true));
                             break;
                     }
                 }
@@ -906,8 +899,8 @@ namespace VelvaVo.GroupesPeripheriques
 
             if (!ret)
             {
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60041, true));
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60041));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60041, true));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60041));
                 ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
 
                 GestionAlarme.AjoutAlarme(GestionAlarme.ENiveauAlarme.ErreurPesage, alarme, Designation, messageAlarme);
@@ -946,8 +939,8 @@ namespace VelvaVo.GroupesPeripheriques
 
             if (!ret)
             {
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60023, true));
-                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60023));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60023, true));
+                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60023));
                 ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
 
                 String message = MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ZoneInterdite).Trim();
@@ -983,7 +976,7 @@ namespace VelvaVo.GroupesPeripheriques
                         {
                             if (itemCam.Actif)
                             {
-                                if (itemCam.ModeFonctionnement == ETypeFonctionnement.Verification && Mouvement.FGVehicule != null)
+                                if (itemCam.ModeFonctionnement == (int)ModeFonctionnement.Verification && Mouvement.FGVehicule != null)
                                 {
                                     String immatriculation = Mouvement.FGVehicule.Id;
                                     if (immatriculation.Length > 0)
@@ -1010,8 +1003,8 @@ namespace VelvaVo.GroupesPeripheriques
 
                                             String message = MessagesBorne.GetMessageConstruit(MessagesBorne.GetLibelleTable("FGVehicule", true), MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ErreurPlaque).Trim(), ": ", false);
 
-                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                             ListeActions.Add(new ActionTemporisation(true, true, true, TemporisationMessage));
                                             String message2 = MessagesBorne.GetLibelleTable("FGVehicule", true) + " : " + MessagesBorne.GetMessage(MessagesBorne.EMessageBorne.ErreurPlaque).Trim();
                                             if (Mouvement != null && Mouvement.PAActivite != null)
@@ -1022,7 +1015,7 @@ namespace VelvaVo.GroupesPeripheriques
                                         }
                                     }
                                 }
-                                else if (itemCam.ModeFonctionnement == ETypeFonctionnement.Enregistrement)
+                                else if (itemCam.ModeFonctionnement == (int)ModeFonctionnement.Enregistrement)
                                 {
                                     bool enregistrement = false;
                                     if (itemCam.SensPassage == 0)
@@ -1160,14 +1153,14 @@ namespace VelvaVo.GroupesPeripheriques
                             // gestion du message sur borne + drive
                             if (message.Length > 0)
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationCourteMessage));
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60001, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60001));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60001, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60001));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, 1));
                             }
 
@@ -1175,8 +1168,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60014, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60014));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60014, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60014));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }
@@ -1192,14 +1185,14 @@ namespace VelvaVo.GroupesPeripheriques
                             // gestion du message sur borne + drive
                             if (message.Length > 0)
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, message, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, message));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, message, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, message));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationCourteMessage));
                             }
                             else
                             {
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60001, true));
-                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60001));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60001, true));
+                                ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60001));
                                 ListeActions.Add(new ActionTemporisation(false, true, true, 1));
                             }
 
@@ -1207,8 +1200,8 @@ namespace VelvaVo.GroupesPeripheriques
                         }
                         else
                         {
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.ValmeTia, 3, 60014, true));
-                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.AMK_LecteurBadge, 0, 60014));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Borne, 3, 60014, true));
+                            ListeActions.Add(new ActionAfficheMessage(true, true, true, ETypePeripherique.Afficheur, 0, 60014));
                             ListeActions.Add(new ActionTemporisation(false, true, true, TemporisationMessage));
                         }
                     }

@@ -9,11 +9,10 @@ using ZennoTor.Saisies;
 using RalroTix;
 using RalroTix.GroupesPeripheriques;
 using System.Linq;
-using AMK_LAPI;
+using RALVALIN_LAPI;
 using System.Text;
 using ValmeTia;
 using TelneTec;
-using Utils.Logs;
 using System.IO;
 
 namespace VelvaVo.Processus.Etapes
@@ -96,7 +95,7 @@ namespace VelvaVo.Processus.Etapes
                                 }
                             }
                             listeBorne.FirstOrDefault().EnCoursDUtilisation = true;
-                            return EResultatEtape.Succes;
+                            return EResultatEtape.Reussie;
                         }
                     }
                 }
@@ -124,7 +123,7 @@ namespace VelvaVo.Processus.Etapes
                                 {
                                     if (commande.Retour != null)
                                     {
-                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                         {
                                             bool saisieSouhaitee = (bool)parametres[0];
                                             bool saisieEnCours = (bool)parametres[1];
@@ -157,7 +156,7 @@ namespace VelvaVo.Processus.Etapes
                                                     {
                                                         if (commande.Retour != null)
                                                         {
-                                                            if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                            if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                             {
 
                                                             }
@@ -188,7 +187,7 @@ namespace VelvaVo.Processus.Etapes
                                                     {
                                                         if (commande.Retour != null)
                                                         {
-                                                            if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                            if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                             {
 
                                                             }
@@ -197,12 +196,12 @@ namespace VelvaVo.Processus.Etapes
                                                 }
                                                 else
                                                 {
-                                                    return EResultatEtape.Erreur;
+                                                    return EResultatEtape.Echec;
                                                 }
                                             }
                                             else if (saisieEnCours)
                                             {
-                                                return EResultatEtape.Erreur;
+                                                return EResultatEtape.Echec;
                                             }
                                             else if (!saisieLueComplete)
                                             {
@@ -221,7 +220,7 @@ namespace VelvaVo.Processus.Etapes
                                                 {
                                                     if (commande.Retour != null)
                                                     {
-                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                         {
 
                                                         }
@@ -243,7 +242,7 @@ namespace VelvaVo.Processus.Etapes
 
 
 
-                EResultatEtape resultat = EResultatEtape.Wait;
+                EResultatEtape resultat = EResultatEtape.EnCours;
                 try
                 {
                     foreach (Saisie saisie in Saisie)
@@ -266,7 +265,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         // On récupère le code badge
                                                         string codeBadge = Encoding.ASCII.GetString((byte[])param[0], 0, (int)param[1]);
@@ -277,7 +276,7 @@ namespace VelvaVo.Processus.Etapes
                                                             {
                                                                 if (commande.Retour != null)
                                                                 {
-                                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                     {
                                                                         p.EnCoursDUtilisation = true;
                                                                         // On vérifie le code
@@ -294,12 +293,12 @@ namespace VelvaVo.Processus.Etapes
                                                                         }
                                                                         if (resultatValidation.Item1)
                                                                         {
-                                                                            return EResultatEtape.Succes;
+                                                                            return EResultatEtape.Reussie;
                                                                         }
                                                                         else
                                                                         {
                                                                             p.EnCoursDUtilisation = false;
-                                                                            return EResultatEtape.Erreur;
+                                                                            return EResultatEtape.Echec;
                                                                         }
                                                                     }
                                                                 }
@@ -330,7 +329,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         bool saisieSouhaitee = (bool)parametres[0];
                                                         bool saisieEnCours = (bool)parametres[1];
@@ -358,12 +357,12 @@ namespace VelvaVo.Processus.Etapes
                                                             if (resultatValidation.Item1)
                                                             {
                                                                 p.EnCoursDUtilisation = true;
-                                                                return EResultatEtape.Succes;
+                                                                return EResultatEtape.Reussie;
                                                             }
                                                             else
                                                             {
                                                                 p.EnCoursDUtilisation = false;
-                                                                return EResultatEtape.Erreur;
+                                                                return EResultatEtape.Echec;
                                                             }
                                                         }
                                                         else if (!saisieLueComplete)
@@ -389,7 +388,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -408,7 +407,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -428,7 +427,7 @@ namespace VelvaVo.Processus.Etapes
                                                                 {
                                                                     if (commande.Retour != null)
                                                                     {
-                                                                        if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                                        if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                                         {
                                                                             saisie.EnCours = true;
                                                                             pasDeProblemeLancementSaisie = true;
@@ -438,7 +437,7 @@ namespace VelvaVo.Processus.Etapes
                                                             }
                                                             if (!pasDeProblemeLancementSaisie)
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                             }
                                                         }
                                                     }
@@ -465,7 +464,7 @@ namespace VelvaVo.Processus.Etapes
                                         {
                                             if (commande.Retour != null)
                                             {
-                                                if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                 {
                                                     if ((bool)parametres[1])
                                                     {
@@ -485,18 +484,18 @@ namespace VelvaVo.Processus.Etapes
                                                             if (r.Item1)
                                                             {
                                                                 borne.EnCoursDUtilisation = true;
-                                                                resultat = EResultatEtape.Succes;
+                                                                resultat = EResultatEtape.Reussie;
                                                                 break;
                                                             }
                                                             else
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                                 break;
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            resultat = EResultatEtape.Erreur;
+                                                            resultat = EResultatEtape.Echec;
                                                             break;
                                                         }
                                                     }
@@ -514,7 +513,7 @@ namespace VelvaVo.Processus.Etapes
                                         {
                                             if (commande.Retour != null)
                                             {
-                                                if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                 {
                                                     if ((bool)parametres[1])
                                                     {
@@ -534,18 +533,18 @@ namespace VelvaVo.Processus.Etapes
                                                             if (r.Item1)
                                                             {
                                                                 module.EnCoursDUtilisation = true;
-                                                                resultat = EResultatEtape.Succes;
+                                                                resultat = EResultatEtape.Reussie;
                                                                 break;
                                                             }
                                                             else
                                                             {
-                                                                resultat = EResultatEtape.Erreur;
+                                                                resultat = EResultatEtape.Echec;
                                                                 break;
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            resultat = EResultatEtape.Erreur;
+                                                            resultat = EResultatEtape.Echec;
                                                             break;
                                                         }
                                                     }
@@ -565,9 +564,9 @@ namespace VelvaVo.Processus.Etapes
                                     foreach (Peripherique p in listeLAPI)
                                     {
                                         // On teste le mode de fonctionnement
-                                        if ((p as LAPI).ModeFonctionnement == 1 || (p as LAPI).ModeFonctionnement == 2)
+                                        if ((int)(p as LAPI).ModeFonctionnement == 1 || (int)(p as LAPI).ModeFonctionnement == 2)
                                         {
-                                            CommandePeripherique commande = new CommandePeripherique(p, p.GetType().GetMethod("Pop"), null, false);
+                                            CommandePeripherique commande = new CommandePeripherique(p, p.GetType().GetMethod("Dequeue"), null, false);
                                             if (GestionCommandes.Execute(commande, Etape.TimeoutCmdPeripherique))
                                             {
                                                 if (commande.Retour != null)
@@ -592,7 +591,7 @@ namespace VelvaVo.Processus.Etapes
                                                             if (resultatValidation.Item1)
                                                             {
                                                                 p.EnCoursDUtilisation = true;
-                                                                if ((p as LAPI).ModeFonctionnement == 2)
+                                                                if ((int)(p as LAPI).ModeFonctionnement == 2)
                                                                 {
                                                                     var listeBorne = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.Borne);
                                                                     if (listeBorne != null)
@@ -603,12 +602,12 @@ namespace VelvaVo.Processus.Etapes
                                                                         }
                                                                     }
                                                                 }
-                                                                return EResultatEtape.Succes;
+                                                                return EResultatEtape.Reussie;
                                                             }
                                                             else
                                                             {
                                                                 p.EnCoursDUtilisation = false;
-                                                                return EResultatEtape.Erreur;
+                                                                return EResultatEtape.Echec;
                                                             }
                                                         }
                                                     }
@@ -622,7 +621,7 @@ namespace VelvaVo.Processus.Etapes
 
                             if (saisie is LectureRFID)
                             { // Lecture tag RFID
-                                var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID);
+                                var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                                 if (listeRFID != null)
                                 {
                                     foreach (Peripherique p in listeRFID)
@@ -673,7 +672,7 @@ namespace VelvaVo.Processus.Etapes
                                                         if (resultatValidation.Item1)
                                                         {
                                                             p.EnCoursDUtilisation = true;
-                                                            return EResultatEtape.Succes;
+                                                            return EResultatEtape.Reussie;
                                                         }
                                                         else
                                                         {
@@ -691,7 +690,7 @@ namespace VelvaVo.Processus.Etapes
                                                             catch (Exception) { }
 
                                                             p.EnCoursDUtilisation = false;
-                                                            return EResultatEtape.Erreur;
+                                                            return EResultatEtape.Echec;
                                                         }
                                                     }
                                                 }
@@ -705,8 +704,8 @@ namespace VelvaVo.Processus.Etapes
                 }
                 catch (Exception ex)
                 {
-                    ZennoTor.GestionEvenements.Enfile(new Evenement(ETypeEvenement.Erreur, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
-                    resultat = EResultatEtape.Erreur;
+                    ZennoTor.GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
+                    resultat = EResultatEtape.Echec;
                 }
                 return resultat;
             }
@@ -794,7 +793,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -812,7 +811,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -831,7 +830,7 @@ namespace VelvaVo.Processus.Etapes
                                             {
                                                 if (commande.Retour != null)
                                                 {
-                                                    if (commande.Retour.ToString() == EReponseFonction.Succes.ToString())
+                                                    if (commande.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                                     {
                                                         saisie.EnCours = true;
                                                     }
@@ -857,7 +856,7 @@ namespace VelvaVo.Processus.Etapes
                         }
                         if (saisie.Active && saisie is LectureRFID)
                         { // Lecture tag RFID
-                            var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID);
+                            var listeRFID = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == ETypePeripherique.TagRFID_RecepteurTelecommande);
                             if (listeRFID != null)
                             {
                                 foreach (Peripherique p in listeRFID)
@@ -883,7 +882,7 @@ namespace VelvaVo.Processus.Etapes
                 }
                 catch (Exception ex)
                 {
-                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Erreur, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
+                    GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, this.GetType().ToString(), groupePeripherique.Id, groupePeripherique.GetType(), null, null, "", ex.Message));
                 }
             }
             else
