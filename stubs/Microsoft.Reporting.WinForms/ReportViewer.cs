@@ -2,7 +2,8 @@
 // and its LocalReport; not served here). Only the members EvbeRel (014, 015, 027's EvbeRel/RDLC) and PWExportService
 // (023) call. No report renderer: LocalReport.Render writes, whatever the format asked, a plain PDF of the report's
 // text (the literal textbox values of the report and of its loaded subreports, in order) followed by the rows of its
-// data sources. ReportViewer is not a WinForms control: services create it without a display.
+// data sources; asked page by page (a stream callback, as printing asks), one such PDF a page.
+// ReportViewer is not a WinForms control: services create it without a display.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,6 +51,7 @@ namespace Microsoft.Reporting.WinForms
     public delegate void ReportErrorEventHandler(object sender, ReportErrorEventArgs e);
     public delegate void RenderingCompleteEventHandler(object sender, RenderingCompleteEventArgs e);
     public delegate void PageNavigationEventHandler(object sender, PageNavigationEventArgs e);
+    public delegate Stream CreateStreamCallback(string name, string extension, Encoding encoding, string mimeType, bool willSeek);
 
     public sealed class LocalReport
     {
@@ -72,9 +74,21 @@ namespace Microsoft.Reporting.WinForms
             return Pdf.Write(Lines());
         }
 
+        // Paged rendering (the print path asks "Image"): one stream a page, each here a one-page plain PDF.
+        public void Render(string format, string deviceInfo, CreateStreamCallback createStream, out Warning[] warnings)
+        {
+            warnings = new Warning[0];
+            int numero = 0;
+            foreach (var page in Pdf.Pages(Lines()))
+            {
+                var bytes = Pdf.Write(page);
+                createStream("Page" + (++numero), "pdf", null, "application/pdf", true).Write(bytes, 0, bytes.Length);
+            }
+        }
+
         internal int GetTotalPages() { return Pdf.Pages(Lines()).Count; }
 
-        private List<string> Lines()
+        internal List<string> Lines()
         {
             if (definition == null) throw new InvalidOperationException("The report definition has not been specified.");
             var lines = new List<string>();
@@ -159,7 +173,18 @@ namespace Microsoft.Reporting.WinForms
         // No printer here: the print dialog is never shown and answers as if cancelled.
         public DialogResult PrintDialog() { return DialogResult.Cancel; }
 
-        public void Dispose() { }
+        // What a window's WindowsFormsHost shows (host.Child = reportViewer): a read-only text box of the report's
+        // lines, made only when a window asks for it, so that services never create a control.
+        private TextBox vue;
+
+        public static implicit operator Control(ReportViewer viewer)
+        {
+            if (viewer.vue == null)
+                viewer.vue = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Lines = viewer.LocalReport.Lines().ToArray() };
+            return viewer.vue;
+        }
+
+        public void Dispose() { vue?.Dispose(); }
     }
 
     // A4 pages of Helvetica 10pt lines, one text line after the other; written by hand (PDF 1.4, Latin-1 text).

@@ -1,5 +1,4 @@
 using EvbeRel.API;
-using EvbeRel.Types;
 using EvbeRel.Work;
 
 namespace EvbeRel.Extended.ViewModel

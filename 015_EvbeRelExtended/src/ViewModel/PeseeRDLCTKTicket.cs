@@ -1,5 +1,4 @@
 using EvbeRel.Params;
-using EvbeRel.Utils;
 using EvbeRel.Work;
 
 namespace EvbeRel.Extended.ViewModel

@@ -19,7 +19,7 @@ namespace EvbeRel.Extended.ViewModel
         public ReeditionBordereauRDLC(EvbeRel.Work.FHBordereau fHBordereau, PAActivite_Impression pAActivite_Impression = null)
         {
             RDLCFlatGenerator rDLCFlatGenerator = new RDLCFlatGenerator();
-            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, null);
+            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, (PAActivite_Impression)null);
             if (this.BordereauRDLC != null)
             {
                 int tFormat = 4;
@@ -60,7 +60,7 @@ namespace EvbeRel.Extended.ViewModel
         public ReeditionBordereauRDLC(EvbeRel.Work.FHBordereau fHBordereau, EvbeRel.Work.TKTicket tKTicket, PAActivite_Impression pAActivite_Impression = null)
         {
             RDLCFlatGenerator rDLCFlatGenerator = new RDLCFlatGenerator();
-            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, null);
+            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, (PAActivite_Impression)null);
             if (this.BordereauRDLC != null)
             {
                 try
@@ -95,7 +95,7 @@ namespace EvbeRel.Extended.ViewModel
         {
             RDLCFlatGenerator rDLCFlatGenerator = new RDLCFlatGenerator();
 
-            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, null);
+            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, (PAActivite_Impression)null);
 
             if (this.BordereauRDLC != null)
             {
@@ -156,7 +156,7 @@ namespace EvbeRel.Extended.ViewModel
         {
             RDLCFlatGenerator rDLCFlatGenerator = new RDLCFlatGenerator();
 
-            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, null);
+            this.BordereauRDLC = BordereauRDLC.New(fHBordereau, (PAActivite_Impression)null);
 
             if (this.BordereauRDLC != null)
             {

@@ -122,9 +122,9 @@ namespace EvbeRel.Extended.ViewModel
         public ReeditionTicketViewModel()
         {
             this._Result = EResult.Annuler;
-            this.BPValider = PRessourceAPI.getRessource("BPValider", TypeRessource.Autre);
-            this.BPAnnuler = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.Autre);
-            this.BPApercu = PRessourceAPI.getRessource("BPImprimer", TypeRessource.Autre);
+            this.BPValider = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
+            this.BPAnnuler = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.PRessource);
+            this.BPApercu = PRessourceAPI.getRessource("BPImprimer", TypeRessource.PRessource);
             Valider = new BasicCommand((object w) =>
             {
                 Result = EResult.Valider;

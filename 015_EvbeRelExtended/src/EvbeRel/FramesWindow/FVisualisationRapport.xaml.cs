@@ -51,7 +51,7 @@ namespace EvbeRel.FramesWindow {
 				cbZoom.Text = "100%";
 				cbZoom.SelectedIndex = 3;
 
-				LogoApplication.Source = API.PRessourceAPI.getImage("LOGOAMK", EvbeRel.ViewModels.TypeRessource.IMAGE);
+				LogoApplication.Source = API.PRessourceAPI.getImage("LOGOAMK", EvbeRel.ViewModels.TypeRessource.PRessource);
 
 				if (!excelWord) {
 					menuItemExportExcel.Visibility = Visibility.Collapsed;
@@ -62,13 +62,13 @@ namespace EvbeRel.FramesWindow {
 				menuItemExportPDF.Header = API.Messages.getMessage(24001);
 				menuItemExportWord.Header = API.Messages.getMessage(24002);
 
-				ImageBPExporter.Source = API.PRessourceAPI.getImage("BPEnregistrerRapport", EvbeRel.ViewModels.TypeRessource.IMAGE);
-				ImageBPImprimer.Source = API.PRessourceAPI.getImage("BPImprimerRapport", EvbeRel.ViewModels.TypeRessource.IMAGE);
-				ImageBPRafraichir.Source = API.PRessourceAPI.getImage("BPRafraichirRapport", EvbeRel.ViewModels.TypeRessource.IMAGE);
+				ImageBPExporter.Source = API.PRessourceAPI.getImage("BPEnregistrerRapport", EvbeRel.ViewModels.TypeRessource.PRessource);
+				ImageBPImprimer.Source = API.PRessourceAPI.getImage("BPImprimerRapport", EvbeRel.ViewModels.TypeRessource.PRessource);
+				ImageBPRafraichir.Source = API.PRessourceAPI.getImage("BPRafraichirRapport", EvbeRel.ViewModels.TypeRessource.PRessource);
 
-				imageMenuItemExportExcel.Source = API.PRessourceAPI.getImage("BPExcel", EvbeRel.ViewModels.TypeRessource.IMAGE);
-				imageMenuItemExportPDF.Source = API.PRessourceAPI.getImage("BPPDF", EvbeRel.ViewModels.TypeRessource.IMAGE);
-				imageMenuItemExportWord.Source = API.PRessourceAPI.getImage("BPWord", EvbeRel.ViewModels.TypeRessource.IMAGE);
+				imageMenuItemExportExcel.Source = API.PRessourceAPI.getImage("BPExcel", EvbeRel.ViewModels.TypeRessource.PRessource);
+				imageMenuItemExportPDF.Source = API.PRessourceAPI.getImage("BPPDF", EvbeRel.ViewModels.TypeRessource.PRessource);
+				imageMenuItemExportWord.Source = API.PRessourceAPI.getImage("BPWord", EvbeRel.ViewModels.TypeRessource.PRessource);
 
 				//Chargement local du rapport
 				reportViewer.ShowToolBar = false;
@@ -364,7 +364,7 @@ namespace EvbeRel.FramesWindow {
 					try {
 						string sousPages = Path.GetDirectoryName(fichier);
 						foreach (ReportViewer rv in listeReportViewers) {
-							string sousPage = sousPages + "\\" + rv.Tag + ".pdf";
+							string sousPage = Path.Combine(sousPages, rv.Tag + ".pdf");
 							if (!FileInUse(sousPage)) {
 								File.Delete(sousPage);
 								Warning[] warnings;

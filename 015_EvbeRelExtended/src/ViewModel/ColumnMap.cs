@@ -1,0 +1,20 @@
+namespace EvbeRel.Extended.ViewModel
+{
+    /// <summary>
+    /// Une colonne d'un mouvement (FHPesees, FHApport...) ou de ses lignes, reprise d'un fichier (PGFichier).
+    /// </summary>
+    public class ColumnMap
+    {
+        /// <summary>Nom de la propriété du mouvement (ex. FGTiers_Id).</summary>
+        public string ColumnName { get; set; }
+
+        /// <summary>Libellé de la colonne ; pour la référence, celui du fichier.</summary>
+        public string Message { get; set; }
+
+        /// <summary>La colonne qui référence la fiche du fichier.</summary>
+        public bool IsReference { get; set; }
+
+        /// <summary>La colonne est imprimée sur le ticket.</summary>
+        public bool TakeInTicket { get; set; }
+    }
+}
