@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using EvbeRel.API;
+using EvbeRel.Code;
+using EvbeRel.Extended.ViewModel;
+using EvbeRel.RDLC;
+using EvbeRel.Work;
+using PowerWeight.Tests.Helpers;
+using Xunit;
+
+namespace PowerWeight.Tests
+{
+    [Collection(BaseDeTest.Collection)]
+    public class ReeditionTests
+    {
+        private const string ImprimanteAbsente = "Imprimante absente";
+
+        // A first weighing of the activity ACT1, whose file FGTiers ("Client") is printed on the ticket, read back from SQLite.
+        private static FHPesees PeseeEnBase()
+        {
+            BaseDeTest.Creer();
+            Messages.initMessages("FR");
+            Guid id;
+            using (var ctx = new workEntities())
+            {
+                var activite = new PAActivite { Id = "ACT1", Designation = "Carrière du Nord", Adresse1 = "1 route du Port", CodePostal = "59000", Ville = "LILLE", Telephone = "0320000000" };
+                activite.PAActivite_Fichier.Add(new PAActivite_Fichier { Id = Guid.NewGuid(), Ordre = 1, Impression = true, PGFichier = new PGFichier { Id = Guid.NewGuid(), Table = "FGTiers" } });
+                ctx.PAActivite.Add(activite);
+                ctx.Z_PersoTable.Add(new Z_PersoTable { Id = "FGTiers", Table = "FGTiers", Libelle = "Client", Actif = true });
+                var pesee = new FHPesees { Type = 1, PAActivite = activite, FGTiers_Id = "C042", FGTiers_Designation = "DUPONT TP", Poids1 = 12340m, DSD1 = 17, DateHeure1 = new DateTime(2026, 3, 4, 5, 6, 7) };
+                pesee.AffectationNumero();
+                ctx.FHPesees.Add(pesee);
+                ctx.SaveChanges();
+                id = pesee.Id;
+            }
+            // Read as VelvaVo reads it: the weighing, then what the ticket reads of it loaded lazily while the context is open.
+            using (var ctx = new workEntities())
+            {
+                FHPesees relue = ctx.FHPesees.Single(w => w.Id == id);
+                Assert.Equal("FGTiers", relue.PAActivite.PAActivite_Fichier.Single().PGFichier.Table);
+                Assert.Empty(relue.FHMouvement_Container.Concat<object>(relue.FHMouvement_Remorque).Concat(relue.FHPesees_Essieu));
+                return relue;
+            }
+        }
+
+        [Fact]
+        public void Ticket_de_pesee_rendu_en_pages_pour_l_imprimante_et_imprimante_absente()
+        {
+            FHPesees pesee = PeseeEnBase();
+
+            // The steps of ReeditionTicketRDLC's print constructor, then those of RDLCGenerator.Print.
+            PeseeRDLC ticket = PeseeRDLC.New(pesee, null);
+            var rdlc = new RDLCGenerator(false, 4, new RDLCFlatGenerator().getReport(ticket.TKTicket, ticket));
+            using (var imprimante = new DirectPrinter())
+            {
+                imprimante.Export(rdlc.Report.LocalReport, false);
+
+                string page = Encoding.GetEncoding("ISO-8859-1").GetString(((MemoryStream)imprimante.Pages.Single()).ToArray());
+                Assert.Contains("Carrière du Nord", page);
+                Assert.Contains("(Client)", page);
+                Assert.Contains("(C042 - DUPONT TP)", page);
+                Assert.Contains("12340 kg", page);
+
+                var erreur = Assert.Throws<ArgumentException>(() => imprimante.Print(ImprimanteAbsente, false, 1));
+                Assert.Contains(ImprimanteAbsente, erreur.Message);
+            }
+        }
+
+        [Fact]
+        public void Reedition_imprimee_sur_une_imprimante_absente_leve_l_erreur_que_le_service_journalise()
+        {
+            FHPesees pesee = PeseeEnBase();
+
+            // VelvaVo's ImpressionTicketGraphique catches it, logs it with the installed printers and goes on.
+            var erreur = Assert.Throws<ArgumentException>(() => new ReeditionTicketRDLC(pesee, ImprimanteAbsente, 1));
+            Assert.Contains(ImprimanteAbsente, erreur.Message);
+
+            // Without a printer name nothing is printed; the ticket is still made (the dematerialised ticket is its PDF).
+            var reedition = new ReeditionTicketRDLC(pesee, "", 1);
+            Assert.Contains("(C042 - DUPONT TP)", Encoding.GetEncoding("ISO-8859-1").GetString(reedition.ToPDF().ToArray()));
+        }
+
+        [Fact]
+        public void TableMap_colonnes_d_un_fichier_et_lignes_multiples()
+        {
+            PeseeEnBase();
+
+            TableMap tiers = TableMap.GetTable("FGTiers");
+            Assert.False(tiers.IsMultiple);
+            Assert.Equal("Client", tiers.Message);
+            Assert.Equal("FGTiers_Id", tiers.ColumnMaps.Single(w => w.IsReference).ColumnName);
+            Assert.Equal(new[] { "FGTiers_Id", "FGTiers_Designation" }, tiers.ColumnMaps.Where(w => w.TakeInTicket).Select(w => w.ColumnName));
+            Assert.DoesNotContain(tiers.ColumnMaps, w => w.ColumnName.StartsWith("FGTypeTiers"));
+
+            TableMap conteneurs = TableMap.GetTable("FGContainer");
+            Assert.True(conteneurs.IsMultiple);
+            Assert.Equal("FGContainer_Id", conteneurs.ColumnMaps.Single(w => w.IsReference).ColumnName);
+            Assert.Equal("FGProduit", TableMap.GetTable("FGProduit").Message);
+        }
+    }
+}
