@@ -95,8 +95,8 @@ namespace EvbeRel
                         {
                             button = new TabButtonSimple()
                             {
-                                Image = PRessourceAPI.getImage(data.Id.ToString(), TypeRessource.Menu),
-                                Libelle = PRessourceAPI.getMessage(data.Id.ToString(), TypeRessource.Menu)
+                                Image = PRessourceAPI.getImage(data.Id.ToString(), TypeRessource.PMenuTabBouton),
+                                Libelle = PRessourceAPI.getMessage(data.Id.ToString(), TypeRessource.PMenuTabBouton)
                             };
                         }
 
@@ -193,21 +193,21 @@ namespace EvbeRel
             if (fenetre is PFenetre_Detail)
             {
                 if ((fenetre as PFenetre_Detail).PMessage_Id == null)
-                    iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Detail).PDicoTable.RefTable, TypeRessource.Detail);
+                    iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Detail).PDicoTable.RefTable, TypeRessource.PDicoTable);
                 else
                     iconLibelle.Libelle = Messages.getMessage((fenetre as PFenetre_Detail).PMessage_Id);
 
-                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Detail).PDicoTable.RefTable, TypeRessource.Detail);
+                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Detail).PDicoTable.RefTable, TypeRessource.PDicoTable);
             }
             else if (fenetre is PFenetre_Liste)
             {
-                iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Liste).Id, TypeRessource.Liste);
-                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Liste).Id, TypeRessource.Liste);
+                iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Liste).Id, TypeRessource.PFenetre_PFenetre_Liste);
+                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Liste).Id, TypeRessource.PFenetre_PFenetre_Liste);
             }
             else if (fenetre is PFenetre_Unique)
             {
-                iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Unique).Id, TypeRessource.Unique);
-                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Unique).Id, TypeRessource.Unique);
+                iconLibelle.Libelle = PRessourceAPI.getMessage((fenetre as PFenetre_Unique).Id, TypeRessource.PFenetre_PFenetre_Unique);
+                iconLibelle.Image = PRessourceAPI.getImage((fenetre as PFenetre_Unique).Id, TypeRessource.PFenetre_PFenetre_Unique);
             }
             if (dico != null && dico.Actif)
             {

@@ -147,6 +147,30 @@ namespace EvbeRel.API
         {
             return Instance.UserHub.Invoke<bool>("RestartService").Result;
         }
+
+        /// <summary>
+        /// Numéro de série de la machine du service (pour la clé)
+        /// </summary>
+        public static string serialNumber()
+        {
+            return Instance.UserHub.Invoke<string>("SerialNumber").Result;
+        }
+
+        /// <summary>
+        /// Nouvelle clé de licence : vrai si le service l'accepte (il pousse alors les nouvelles propriétés)
+        /// </summary>
+        public static bool setKey(string key)
+        {
+            return Instance.UserHub.Invoke<bool>("SetKey", key).Result;
+        }
+
+        /// <summary>
+        /// Propriétés de la licence lues au service (toutes sans noms)
+        /// </summary>
+        public static Dictionary<string, object> getProperties(List<string> names)
+        {
+            return Instance.UserHub.Invoke<Dictionary<string, object>>("LicenceProperties", names).Result;
+        }
         #endregion
     }
 

@@ -41,6 +41,14 @@ namespace EvbeRel.API
         }
 
         /// <summary>
+        /// Déconnexion de l'utilisateur courant
+        /// </summary>
+        public static void deconnection()
+        {
+            CurrentUser = null;
+        }
+
+        /// <summary>
         /// Droits de l'utilisateur courant
         /// </summary>
         public static IEnumerable<Z_DroitsUtilisateur> takeRules()

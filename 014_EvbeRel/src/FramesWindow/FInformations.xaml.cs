@@ -2,6 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using EvbeRel.API;
+using EvbeRel.ENUMS;
+using System.Collections.Generic;
 using EvbeRel.ViewModels;
 using WTK.Wpf.Toolkit;
 
@@ -26,11 +28,11 @@ namespace EvbeRel.FramesWindow
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            LibelleBPCleLogiciel.Text = PRessourceAPI.getMessage("BPCleLogiciel",TypeRessource.Standard);
-            LibelleBPCodeMaintenance.Text = PRessourceAPI.getMessage("BPCodeMaintenance", TypeRessource.Standard);
+            LibelleBPCleLogiciel.Text = PRessourceAPI.getMessage("BPCleLogiciel",TypeRessource.PRessource);
+            LibelleBPCodeMaintenance.Text = PRessourceAPI.getMessage("BPCodeMaintenance", TypeRessource.PRessource);
 
-            ImageBPCleLogiciel.Source = (ImageSource)PRessourceAPI.getImage("BPCleLogiciel", TypeRessource.Standard);
-            ImageBPCodeMaintenance.Source = (ImageSource)PRessourceAPI.getImage("BPCodeMaintenance", TypeRessource.Standard);
+            ImageBPCleLogiciel.Source = (ImageSource)PRessourceAPI.getImage("BPCleLogiciel", TypeRessource.PRessource);
+            ImageBPCodeMaintenance.Source = (ImageSource)PRessourceAPI.getImage("BPCodeMaintenance", TypeRessource.PRessource);
 
             LabelVersionComplexe.Content = Messages.getMessage(29709);
             LabelVersionSimple.Content = Messages.getMessage(29710);
@@ -111,20 +113,54 @@ namespace EvbeRel.FramesWindow
 
         private void BPCleLogiciel_Click(object sender, RoutedEventArgs e)
         {
-
+            saisieCleLogicielCodeMaintenance();
         }
 
         private void BPCodeMaintenance_Click(object sender, RoutedEventArgs e)
         {
-
+            saisieCleLogicielCodeMaintenance();
         }
+
+        /// <summary>
+        /// Saisie d'une clé (logiciel ou maintenance), envoyée au service de licences
+        /// </summary>
         private void saisieCleLogicielCodeMaintenance()
         {
-            
+            var saisie = PopupApi.ShowModalInput(PopupType.Information, true, LibelleBPCleLogiciel.Text, infosCodeMaintenance.Text, "", PopupSize.Middle, false, null, true);
+            if (saisie.Item1 != PopupState.Oui || string.IsNullOrWhiteSpace(saisie.Item2))
+                return;
+            try
+            {
+                if (!PWLicenceApi.setKey(saisie.Item2.Trim()))
+                    PopupApi.ShowModal(PopupType.Erreur, false, LibelleBPCleLogiciel.Text, "Clé refusée par le service de licences");
+            }
+            catch (System.Exception ex)
+            {
+                PopupApi.ShowModal(PopupType.Erreur, false, LibelleBPCleLogiciel.Text, ex.Message);
+            }
+            AffichageInformations();
         }
 
+        /// <summary>
+        /// Licence lue au service : version, ponts (indicateurs), site, numéro de série de la machine du service
+        /// </summary>
         private void AffichageInformations()
         {
+            PWLicenceApi licence = PWLicenceApi.Get();
+            if (licence == null)
+                return;
+            versionComplexe.IsChecked = licence.ModeApplication == Utils.API.ModeApplication.Standard;
+            versionSimple.IsChecked = licence.ModeApplication == Utils.API.ModeApplication.Light;
+            numeroSite.Text = licence.NumeroSite.ToString();
+            try
+            {
+                nbIndicateursMax.Value = System.Convert.ToInt32(PWLicenceApi.getProperties(new List<string> { "NombrePonts" })["NombrePonts"]);
+                infosCodeMaintenance.Text = PWLicenceApi.serialNumber();
+            }
+            catch (System.Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
         }
     }
 }

@@ -36,26 +36,26 @@ namespace EvbeRel.Frames.LorriraFrames
 		{
 			InitializeComponent();
 			Window = mainWindow;
-			var pPRessourceView0 = PRessourceAPI.getRessource("BPValider");
+			var pPRessourceView0 = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
 			if (pPRessourceView0 != null)
 			{
 				OkButtonImage.Source = pPRessourceView0.Icone;
 				OkButtonLibelle.Text  = pPRessourceView0.Message;
 			}
 			//Libellé
-			var pPRessourceView1 = PRessourceAPI.getRessource("LLogin");
+			var pPRessourceView1 = PRessourceAPI.getRessource("LLogin", TypeRessource.PRessource);
 			if (pPRessourceView1 != null)
 			{
 				LoginLabel.Content = pPRessourceView1.Message;
 			}
 			//Libellé
-			var pPRessourceView2 = PRessourceAPI.getRessource("LMotDePasse");
+			var pPRessourceView2 = PRessourceAPI.getRessource("LMotDePasse", TypeRessource.PRessource);
 			if (pPRessourceView2 != null)
 			{
 				MdpLabel.Content = pPRessourceView2.Message;
 			}
 			//Libellé
-			var pPRessourceView3 = PRessourceAPI.getRessource("LConnexion");
+			var pPRessourceView3 = PRessourceAPI.getRessource("LConnexion", TypeRessource.PRessource);
 			if (pPRessourceView3 != null)
 			{
 				IntituleBox.Content = pPRessourceView3.Message;

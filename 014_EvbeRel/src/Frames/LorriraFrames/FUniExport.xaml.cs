@@ -70,21 +70,21 @@ namespace EvbeRel.Frames.LorriraFrames
         {
             InitializeComponent();
 
-            PRessourceViewModel BPE = PRessourceAPI.getRessource("BPEnregistrer", TypeRessource.BoutonP);
+            PRessourceViewModel BPE = PRessourceAPI.getRessource("BPEnregistrer", TypeRessource.PRessource);
             ImageBPE.Source = BPE.Icone;
             LibelleBPE.Text = BPE.Message;
 
-            PRessourceViewModel BPS = PRessourceAPI.getRessource("BPSupprimer", TypeRessource.BoutonP);
+            PRessourceViewModel BPS = PRessourceAPI.getRessource("BPSupprimer", TypeRessource.PRessource);
             ImageBPS.Source = BPS.Icone;
             LibelleBPS.Text = BPS.Message;
 
-            PRessourceViewModel BPV = PRessourceAPI.getRessource("BPValider", TypeRessource.BoutonP);
+            PRessourceViewModel BPV = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
             ImageBPValider.Source = BPV.Icone;
             LibelleBPValider.Text = BPV.Message;
             ImageBPValiderFiltreLibre.Source = BPV.Icone;
             LibelleBPValiderFiltreLibre.Text = BPV.Message;
 
-            PRessourceViewModelPurge = PRessourceAPI.getRessource("BPRemoveAllFilters", TypeRessource.BoutonP);
+            PRessourceViewModelPurge = PRessourceAPI.getRessource("BPRemoveAllFilters", TypeRessource.PRessource);
 
             ChoixExport.Content = Messages.getMessage(24076);
             ChoixTable.Content = Messages.getMessage(24077);
@@ -257,8 +257,14 @@ namespace EvbeRel.Frames.LorriraFrames
             else RafraichirExportsList(null);
         }
 
+        /// <summary>
+        /// Changement de période : le filtre libre en cours de saisie est abandonné
+        /// </summary>
         private void RazFiltres()
         {
+            ColumnsNameFiltreLibre.SelectedItem = null;
+            ColumnsOperationFiltreLibre.SelectedItem = null;
+            ColumnsValue.Content = new Control();
         }
 
         private void TablesList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1209,7 +1215,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 bool result = Repo<workHeavyEntities, Z_Export>.addElement(z_Export);
                 if (result)
                 {
-                    GenericPopup g = new GenericPopup(PopupType.Information, false, PRessourceAPI.getMessage("BPEnregistrer", TypeRessource.BoutonP), Messages.getMessage(20014), PopupSize.Little);
+                    GenericPopup g = new GenericPopup(PopupType.Information, false, PRessourceAPI.getMessage("BPEnregistrer", TypeRessource.PRessource), Messages.getMessage(20014), PopupSize.Little);
                     g.Owner = MainWindowAPI.getWindow();
                     g.ShowDialog();
                 }

@@ -19,10 +19,8 @@ using EvbeRel.API;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.FramesWindow;
-using EvbeRel.Frames.Components;
 using Microsoft.Reporting.WinForms;
 using WTK.Wpf.Toolkit;
-using EvbeRel.Windows;
 using EvbeRel.ReflectionApi;
 using EvbeRel.ENUMS;
 using Z_Totalisation = EvbeRel.Work.Z_Totalisation;
@@ -48,26 +46,26 @@ namespace EvbeRel.Frames.LorriraFrames
         public FUniTotalisation()
         {
             InitializeComponent();
-            var PRessourceViewModel = PRessourceAPI.getRessource("BPAjouter", TypeRessource.Texte);
+            var PRessourceViewModel = PRessourceAPI.getRessource("BPAjouter", TypeRessource.PRessource);
             ImageBPA.Source = PRessourceViewModel.Icone;
             LibelleBPA.Text = PRessourceViewModel.Message;
 
-            var PRessourceViewModel2 = PRessourceAPI.getRessource("BPModifier", TypeRessource.Texte);
+            var PRessourceViewModel2 = PRessourceAPI.getRessource("BPModifier", TypeRessource.PRessource);
             ImageBPM.Source = PRessourceViewModel2.Icone;
             LibelleBPM.Text = PRessourceViewModel2.Message;
 
-            var PRessourceViewModel3 = PRessourceAPI.getRessource("BPSupprimer", TypeRessource.Texte);
+            var PRessourceViewModel3 = PRessourceAPI.getRessource("BPSupprimer", TypeRessource.PRessource);
             ImageBPS.Source = PRessourceViewModel3.Icone;
             LibelleBPS.Text = PRessourceViewModel3.Message;
 
-            var PRessourceViewModel6 = PRessourceAPI.getRessource("BPValider", TypeRessource.Texte);
+            var PRessourceViewModel6 = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
             ImageBPValider.Source = PRessourceViewModel6.Icone;
             LibelleBPValider.Text = PRessourceViewModel6.Message;
             ImageBPValiderFiltre.Source = PRessourceViewModel6.Icone;
             LibelleBPValiderFiltre.Text = PRessourceViewModel6.Message;
 
-            PRessourceViewModelPurge = PRessourceAPI.getRessource("BPRemoveAllFilters", TypeRessource.Texte);
-            var PRessourceViewModel7 = PRessourceAPI.getRessource("BPEnregistrer", TypeRessource.Texte);
+            PRessourceViewModelPurge = PRessourceAPI.getRessource("BPRemoveAllFilters", TypeRessource.PRessource);
+            var PRessourceViewModel7 = PRessourceAPI.getRessource("BPEnregistrer", TypeRessource.PRessource);
             ImageBPEnregistrerFiltre.Source = PRessourceViewModel7.Icone;
             LibelleBPEnregistrerFiltre.Text = PRessourceViewModel7.Message;
 
@@ -652,21 +650,21 @@ namespace EvbeRel.Frames.LorriraFrames
 
         private void BPAjouter_Click(object sender, RoutedEventArgs e)
         {
-            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur((short)eTraceUtilisateur.LI, this.GetType().Name);
+            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur(UserApi.TypeAction.Ajout, this.GetType().Name);
             FUniTotalisationConfiguration frame = new FUniTotalisationConfiguration(this, new Z_Totalisation());
             RALVALINWindow.changePFrame(frame);
         }
 
         private void BPModifier_Click(object sender, RoutedEventArgs e)
         {
-            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur((short)eTraceUtilisateur.MO, $"{this.GetType().Name} {(_Z_Totalisation != null ? _Z_Totalisation.Libelle : "")}");
+            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur(UserApi.TypeAction.Modification, $"{this.GetType().Name} {(_Z_Totalisation != null ? _Z_Totalisation.Libelle : "")}");
             FUniTotalisationConfiguration frame = new FUniTotalisationConfiguration(this, _Z_Totalisation);
             RALVALINWindow.changePFrame(frame);
         }
 
         private void BPSupprimer_Click(object sender, RoutedEventArgs e)
         {
-            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur((short)eTraceUtilisateur.SP, $"{this.GetType().Name} {(_Z_Totalisation != null ? _Z_Totalisation.Libelle : "")}");
+            EvbeRel.API.UserApi.TraceUtilisateur.addTraceUtilisateur(UserApi.TypeAction.Suppression, $"{this.GetType().Name} {(_Z_Totalisation != null ? _Z_Totalisation.Libelle : "")}");
             if (_Z_Totalisation != null)
             {
                 if (!_Z_Totalisation.ParDefaut)
