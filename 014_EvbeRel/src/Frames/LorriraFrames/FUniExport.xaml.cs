@@ -1216,7 +1216,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 if (result)
                 {
                     GenericPopup g = new GenericPopup(PopupType.Information, false, PRessourceAPI.getMessage("BPEnregistrer", TypeRessource.PRessource), Messages.getMessage(20014), PopupSize.Little);
-                    g.Owner = MainWindowAPI.getWindow();
+                    g.Owner = MainWindowAPI.getWindow() as Window;
                     g.ShowDialog();
                 }
             }
