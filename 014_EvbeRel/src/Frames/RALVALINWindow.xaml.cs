@@ -63,8 +63,12 @@ namespace EvbeRel
                 Z_Parametre parametre = Repo<workEntities, Z_Parametre>.findElement(null);
                 Messages.initMessages(parametre != null && !string.IsNullOrEmpty(parametre.Langue_Id) ? parametre.Langue_Id : "FR");
                 PRessourceAPI.InitPRessources();
-                LibelleBPDeconnexion.Text = PRessourceAPI.getMessage("BPDeconnexion", TypeRessource.PRessource);
-                ImageBPDeconnexion.Source = PRessourceAPI.getImage("BPDeconnexion", TypeRessource.PRessource);
+                PRessourceViewModel deconnexion = PRessourceAPI.getRessource("BPDeconnexion", TypeRessource.PRessource);
+                if (deconnexion != null)
+                {
+                    LibelleBPDeconnexion.Text = deconnexion.Message;
+                    ImageBPDeconnexion.Source = deconnexion.Icone;
+                }
             }
             catch (Exception e)
             {
@@ -104,18 +108,19 @@ namespace EvbeRel
         /// </summary>
         public static void changePFrame(BasicFrame frame, bool sansSauvegarde = false)
         {
-            RALVALINWindow window = MainWindowAPI.getWindow() as RALVALINWindow;
-            if (window == null)
-                return;
+            (MainWindowAPI.getWindow() as RALVALINWindow)?.afficherFrame(frame, sansSauvegarde);
+        }
 
-            BasicFrame courante = window.CustomControl.Content as BasicFrame;
+        private void afficherFrame(BasicFrame frame, bool sansSauvegarde)
+        {
+            BasicFrame courante = CustomControl.Content as BasicFrame;
             if (!sansSauvegarde && courante != null && courante != frame && !courante.SavedFrame && saisieEnCours(courante))
             {
                 courante.SavedFrame = true;
-                window.savedPframeItemsControl.Items.Add(new SavedPFrame(courante, FilDArianeApi.getCalculatedArianeString(courante.FilDAriane)));
+                savedPframeItemsControl.Items.Add(new SavedPFrame(courante, FilDArianeApi.getCalculatedArianeString(courante.FilDAriane)));
             }
-            window.CustomControl.Content = frame;
-            FilDArianeApi.setAriane(frame?.FilDAriane);
+            CustomControl.Content = frame;
+            LibelleFilDAriane.Content = FilDArianeApi.getCalculatedAriane(frame?.FilDAriane);
         }
 
         /// <summary>
@@ -147,7 +152,7 @@ namespace EvbeRel
                 UtilisateurPanel.Visibility = Visibility.Collapsed;
                 MenuScrollViewer.Visibility = Visibility.Collapsed;
                 MenuItemsControl.ItemsSource = null;
-                changePFrame(new FUniConnexion(this), true);
+                afficherFrame(new FUniConnexion(this), true);
             }
             else
             {
@@ -156,7 +161,7 @@ namespace EvbeRel
                 List<TabButton> tabButtons = new MenuBuilder().TabButtons;
                 MenuItemsControl.ItemsSource = tabButtons;
                 MenuScrollViewer.Visibility = Visibility.Visible;
-                changePFrame(null, true);
+                afficherFrame(null, true);
             }
         }
 
@@ -172,7 +177,7 @@ namespace EvbeRel
                     tabButton.IsVisible = tabButton.PositionNiveau1 == button.PositionNiveau1 && !tabButton.IsVisible;
             }
             else if (button != null)
-                changePFrame(button.UserControlDyn);
+                afficherFrame(button.UserControlDyn, false);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace EvbeRel.Frames
             Content = libelle;
             HorizontalContentAlignment = HorizontalAlignment.Left;
             Margin = new Thickness(2);
-            Click += (sender, e) => RALVALINWindow.changePFrame(Fenetre, true);
+            Click += (sender, e) => RALVALINWindow.changePFrame(Fenetre);
         }
     }
 }
