@@ -188,7 +188,8 @@ namespace EvbeRel
             UserApi.deconnection();
             Utilisateur = null;
             PGParametre pgParametre = Repo<workEntities, PGParametre>.findElement(null);
-            UtilisateurThemeChanged?.Invoke(pgParametre?.Theme ?? 0);
+            if (pgParametre?.Theme > 0)
+                UtilisateurThemeChanged?.Invoke(pgParametre.Theme.Value);
         }
         #endregion
     }
