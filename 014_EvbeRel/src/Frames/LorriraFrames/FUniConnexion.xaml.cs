@@ -36,26 +36,26 @@ namespace EvbeRel.Frames.LorriraFrames
 		{
 			InitializeComponent();
 			Window = mainWindow;
-			var pPRessourceView0 = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
+			var pPRessourceView0 = PRessourceAPI.getRessource("BPValider");
 			if (pPRessourceView0 != null)
 			{
 				OkButtonImage.Source = pPRessourceView0.Icone;
 				OkButtonLibelle.Text  = pPRessourceView0.Message;
 			}
 			//Libellé
-			var pPRessourceView1 = PRessourceAPI.getRessource("LLogin", TypeRessource.PRessource);
+			var pPRessourceView1 = PRessourceAPI.getRessource("LLogin");
 			if (pPRessourceView1 != null)
 			{
 				LoginLabel.Content = pPRessourceView1.Message;
 			}
 			//Libellé
-			var pPRessourceView2 = PRessourceAPI.getRessource("LMotDePasse", TypeRessource.PRessource);
+			var pPRessourceView2 = PRessourceAPI.getRessource("LMotDePasse");
 			if (pPRessourceView2 != null)
 			{
 				MdpLabel.Content = pPRessourceView2.Message;
 			}
 			//Libellé
-			var pPRessourceView3 = PRessourceAPI.getRessource("LConnexion", TypeRessource.PRessource);
+			var pPRessourceView3 = PRessourceAPI.getRessource("LConnexion");
 			if (pPRessourceView3 != null)
 			{
 				IntituleBox.Content = pPRessourceView3.Message;
