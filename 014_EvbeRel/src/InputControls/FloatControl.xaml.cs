@@ -21,7 +21,7 @@ namespace EvbeRel.InputControls
             BindingName = propertyInfo.Name;
             BindingUnit.Content = PDicoChamp.Unite_Id;
             BindingValue.Width = PDicoChamp.Taille.Value >= MAXWIDTH ? MAXWIDTH : PDicoChamp.Taille.Value;
-            BindingValue.FormatString = "N" + (PDicoChamp.Precision.HasVal? PDicoChamp.Precision: 3).ToString();
+            BindingValue.FormatString = "N" + (PDicoChamp.Precision.HasValue ? PDicoChamp.Precision: 3).ToString();
             BindingValue.TabIndex = tabPosition;
             if (value.HasValue)
             {

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows;
 using System.Reflection;
-using EvbeRel.Resources;
 using EvbeRel.ENUMS;
 
 namespace EvbeRel.InputControls

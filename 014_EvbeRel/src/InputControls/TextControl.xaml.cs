@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows;
 using System.Reflection;
-using EvbeRel.Resources;
 using System.ComponentModel.DataAnnotations;
 using EvbeRel.ENUMS;
 

@@ -84,11 +84,11 @@ namespace EvbeRel.Extended.Generics
                             {
                                 BitmapImage bitmap = QRCodeApi.GetQRCodeToBitmapImage(result as string);
                                 var returnPopupShowWaiting = miShowModal.Invoke(null,
-                                new object[] { valuesPopupType.GetValue((int)PopupType.INFORMATION),
+                                new object[] { valuesPopupType.GetValue((int)PopupType.Information),
                                 false,
                                 Messages.getMessage(20022),
                                 selectedItem.Id,
-                                valuesPopupSize.GetValue((int)PopupSize.XL),
+                                valuesPopupSize.GetValue((int)PopupSize.ExtraBig),
                                 true,
                                 bitmap ,
                                 false});
@@ -96,11 +96,11 @@ namespace EvbeRel.Extended.Generics
                             else
                             {
                                 var returnPopupShowWaiting = miShowModal.Invoke(null,
-                                new object[] {  valuesPopupType.GetValue((int)PopupType.ERROR),
+                                new object[] {  valuesPopupType.GetValue((int)PopupType.Erreur),
                                 false,
                                 Messages.getMessage(20022),
                                 Messages.getMessage(20023),
-                                valuesPopupSize.GetValue((int)PopupSize.XL),
+                                valuesPopupSize.GetValue((int)PopupSize.ExtraBig),
                                 false,
                                 null,
                                 false});
@@ -109,11 +109,11 @@ namespace EvbeRel.Extended.Generics
                         catch (Exception ex)
                         {
                             var returnPopupShowWaiting = miShowModal.Invoke(null,
-                                new object[] {  valuesPopupType.GetValue((int)PopupType.ERROR),
+                                new object[] {  valuesPopupType.GetValue((int)PopupType.Erreur),
                                 false,
                                 Messages.getMessage(20022),
                                 ex.Message,
-                                valuesPopupSize.GetValue((int)PopupSize.XL),
+                                valuesPopupSize.GetValue((int)PopupSize.ExtraBig),
                                 false,
                                 null,
                                 false});
@@ -163,8 +163,8 @@ namespace EvbeRel.Extended.Generics
                         var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                         string title = "Bordereau";
                         string message = "Voulez-vous créer un bordereau à partir de cet enregistrement ?";
-                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                         var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                         if (stateYes == retournedState)
@@ -188,8 +188,8 @@ namespace EvbeRel.Extended.Generics
                                             if (resultExisteBordereau != null && resultExisteBordereau.Item1)
                                             {
                                                 message = "Le bordereau n° " + resultExisteBordereau.Item2 + " existe déjà pour cette pesée. Voulez-vous continuer ?";
-                                                returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                                                stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                                                returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                                                stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                                                 retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                                                 if (stateYes != retournedState)
@@ -205,7 +205,7 @@ namespace EvbeRel.Extended.Generics
                                                     db.FHBordereau.Add(fHBordereau);
                                                     db.SaveChanges();
                                                     message = "Le bordereau n°" + fHBordereau.Numero + " a été créé.";
-                                                    returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), false, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
+                                                    returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), false, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
                                                 }
                                             }
                                         }
@@ -448,14 +448,14 @@ namespace EvbeRel.Extended.Generics
                         var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                         string title = Messages.getMessage(20004);
                         string message = Messages.getMessage(29203);
-                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                         var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                         if (stateYes == retournedState)
                         {
                             var miShowModalInput = classtype.GetMethod("ShowModalInput");
-                            dynamic textBoxType = miShowModalInput.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.INFORMATION), false, title, Messages.getMessage(11952) + ": ", "", valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
+                            dynamic textBoxType = miShowModalInput.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Information), false, title, Messages.getMessage(11952) + ": ", "", valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
 
                             using (var db = new workEntities())
                             {
@@ -504,7 +504,7 @@ namespace EvbeRel.Extended.Generics
                                 var classUtilisateurTraceType = assemblyMain.GetType("EvbeRel.API.UserApi+TraceUtilisateur");
                                 var miaddTraceUtilisateur = classUtilisateurTraceType.GetMethod("addTraceUtilisateur", new Type[] { typeof(int), typeof(string) });
                                 string stringTrace = string.Format("FHPesees : {0}", ((FHMouvement)selectedItem).Id.ToString());
-                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)E_TYPE_TRACE.SUPPRESSION, stringTrace });
+                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)UserApi.TypeAction.Suppression, stringTrace });
                             }
                             catch (Exception ex)
                             {
@@ -631,8 +631,8 @@ namespace EvbeRel.Extended.Generics
                         var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                         string title = Messages.getMessage(20004);
                         string message = Messages.getMessage(29203);
-                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                         var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                         if (stateYes == retournedState)
@@ -682,7 +682,7 @@ namespace EvbeRel.Extended.Generics
                                 var classUtilisateurTraceType = assemblyMain.GetType("EvbeRel.API.UserApi+TraceUtilisateur");
                                 var miaddTraceUtilisateur = classUtilisateurTraceType.GetMethod("addTraceUtilisateur", new Type[] { typeof(int), typeof(string) });
                                 string stringTrace = string.Format("FHApport : {0}", ((FHMouvement)selectedItem).Id.ToString());
-                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)E_TYPE_TRACE.SUPPRESSION, stringTrace });
+                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)UserApi.TypeAction.Suppression, stringTrace });
                             }
                             catch (Exception ex)
                             {
@@ -803,7 +803,7 @@ namespace EvbeRel.Extended.Generics
                 FHPiece selectedItem = dataGrid.SelectedItem as FHPiece;
                 if (selectedItem != null)
                 {
-                    if (selectedItem.Type == (int)E_PIECE.FACTURE)
+                    if (selectedItem.Type == (int)TypePieceFH.Facture)
                     {
                         var window = System.Windows.Window.GetWindow(dataGrid);
                         try
@@ -816,8 +816,8 @@ namespace EvbeRel.Extended.Generics
                             var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                             string title = Messages.getMessage(20004);
                             string message = Messages.getMessage(29203);
-                            var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                            var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                            var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                            var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                             var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
                             if (stateYes == retournedState)
                             {
@@ -857,7 +857,7 @@ namespace EvbeRel.Extended.Generics
                                     var classUtilisateurTraceType = assemblyMain.GetType("EvbeRel.API.UserApi+TraceUtilisateur");
                                     var miaddTraceUtilisateur = classUtilisateurTraceType.GetMethod("addTraceUtilisateur", new Type[] { typeof(int), typeof(string) });
                                     string stringTrace = string.Format("FHPiece : {0}", selectedItem.Id.ToString());
-                                    miaddTraceUtilisateur.Invoke(null, new object[] { (int)E_TYPE_TRACE.SUPPRESSION, stringTrace });
+                                    miaddTraceUtilisateur.Invoke(null, new object[] { (int)UserApi.TypeAction.Suppression, stringTrace });
                                 }
                                 catch (Exception ex)
                                 {
@@ -898,8 +898,8 @@ namespace EvbeRel.Extended.Generics
                         var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                         string title = Messages.getMessage(20004);
                         string message = Messages.getMessage(29203);
-                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                        var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                        var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                         var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                         if (stateYes == retournedState)
@@ -948,7 +948,7 @@ namespace EvbeRel.Extended.Generics
                                 var classUtilisateurTraceType = assemblyMain.GetType("EvbeRel.API.UserApi+TraceUtilisateur");
                                 var miaddTraceUtilisateur = classUtilisateurTraceType.GetMethod("addTraceUtilisateur", new Type[] { typeof(int), typeof(string) });
                                 string stringTrace = string.Format("FHLotPeseesBenne : {0}", selectedItem.Id.ToString());
-                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)E_TYPE_TRACE.SUPPRESSION, stringTrace });
+                                miaddTraceUtilisateur.Invoke(null, new object[] { (int)UserApi.TypeAction.Suppression, stringTrace });
                             }
                             catch (Exception ex)
                             {
@@ -1068,8 +1068,8 @@ namespace EvbeRel.Extended.Generics
                                 var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                                 string title = Messages.getMessage(20004);
                                 string message = Messages.getMessage(29203);
-                                var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), true, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
-                                var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.YES));
+                                var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), true, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
+                                var stateYes = valuesPopupState.GetEnumName(valuesPopupState.GetEnumValues().GetValue((int)PopupState.Oui));
                                 var retournedState = valuesPopupState.GetEnumName(returnPopupShowModal);
 
                                 if (stateYes == retournedState)
@@ -1084,7 +1084,7 @@ namespace EvbeRel.Extended.Generics
                                         var classUtilisateurTraceType = assemblyMain.GetType("EvbeRel.API.UserApi+TraceUtilisateur");
                                         var miaddTraceUtilisateur = classUtilisateurTraceType.GetMethod("addTraceUtilisateur", new Type[] { typeof(int), typeof(string) });
                                         string stringTrace = string.Format("FHPiece : {0}", selectedPiece.Id.ToString());
-                                        miaddTraceUtilisateur.Invoke(null, new object[] { (int)E_TYPE_TRACE.SUPPRESSION, stringTrace });
+                                        miaddTraceUtilisateur.Invoke(null, new object[] { (int)UserApi.TypeAction.Suppression, stringTrace });
                                     }
                                     catch (Exception ex)
                                     {
@@ -1124,7 +1124,7 @@ namespace EvbeRel.Extended.Generics
                 var valuesPopupSize = assemblyMain.GetType("EvbeRel.ENUMS.PopupSize").GetEnumValues();
                 string title = Messages.getMessage(30148);
                 string message = Messages.getMessage(29309);
-                var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.QUESTION), false, title, message, valuesPopupSize.GetValue((int)PopupSize.S), false, null, false });
+                var returnPopupShowModal = miShowModal.Invoke(null, new object[] { valuesPopupType.GetValue((int)PopupType.Avertissement), false, title, message, valuesPopupSize.GetValue((int)PopupSize.Little), false, null, false });
             }
             catch (Exception e)
             {

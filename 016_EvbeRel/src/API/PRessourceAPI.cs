@@ -96,6 +96,25 @@ namespace EvbeRel.API
 			return new PRessourceViewModel();
 		}
 
+		public static PRessourceViewModel getRessource(string ressourceName)
+		{
+			if (ressourceName != null)
+				return PRessourceViewModels.FirstOrDefault(w => w.Id.ToUpper() == ressourceName.ToUpper());
+
+			return new PRessourceViewModel();
+		}
+
+		public static BitmapImage getImage(string ressourceName)
+		{
+			return getRessource(ressourceName)?.Icone;
+		}
+
+		public static string getMessage(string ressourceName)
+		{
+			PRessourceViewModel r = getRessource(ressourceName);
+			return r != null ? r.Message : Messages.Notwrited;
+		}
+
 		public static BitmapImage getImage(string ressourceName, TypeRessource type)
 		{
 			PRessourceViewModel r = getRessource(ressourceName, type);

@@ -1,6 +1,5 @@
 #region
 
-using EvbeRel.Controls;
 using EvbeRel.Extended.Generics;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.ENUMS;
@@ -9,7 +8,6 @@ using EvbeRel.MultiSite;
 using EvbeRel.Param;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
-using EvbeRel.TImplements;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
 using EvbeRel.Extended.ENUMS;
@@ -64,7 +62,7 @@ namespace EvbeRel.Frames.TFrames.Details
         public override void BPValider_Click(object sender, RoutedEventArgs e)
         {
 
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.ValidationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Valider, this))
             {
                 var isSynchro = false;
 
@@ -281,7 +279,7 @@ namespace EvbeRel.Frames.TFrames.Details
 
         public override void BPAnnuler_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.AnnulationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Annuler, this))
             {
 
 

@@ -1,6 +1,5 @@
 #region
 
-using EvbeRel.Controls;
 using EvbeRel.Extended.Generics;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.Param;
@@ -65,7 +64,7 @@ namespace EvbeRel.Frames.TFrames.Details
 
         public override void BPValider_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.ValidationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Valider, this))
             {
                 long count = Controls.Where(w => w.IsRequire == true).Count();
 
@@ -85,7 +84,7 @@ namespace EvbeRel.Frames.TFrames.Details
 
         public override void BPAnnuler_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.AnnulationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Annuler, this))
             {
                 base.BPAnnuler_Click(sender, e);
                 fillData();

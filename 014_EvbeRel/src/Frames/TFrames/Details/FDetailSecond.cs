@@ -1,14 +1,11 @@
 #region
 
-using EvbeRel.CollectionApi;
-using EvbeRel.Controls;
 using EvbeRel.Extended.Generics;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.InputControls;
 using EvbeRel.Param;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
-using EvbeRel.TImplements;
 using EvbeRel.ViewModels;
 using EvbeRel.Extended.ENUMS;
 using System;
@@ -74,7 +71,7 @@ namespace EvbeRel.Frames.TFrames.Details
 
         public override void BPValider_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.ValidationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Valider, this))
             {
                 long count = Controls.Where(w => w.IsRequire == true).Count();
 
@@ -159,7 +156,7 @@ namespace EvbeRel.Frames.TFrames.Details
 
         public override void BPAnnuler_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.AnnulationAction, this))
+            if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Annuler, this))
             {
                 ReflectedObject.reaffectObject(true);
                 ((ParentControl as FTab<TDbContext, T, ParentType>).GenericDataGrid.Items.Refresh());

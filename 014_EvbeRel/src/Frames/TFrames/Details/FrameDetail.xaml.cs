@@ -4,15 +4,10 @@ using EvbeRel.ENUMS;
 using System.Windows;
 using System.Windows.Controls;
 using EvbeRel.API;
-using EvbeRel.DataAccess;
 using EvbeRel.Frames.TFrames.Lists;
-using EvbeRel.Interfaces;
 using System.Linq.Expressions;
 using EvbeRel.ViewModels;
 using EvbeRel.Param;
-using EvbeRel.Frames.TFrames.Customs;
-using EvbeRel.VisualElements;
-using EvbeRel.ParamAccess.ParamFrames;
 
 namespace EvbeRel.Frames.TFrames.Details
 {

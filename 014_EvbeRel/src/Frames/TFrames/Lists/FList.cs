@@ -1,10 +1,8 @@
 using EvbeRel.API;
-using EvbeRel.Context.RALVALINDatabase;
 using EvbeRel.ENUMS;
 using EvbeRel.Extended.ENUMS;
 using EvbeRel.Extended.Generics;
 using EvbeRel.Frames.TFrames.Details;
-using EvbeRel.Modal;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
 using EvbeRel.ReflectionApi;
@@ -24,7 +22,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using WorkEntities.Models;
 using WTK.Wpf.Toolkit;
 
 namespace EvbeRel.Frames.TFrames.Lists
@@ -276,7 +273,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void GenericDataGrid_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            if (ExtendedGeneric.Extended(FenetreId, FrameAction.Sélection, this))
+            if (ExtendedGeneric.Extended(FenetreId, FrameAction.SelectionChanged, this))
                 return;
             base.GenericDataGrid_SelectionChanged(sender, e);
 
@@ -484,7 +481,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPMonter_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Monter, this)))
+            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Up, this)))
                 return;
             if (((Button)sender).Visibility == System.Windows.Visibility.Visible && ((Button)sender).IsEnabled)
             {
@@ -495,7 +492,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPDesendre_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Descendre, this)))
+            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Down, this)))
                 return;
             if (((Button)sender).Visibility == System.Windows.Visibility.Visible && ((Button)sender).IsEnabled)
             {
@@ -507,7 +504,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         public override void BPSpecifique_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             Console.WriteLine("in BPSpecifique_Click");
-            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Spécifique, this)))
+            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Specifique, this)))
                 return;
             if (((Button)sender).Visibility == System.Windows.Visibility.Visible && ((Button)sender).IsEnabled)
             {
@@ -519,7 +516,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         public override void BPSynchro_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             Console.WriteLine("in BPSynchro_Click");
-            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Spécifique, this)))
+            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Specifique, this)))
                 return;
             if (((Button)sender).Visibility == System.Windows.Visibility.Visible && ((Button)sender).IsEnabled)
             {

@@ -18,7 +18,6 @@ using System.ComponentModel.DataAnnotations;
 using EvbeRel.ENUMS;
 using System.Data.Entity;
 using EvbeRel.ReflectionApi;
-using EvbeRel.Global;
 using EvbeRel.ViewModels;
 using static EvbeRel.API.FilterInitApi;
 using System.Linq.Expressions;
@@ -201,7 +200,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void GenericDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId,FrameAction.ExtendedGenericDataGridSelectionChange,this)) 
+            if (!ExtendedGeneric.Extended(this.FenetreId,FrameAction.SelectionChanged,this)) 
                 base.GenericDataGrid_SelectionChanged(sender, e);
         }
 
@@ -212,7 +211,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPImprimer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericPrint, this)) 
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Imprimer, this)) 
                 base.BPImprimer_Click(sender, e);
         }
 
@@ -280,7 +279,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPAjouter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericAdd, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Ajouter, this))
             {
                 actionSwitcher(DetailActions.Ajouter, this.POnglet_Liste.BPAjouter, 20001 /* //cf code message */ );
                 base.BPAjouter_Click(sender, e);
@@ -294,7 +293,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPDupliquer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDupliquer, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Dupliquer, this))
             {
                 actionSwitcher(DetailActions.Ajouter, this.POnglet_Liste.BPModifier, 20018 /* //cf code message */ ,true);
                 base.BPDupliquer_Click(sender, e);
@@ -303,7 +302,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPModifier_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericModifier, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Modifier, this))
             {
                 actionSwitcher(DetailActions.Modifier, this.POnglet_Liste.BPModifier, 20003 /* //cf code message */ );
                 base.BPModifier_Click(sender, e);
@@ -312,7 +311,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPConsulter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericConsulter, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Consulter, this))
             {
                 actionSwitcher(DetailActions.Consulter, this.POnglet_Liste.BPConsulter ,31002);
                 base.BPConsulter_Click(sender, e);
@@ -367,7 +366,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPSupprimer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericSupprimer, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Supprimer, this))
             {
                 base.BPSupprimer_Click(sender, e);
 
@@ -427,7 +426,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void GenericDataGrid_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDataGridMouseDoubleClick, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.DoubleClick, this))
                 base.GenericDataGrid_MouseDoubleClick(sender, e);
         }
 
@@ -438,7 +437,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Click infos</param>
         public override void BPMonter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericMonter, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Up, this))
             {
                 base.BPMonter_Click(sender, e);
                 bpUpAndDown(true);
@@ -452,7 +451,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Click infos</param>
         public override void BPDesendre_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDataGridSelectionChange, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.SelectionChanged, this))
             {
                 base.BPDesendre_Click(sender, e);
                 bpUpAndDown(false);

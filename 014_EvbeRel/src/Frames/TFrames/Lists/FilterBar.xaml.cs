@@ -13,7 +13,6 @@ using EvbeRel.Param;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
-using EvbeRel.ViewModels.ViewModelUtilities;
 using System.Data.Entity;
 
 namespace EvbeRel.Frames.TFrames.Lists
@@ -73,9 +72,9 @@ namespace EvbeRel.Frames.TFrames.Lists
             IsLorrira = false;
             FenetreListe = fenetreListe;
 
-            PRessourceViewModel image = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.Button);
-            PRessourceViewModel imageAjouter = PRessourceAPI.getRessource("BPAjouter", TypeRessource.Button);
-            PRessourceViewModel imageValider = PRessourceAPI.getRessource("BPValider", TypeRessource.Button);
+            PRessourceViewModel image = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.PRessource);
+            PRessourceViewModel imageAjouter = PRessourceAPI.getRessource("BPAjouter", TypeRessource.PRessource);
+            PRessourceViewModel imageValider = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
             
             if (imageAjouter != null)
                 ImageBPA.Source = imageAjouter.Icone;

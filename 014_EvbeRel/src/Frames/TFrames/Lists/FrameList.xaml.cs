@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using EvbeRel.API;
-using EvbeRel.Entities;
 using EvbeRel.InputControls;
 using EvbeRel.Param;
 using EvbeRel.Params;
@@ -118,40 +117,40 @@ namespace EvbeRel.Frames.TFrames.Lists
             this.InitializeComponent();
 
             //Afficher les libellés et les images des boutons
-            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.TypeLibelle);
-            LibelleBPD.Text = PRessourceAPI.getMessage(BPDupliquer.Name, TypeRessource.TypeLibelle);
-            LibelleBPM.Text = PRessourceAPI.getMessage(BPModifier.Name, TypeRessource.TypeLibelle);
-            LibelleBPC.Text = PRessourceAPI.getMessage(BPConsulter.Name, TypeRessource.TypeLibelle);
-            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.TypeLibelle);
-            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.TypeLibelle);
-            LibelleBPE.Text = PRessourceAPI.getMessage(BPExporter.Name, TypeRessource.TypeLibelle);
+            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.PRessource);
+            LibelleBPD.Text = PRessourceAPI.getMessage(BPDupliquer.Name, TypeRessource.PRessource);
+            LibelleBPM.Text = PRessourceAPI.getMessage(BPModifier.Name, TypeRessource.PRessource);
+            LibelleBPC.Text = PRessourceAPI.getMessage(BPConsulter.Name, TypeRessource.PRessource);
+            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.PRessource);
+            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.PRessource);
+            LibelleBPE.Text = PRessourceAPI.getMessage(BPExporter.Name, TypeRessource.PRessource);
 
-            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.TypeLibelle);
-            ImageBPD.Source = PRessourceAPI.getImage(BPDupliquer.Name, TypeRessource.TypeLibelle);
-            ImageBPM.Source = PRessourceAPI.getImage(BPModifier.Name, TypeRessource.TypeLibelle);
-            ImageBPC.Source = PRessourceAPI.getImage(BPConsulter.Name, TypeRessource.TypeLibelle);
-            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.TypeLibelle);
-            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.TypeLibelle);
-            ImageBPE.Source = PRessourceAPI.getImage(BPExporter.Name, TypeRessource.TypeLibelle);
-            ImageBPMO.Source = PRessourceAPI.getImage(BPMonter.Name, TypeRessource.TypeLibelle);
-            ImageBPDE.Source = PRessourceAPI.getImage(BPDesendre.Name, TypeRessource.TypeLibelle);
+            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.PRessource);
+            ImageBPD.Source = PRessourceAPI.getImage(BPDupliquer.Name, TypeRessource.PRessource);
+            ImageBPM.Source = PRessourceAPI.getImage(BPModifier.Name, TypeRessource.PRessource);
+            ImageBPC.Source = PRessourceAPI.getImage(BPConsulter.Name, TypeRessource.PRessource);
+            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.PRessource);
+            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.PRessource);
+            ImageBPE.Source = PRessourceAPI.getImage(BPExporter.Name, TypeRessource.PRessource);
+            ImageBPMO.Source = PRessourceAPI.getImage(BPMonter.Name, TypeRessource.PRessource);
+            ImageBPDE.Source = PRessourceAPI.getImage(BPDesendre.Name, TypeRessource.PRessource);
 
             BitmapImage img = null;
             if (typeOfFrame != null)
-                img = PRessourceAPI.getImage(typeOfFrame.Name + "_BPSpe", TypeRessource.TypeLibelle);
+                img = PRessourceAPI.getImage(typeOfFrame.Name + "_BPSpe", TypeRessource.PRessource);
 
             if (img == null)
-                ImageBPSp.Source = PRessourceAPI.getImage(BPSpecifique.Name, TypeRessource.TypeLibelle);
+                ImageBPSp.Source = PRessourceAPI.getImage(BPSpecifique.Name, TypeRessource.PRessource);
             else
                 ImageBPSp.Source = img;
 
             //BP ViderFiltres et FiltreLabel
-            ImageBPRAF.Source = PRessourceAPI.getImage(BPRemoveAllFilters.Name, TypeRessource.TypeLibelle);
-            ValiderColumnsImage.Source = PRessourceAPI.getImage("BPValider", TypeRessource.TypeLibelle);
-            ValiderColumnsLibelle.Text = PRessourceAPI.getMessage("BPValider", TypeRessource.TypeLibelle);
+            ImageBPRAF.Source = PRessourceAPI.getImage(BPRemoveAllFilters.Name, TypeRessource.PRessource);
+            ValiderColumnsImage.Source = PRessourceAPI.getImage("BPValider", TypeRessource.PRessource);
+            ValiderColumnsLibelle.Text = PRessourceAPI.getMessage("BPValider", TypeRessource.PRessource);
 
-            CloseColumnsImage.Source = PRessourceAPI.getImage("BPAnnuler", TypeRessource.TypeLibelle);
-            CloseColumnsLibelle.Text = PRessourceAPI.getMessage("BPAnnuler", TypeRessource.TypeLibelle);
+            CloseColumnsImage.Source = PRessourceAPI.getImage("BPAnnuler", TypeRessource.PRessource);
+            CloseColumnsLibelle.Text = PRessourceAPI.getMessage("BPAnnuler", TypeRessource.PRessource);
 
 
             Colonne.Content = Messages.getMessage(24022);

@@ -1,8 +1,6 @@
 using EvbeRel.API;
-using EvbeRel.API.UserApi;
+using static EvbeRel.API.UserApi;
 using EvbeRel.ENUMS;
-using EvbeRel.Helpers;
-using EvbeRel.Interface.Enfant;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
 using EvbeRel.ReflectionApi;
@@ -22,10 +20,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using EvbeRel.FramesWindow;
-using EvbeRel.Interface;
 using System.Reflection;
 using Microsoft.Reporting.WinForms;
-using EvbeRel.Enum;
 
 namespace EvbeRel.Frames.TFrames.Lists
 {
@@ -290,7 +286,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
             columnSelectFiltered.ForEach(w => { w.PageBreak = w.DoTot ? w.PageBreak : false; });
             string nomRapport = type.Name;
-            SimpleReporter Reporter = new SimpleReporter(columnSelectFiltered, nomRapport, titleBis, pathOfRDLC, notPaysage: true, Icon: Icon, previsu: print);
+            SimpleReporter Reporter = new SimpleReporter(columnSelectFiltered, nomRapport, titleBis, pathOfRDLC, landScape: false, logo: Icon, print: print);
             Reporter.setNbLignesText(Messages.getMessage(20015));
             Reporter.launch();
             int offset = DLL_RDLCGenerateur.XMLElementExtension.getNotEndedStartElement();
