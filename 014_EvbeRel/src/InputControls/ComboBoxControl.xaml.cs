@@ -197,7 +197,7 @@ namespace EvbeRel.InputControls
                     var expression = ReflectionAPI.selectorObjectByT<T>(selectors);
                     var Order = OrderByOrSelectApi.getExpressionGenerique<T>(PDicoChamp.RefChampAfficheLiaison);
 
-                    var datatoFill = Repo<TDbContext, T>.fillList(expression, null, false, Order, null);
+                    var datatoFill = Repo<TDbContext, T>.fillList(expression, null, false, (dynamic)Order, null);
 
                     if (datatoFill != null)
                     {

@@ -174,6 +174,14 @@ namespace EvbeRel.ReflectionApi
         }
         #endregion
 
+        /// <summary>
+        /// Séparateur décimal de la culture courante
+        /// </summary>
+        public static string getCurrentNumericSeparator()
+        {
+            return System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+        }
+
         #region Invocations
         /// <summary>
         /// Appelle la méthode générique methodName de target (d'un type : méthode statique) avec les types
@@ -186,6 +194,15 @@ namespace EvbeRel.ReflectionApi
             if (genericTypes != null && genericTypes.Length > 0)
                 method = method.MakeGenericMethod(genericTypes.Select(w => w as Type ?? getTypeFromAssembly(w.ToString(), true)).ToArray());
             return method.Invoke(target is Type ? null : target, parameters);
+        }
+
+        /// <summary>
+        /// Appelle la méthode statique publique methodName propre à l'application (parmi ses types), s'il y en a une
+        /// </summary>
+        public static object invokeSpecificMethod(string methodName, object[] parameters)
+        {
+            MethodInfo method = TypesLocal.Select(w => w.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static)).FirstOrDefault(w => w != null);
+            return method?.Invoke(null, parameters);
         }
 
         public static object invokeGenericInstance(Type genericType, Type[] typeArguments, object[] parameters)

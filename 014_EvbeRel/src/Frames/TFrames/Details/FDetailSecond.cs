@@ -159,7 +159,7 @@ namespace EvbeRel.Frames.TFrames.Details
             if (!ExtendedGeneric.Extended(FenetreId, FrameAction.Annuler, this))
             {
                 ReflectedObject.reaffectObject(true);
-                ((ParentControl as FTab<TDbContext, T, ParentType>).GenericDataGrid.Items.Refresh());
+                (ParentControl as FTab<TDbContext, T, ParentType>).GenericDataGrid.Items.Refresh();
 
                 base.BPAnnuler_Click(sender, e);
 

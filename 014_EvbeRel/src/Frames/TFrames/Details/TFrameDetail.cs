@@ -438,7 +438,7 @@ namespace EvbeRel.Frames.TFrames.Details
                         Type t_infos = nav.getCurrentElement().GetType().GetGenericArguments()[0];
                         IEnumerable list = (nav.getCurrentElement() as IEnumerable);
 
-                        var bitmapImage = (fp == null) ? null : MainWindow.getBitmapImage($@"{Environment.CurrentDirectory}\{fp.Icone}");
+                        var bitmapImage = (fp == null) ? null : PRessourceAPI.getImage(fp.Icone);
 
                         if (bitmapImage == null) bitmapImage = PRessourceAPI.getImage(item.RefEntete);
 

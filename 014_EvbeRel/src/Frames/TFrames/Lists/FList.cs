@@ -543,7 +543,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         public override void bpUpAndDown(bool negative)
         {
             base.bpUpAndDown(negative);
-            var expTest = OrderByOrSelectApi.getExpression<T, int?>(OrderOperation);
+            var expTest = OrderByOrSelectApi.getExpressionGen<T, int?>(OrderOperation);
             int max = GenericDataGrid.Items.OfType<T>().AsQueryable<T>().Select(expTest).Max() ?? 1;
             var reflectedClass = ReflectionAPI.getReflectedObject(SelectedItem);
             var currentPosition = reflectedClass.getPropertyValue(OrderOperation) as int?;
@@ -624,7 +624,7 @@ namespace EvbeRel.Frames.TFrames.Lists
                     if (orderBy == null)
                         list = Repo<TDbContext, T>.fillList(exp, exp2, Take);
                     else
-                        list = Repo<TDbContext, T>.fillList(exp, exp2, Inverse, orderBy, Take);
+                        list = Repo<TDbContext, T>.fillList(exp, exp2, Inverse, (dynamic)orderBy, Take);
                     countCurrent = list.Count;
                     countTotal = Repo<TDbContext, T>.CountElements(ReflectionAPI.selectorObjectByT<T>(listCombinationSelectors));
                 }

@@ -95,7 +95,7 @@ namespace EvbeRel.Frames.TFrames.Lists
                 this.OrderOperation = this.POnglet_Liste.RefChampBPHautBas;
                 this.Inverse = false;
 
-                Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+                Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
                 int count = 1;
                 foreach (T o in objectList.AsQueryable().OrderBy(orderSelector))
                 {
@@ -116,22 +116,22 @@ namespace EvbeRel.Frames.TFrames.Lists
                 if (parentFList != null)
                 {
                     // showing sub buttons if parent is showing sub buttons
-                    this.BPAjouter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPAjouter.Visibility == Visibility.Visible
+                    this.BPAjouter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPAjouter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPAjouter != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPModifier.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPModifier.Visibility == Visibility.Visible
+                    this.BPModifier.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPModifier.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPModifier != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPConsulter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPConsulter.Visibility == Visibility.Visible
+                    this.BPConsulter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPConsulter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPConsulter != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPSupprimer.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPSupprimer.Visibility == Visibility.Visible
+                    this.BPSupprimer.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPSupprimer.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPSupprimerActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPImprimer.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPImprimer.Visibility == Visibility.Visible
+                    this.BPImprimer.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPImprimer.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPImprimerActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPExporter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPExporter.Visibility == Visibility.Visible
+                    this.BPExporter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPExporter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPExporterActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
 
@@ -402,7 +402,7 @@ namespace EvbeRel.Frames.TFrames.Lists
                         this.OrderOperation = this.POnglet_Liste.RefChampBPHautBas;
                         this.Inverse = false;
 
-                        Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+                        Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
                         int count = 1;
                         foreach (T o in GenericDataGrid.ItemsSource.OfType<T>().AsQueryable().OrderBy(orderSelector))
                         {
@@ -462,7 +462,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         {
             base.bpUpAndDown(negative);
 
-            Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+            Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
             int ItemsOrderCount = GenericDataGrid.Items.OfType<T>().AsQueryable().Select(orderSelector).Max() ?? 1;
 
             ReflectedClass clickedItem = ReflectionAPI.getReflectedObject(SelectedItem);
