@@ -18,7 +18,6 @@ using System.ComponentModel.DataAnnotations;
 using EvbeRel.ENUMS;
 using System.Data.Entity;
 using EvbeRel.ReflectionApi;
-using EvbeRel.Global;
 using EvbeRel.ViewModels;
 using static EvbeRel.API.FilterInitApi;
 using System.Linq.Expressions;
@@ -96,7 +95,7 @@ namespace EvbeRel.Frames.TFrames.Lists
                 this.OrderOperation = this.POnglet_Liste.RefChampBPHautBas;
                 this.Inverse = false;
 
-                Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+                Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
                 int count = 1;
                 foreach (T o in objectList.AsQueryable().OrderBy(orderSelector))
                 {
@@ -117,22 +116,22 @@ namespace EvbeRel.Frames.TFrames.Lists
                 if (parentFList != null)
                 {
                     // showing sub buttons if parent is showing sub buttons
-                    this.BPAjouter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPAjouter.Visibility == Visibility.Visible
+                    this.BPAjouter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPAjouter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPAjouter != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPModifier.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPModifier.Visibility == Visibility.Visible
+                    this.BPModifier.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPModifier.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPModifier != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPConsulter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPConsulter.Visibility == Visibility.Visible
+                    this.BPConsulter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPConsulter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPConsulter != null ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPSupprimer.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPSupprimer.Visibility == Visibility.Visible
+                    this.BPSupprimer.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPSupprimer.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPSupprimerActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPImprimer.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPImprimer.Visibility == Visibility.Visible
+                    this.BPImprimer.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPImprimer.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPImprimerActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
-                    this.BPExporter.Visibility = (this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl.BPExporter.Visibility == Visibility.Visible
+                    this.BPExporter.Visibility = ((this.ParentControl as TFrameDetail<TDbContext, ParentType>).ParentControl as FrameList).BPExporter.Visibility == Visibility.Visible
                         ? this.POnglet_Liste.BPExporterActif.Value ? Visibility.Visible : Visibility.Hidden
                         : Visibility.Hidden;
 
@@ -201,7 +200,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void GenericDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId,FrameAction.ExtendedGenericDataGridSelectionChange,this)) 
+            if (!ExtendedGeneric.Extended(this.FenetreId,FrameAction.SelectionChanged,this)) 
                 base.GenericDataGrid_SelectionChanged(sender, e);
         }
 
@@ -212,7 +211,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPImprimer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericPrint, this)) 
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Imprimer, this)) 
                 base.BPImprimer_Click(sender, e);
         }
 
@@ -280,7 +279,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPAjouter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericAdd, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Ajouter, this))
             {
                 actionSwitcher(DetailActions.Ajouter, this.POnglet_Liste.BPAjouter, 20001 /* //cf code message */ );
                 base.BPAjouter_Click(sender, e);
@@ -294,7 +293,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Event</param>
         public override void BPDupliquer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDupliquer, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Dupliquer, this))
             {
                 actionSwitcher(DetailActions.Ajouter, this.POnglet_Liste.BPModifier, 20018 /* //cf code message */ ,true);
                 base.BPDupliquer_Click(sender, e);
@@ -303,7 +302,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPModifier_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericModifier, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Modifier, this))
             {
                 actionSwitcher(DetailActions.Modifier, this.POnglet_Liste.BPModifier, 20003 /* //cf code message */ );
                 base.BPModifier_Click(sender, e);
@@ -312,7 +311,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPConsulter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericConsulter, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Consulter, this))
             {
                 actionSwitcher(DetailActions.Consulter, this.POnglet_Liste.BPConsulter ,31002);
                 base.BPConsulter_Click(sender, e);
@@ -367,7 +366,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void BPSupprimer_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericSupprimer, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Supprimer, this))
             {
                 base.BPSupprimer_Click(sender, e);
 
@@ -403,7 +402,7 @@ namespace EvbeRel.Frames.TFrames.Lists
                         this.OrderOperation = this.POnglet_Liste.RefChampBPHautBas;
                         this.Inverse = false;
 
-                        Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+                        Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
                         int count = 1;
                         foreach (T o in GenericDataGrid.ItemsSource.OfType<T>().AsQueryable().OrderBy(orderSelector))
                         {
@@ -427,7 +426,7 @@ namespace EvbeRel.Frames.TFrames.Lists
 
         public override void GenericDataGrid_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDataGridMouseDoubleClick, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.DoubleClick, this))
                 base.GenericDataGrid_MouseDoubleClick(sender, e);
         }
 
@@ -438,7 +437,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Click infos</param>
         public override void BPMonter_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericMonter, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Up, this))
             {
                 base.BPMonter_Click(sender, e);
                 bpUpAndDown(true);
@@ -452,7 +451,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Click infos</param>
         public override void BPDesendre_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.ExtendedGenericDataGridSelectionChange, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.SelectionChanged, this))
             {
                 base.BPDesendre_Click(sender, e);
                 bpUpAndDown(false);
@@ -463,7 +462,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         {
             base.bpUpAndDown(negative);
 
-            Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpression<T, int?>(this.OrderOperation);
+            Expression<Func<T, int?>> orderSelector = OrderByOrSelectApi.getExpressionGen<T, int?>(this.OrderOperation);
             int ItemsOrderCount = GenericDataGrid.Items.OfType<T>().AsQueryable().Select(orderSelector).Max() ?? 1;
 
             ReflectedClass clickedItem = ReflectionAPI.getReflectedObject(SelectedItem);
