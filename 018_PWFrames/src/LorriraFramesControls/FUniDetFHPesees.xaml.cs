@@ -5,6 +5,7 @@ using PW.Frames.LorriraFramesViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using EvbeRel.Frames;
+using EvbeRel.Frames.LorriraFrames;
 
 namespace PW.Frames.LorriraFramesControls
 {

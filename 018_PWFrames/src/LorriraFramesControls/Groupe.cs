@@ -1,5 +1,3 @@
-using ETP;
-using SuperControls.Style;
 using System;
 using System.ComponentModel;
 using System.Windows;

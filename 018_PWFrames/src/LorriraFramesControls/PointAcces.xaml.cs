@@ -1,5 +1,3 @@
-using RALVALINInterface.UserControls.Super;
-using SuperControls.Style;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

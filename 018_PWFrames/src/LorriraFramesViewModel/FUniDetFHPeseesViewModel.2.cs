@@ -13,7 +13,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using EvbeRel.Utils;
 
 namespace PW.Frames.LorriraFramesViewModel
 {

@@ -1,4 +1,3 @@
-using EvbeRel.Extended.Frames;
 using EvbeRel.MultiSite;
 using EvbeRel.Repositories;
 using EvbeRel.Work;
@@ -6,7 +5,6 @@ using PW.Frames;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WTK.Data;
 
 namespace PW.Frames.LorriraFramesViewModel
 {

@@ -14,7 +14,6 @@ using PW.Frames.LorriraFramesControls;
 using EvbeRel.Frames;
 using EvbeRel.Param;
 using EvbeRel.API;
-using EvbeRel.Frames.FramesViewModels;
 using EvbeRel.ENUMS;
 using EvbeRel.Repositories;
 using PW.Api;
@@ -23,7 +22,7 @@ using PW.Frames.LorriraFramesViewModel;
 
 namespace PW.Frames.LorriraFramesViewModel
 {
-    public class FUniDetFHPeseesViewModel : FUniPeseeViewModel
+    public partial class FUniDetFHPeseesViewModel : FUniPeseeViewModel
     {
         private PeseeChariotViewModel _PeseeChariotViewModel;
         public PeseeChariotViewModel PeseeChariotViewModel

@@ -7,27 +7,16 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using EvbeRel.MVVM;
 using EvbeRel.Extended;
-using Controls.Wpf.Windows;
 using EvbeRel.MVVM;
-using EvbeRel.DAL.Wpf;
 using EvbeRel.Extended.ViewModel;
-using EvbeRel.View.Wpf;
 using EvbeRel.API;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using EvbeRel;
-using EvbeRel.API.RALVALINAction;
-using Microsoft.Expression.Interactivity.Core;
-using Microsoft.Expression.Interactivity;
-using EvbeRel.Extended.ViewModel.Wpf;
 using EvbeRel.ViewModels;
-using Controls;
 using Microsoft.Win32;
 using System.Drawing.Imaging;
-using EvbeRel.DAL;
 using System.ComponentModel.DataAnnotations;
-using EvbeRel.Services.Communication;
-using EvbeRel.Services.CommunicationService;
 
 namespace PW.Frames.LorriraFramesViewModel
 {
@@ -378,7 +367,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
                 try
                 {
-                    if (!Parent.FUniPeseesEntreeViewModel.ChangeByElement && Parent.ModePeseeSelection.Key != EvbeRel.Work.EModePesee.Simple)
+                    if (!Parent.FUniPeseesEntreeViewModel.ChangeByElement && Parent.ModePeseeSelection.Key != (int)EvbeRel.Work.EModePesee.Simple)
                     {
                         foreach (var item in ActiviteFichiersFacultatifs)
                         {

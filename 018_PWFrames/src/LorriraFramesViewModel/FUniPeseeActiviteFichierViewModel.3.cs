@@ -1,11 +1,8 @@
 using EvbeRel;
-using EvbeRel.Costom.CollectionView;
 using EvbeRel.Extended.ViewModel;
-using EvbeRel.Interface.ViewModel;
 using EvbeRel.MVVM;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Work;
-using PW.ViewModel.LorriraFramesViewModel;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -5,11 +5,8 @@ using System.Linq;
 using System.Windows;
 using EvbeRel.Work;
 using System.ComponentModel;
-using EvbeRel.Localization;
 using EvbeRel.Params;
 using EvbeRel.MVVM;
-using RALVALINSelfWorkShared;
-using Microsoft.SqlServer.Management.Smo;
 
 namespace PW.Frames.LorriraFramesViewModel
 {

@@ -2,25 +2,20 @@ using EvbeRel.API;
 using EvbeRel.Extended.ViewModel;
 using EvbeRel.MVVM;
 using EvbeRel.ReflectionApi;
-using EvbeRel.SQLite;
-using EvbeRel.Utils;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
-using EvbeRel.WSWrapper;
-using PW.Base.PWTruckScale;
 using System;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using System.Transactions;
 using System.Windows;
 using System.Windows.Threading;
 
 namespace PW.Frames.LorriraFramesViewModel
 {
-    public class FUniPeseeActiviteFichierViewModel : Notify
+    public partial class FUniPeseeActiviteFichierViewModel : Notify
     {
         #region Static methods
         /// <summary>
@@ -209,7 +204,6 @@ namespace PW.Frames.LorriraFramesViewModel
             set { _ExpressionActiviteFichier = value; }
         }
 
-        public enum ETypeActiviteFichier { ActiviteFichierPesee = 0, ActiviteFichierSortie = 1 }
         private ETypeActiviteFichier _TypeActiviteFichier = ETypeActiviteFichier.ActiviteFichierPesee;
         public ETypeActiviteFichier TypeActiviteFichier
         {

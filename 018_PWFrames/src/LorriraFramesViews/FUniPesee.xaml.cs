@@ -34,7 +34,7 @@ namespace PW.Frames.LorriraFramesViews
 		public void FenetreUnique_Loaded(object sender, RoutedEventArgs e)
 		{
 			if (Generated)
-				this.DataContext = new PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel();
+				{ var fUniPeseeViewModel = new PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel(); fUniPeseeViewModel.Init(); this.DataContext = fUniPeseeViewModel; }
 		}
 	}
 }

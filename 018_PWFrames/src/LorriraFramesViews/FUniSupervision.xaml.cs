@@ -1,6 +1,5 @@
 using System.Windows;
 
-using EvbeRel.Helpers;
 using EvbeRel.Work;
 using EvbeRel.ViewModels;
 using EvbeRel.MVVM;

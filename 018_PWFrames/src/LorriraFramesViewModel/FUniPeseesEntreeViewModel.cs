@@ -1,0 +1,85 @@
+using EvbeRel.MVVM;
+using EvbeRel.Repositories;
+using EvbeRel.Work;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace PW.Frames.LorriraFramesViewModel
+{
+    /// <summary>
+    /// Les pesées d'entrée en attente de leur sortie ; celle choisie est complétée par la pesée suivante
+    /// </summary>
+    public class FUniPeseesEntreeViewModel : Notify
+    {
+        public FUniPeseeViewModel Parent { get; private set; }
+
+        /// <summary>Vrai pendant qu'une pesée en attente est reprise dans le formulaire</summary>
+        public bool ChangeByElement { get; set; }
+
+        /// <summary>Écran de détail : la liste n'est pas chargée</summary>
+        public bool Detail { get; private set; }
+
+        public List<FHPesees> PeseesEnAttente { get; private set; } = new List<FHPesees>();
+
+        public FHPesees PeseeEntreeSelectionnee { get; private set; }
+
+        private ObservableCollection<FUniPeseeEntreeViewModel> _FUniPeseeEntreeViewModels;
+        public ObservableCollection<FUniPeseeEntreeViewModel> FUniPeseeEntreeViewModels
+        {
+            get { return _FUniPeseeEntreeViewModels; }
+            set { _FUniPeseeEntreeViewModels = value; Raise("FUniPeseeEntreeViewModels"); }
+        }
+
+        private FUniPeseeEntreeViewModel _FUniPeseeEntreeViewModel;
+        public FUniPeseeEntreeViewModel FUniPeseeEntreeViewModel
+        {
+            get { return _FUniPeseeEntreeViewModel; }
+            set
+            {
+                if (_FUniPeseeEntreeViewModel != null) _FUniPeseeEntreeViewModel.Selected = false;
+                _FUniPeseeEntreeViewModel = value;
+                if (value != null) value.Selected = true;
+                Selection(value != null ? value.FHPesees : null);
+                Raise("FUniPeseeEntreeViewModel");
+            }
+        }
+
+        public FUniPeseesEntreeViewModel(FHPesees fHPesees, FUniPeseeViewModel parent, bool detail)
+        {
+            Parent = parent;
+            Detail = detail;
+            if (!detail) Init();
+            if (fHPesees != null) Selection(fHPesees);
+        }
+
+        /// <summary>Recharge les entrées en attente (mode entrée / sortie)</summary>
+        public void Init()
+        {
+            PeseeEntreeSelectionnee = null;
+            if (Detail) return;
+            PeseesEnAttente = Repo<workEntities, FHPesees>.findElements(w => w.Type == 1 && !w.Annule && w.Poids1 != null && w.Poids2 == null)
+                .OrderBy(w => w.DateHeure1).ToList();
+            if (Parent == null || Parent.GetType() == typeof(FUniPeseeViewModel)) InitVues();
+        }
+
+        private void InitVues()
+        {
+            FUniPeseeEntreeViewModels = new ObservableCollection<FUniPeseeEntreeViewModel>(PeseesEnAttente.Select(w => new FUniPeseeEntreeViewModel(w, this)));
+        }
+
+        /// <summary>Reprend l'entrée choisie dans le mouvement en cours</summary>
+        public void Selection(FHPesees entree)
+        {
+            PeseeEntreeSelectionnee = entree;
+            if (Parent == null || entree == null) return;
+            ChangeByElement = true;
+            try
+            {
+                Parent.FHPesees = entree;
+                if (Parent.FUniPeseeActiviteFichierViewModel != null) Parent.CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierPesee);
+            }
+            finally { ChangeByElement = false; }
+        }
+    }
+}
