@@ -38,7 +38,7 @@ namespace EvbeRel.API
             }
             return "";
         }
-        public static object getWindow()
+        public static Window getWindow()
         {
             return _MainWindow;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvbeRel.MVVM;
 using EvbeRel.Work;
-using Core = EvbeRel.API.CultureAPI;
 
 namespace PW.Frames.LorriraFramesViewModel
 {

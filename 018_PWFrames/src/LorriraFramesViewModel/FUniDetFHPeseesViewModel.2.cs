@@ -26,8 +26,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 exporteActif = zdon.Actif;
 
             if (exporteActif)
-                DonneesModifiables.Add(new EditItemT<FHPesees>("Annule", FHPesees.Annule, Action == DetailActions.GestionPesee_Vehicule_Connu, nameof(FHPesees.Annule)));
-            DonneesModifiables.Add(new EditItemT<FHPesees>("Exporte", FHPesees.Exporte, Action == DetailActions.GestionPesee_Vehicule_Connu, nameof(FHPesees.Exporte)));
+                DonneesModifiables.Add(new EditItemT<FHPesees>("Annule", FHPesees.Annule, Action == DetailActions.Consulter, nameof(FHPesees.Annule)));
+            DonneesModifiables.Add(new EditItemT<FHPesees>("Exporte", FHPesees.Exporte, Action == DetailActions.Consulter, nameof(FHPesees.Exporte)));
 
             EditItemT<FHPesees> editItemType;
             if (PeseeSaisiePoidsManuelle || PeseeSaisiePoidsManuelleP2)
@@ -39,7 +39,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
             if (PeseeSaisiePoidsManuelle)
             {
-                DonneesModifiables.Add(new EditItemT<FHPesees>("Numero", FHPesees.Numero, Action == DetailActions.GestionPesee_Vehicule_Inconnu, nameof(FHPesees.Numero)));
+                DonneesModifiables.Add(new EditItemT<FHPesees>("Numero", FHPesees.Numero, Action == DetailActions.Consulter, nameof(FHPesees.Numero)));
             }
 
             List<V_Site> vSiteEnd;
@@ -64,14 +64,14 @@ namespace PW.Frames.LorriraFramesViewModel
                     }
 
 
-                    DonneesModifiables.Add(SearchBarViewModel<V_Site>.CreationSearchBar(nameof(V_Site), Repo<workEntities, V_Site>.findElement(w => w.Id == FHPesees.V_SiteCreation_Id), Action == DetailActions.GestionPesee_Vehicule_Inconnu, false, true, false, w => w.ServerType == (int)EvbeRel.ENUMS.ServerTyp.Eol_Maitre, nameof(EvbeRel.Work.Z_Sites.CalcReference)));
+                    DonneesModifiables.Add(SearchBarViewModel<V_Site>.CreationSearchBar(nameof(V_Site), Repo<workEntities, V_Site>.findElement(w => w.Id == FHPesees.V_SiteCreation_Id), Action == DetailActions.Consulter, false, true, false, w => w.ServerType == (int)EvbeRel.ENUMS.ServerTyp.Eol_Maitre, nameof(EvbeRel.Work.V_Site.CalcReference)));
                 }
             }
             EditItemT<FHPesees> editItemDouble;
             if (PeseeSaisiePoidsManuelle)
             {
-                DonneesModifiables.Add(new EditItemT<FHPesees>("DateHeure1", FHPesees.DateHeure1, Action == DetailActions.GestionPesee_Vehicule_Inconnu, nameof(FHPesees.DateHeure1)));
-                editItemDouble = new EditItemT<FHPesees>("Poids1", FHPesees.Poids1, Action == DetailActions.GestionPesee_Vehicule_Inconnu, nameof(FHPesees.Poids1));
+                DonneesModifiables.Add(new EditItemT<FHPesees>("DateHeure1", FHPesees.DateHeure1, Action == DetailActions.Consulter, nameof(FHPesees.DateHeure1)));
+                editItemDouble = new EditItemT<FHPesees>("Poids1", FHPesees.Poids1, Action == DetailActions.Consulter, nameof(FHPesees.Poids1));
                 editItemDouble.OnValueChange += EditItemFHPesees_OnValueChange;
                 DonneesModifiables.Add(editItemDouble);
             }
@@ -86,7 +86,7 @@ namespace PW.Frames.LorriraFramesViewModel
             if (PeseeSaisiePoidsManuelle)
             {
                 DonneesModifiables.Add(SearchBarViewModel<PMPont>.CreationSearchBar("PMPont_1", Repo<workEntities, PMPont>.findElement(w => w.Id == FHPesees.PMPointPassage1_Id), false, false, true, false, w => w.Actif, "CalcReference"));
-                DonneesModifiables.Add(SearchBarViewModel<PMIndicateur>.CreationSearchBar("PMIndicateur_1", Repo<workEntities, PMIndicateur>.findElement(w => w.Id == FHPesees.PMIndicateur1_Id), Action == DetailActions.GestionPesee_Vehicule_Inconnu, false, true, false, w => w.Actif, "CalcReference"));
+                DonneesModifiables.Add(SearchBarViewModel<PMIndicateur>.CreationSearchBar("PMIndicateur_1", Repo<workEntities, PMIndicateur>.findElement(w => w.Id == FHPesees.PMIndicateur1_Id), Action == DetailActions.Consulter, false, true, false, w => w.Actif, "CalcReference"));
                 DonneesModifiables.Add(SearchBarViewModel<PMBorne>.CreationSearchBar("PMBorne_1", Repo<workEntities, PMBorne>.findElement(w => w.Id == FHPesees.PMBorne1_Id), false, false, true, false, w => w.Actif, "CalcReference"));
             }
             if (PeseeSaisiePoidsManuelle || PeseeSaisiePoidsManuelleP2)
@@ -95,7 +95,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 DonneesModifiables.Add(SearchBarViewModel<PMIndicateur>.CreationSearchBar("PMIndicateur_2", Repo<workEntities, PMIndicateur>.findElement(w => w.Id == FHPesees.PMIndicateur2_Id), false, false, true, false, w => w.Actif, "CalcReference"));
                 DonneesModifiables.Add(SearchBarViewModel<PMBorne>.CreationSearchBar("PMBorne_2", Repo<workEntities, PMBorne>.findElement(w => w.Id == FHPesees.PMBorne2_Id), false, false, true, false, w => w.Actif, "CalcReference"));
             }
-            EditItemT<FHPesees> editItemStr = new EditItemT<FHPesees>("PoidsAnnonce", FHPesees.PoidsAnnonce, Action == DetailActions.GestionPesee_Vehicule_Connu, nameof(FHPesees.PoidsAnnonce));
+            EditItemT<FHPesees> editItemStr = new EditItemT<FHPesees>("PoidsAnnonce", FHPesees.PoidsAnnonce, Action == DetailActions.Consulter, nameof(FHPesees.PoidsAnnonce));
             DonneesModifiables.Add(editItemStr);
         }
 
@@ -190,7 +190,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 DonneesInformations.Add(new ItemView(ExporteLib, editItemBool.userControl));
 
             //Sens
-            editItemBool = getDonneeModifiable(nameof(FHPesees.Sens)) as EditItemT<FHPesees>;
+            editItemBool = getDonneeModifiable(nameof(FHPesees.FGSensMouvement_Sens)) as EditItemT<FHPesees>;
             if (editItemBool != null)
                 DonneesInformations.Add(new ItemView(SensLib, editItemBool.userControl));
         }

@@ -529,7 +529,7 @@ namespace PW.Frames.LorriraFramesViewModel
                     // Ajout Commentaire sauf dans le cas du VBL
                     if (!(this is FUniDetV_BLViewModel))
                     {
-                        Tuple<PopupState, String> Valeur = PopupApi.ShowModalInput(PopupType.YesNo, false, Messages.getMessage(20003), Messages.getMessage(11951), FHPesees.CommentaireModification, PopupSize.Small, false);
+                        Tuple<PopupState, String> Valeur = PopupApi.ShowModalInput(PopupType.Avertissement, false, Messages.getMessage(20003), Messages.getMessage(11951), FHPesees.CommentaireModification, PopupSize.Little, false);
                         if (Valeur != null)
                             FHPesees.CommentaireModification = Valeur.Item2;
                     }
@@ -614,9 +614,9 @@ namespace PW.Frames.LorriraFramesViewModel
                             if ((FHPesees.PAActivite != null) && (FHPesees.Type == (int)FHPeseesType.Brute || FHPesees.Type == (int)FHPeseesType.Tare)
                                     && (FHPesees.PAActivite.GestionBordereau == true))
                             {
-                                var createBordereau = PopupApi.ShowModal(PopupType.YesNo, true, "Bordereau", "Voulez-vous créer un bordereau à partir de cette pesée ?", PopupSize.Auto, false);
+                                var createBordereau = PopupApi.ShowModal(PopupType.Avertissement, true, "Bordereau", "Voulez-vous créer un bordereau à partir de cette pesée ?", PopupSize.Middle, false);
 
-                                if (createBordereau == PopupState.Yes)
+                                if (createBordereau == PopupState.Oui)
                                 {
                                     try
                                     {
@@ -624,7 +624,7 @@ namespace PW.Frames.LorriraFramesViewModel
                                         if (newBordereau != null)
                                             if (Repo<workEntities, FHBordereau>.addElement(newBordereau))
                                             {
-                                                var ucBordereau = new FUniDetFHBordereau(DetailActions.visualiser, newBordereau) as FUniDetFHBordereau;
+                                                var ucBordereau = new FUniDetFHBordereau(DetailActions.Consulter, newBordereau, Parent) as FUniDetFHBordereau;
                                                 var wBordereau = new FUniGenericWindow("Bordereau", ucBordereau.DataContext, ucBordereau);
                                                 Window w = (MainWindowAPI.getWindow() as Window);
                                                 wBordereau.Width = w.Width;
@@ -680,10 +680,10 @@ namespace PW.Frames.LorriraFramesViewModel
             else
             {
                 if (manquant.Count > 0)
-                    PopupApi.ShowModal(PopupType.Ok, false, Erreur, string.Format("{0} : {1}", FichierManquant, string.Join(", ", manquant)));
+                    PopupApi.ShowModal(PopupType.Information, false, Erreur, string.Format("{0} : {1}", FichierManquant, string.Join(", ", manquant)));
 
                 if (error.Count > 0)
-                    PopupApi.ShowModal(PopupType.Ok, false, Erreur, string.Format("{0} : {1}", Erreurs, string.Join(", ", error)));
+                    PopupApi.ShowModal(PopupType.Information, false, Erreur, string.Format("{0} : {1}", Erreurs, string.Join(", ", error)));
 
                 result = false;
             }

@@ -521,7 +521,7 @@ namespace PW.Frames.LorriraFramesViewModel
         /// <param name="w"></param>
         private void Annulation_OnClick(object w)
         {
-            EvbeRel.AMKWindow.changePFrame(Parent, true);
+            EvbeRel.RALVALINWindow.changePFrame(Parent, true);
         }
 
         /// <summary>
@@ -542,7 +542,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
                 }
 
-                EvbeRel.AMKWindow.changePFrame(Parent, true);
+                EvbeRel.RALVALINWindow.changePFrame(Parent, true);
 
             }
 
@@ -557,7 +557,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
             try
             {
-                ((dynamic)Parent).actionSwitcher(EvbeRel.ENUMS.DetailActions.IMPRIMER, ((dynamic)Parent).PFenetre_Liste.BPConsulter, 20003);
+                ((dynamic)Parent).actionSwitcher(EvbeRel.ENUMS.DetailActions.Imprimer, ((dynamic)Parent).PFenetre_Liste.BPConsulter, 20003);
             }
             catch (Exception ex)
             {

@@ -74,7 +74,7 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             get
             {
-                if (Action == DetailActions.MODIFIER_EN_ATTENTE) return Visibility.Hidden;
+                if (Action == DetailActions.Modifier) return Visibility.Hidden;
                 else return Visibility.Visible;
             }
             private set { }
@@ -132,7 +132,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 FUniPeseeViewModel.Locker = new Object();
 
                 // Peseé en saisie
-                if (action == DetailActions.SAISIE)
+                if (action == DetailActions.Ajouter)
                 {
                     PeseeSaisiePoidsManuelle = true;
                     if (fHPesees != null)
@@ -215,14 +215,14 @@ namespace PW.Frames.LorriraFramesViewModel
 
             BPModeAvance = new PRessourceViewModel()
             {
-                Type = TypeRessource.BOUTON_TEXTE_ICONE,
+                Type = TypeRessource.PRessource,
                 Id = "BPModeAvance",
                 Icone = PRessourceAPI.getRessource("BPModifier").Icone,
                 Message = "Mode avancé"
             };
 
-            PeseeImage = PRessourceAPI.getImage("FUniPesee", TypeRessource.IMAGE);
-            PW.Frames.LorriraFramesViewModel.FUniDetFHPeseesViewModel.DonneesImage = PRessourceAPI.getImage("25", TypeRessource.BOUTON_TEXTE_ICONE);
+            PeseeImage = PRessourceAPI.getImage("FUniPesee", TypeRessource.PRessource);
+            PW.Frames.LorriraFramesViewModel.FUniDetFHPeseesViewModel.DonneesImage = PRessourceAPI.getImage("25", TypeRessource.PRessource);
 
             PDicoTable dico = Repo<paramsEntities, PDicoTable>.findElement(w => w.RefTable == "FGChariot");
             if (dico != null && dico.PMessage_Id != null)
@@ -259,7 +259,7 @@ namespace PW.Frames.LorriraFramesViewModel
             {
                 try
                 {
-                    ((dynamic)Parent).actionSwitcher(DetailActions.CONSULTER, ((dynamic)Parent).PFenetre_Liste.BPConsulter, (int)DetailActions.CONSULTER);
+                    ((dynamic)Parent).actionSwitcher(DetailActions.Consulter, ((dynamic)Parent).PFenetre_Liste.BPConsulter, (int)DetailActions.Consulter);
                 }
                 catch (Exception e) { Console.WriteLine(e.Message); }
             });
@@ -278,25 +278,25 @@ namespace PW.Frames.LorriraFramesViewModel
             InitDonneesPesee2();
             InitDonneesPoidsComplementaires();
 
-            if (FUniPeseeActiviteFichierViewModel.SearchBar != null) FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
-            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs)item.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
-            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
+            if (FUniPeseeActiviteFichierViewModel.SearchBar != null) FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = Action != DetailActions.Modifier;
+            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs)item.IsNotReadOnly = Action != DetailActions.Modifier;
+            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = Action != DetailActions.Modifier;
 
             if (PeseeSaisiePoidsManuelle || PeseeSaisiePoidsManuelleP2)
             {
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action != DetailActions.Modifier);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action != DetailActions.Modifier);
 
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action != DetailActions.Modifier);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action != DetailActions.Modifier);
             }
             else
             {
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action == DetailActions.SAISIE);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action == DetailActions.SAISIE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action == DetailActions.Ajouter);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action == DetailActions.Ajouter);
 
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action == DetailActions.SAISIE);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action == DetailActions.SAISIE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action == DetailActions.Ajouter);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action == DetailActions.Ajouter);
             }
         }
 

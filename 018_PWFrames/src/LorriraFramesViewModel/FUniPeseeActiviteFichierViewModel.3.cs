@@ -92,6 +92,20 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
             }
         }
+        /// <summary>Range la barre de recherche d'un fichier de l'activité : obligatoire ou facultatif selon le mode de pesée</summary>
+        internal void CheckLevel(ISearchBarViewModel search, object activite)
+        {
+            dynamic fichier = activite;
+            bool obligatoire;
+            int mode = Parent != null ? Parent.ModePeseeSelection.Key : 0;
+            bool sortie = Parent != null && Parent.FUniPeseesEntreeViewModel != null && Parent.FUniPeseesEntreeViewModel.PeseeEntreeSelectionnee != null;
+            if (mode == 2) obligatoire = fichier.ObligatoirePeseeAvecTareOperateur;
+            else if (sortie) obligatoire = fichier.ObligatoirePeseeSortieOperateur;
+            else obligatoire = fichier.ObligatoirePeseeEntreeOperateur;
+            if (obligatoire) ActiviteFichiersObligatoires.Add(search);
+            else ActiviteFichiersFacultatifs.Add(search);
+        }
+
         internal void ActiviteComplement()
         {
             var source = ActiviteFichiersObligatoires.Concat(ActiviteFichiersFacultatifs).OrderBy(w => w.Ordre);

@@ -85,6 +85,9 @@ namespace PW.Frames.LorriraFramesViewModel
             set { _FGVehicule = value; Raise("FGVehicule"); }
         }
 
+        /// <summary>Immatriculation saisie sans fiche véhicule</summary>
+        public string fGVehiculeBindingValue { get; set; }
+
         private FUniPeseeActiviteFichierViewModel _FUniPeseeActiviteFichierViewModel;
         public FUniPeseeActiviteFichierViewModel FUniPeseeActiviteFichierViewModel
         {
@@ -218,6 +221,12 @@ namespace PW.Frames.LorriraFramesViewModel
         public void InitFUniPeseeEntreesViewModelCollection()
         {
             if (FUniPeseesEntreeViewModel != null) FUniPeseesEntreeViewModel.Init();
+        }
+
+        /// <summary>Badge ou véhicule changé dans le formulaire : les pesées en attente sont celles du véhicule ou du badge</summary>
+        public void RefreshFUniPeseeEntreesViewModelCollection(object searchBar)
+        {
+            if (FUniPeseesEntreeViewModel != null && !FUniPeseesEntreeViewModel.ChangeByElement) FUniPeseesEntreeViewModel.Init();
         }
 
         #endregion
@@ -380,7 +389,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         private void AfficherErreur()
         {
-            PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Ok, false, Erreur, MessageErreur);
+            PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Information, false, Erreur, MessageErreur);
         }
 
         private void Annulation()

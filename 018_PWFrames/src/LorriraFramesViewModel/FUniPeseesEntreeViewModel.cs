@@ -58,8 +58,13 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             PeseeEntreeSelectionnee = null;
             if (Detail) return;
-            PeseesEnAttente = Repo<workEntities, FHPesees>.findElements(w => w.Type == 1 && !w.Annule && w.Poids1 != null && w.Poids2 == null)
-                .OrderBy(w => w.DateHeure1).ToList();
+            IQueryable<FHPesees> entrees = Repo<workEntities, FHPesees>.findElements(w => w.Type == 1 && !w.Annule && w.Poids1 != null && w.Poids2 == null);
+            string vehiculeId = Parent != null && Parent.FGVehicule != null ? Parent.FGVehicule.Id : null;
+            string badgeId = Parent != null && Parent.FGBadge != null ? Parent.FGBadge.Id : null;
+            if (vehiculeId != null) entrees = entrees.Where(w => w.FGVehicule_Id == vehiculeId);
+            if (badgeId != null) entrees = entrees.Where(w => w.FGBadge_Id == badgeId);
+            PeseesEnAttente = entrees.OrderBy(w => w.DateHeure1).ToList();
+            if ((vehiculeId != null || badgeId != null) && PeseesEnAttente.Count == 1) PeseeEntreeSelectionnee = PeseesEnAttente[0];
             if (Parent == null || Parent.GetType() == typeof(FUniPeseeViewModel)) InitVues();
         }
 
