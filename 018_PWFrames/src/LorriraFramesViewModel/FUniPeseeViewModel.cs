@@ -28,7 +28,7 @@ namespace PW.Frames.LorriraFramesViewModel
         public static string PasDActivite { get; set; } = "Aucune activité";
         public static string PoidsSuperieurAuPTAC { get; set; } = "Poids supérieur au PTAC du véhicule";
         public static string PontIndisponible { get; set; } = "Pont indisponible";
-        public static string PoidsAnnonceLib { get; set; } = Messages.getMessage(11996);
+        public static string PoidsAnnonceLib { get { return Messages.getMessage(11996); } }
 
         #endregion
 
@@ -191,6 +191,8 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public FUniPeseeViewModel()
         {
+            ValiderPesee = new BasicCommand(w => Validation());
+            AnnulerPesee = new BasicCommand(w => Annulation());
         }
 
         /// <summary>Écran de pesée ouvert du menu : ponts, mode, pesées en attente, lecture du poids</summary>
@@ -204,8 +206,6 @@ namespace PW.Frames.LorriraFramesViewModel
             PontSelection = PontViewModels.Count > 1;
             ModePeseeSelection = ModePesee.FirstOrDefault();
             FUniPeseesEntreeViewModel = new FUniPeseesEntreeViewModel(null, this, false);
-            ValiderPesee = new BasicCommand(w => Validation());
-            AnnulerPesee = new BasicCommand(w => Annulation());
             Started = true;
             CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierPesee);
             LectureContinue();
@@ -396,7 +396,7 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             FHPesees = new FHPesees();
             if (FUniPeseesEntreeViewModel != null) FUniPeseesEntreeViewModel.Init();
-            CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierPesee);
+            if (FUniPeseeActiviteFichierViewModel != null) CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierPesee);
         }
 
         #endregion

@@ -25,10 +25,15 @@ namespace PW.Frames.LorriraFramesViewModel
         public FHPesees PeseeEntreeSelectionnee { get; private set; }
 
         private ObservableCollection<FUniPeseeEntreeViewModel> _FUniPeseeEntreeViewModels;
+        /// <summary>Les vues des entrées en attente, faites à la première lecture après chaque chargement</summary>
         public ObservableCollection<FUniPeseeEntreeViewModel> FUniPeseeEntreeViewModels
         {
-            get { return _FUniPeseeEntreeViewModels; }
-            set { _FUniPeseeEntreeViewModels = value; Raise("FUniPeseeEntreeViewModels"); }
+            get
+            {
+                if (_FUniPeseeEntreeViewModels == null)
+                    _FUniPeseeEntreeViewModels = new ObservableCollection<FUniPeseeEntreeViewModel>(PeseesEnAttente.Select(w => new FUniPeseeEntreeViewModel(w, this)));
+                return _FUniPeseeEntreeViewModels;
+            }
         }
 
         private FUniPeseeEntreeViewModel _FUniPeseeEntreeViewModel;
@@ -65,12 +70,8 @@ namespace PW.Frames.LorriraFramesViewModel
             if (badgeId != null) entrees = entrees.Where(w => w.FGBadge_Id == badgeId);
             PeseesEnAttente = entrees.OrderBy(w => w.DateHeure1).ToList();
             if ((vehiculeId != null || badgeId != null) && PeseesEnAttente.Count == 1) PeseeEntreeSelectionnee = PeseesEnAttente[0];
-            if (Parent == null || Parent.GetType() == typeof(FUniPeseeViewModel)) InitVues();
-        }
-
-        private void InitVues()
-        {
-            FUniPeseeEntreeViewModels = new ObservableCollection<FUniPeseeEntreeViewModel>(PeseesEnAttente.Select(w => new FUniPeseeEntreeViewModel(w, this)));
+            _FUniPeseeEntreeViewModels = null;
+            Raise("FUniPeseeEntreeViewModels");
         }
 
         /// <summary>Reprend l'entrée choisie dans le mouvement en cours</summary>

@@ -15,6 +15,7 @@ namespace PW.Frames.LorriraFramesWindow
 
             this.FUniSupervisionPoidsManuelViewModel = new FUniSupervisionPoidsManuelViewModel();
             this.DataContext = this.FUniSupervisionPoidsManuelViewModel;
+            Poids.ValueChanged += (s, e) => this.FUniSupervisionPoidsManuelViewModel.Poids = Poids.Value;
         }
     }
 }
