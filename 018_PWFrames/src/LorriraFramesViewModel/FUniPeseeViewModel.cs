@@ -334,12 +334,17 @@ namespace PW.Frames.LorriraFramesViewModel
             return client;
         }
 
+        /// <summary>L'indicateur d'un pont</summary>
+        public static PMIndicateur IndicateurDuPont(int pontId)
+        {
+            return Repo<workEntities, PMIndicateur>.findElement(w => w.PMPont.Any(p => p.Id == pontId));
+        }
+
         /// <summary>Lit le poids de l'indicateur du pont choisi</summary>
         public void LecturePoids(VelvaVoServiceCommunicationClient client)
         {
-            PMPont pont = SelectedPontViewModel;
-            if (pont == null) return;
-            PMIndicateur indicateur = Repo<workEntities, PMIndicateur>.findElement(w => w.PMPont.Any(p => p.Id == pont.Id));
+            if (SelectedPontViewModel == null) return;
+            PMIndicateur indicateur = IndicateurDuPont(SelectedPontViewModel.Id);
             if (indicateur == null) return;
             DataIndicateur data = new DataIndicateur();
             if (client.IndicateurLecture(indicateur.Id, ref data) && data != null && !data.ErreurCommunication)

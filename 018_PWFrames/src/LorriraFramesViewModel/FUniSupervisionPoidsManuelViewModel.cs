@@ -1,5 +1,4 @@
 using EvbeRel.MVVM;
-using EvbeRel.Repositories;
 using EvbeRel.Work;
 using PW.ServiceProcess;
 using System;
@@ -47,8 +46,7 @@ namespace PW.Frames.LorriraFramesViewModel
         public bool EcriturePoids(VelvaVoServiceCommunicationClient client)
         {
             if (Pont == null || !Poids.HasValue) return false;
-            int pontId = Pont.Id;
-            PMIndicateur indicateur = Repo<workEntities, PMIndicateur>.findElement(w => w.PMPont.Any(p => p.Id == pontId));
+            PMIndicateur indicateur = FUniPeseeViewModel.IndicateurDuPont(Pont.Id);
             if (indicateur == null) return false;
             return client.IndicateurDemoEcriturePoidsBrut(indicateur.Id, Poids.Value, 0, 1);
         }

@@ -133,8 +133,7 @@ namespace PW.Frames.LorriraFramesViewModel
             {
                 DataPont dataPont = new DataPont();
                 if (client.PontLecture(pont.Id, ref dataPont)) EtatsPonts[pont.Id] = dataPont;
-                int pontId = pont.Id;
-                PMIndicateur indicateur = Repo<workEntities, PMIndicateur>.findElement(w => w.PMPont.Any(p => p.Id == pontId));
+                PMIndicateur indicateur = FUniPeseeViewModel.IndicateurDuPont(pont.Id);
                 DataIndicateur dataIndicateur = new DataIndicateur();
                 if (indicateur != null && client.IndicateurLecture(indicateur.Id, ref dataIndicateur)) Indicateurs[pont.Id] = dataIndicateur;
                 foreach (PMDetecteurRadioactivite detecteur in pont.PMDetecteurRadioactivite ?? new List<PMDetecteurRadioactivite>())
