@@ -8,6 +8,9 @@ namespace EvbeRel.Extended.ViewModel
         /// <summary>Nom de la propriété du mouvement (ex. FGTiers_Id).</summary>
         public string ColumnName { get; set; }
 
+        /// <summary>Propriété de la fiche du fichier que reprend la colonne (ex. Designation ; un chemin avec des points pour une fiche liée).</summary>
+        public string ColumnMapObject { get; set; }
+
         /// <summary>Libellé de la colonne ; pour la référence, celui du fichier.</summary>
         public string Message { get; set; }
 

@@ -31,17 +31,39 @@ namespace EvbeRel.Extended.ViewModel
 
         public List<ColumnMap> ColumnMaps { get; } = new List<ColumnMap>();
 
+        /// <summary>Type de la fiche du fichier (EvbeRel.Work).</summary>
+        public Type Type { get; private set; }
+
+        /// <summary>Table du mouvement dont les colonnes reprennent le fichier.</summary>
+        public string RefTableName { get; private set; } = "FHPesees";
+
+        /// <summary>Image du fichier (ressource).</summary>
+        public string Image { get { return Table; } }
+
+        /// <summary>Filtre propre au fichier (Expression&lt;Func&lt;T, bool&gt;&gt;) ; aucun par défaut.</summary>
+        public dynamic Expr { get; private set; }
+
+        /// <summary>Fiches liées à la fiche (propriétés de navigation vers d'autres fichiers).</summary>
+        public List<string> UnderToLoad { get; } = new List<string>();
+
+        /// <summary>Les fiches liées ne sont reprises que lorsqu'il n'y en a qu'une.</summary>
+        public bool UnderToLoadIfSingle { get; private set; }
+
         public static TableMap GetTable(string table)
         {
-            TableMap tableMap = new TableMap { Table = table, Message = Libelle(table) };
+            TableMap tableMap = new TableMap { Table = table, Message = Libelle(table), Type = typeof(workEntities).Assembly.GetType("EvbeRel.Work." + table) };
+            if (tableMap.Type != null)
+                tableMap.UnderToLoad.AddRange(tableMap.Type.GetProperties().Where(w => w.PropertyType.Name.StartsWith("FG") && w.PropertyType.IsClass && w.Name != table).Select(w => w.Name));
             string[] colonnesLignes;
             if (ColonnesLignes.TryGetValue(table, out colonnesLignes))
             {
                 tableMap.IsMultiple = true;
+                tableMap.RefTableName = table == "FHPesees_Essieu" ? table : "FHMouvement_" + table.Substring(2);
                 foreach (string colonne in colonnesLignes)
                     tableMap.ColumnMaps.Add(new ColumnMap
                     {
                         ColumnName = colonne,
+                        ColumnMapObject = colonne.StartsWith(table + "_") ? colonne.Substring(table.Length + 1) : colonne,
                         Message = colonne == colonnesLignes[0] ? tableMap.Message : colonne,
                         IsReference = colonne == colonnesLignes[0],
                         TakeInTicket = true
@@ -56,6 +78,7 @@ namespace EvbeRel.Extended.ViewModel
                     tableMap.ColumnMaps.Add(new ColumnMap
                     {
                         ColumnName = propriete.Name,
+                        ColumnMapObject = champ,
                         Message = champ == "Id" ? tableMap.Message : champ,
                         IsReference = champ == "Id",
                         TakeInTicket = champ == "Id" || champ == "Designation"

@@ -1,5 +1,4 @@
 using EvbeRel.Extended.ViewModel;
-using EvbeRel.Models;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
 using EvbeRel.Work;

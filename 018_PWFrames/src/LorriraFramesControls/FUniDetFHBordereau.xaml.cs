@@ -6,8 +6,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PW.Frames.LorriraFramesViewModel;
-using EvbeRel.UC;
-using WTK.Wpf.Converters;
 
 
 namespace PW.Frames.LorriraFramesControls

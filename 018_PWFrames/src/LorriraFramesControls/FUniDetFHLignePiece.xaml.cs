@@ -1,13 +1,9 @@
-using EvbeRel.Access;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
-using EvbeRel.Frames.UC;
 using EvbeRel.Frames.LorriraFrames;
-using EvbeRel.UC;
 using Microsoft.Win32;
 using PW.Frames.LorriraFramesViewModel;
-using PW.Frames.LorriraFramesViewModel.UCViewModels.UCAccess;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,10 +1,7 @@
 using EvbeRel.ENUMS;
 using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
-using EvbeRel.Frames.UC;
 using EvbeRel.Frames.LorriraFrames;
-using PW.Frames.UC;
-using PW.Frames.LorriraFramesViewModel.UCViewModels.UCSpecifique;
 using PW.Frames;
 using System.Windows;
 using System.Windows.Controls;

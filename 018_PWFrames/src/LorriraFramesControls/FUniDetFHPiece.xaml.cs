@@ -1,11 +1,8 @@
-using EvbeRel.Access;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
-using EvbeRel.Frames.UC;
 using EvbeRel.Frames.LorriraFrames;
 using PW.Frames.LorriraFramesViewModel;
-using PW.Frames.LorriraFramesViewModel.UCViewModels.UCAccess;
 using System;
 using System.Windows;
 using System.Windows.Controls;

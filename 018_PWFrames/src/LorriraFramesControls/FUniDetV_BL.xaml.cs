@@ -2,7 +2,6 @@ using EvbeRel.API;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames.TFrames;
 using EvbeRel.Frames.LorriraFrames;
-using EvbeRel.GlobalParams;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;

@@ -1,10 +1,7 @@
 using EvbeRel.API;
 using EvbeRel.ENUMS;
-using EvbeRel.Frames.Controls;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.Frames.LorriraFrames;
-using EvbeRel.GlobalParams;
-using EvbeRel.Log;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;

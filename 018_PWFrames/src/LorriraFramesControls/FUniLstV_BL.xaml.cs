@@ -1,6 +1,4 @@
 using EvbeRel.API;
-using EvbeRel.DataContainer;
-using EvbeRel.DataContainer.Work;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.Frames.LorriraFrames;

@@ -1,5 +1,4 @@
 using EvbeRel.ViewModels;
-using PW.UserControls;
 using System.Windows;
 using System.Windows.Controls;
 

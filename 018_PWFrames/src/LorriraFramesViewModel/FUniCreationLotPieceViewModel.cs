@@ -7,7 +7,6 @@ using System.Windows.Input;
 
 using EvbeRel.ENUMS;
 using EvbeRel.MVVM;
-using EvbeRel.Popup.ViewModel;
 using EvbeRel.Work;
 using EvbeRel.ViewModels;
 

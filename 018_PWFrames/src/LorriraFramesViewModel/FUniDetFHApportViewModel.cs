@@ -8,8 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using EvbeRel.MultiSite;
-using EvbeRel.Tools;
-using PW.Interfaces;
 using System.Threading;
 using PW.Frames.LorriraFramesControls;
 

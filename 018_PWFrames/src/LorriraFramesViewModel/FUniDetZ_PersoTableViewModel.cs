@@ -10,7 +10,6 @@ using EvbeRel.InputControls;
 using EvbeRel.MVVM;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
-using EvbeRel.Specif;
 using EvbeRel.Work;
 using EvbeRel.ViewModels;
 using System.Collections.ObjectModel;

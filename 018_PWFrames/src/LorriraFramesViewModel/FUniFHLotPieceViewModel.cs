@@ -13,19 +13,13 @@ using EvbeRel.MVVM;
 using EvbeRel.ENUMS;
 using EvbeRel.Work;
 using EvbeRel.Frames;
-using EvbeRel.Modules;
-using EvbeRel.Printers;
-using EvbeRel.Documents;
 using EvbeRel.Extended;
-using EvbeRel.Framework;
 
 using EvbeRel.Extended.ViewModel;
 using EvbeRel.Frames.TFrames.Lists;
 using PW.Frames.LorriraFramesWindow;
-using EvbeRel.Frames.TFrames.Wizards;
 
 using EvbeRel.API;
-using EvbeRel.Classes;
 using EvbeRel.Repositories;
 
 namespace PW.Frames.LorriraFramesViewModel
@@ -169,13 +163,13 @@ namespace PW.Frames.LorriraFramesViewModel
                 try
                 {
                     PW.Frames.LorriraFramesWindow.FUniCreationLotPiece win = new PW.Frames.LorriraFramesWindow.FUniCreationLotPiece();
-                    Window owner = MainWindowAPI.getWindow();
+                    Window owner = (Window)MainWindowAPI.getWindow();
                     win.Owner = owner;
                     if (owner.Width < win.Width)
                         win.Width = owner.Width;
                     if (owner.Height < win.Height)
                         win.Height = owner.Height;
-                    win.Owner = MainWindowAPI.getWindow();
+                    win.Owner = owner;
                     if (win.ShowDialog() == true)
                     {
                         this.CreationLotPrefacture(win.getDesignation(), win.getTiers(), win.getDatePiece(), win.getDateDebut(), win.getDateFin());
@@ -315,13 +309,13 @@ namespace PW.Frames.LorriraFramesViewModel
                             FGTiers_Adresse3 = tiers.Adresse3,
                             FGTiers_CodePostal = tiers.CodePostal,
                             FGTiers_Designation = tiers.Designation,
-                            FGTiers_FGPays_Id = tiers.FGPays != null ? (Guid?)tiers.FGPays.Id : null,
+                            FGTiers_FGPays_Id = tiers.FGPays != null ? tiers.FGPays.Id : null,
                             FGTiers_Id = tiers.Id,
                             FGTiers_Pays = tiers.FGPays != null ? tiers.FGPays.Pays : null,
                             FGTiers_Siret = tiers.Siret,
                             FGTiers_Ville = tiers.Ville,
                             FGTypeTiers_Designation = tiers.FGTypeTiers != null ? tiers.FGTypeTiers.Designation : null,
-                            FGTypeTiers_Id = tiers.FGTypeTiers != null ? (int?)tiers.FGTypeTiers.Id : null,
+                            FGTypeTiers_Id = tiers.FGTypeTiers != null ? tiers.FGTypeTiers.Id : null,
                             FHLotPiece = lotPiece,
                             Type = 0,
                             PAActivite = tiers.FGTypeTiers != null ? tiers.FGTypeTiers.PAActivite != null ? tiers.FGTypeTiers.PAActivite : null : null,

@@ -25,6 +25,8 @@ namespace PW.Frames.LorriraFramesViewModel
 
         #region Méthodes public
 
+        protected override object GetItemT() => ItemT;
+
         public T ItemT
         {
             get { return _ItemT; }
@@ -61,7 +63,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         private Object _BindingValue;
 
-        public Object BindingValue
+        public override Object BindingValue
         {
             get { return _BindingValue; }
             set

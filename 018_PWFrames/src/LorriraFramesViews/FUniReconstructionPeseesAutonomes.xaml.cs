@@ -1,14 +1,10 @@
 using EvbeRel;
 using EvbeRel.API;
-using EvbeRel.Configuration;
 using EvbeRel.ENUMS;
 using EvbeRel.Extended.ViewModel;
 using EvbeRel.Frames.LorriraFrames;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
-using EvbeRel.Session;
-using EvbeRel.Utils;
-using EvbeRel.Utils.Converter;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
 using PW.Frames.LorriraFramesControls;

@@ -1,0 +1,7 @@
+namespace PW.ENUMS
+{
+    public enum ActionType
+    {
+        Ajoute = (int)EvbeRel.ENUMS.DetailActions.Ajouter,
+    }
+}

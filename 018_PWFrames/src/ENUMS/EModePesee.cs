@@ -1,0 +1,10 @@
+namespace EvbeRel.Work
+{
+    /// <summary>
+    /// Clés des modes de pesée (ModePeseeSelection.Key)
+    /// </summary>
+    public static class EModePesee
+    {
+        public const int Simple = 0;
+    }
+}

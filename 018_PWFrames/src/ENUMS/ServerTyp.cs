@@ -1,0 +1,7 @@
+namespace EvbeRel.ENUMS
+{
+    public enum ServerTyp
+    {
+        Eol_Maitre = 1,
+    }
+}

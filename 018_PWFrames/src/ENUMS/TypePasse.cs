@@ -1,0 +1,8 @@
+namespace EvbeRel.ENUMS
+{
+    public enum TypePasse
+    {
+        Entree = 1,
+        Sortie = 2,
+    }
+}
