@@ -1,5 +1,6 @@
 using EvbeRel.API;
 using EvbeRel.ENUMS;
+using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
 using EvbeRel.Frames.LorriraFrames;
 using EvbeRel.Repositories;

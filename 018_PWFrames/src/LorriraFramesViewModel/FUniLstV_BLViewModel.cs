@@ -489,7 +489,7 @@ namespace PW.Frames.LorriraFramesViewModel
                         }
 
                         fhp_V_BL.Type = 1;
-                        fhp_V_BL.Numero = PieceApi.getNumero(PieceApi.TypePiece.Facture);
+                        fhp_V_BL.Numero = PieceApi.getNumero(TypePieceFH.Facture);
                         fhp_V_BL.DatePiece = DateTime.Now.Date;
                         fhp_V_BL.FHLotPiece = null;
                         fhp_V_BL.FHLignePiece = new List<FHLignePiece>();

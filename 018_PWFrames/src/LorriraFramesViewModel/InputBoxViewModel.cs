@@ -6,7 +6,6 @@ using EvbeRel.API;
 using EvbeRel.ENUMS;
 using EvbeRel.MVVM;
 using EvbeRel.ViewModels;
-using Core = EvbeRel.API.CultureAPI;
 
 namespace PW.Frames.LorriraFramesViewModel
 {

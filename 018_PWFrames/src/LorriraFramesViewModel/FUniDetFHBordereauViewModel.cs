@@ -1,0 +1,40 @@
+using System.Windows.Input;
+using EvbeRel.ENUMS;
+using EvbeRel.Frames;
+using EvbeRel.MVVM;
+using EvbeRel.Repositories;
+using EvbeRel.Work;
+
+namespace PW.Frames.LorriraFramesViewModel
+{
+    /// <summary>
+    /// Détail d'un bordereau de suivi de déchets (BSDD) : le bordereau montré, et son enregistrement
+    /// </summary>
+    public class FUniDetFHBordereauViewModel : Notify
+    {
+        public DetailActions Action { get; private set; }
+        public FHBordereau FHBordereau { get; private set; }
+        public BasicFrame Parent { get; private set; }
+        public ICommand Valider { get; private set; }
+
+        public FUniDetFHBordereauViewModel(DetailActions action, FHBordereau fHBordereau, BasicFrame parent)
+        {
+            Action = action;
+            FHBordereau = fHBordereau;
+            Parent = parent;
+            Valider = new BasicCommand(w => Enregistrer());
+        }
+
+        /// <summary>
+        /// Ajoute le bordereau s'il est nouveau, sinon enregistre ses modifications
+        /// </summary>
+        public bool Enregistrer()
+        {
+            if (FHBordereau == null || Action == DetailActions.Consulter)
+                return false;
+            if (Action == DetailActions.Ajouter)
+                return Repo<workEntities, FHBordereau>.addElement(FHBordereau);
+            return Repo<workEntities, FHBordereau>.changeElement(FHBordereau) != null;
+        }
+    }
+}
