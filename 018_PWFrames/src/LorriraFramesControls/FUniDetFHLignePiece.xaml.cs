@@ -39,7 +39,7 @@ namespace PW.Frames.LorriraFramesControls
             //Initialise le composant
             InitializeComponent();
             //Rafraichie la vue courante
-            if (action == DetailActions.CreateAction || action == DetailActions.UpdateAction)
+            if (action == DetailActions.Ajouter || action == DetailActions.Modifier)
             {
                 fUniDetFHPieceViewModel = new FUniDetFHPieceViewModel(action, fHLignePiece.FHPiece, parent);
                 fUniDetFHPiece.DataContext = fUniDetFHPieceViewModel;

@@ -23,18 +23,18 @@ namespace PW.Frames.LorriraFramesControls
             InitializeComponent();
             DataContext = new FUniFHLotPieceViewModel();
 
-            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.Message);
-            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.Message);
-            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.Message);
-            LibelleBPE.Text = PRessourceAPI.getMessage(BPExporter.Name, TypeRessource.Message);
+            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.PRessource);
+            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.PRessource);
+            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.PRessource);
+            LibelleBPE.Text = PRessourceAPI.getMessage(BPExporter.Name, TypeRessource.PRessource);
 
-            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.Message);
-            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.Message);
-            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.Message);
-            ImageBPE.Source = PRessourceAPI.getImage(BPExporter.Name, TypeRessource.Message);
+            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.PRessource);
+            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.PRessource);
+            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.PRessource);
+            ImageBPE.Source = PRessourceAPI.getImage(BPExporter.Name, TypeRessource.PRessource);
 
-            LibelleBPF.Text = PRessourceAPI.getMessage(BPFacturer.Name, TypeRessource.Message);
-            ImageBPF.Source = PRessourceAPI.getImage(BPFacturer.Name, TypeRessource.Message);
+            LibelleBPF.Text = PRessourceAPI.getMessage(BPFacturer.Name, TypeRessource.PRessource);
+            ImageBPF.Source = PRessourceAPI.getImage(BPFacturer.Name, TypeRessource.PRessource);
         }
         #endregion
 

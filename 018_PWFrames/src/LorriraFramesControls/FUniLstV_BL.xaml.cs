@@ -3,6 +3,7 @@ using EvbeRel.ENUMS;
 using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.Frames.LorriraFrames;
 using EvbeRel.Repositories;
+using EvbeRel.ViewModels;
 using EvbeRel.Work;
 using PW.Frames.LorriraFramesViewModel;
 using System;
@@ -23,41 +24,41 @@ namespace PW.Frames.LorriraFramesControls
             InitializeComponent();
             DataContext = new FUniLstV_BLViewModel(this, false);
 
-            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.Message);
-            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.Message);
-            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.Message);
-            LibelleBPM.Text = PRessourceAPI.getMessage(BPModifier.Name, TypeRessource.Message);
-            LibelleBPC.Text = PRessourceAPI.getMessage(BPConsulter.Name, TypeRessource.Message);
+            LibelleBPA.Text = PRessourceAPI.getMessage(BPAjouter.Name, TypeRessource.PRessource);
+            LibelleBPS.Text = PRessourceAPI.getMessage(BPSupprimer.Name, TypeRessource.PRessource);
+            LibelleBPI.Text = PRessourceAPI.getMessage(BPImprimer.Name, TypeRessource.PRessource);
+            LibelleBPM.Text = PRessourceAPI.getMessage(BPModifier.Name, TypeRessource.PRessource);
+            LibelleBPC.Text = PRessourceAPI.getMessage(BPConsulter.Name, TypeRessource.PRessource);
 
 
-            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.Message);
-            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.Message);
-            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.Message);
-            ImageBPM.Source = PRessourceAPI.getImage(BPModifier.Name, TypeRessource.Message);
-            ImageBPC.Source = PRessourceAPI.getImage(BPConsulter.Name, TypeRessource.Message);
+            ImageBPA.Source = PRessourceAPI.getImage(BPAjouter.Name, TypeRessource.PRessource);
+            ImageBPS.Source = PRessourceAPI.getImage(BPSupprimer.Name, TypeRessource.PRessource);
+            ImageBPI.Source = PRessourceAPI.getImage(BPImprimer.Name, TypeRessource.PRessource);
+            ImageBPM.Source = PRessourceAPI.getImage(BPModifier.Name, TypeRessource.PRessource);
+            ImageBPC.Source = PRessourceAPI.getImage(BPConsulter.Name, TypeRessource.PRessource);
 
 
-            LibelleBPF.Text = PRessourceAPI.getMessage(BPFacturer.Name, TypeRessource.Message);
-            ImageBPF.Source = PRessourceAPI.getImage(BPFacturer.Name, TypeRessource.Message);
+            LibelleBPF.Text = PRessourceAPI.getMessage(BPFacturer.Name, TypeRessource.PRessource);
+            ImageBPF.Source = PRessourceAPI.getImage(BPFacturer.Name, TypeRessource.PRessource);
 
-            ImageBPPF.Source = PRessourceAPI.getImage(BPProforma.Name, TypeRessource.Message);
-            LibelleBPPF.Text = PRessourceAPI.getMessage(BPProforma.Name, TypeRessource.Message);
+            ImageBPPF.Source = PRessourceAPI.getImage(BPProforma.Name, TypeRessource.PRessource);
+            LibelleBPPF.Text = PRessourceAPI.getMessage(BPProforma.Name, TypeRessource.PRessource);
 
             #region Gestion des droits d'utilisateurs
             System.Collections.Generic.List<Z_DroitsUtilisateur> ListeDroitsUtilisateur = UserApi.takeRules("FUniLstV_BL").ToList();
-            Z_DroitsUtilisateur item_consult = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Consulter);
+            Z_DroitsUtilisateur item_consult = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)EvbeRel.RuleHelpers.FenetreAction.ActionEnum.Consulter);
             if (item_consult != null && item_consult.Actif)
                 BPConsulter.Visibility = Visibility.Visible;
             else
                 BPConsulter.Visibility = Visibility.Collapsed;
 
-            Z_DroitsUtilisateur item_ajout = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Ajouter);
+            Z_DroitsUtilisateur item_ajout = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)EvbeRel.RuleHelpers.FenetreAction.ActionEnum.Ajouter);
             if (item_ajout != null && item_ajout.Actif)
                 BPAjouter.Visibility = Visibility.Visible;
             else
                 BPAjouter.Visibility = Visibility.Collapsed;
 
-            Z_DroitsUtilisateur item_modifier = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Modifier);
+            Z_DroitsUtilisateur item_modifier = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)EvbeRel.RuleHelpers.FenetreAction.ActionEnum.Modifier);
             if (item_modifier != null && item_modifier.Actif)
             {
                 BPModifier.Visibility = Visibility.Visible;
@@ -69,13 +70,13 @@ namespace PW.Frames.LorriraFramesControls
                 BPModifier.Visibility = Visibility.Collapsed;
             }
 
-            Z_DroitsUtilisateur item_supprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Supprimer);
+            Z_DroitsUtilisateur item_supprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)EvbeRel.RuleHelpers.FenetreAction.ActionEnum.Supprimer);
             if (item_supprimer != null && item_supprimer.Actif)
                 BPSupprimer.Visibility = Visibility.Visible;
             else
                 BPSupprimer.Visibility = Visibility.Collapsed;
 
-            Z_DroitsUtilisateur item_Imprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)ActionInterdite.Imprimer);
+            Z_DroitsUtilisateur item_Imprimer = ListeDroitsUtilisateur.FirstOrDefault(w => w.Z_Action_Id == (Int32)EvbeRel.RuleHelpers.FenetreAction.ActionEnum.Imprimer);
             if (item_Imprimer != null && item_Imprimer.Actif)
                 BPImprimer.Visibility = Visibility.Visible;
             else

@@ -27,7 +27,7 @@ namespace PW.Frames.LorriraFramesViewModel
 		private PRessourceViewModel _BPAnnuler;
 		public PRessourceViewModel BPAnnuler { get => _BPAnnuler; set => _BPAnnuler = value; }
 
-		private PRessourceViewModel _TitreFenetre = EvbeRel.API.PRessourceAPI.getRessource("FHLotPiece", TypeRessource.label);
+		private PRessourceViewModel _TitreFenetre = EvbeRel.API.PRessourceAPI.getRessource("FHLotPiece", TypeRessource.PRessource);
 		public PRessourceViewModel TitreFenetre { get => _TitreFenetre; set => _TitreFenetre = value; }
 
 		private string _Designation;
@@ -137,8 +137,8 @@ namespace PW.Frames.LorriraFramesViewModel
 
 		public FUniCreationLotPieceViewModel()
 		{
-			BPValider = EvbeRel.API.PRessourceAPI.getRessource("BPValider", TypeRessource.icone);
-			BPAnnuler = EvbeRel.API.PRessourceAPI.getRessource("BPAnnuler", TypeRessource.icone);
+			BPValider = EvbeRel.API.PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
+			BPAnnuler = EvbeRel.API.PRessourceAPI.getRessource("BPAnnuler", TypeRessource.PRessource);
 
 			DatePiece = DateTime.Today;
 
@@ -232,18 +232,18 @@ namespace PW.Frames.LorriraFramesViewModel
 				}
 				else
 				{
-					EvbeRel.API.PopupApi.ShowModal(PopupType.erreur,
+					EvbeRel.API.PopupApi.ShowModal(PopupType.Erreur,
 						false, EvbeRel.API.Messages.getMessage(30148, false), messageErreurDate,
-					PopupSize.normal,
+					PopupSize.Middle,
 						false, null, false);
 					return false;
 				}
 			}
 			else
 			{
-				EvbeRel.API.PopupApi.ShowModal(PopupType.erreur,
+				EvbeRel.API.PopupApi.ShowModal(PopupType.Erreur,
 					false, EvbeRel.API.Messages.getMessage(30148, false), messageErreurDesignation,
-					PopupSize.normal,
+					PopupSize.Middle,
 					false, null, false);
 				return false;
 			}	

@@ -24,7 +24,7 @@ namespace PW.Frames.LorriraFramesViewModel {
         private List<Tuple<int, decimal?>> quantiteDetail = new List<Tuple<int, decimal?>>();
 
         private EvbeRel.Frames.BasicFrame Parent = null;
-        private EvbeRel.ENUMS.DetailActions Action = EvbeRel.ENUMS.DetailActions.View;
+        private EvbeRel.ENUMS.DetailActions Action = EvbeRel.ENUMS.DetailActions.Consulter;
 
         private List<object> DonneesModifiables = new List<object>();
         private int nombreProduit = 0;
@@ -90,7 +90,7 @@ namespace PW.Frames.LorriraFramesViewModel {
         public FUniDetFHApportViewModel(EvbeRel.ENUMS.DetailActions action, EvbeRel.Work.FHApport fHApport, EvbeRel.Frames.BasicFrame parent) {
             this.Parent = parent;
             Action = action;
-            this.BPAjout = EvbeRel.API.PRessourceAPI.getRessource("BPAjouter", EvbeRel.ViewModels.TypeRessource.boutonPrimaire);
+            this.BPAjout = EvbeRel.API.PRessourceAPI.getRessource("BPAjouter", EvbeRel.ViewModels.TypeRessource.PRessource);
             this.FHApportOld = null;
 
             try {
@@ -103,7 +103,7 @@ namespace PW.Frames.LorriraFramesViewModel {
                 try {
                     this.CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierApports);
                 } catch (Exception) { }
-                if (Action == EvbeRel.ENUMS.DetailActions.Create) {
+                if (Action == EvbeRel.ENUMS.DetailActions.Ajouter) {
                     this.FHApport = new EvbeRel.Work.FHApport();
                     this.FHApport.DateHeure = DateTime.Now;
                 } else {
@@ -115,8 +115,8 @@ namespace PW.Frames.LorriraFramesViewModel {
             }
             
 
-            this.AnnulerPesee = new BasicCommand(w => EvbeRel.AMKWindow.changePFrame(this.Parent, true));
-            this.ValiderPesee = new BasicCommand(w => { if (ValidationApport()) EvbeRel.AMKWindow.changePFrame(this.Parent, true); });
+            this.AnnulerPesee = new BasicCommand(w => EvbeRel.RALVALINWindow.changePFrame(this.Parent, true));
+            this.ValiderPesee = new BasicCommand(w => { if (ValidationApport()) EvbeRel.RALVALINWindow.changePFrame(this.Parent, true); });
 
             this.CmdAjoutDetail = new BasicCommand((w) => {
                 try {
@@ -135,13 +135,13 @@ namespace PW.Frames.LorriraFramesViewModel {
             this.InitDonneesProduits();
             this.InitDonneesInformations();
 
-            if (this.FUniPeseeActiviteFichierViewModel.SearchBar != null) this.FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            foreach (ISearchBarViewModel item in this.FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs) item.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            foreach (ISearchBarViewModel item in this.FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
-            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.View);
+            if (this.FUniPeseeActiviteFichierViewModel.SearchBar != null) this.FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            foreach (ISearchBarViewModel item in this.FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs) item.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            foreach (ISearchBarViewModel item in this.FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
+            if (this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) this.FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = !(Action == EvbeRel.ENUMS.DetailActions.Consulter);
         }
 
         #endregion
@@ -179,9 +179,9 @@ namespace PW.Frames.LorriraFramesViewModel {
 
         private void CreationDonneesModifiables() {
             
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Annule", this.FHApport.Annule, Action == EvbeRel.ENUMS.DetailActions.View, "Annule"));
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Exporte", this.FHApport.Exporte, Action == EvbeRel.ENUMS.DetailActions.View, "Exporte"));
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Numero", this.FHApport.Numero, Action == EvbeRel.ENUMS.DetailActions.Edit, "Numero"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Annule", this.FHApport.Annule, Action == EvbeRel.ENUMS.DetailActions.Consulter, "Annule"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Exporte", this.FHApport.Exporte, Action == EvbeRel.ENUMS.DetailActions.Consulter, "Exporte"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Numero", this.FHApport.Numero, Action == EvbeRel.ENUMS.DetailActions.Modifier, "Numero"));
             List<EvbeRel.Work.V_Site> list_site = EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElementsEnd();
             if(list_site != null && list_site.Count > 0) {
                 if (this.FHApport.V_SiteCreation_Id == null) {
@@ -190,9 +190,9 @@ namespace PW.Frames.LorriraFramesViewModel {
                         if (site != null) this.FHApport.V_SiteCreation_Id = site.Id;
                     } else this.FHApport.V_SiteCreation_Id = SiteApi.CurrentSiteId;
                 }
-                DonneesModifiables.Add(SearchBarViewModel<EvbeRel.Work.V_Site>.CreationSearchBar("V_Site", EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElement(w => w.Id == this.FHApport.V_SiteCreation_Id), Action == EvbeRel.ENUMS.DetailActions.Edit, false, true, false, z => z.ServerType == 1, "CalcReference"));
+                DonneesModifiables.Add(SearchBarViewModel<EvbeRel.Work.V_Site>.CreationSearchBar("V_Site", EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElement(w => w.Id == this.FHApport.V_SiteCreation_Id), Action == EvbeRel.ENUMS.DetailActions.Modifier, false, true, false, z => z.ServerType == 1, "CalcReference"));
             }
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("DateHeure", this.FHApport.DateHeure, Action == EvbeRel.ENUMS.DetailActions.Edit, "DateHeure"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("DateHeure", this.FHApport.DateHeure, Action == EvbeRel.ENUMS.DetailActions.Modifier, "DateHeure"));
         }
         private void SearchBarViewModel_ItemChanged(object sender, PropertyChangedEventArgs e) {
             if (sender is SearchBarViewModel<EvbeRel.Work.FGProduit>) {
@@ -441,7 +441,7 @@ namespace PW.Frames.LorriraFramesViewModel {
                     EvbeRel.Work.FHApport fHApportChange = EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.FHApport>.changeElement(this.FHApport, lstsite);
                     ok = true;
                 }
-                else if (Action == EvbeRel.ENUMS.DetailActions.Create) {
+                else if (Action == EvbeRel.ENUMS.DetailActions.Ajouter) {
                     try {
                         this.FHApport.DateCreation = DateTime.Now;
                         this.FHApport.Z_UtilisateurCreation_Id = EvbeRel.API.UserApi.CurrentUser.Id;
@@ -463,8 +463,8 @@ namespace PW.Frames.LorriraFramesViewModel {
 
                 EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities>.ReloadEntity(this.FHApport);
             } else { 
-                if (ManquantesErreur.Count > 0) EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.OkCancel, false, FUniPeseeViewModel.Erreur, string.Format("{0} : {1}", FUniPeseeViewModel.FichierManquant, string.Join(", ", ManquantesErreur)), EvbeRel.ENUMS.PopupSize.Small);
-                if (ErreursFacultatifs.Count > 0) EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.OkCancel, false, FUniPeseeViewModel.Erreur, string.Format("{0} : {1}", FUniPeseeViewModel.Erreurs, string.Join(", ", ErreursFacultatifs)), EvbeRel.ENUMS.PopupSize.Small);
+                if (ManquantesErreur.Count > 0) EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Avertissement, false, FUniPeseeViewModel.Erreur, string.Format("{0} : {1}", FUniPeseeViewModel.FichierManquant, string.Join(", ", ManquantesErreur)), EvbeRel.ENUMS.PopupSize.Little);
+                if (ErreursFacultatifs.Count > 0) EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Avertissement, false, FUniPeseeViewModel.Erreur, string.Format("{0} : {1}", FUniPeseeViewModel.Erreurs, string.Join(", ", ErreursFacultatifs)), EvbeRel.ENUMS.PopupSize.Little);
                 ok = false;
             }
             if(ok) {

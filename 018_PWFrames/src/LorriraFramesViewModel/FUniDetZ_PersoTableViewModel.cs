@@ -39,8 +39,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 else
                     Message = Messages.getMessage(29301);
 
-                GenericPopup popup = new GenericPopup(PopupType.Msg, false, PRessourceAPI.getMessage("BPValider", TypeRessource.Label), Message, PopupSize.SIZE_MEDIUM, false, null, false, false, "");
-                popup.Owner = MainWindowAPI.getWindow();
+                GenericPopup popup = new GenericPopup(PopupType.Information, false, PRessourceAPI.getMessage("BPValider", TypeRessource.PRessource), Message, PopupSize.Middle, false, null, false, false, "");
+                popup.Owner = (Window)MainWindowAPI.getWindow();
                 popup.ShowDialog();
             });
             cmdAnnuler = new EvbeRel.MVVM.BasicCommand(w => load());

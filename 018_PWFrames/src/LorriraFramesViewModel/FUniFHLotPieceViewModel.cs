@@ -196,8 +196,8 @@ namespace PW.Frames.LorriraFramesViewModel
                     {
                         if (this.SelectedFHLotPiece.Type == 0)
                         {
-                            PopupState result = PopupApi.ShowModal(PopupType.YesNoCancel, true, PRessourceAPI.getMessage("BPFacturer"), FUniDetFHPieceViewModel.messageConfirmationFacturation);
-                            if (result == PopupState.ValidedWithYes)
+                            PopupState result = PopupApi.ShowModal(PopupType.Avertissement, true, PRessourceAPI.getMessage("BPFacturer"), FUniDetFHPieceViewModel.messageConfirmationFacturation);
+                            if (result == PopupState.Oui)
                             {
                                 FHLotPiece lot = this.SelectedFHLotPiece;
                                 if (lot != null)

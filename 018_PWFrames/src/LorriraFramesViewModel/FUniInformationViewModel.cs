@@ -18,8 +18,8 @@ namespace PW.Frames.LorriraFramesViewModel
         private ICommand _ClickInformation;
         private ICommand _ClickMaintenance;
 
-        private PRessourceViewModel _BPMaintenance = PRessourceAPI.getRessource("BPMaintenance", TypeRessource.BOUTONPRINCIPAL);
-        private PRessourceViewModel _BPInformation = PRessourceAPI.getRessource("BPInformation", TypeRessource.BOUTONPRINCIPAL);
+        private PRessourceViewModel _BPMaintenance = PRessourceAPI.getRessource("BPMaintenance", TypeRessource.PRessource);
+        private PRessourceViewModel _BPInformation = PRessourceAPI.getRessource("BPInformation", TypeRessource.PRessource);
         private string _TitreInfo = Messages.getMessage(24069);
 
         public FUniInformationViewModel()
@@ -33,21 +33,21 @@ namespace PW.Frames.LorriraFramesViewModel
             ClickInformation = new BasicCommand((w) =>
             {
                 FUniInformationWindows iFUniInformationWindows = new FUniInformationWindows();
-                Window mainWin = MainWindowAPI.getWindow();
+                Window mainWin = (Window)MainWindowAPI.getWindow();
                 iFUniInformationWindows.Owner = mainWin;
                 if (mainWin.Width < iFUniInformationWindows.Width)           iFUniInformationWindows.Width = mainWin.Width;                
                 if (mainWin.Height < iFUniInformationWindows.Height)            iFUniInformationWindows.Height = mainWin.Height;
-                iFUniInformationWindows.Owner = MainWindowAPI.getWindow();
+                iFUniInformationWindows.Owner = (Window)MainWindowAPI.getWindow();
                 iFUniInformationWindows.ShowDialog();
             });
             ClickMaintenance = new BasicCommand((w) =>
             {
                 FUniMaintenance iDWInformationWindows = new FUniMaintenance();
-                Window mainWin = MainWindowAPI.getWindow();
+                Window mainWin = (Window)MainWindowAPI.getWindow();
                 iDWInformationWindows.Owner = mainWin;
                 if (mainWin.Width < iDWInformationWindows.Width)           iDWInformationWindows.Width = mainWin.Width;                
                 if (mainWin.Height < iDWInformationWindows.Height)            iDWInformationWindows.Height = mainWin.Height;
-                iDWInformationWindows.Owner = MainWindowAPI.getWindow();
+                iDWInformationWindows.Owner = (Window)MainWindowAPI.getWindow();
                 iDWInformationWindows.ShowDialog();
             });
         }

@@ -188,8 +188,8 @@ namespace PW.Frames.LorriraFramesViewModel
 
                         if (fp != null)
                         {
-                            PopupState rep = PopupApi.ShowModal(PopupType.OKCancel, true, Titre, Messages.getMessage(29203), PopupSize.SmallHigh);
-                            if (rep == PopupState.OK)
+                            PopupState rep = PopupApi.ShowModal(PopupType.Avertissement, true, Titre, Messages.getMessage(29203), PopupSize.Little);
+                            if (rep == PopupState.Oui)
                             {
                                 fp.Etat = 2;
                                 Repo<workEntities, FHPiece>.changeElement(fp);
@@ -218,11 +218,11 @@ namespace PW.Frames.LorriraFramesViewModel
                     {
                         if (SelectedV_BL.Etat == null || SelectedV_BL.Etat == 0) //modification
                         {
-                            AMKWindow.changePFrame(new FUniDetV_BL(DetailActions.Modifier, SelectedV_BL, Frame));
+                            RALVALINWindow.changePFrame(new FUniDetV_BL(DetailActions.Modifier, SelectedV_BL, Frame));
                         }
                         else //consultation
                         {
-                            AMKWindow.changePFrame(new FUniDetV_BL(DetailActions.Consulter, SelectedV_BL, Frame));
+                            RALVALINWindow.changePFrame(new FUniDetV_BL(DetailActions.Consulter, SelectedV_BL, Frame));
                         }
                     }
                 }
@@ -237,7 +237,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 {
                     if (SelectedV_BL != null)
                     {
-                        AMKWindow.changePFrame(new FUniDetV_BL(DetailActions.Consulter, SelectedV_BL, Frame));
+                        RALVALINWindow.changePFrame(new FUniDetV_BL(DetailActions.Consulter, SelectedV_BL, Frame));
                     }
                 }
                 catch (Exception)
@@ -249,7 +249,7 @@ namespace PW.Frames.LorriraFramesViewModel
             {
                 try
                 {
-                    AMKWindow.changePFrame(new FUniDetV_BL(DetailActions.Ajouter, null, Frame));
+                    RALVALINWindow.changePFrame(new FUniDetV_BL(DetailActions.Ajouter, null, Frame));
                 }
                 catch (Exception e)
                 {
@@ -296,7 +296,7 @@ namespace PW.Frames.LorriraFramesViewModel
                         }
                         else
                         {
-                            PopupApi.ShowModal(PopupType.OKCancel, false, PRessourceAPI.getMessage("BPFacturer"), @"Seuls les bons de livraison validés sont facturables.", PopupSize.SmallHigh);
+                            PopupApi.ShowModal(PopupType.Avertissement, false, PRessourceAPI.getMessage("BPFacturer"), @"Seuls les bons de livraison validés sont facturables.", PopupSize.Little);
                         }
                     }
                 }
@@ -378,8 +378,8 @@ namespace PW.Frames.LorriraFramesViewModel
                         {
                             bool valider = false;
 
-                            PopupState rep = PopupApi.ShowModal(PopupType.OKCancel, true, "Contrôle PTAC", Messages.getMessage(32504), PopupSize.SmallHigh);
-                            if (rep == PopupState.OK)
+                            PopupState rep = PopupApi.ShowModal(PopupType.Avertissement, true, "Contrôle PTAC", Messages.getMessage(32504), PopupSize.Little);
+                            if (rep == PopupState.Oui)
                             {
                                 if ((fd.DataContext as FUniDetV_BLViewModel).PTAC != null)
                                 {
@@ -392,7 +392,7 @@ namespace PW.Frames.LorriraFramesViewModel
                                         if ((fd.DataContext as FUniDetV_BLViewModel).PTAC < quantiteVehicule)
                                         {
                                             valider = false;
-                                            PopupApi.ShowModal(PopupType.OK, false, "Contrôle PTAC", FUniPeseeViewModel.PoidsSuperieurAuPTAC);
+                                            PopupApi.ShowModal(PopupType.Information, false, "Contrôle PTAC", FUniPeseeViewModel.PoidsSuperieurAuPTAC);
                                         }
                                         else
                                         {
@@ -449,12 +449,12 @@ namespace PW.Frames.LorriraFramesViewModel
                         switch (conditionReglementType)
                         {
                             case 0:
-                                PopupApi.ShowModal(PopupType.OK, false, PRessourceAPI.getMessage("BPFacturer"), @"Le client n'est pas facturable. La création de facture à partir d'un BL est impossible.", PopupSize.SmallHigh);
+                                PopupApi.ShowModal(PopupType.Information, false, PRessourceAPI.getMessage("BPFacturer"), @"Le client n'est pas facturable. La création de facture à partir d'un BL est impossible.", PopupSize.Little);
                                 avConditionsReglements = true;
                                 break;
                             case 2:
                             case 3:
-                                PopupApi.ShowModal(PopupType.OK, false, PRessourceAPI.getMessage("BPFacturer"), @"Le client est en compte. La création de facture à partir d'un BL est impossible.", PopupSize.SmallHigh);
+                                PopupApi.ShowModal(PopupType.Information, false, PRessourceAPI.getMessage("BPFacturer"), @"Le client est en compte. La création de facture à partir d'un BL est impossible.", PopupSize.Little);
                                 avConditionsReglements = true;
                                 break;
                         }
@@ -467,10 +467,10 @@ namespace PW.Frames.LorriraFramesViewModel
                     var bonslivraisonBrouillons = Repo<workEntities, FHPiece>.findElements(w => w.FGTiers_Id == fGTiersId && w.Type == 100 && w.Etat == 1 && w.Id != fHPieceId);
 
                     if (bonslivraisonBrouillons.Count() > 0)
-                        Memenumero = PopupApi.ShowModal(PopupType.OKCancel, true, PRessourceAPI.getMessage("BPFacturer"), "Voulez-vous facturer les " + (bonslivraisonBrouillons.Count() + 1) + " bons de livraisons de ce tiers ?", PopupSize.SmallHigh) == PopupState.OK;
+                        Memenumero = PopupApi.ShowModal(PopupType.Avertissement, true, PRessourceAPI.getMessage("BPFacturer"), "Voulez-vous facturer les " + (bonslivraisonBrouillons.Count() + 1) + " bons de livraisons de ce tiers ?", PopupSize.Little) == PopupState.Oui;
 
-                    PopupState reponse = PopupApi.ShowModal(PopupType.OKCancel, true, PRessourceAPI.getMessage("BPFacturer"), FUniLstV_BLViewModel.messageConfirmationFacturation, PopupSize.SmallHigh);
-                    if (reponse == PopupState.OK)
+                    PopupState reponse = PopupApi.ShowModal(PopupType.Avertissement, true, PRessourceAPI.getMessage("BPFacturer"), FUniLstV_BLViewModel.messageConfirmationFacturation, PopupSize.Little);
+                    if (reponse == PopupState.Oui)
                     {
                         var properties = typeof(FHPiece).GetProperties();
                         var propertiesLignes = typeof(FHLignePiece).GetProperties();

@@ -66,8 +66,8 @@ namespace PW.Frames.LorriraFramesViewModel
             NumeroPesee = numero;
             Site = null;
 
-            BPValider = PRessourceAPI.getRessource("BPValider", TypeRessource.StaticLanguage);
-            BPAnnuler = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.StaticLanguage);
+            BPValider = PRessourceAPI.getRessource("BPValider", TypeRessource.PRessource);
+            BPAnnuler = PRessourceAPI.getRessource("BPAnnuler", TypeRessource.PRessource);
 
             DateFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern;
 

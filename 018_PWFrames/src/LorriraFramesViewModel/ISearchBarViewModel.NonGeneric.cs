@@ -21,6 +21,9 @@ namespace PW.Frames.LorriraFramesViewModel
         public static PRessourceViewModel Valider => _Valider ?? (_Valider = PRessourceAPI.getRessource("BPValider"));
         public static PRessourceViewModel Annuler => _Annuler ?? (_Annuler = PRessourceAPI.getRessource("BPAnnuler"));
 
+        public const string ARROWDOWN = "▼";
+        public const string ARROWUP = "▲";
+
         public event PropertyChangedEventHandler ItemChanged;
 
         private bool _PopOpen;
@@ -35,6 +38,7 @@ namespace PW.Frames.LorriraFramesViewModel
         private bool _JustObject;
         private bool _FullObject;
         private bool _ReferenceOrValue;
+        private string _Arrow = ARROWDOWN;
 
         public Type TypeOfT { get; protected set; }
         public int Ordre { get; set; }
@@ -57,9 +61,10 @@ namespace PW.Frames.LorriraFramesViewModel
         public ICommand Left { get; set; }
         public ICommand Right { get; set; }
 
+        public string Arrow { get => _Arrow; set { _Arrow = value; Raise(nameof(Arrow)); } }
         public PRessourceViewModel IconeTable { get => _IconeTable; set { _IconeTable = value; Raise(nameof(IconeTable)); } }
         public string Libelle { get => _Libelle; set { _Libelle = value; Raise(nameof(Libelle)); } }
-        public bool PopOpen { get => _PopOpen; set { _PopOpen = value; Raise(nameof(PopOpen)); } }
+        public bool PopOpen { get => _PopOpen; set { _PopOpen = value; Arrow = value ? ARROWUP : ARROWDOWN; Raise(nameof(PopOpen)); } }
         public string Valeur { get => _Valeur; set { _Valeur = value; Raise(nameof(Valeur)); } }
         public object BindingObjectValue
         {

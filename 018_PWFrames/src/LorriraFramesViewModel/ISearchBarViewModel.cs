@@ -28,7 +28,7 @@ namespace PW.Frames.LorriraFramesViewModel
             if (maptable != null)
                 IconeTable = new PRessourceViewModel() { Icone = PRessourceAPI.getImage(maptable.Image), Message=maptable.Message };
             else
-                IconeTable = PRessourceAPI.getRessource(typeof(T).Name, TypeRessource.TABLE_IMG);
+                IconeTable = PRessourceAPI.getRessource(typeof(T).Name, TypeRessource.PDicoTable);
 
             Libelle = IconeTable.Message;
             DisplayColumn = colName;

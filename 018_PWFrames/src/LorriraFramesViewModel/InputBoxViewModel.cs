@@ -12,8 +12,8 @@ namespace PW.Frames.LorriraFramesViewModel
     public class InputBoxViewModel : ShowViewModel
     {
         private string _Titre;
-        private BitmapImage _BPOuiImage = PRessourceAPI.getImage("BPOui", TypeRessource.System);
-        private BitmapImage _BPNonImage = PRessourceAPI.getImage("BPNon", TypeRessource.System);
+        private BitmapImage _BPOuiImage = PRessourceAPI.getImage("BPOui", TypeRessource.PRessource);
+        private BitmapImage _BPNonImage = PRessourceAPI.getImage("BPNon", TypeRessource.PRessource);
       
 
         private ICommand _BPAnnulerClick;
@@ -34,8 +34,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 else
                 {
                     Result = MessageBoxResult.Cancel;
-                    PopupApi.ShowModal(PopupType.Info, false, PRessourceAPI.getMessage("BPInformation", TypeRessource.System), PRessourceAPI.getMessage("LMotDePasseIncorrect", TypeRessource.System),
-                        size: PopupSize.Petite);
+                    PopupApi.ShowModal(PopupType.Information, false, PRessourceAPI.getMessage("BPInformation", TypeRessource.PRessource), PRessourceAPI.getMessage("LMotDePasseIncorrect", TypeRessource.PRessource),
+                        size: PopupSize.Little);
                 }
                 wnd.Close();
             });

@@ -16,7 +16,7 @@ namespace PW.Frames.LorriraFramesViewModel
         /// <summary>
         /// Montre la fenêtre en dialogue sur son propriétaire, avec le vue-modèle pour contexte ; rend la réponse
         /// </summary>
-        public static MessageBoxResult ShowDialog(Window owner, Window window, ShowViewModel viewModel)
+        public static MessageBoxResult ShowDialog(this Window owner, Window window, ShowViewModel viewModel)
         {
             window.DataContext = viewModel;
             window.Owner = owner;

@@ -399,7 +399,7 @@ namespace PW.Frames.LorriraFramesViews
                                     if (t != null)
                                         assemblyName = t.Message;
                                     else
-                                        assemblyName = PRessourceAPI.getRessource(nameof(FGProduit), TypeRessource.Table).Message;
+                                        assemblyName = PRessourceAPI.getRessource(nameof(FGProduit), TypeRessource.PDicoTable).Message;
                                     listeDeDonneesDifferentes.Add($"{assemblyName} : {FHPesees1Selected.FGProduit_Id}-{FHPesees1Selected.FGProduit_Designation} / {FHPesees2Selected.FGProduit_Id}-{FHPesees2Selected.FGProduit_Designation}");
                                 }
                                 break;
@@ -582,11 +582,11 @@ namespace PW.Frames.LorriraFramesViews
                     FUniDetFHPesees frame = new FUniDetFHPesees(DetailActions.LORRIRA_RECONSTRUCTION_PESEES, nouvelleEntree, this);
                     if (listeDeDonneesDifferentes.Count > 0)
                         frame.setCustomControl(new ListeDifferencesPeseesAutonomes(EvbeRel.API.Messages.getMessage(30173), String.Join("\r\n", listeDeDonneesDifferentes)));
-                    AMKWindow.changePFrame(frame, true); 
+                    RALVALINWindow.changePFrame(frame, true); 
                 }
                 else
                 {
-                    EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.VALIDATION, false, EvbeRel.API.Messages.getMessage(30171), EvbeRel.API.Messages.getMessage(30172), EvbeRel.ENUMS.PopupSize.NORMAL, false, null, false);
+                    EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Avertissement, false, EvbeRel.API.Messages.getMessage(30171), EvbeRel.API.Messages.getMessage(30172), EvbeRel.ENUMS.PopupSize.Middle, false, null, false);
                 }
             }
             catch (Exception)
@@ -601,7 +601,7 @@ namespace PW.Frames.LorriraFramesViews
             if (t != null)
                 assemblyName = t.Message;
             else
-                assemblyName = PRessourceAPI.getRessource(nomTable, TypeRessource.Table).Message;
+                assemblyName = PRessourceAPI.getRessource(nomTable, TypeRessource.PDicoTable).Message;
             return $"{assemblyName} : {donnee1} / {donnee2}";
         }
 
