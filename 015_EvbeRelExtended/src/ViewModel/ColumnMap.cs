@@ -17,6 +17,9 @@ namespace EvbeRel.Extended.ViewModel
         /// <summary>La colonne qui référence la fiche du fichier.</summary>
         public bool IsReference { get; set; }
 
+        /// <summary>La colonne qui reçoit la valeur saisie librement, sans fiche choisie (la désignation).</summary>
+        public bool IsValeurEnSaisieLibre { get; set; }
+
         /// <summary>La colonne est imprimée sur le ticket.</summary>
         public bool TakeInTicket { get; set; }
     }

@@ -81,6 +81,7 @@ namespace EvbeRel.Extended.ViewModel
                         ColumnMapObject = champ,
                         Message = champ == "Id" ? tableMap.Message : champ,
                         IsReference = champ == "Id",
+                        IsValeurEnSaisieLibre = champ == "Designation",
                         TakeInTicket = champ == "Id" || champ == "Designation"
                     });
                 }
