@@ -14,14 +14,12 @@ namespace PW.Frames.LorriraFramesViewModel
     {
         public DetailActions Action { get; private set; }
         public FHBordereau FHBordereau { get; private set; }
-        public BasicFrame Parent { get; private set; }
         public ICommand Valider { get; private set; }
 
         public FUniDetFHBordereauViewModel(DetailActions action, FHBordereau fHBordereau, BasicFrame parent)
         {
             Action = action;
             FHBordereau = fHBordereau;
-            Parent = parent;
             Valider = new BasicCommand(w => Enregistrer());
         }
 

@@ -23,7 +23,6 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public DetailActions Action { get; private set; }
         public FHPiece FHPiece { get; private set; }
-        public BasicFrame Parent { get; private set; }
         public ObservableCollection<LignePieceViewModel> Lignes { get => _Lignes; set { _Lignes = value; Raise(nameof(Lignes)); } }
         public ICommand Valider { get; private set; }
 
@@ -31,7 +30,6 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             Action = action;
             FHPiece = fHPiece;
-            Parent = parent;
             Lignes = new ObservableCollection<LignePieceViewModel>((fHPiece?.FHLignePiece ?? new FHLignePiece[0]).OrderBy(w => w.Ordre).Select(w => new LignePieceViewModel(w)));
             Valider = new BasicCommand(w => Enregistrer());
         }

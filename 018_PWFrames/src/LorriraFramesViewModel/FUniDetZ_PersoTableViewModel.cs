@@ -160,19 +160,7 @@ namespace PW.Frames.LorriraFramesViewModel
                    {
                        try
                        {
-                           
-                           byte[] bitmap = null;
-                           if (persoTableViewModel.Icone is BitmapSource)
-                           {
-                               BitmapEncoder encoder = new PngBitmapEncoder();
-                               encoder.Frames.Add(BitmapFrame.Create((BitmapSource)persoTableViewModel.Icone));
-                               using (var stream = new System.IO.MemoryStream())
-                               {
-                                   encoder.Save(stream);
-                                   bitmap = stream.ToArray();
-                               }
-                           }
-                           ZPersoTable.Icone = bitmap;
+                           ZPersoTable.Icone = IconePng(persoTableViewModel.Icone);
                        }
                            // Image impossible à mettre en base de données on efface celle existante
                        catch (Exception)
@@ -193,6 +181,32 @@ namespace PW.Frames.LorriraFramesViewModel
 
         }
 
+
+        private static byte[] IconePng(object icone)
+        {
+            byte[] bitmap = null;
+            if (icone is BitmapSource)
+            {
+                BitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create((BitmapSource)icone));
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    encoder.Save(stream);
+                    bitmap = stream.ToArray();
+                }
+            }
+            return bitmap;
+        }
+
+        private static object Icone(byte[] icone)
+        {
+            return icone == null ? null : Image(icone);
+        }
+
+        private static object Image(byte[] icone)
+        {
+            return PRessourceAPI.getImage(icone);
+        }
 
         private void load()
         {
@@ -234,11 +248,11 @@ namespace PW.Frames.LorriraFramesViewModel
 
                     // On ajoutela tâble à l'onglet qui lui correspond en focntion de son nom table
                     if (item.Table.Substring(0, 2).ToUpper() == "FG")
-                        PersoTablesFGViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesFGViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                     else if (item.Table.Substring(0, 2).ToUpper() == "FH" || item.Table.Substring(0,2).ToUpper()=="V_")
-                        PersoTablesFHViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesFHViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                     else
-                        PersoTablesParamViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone =PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesParamViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                 }
             }
         }

@@ -16,7 +16,6 @@ namespace PW.Frames.LorriraFramesViewModel.FUniSpecifique
     {
         public DetailActions Action { get; private set; }
         public FHLotPeseesBenne FHLotPeseesBenne { get; private set; }
-        public BasicFrame Parent { get; private set; }
         public ObservableCollection<FHLotPeseesBenneDetail> Details { get; private set; }
         public ICommand Valider { get; private set; }
 
@@ -24,7 +23,6 @@ namespace PW.Frames.LorriraFramesViewModel.FUniSpecifique
         {
             Action = action;
             FHLotPeseesBenne = fHLotPeseesBenne;
-            Parent = parent;
             Details = new ObservableCollection<FHLotPeseesBenneDetail>(fHLotPeseesBenne?.FHLotPeseesBenneDetail?.OrderBy(w => w.DateCreation) ?? Enumerable.Empty<FHLotPeseesBenneDetail>());
             Valider = new BasicCommand(w => Enregistrer());
         }
