@@ -14,6 +14,11 @@ namespace PW.Frames.LorriraFramesControls
             InitializeComponent();
         }
 
+        private void ValueText_LostFocus(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (DataContext as ISearchBarViewModel)?.LostFocus?.Execute(null);
+        }
+
         private void ListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             (DataContext as ISearchBarViewModel)?.SelectionChangeCommand?.Execute((sender as ListBox)?.SelectedItem);
