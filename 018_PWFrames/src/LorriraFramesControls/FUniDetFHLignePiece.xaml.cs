@@ -1,13 +1,9 @@
-using EvbeRel.Access;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
-using EvbeRel.Frames.UC;
 using EvbeRel.Frames.LorriraFrames;
-using EvbeRel.UC;
 using Microsoft.Win32;
 using PW.Frames.LorriraFramesViewModel;
-using PW.Frames.LorriraFramesViewModel.UCViewModels.UCAccess;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -43,7 +39,7 @@ namespace PW.Frames.LorriraFramesControls
             //Initialise le composant
             InitializeComponent();
             //Rafraichie la vue courante
-            if (action == DetailActions.CreateAction || action == DetailActions.UpdateAction)
+            if (action == DetailActions.Ajouter || action == DetailActions.Modifier)
             {
                 fUniDetFHPieceViewModel = new FUniDetFHPieceViewModel(action, fHLignePiece.FHPiece, parent);
                 fUniDetFHPiece.DataContext = fUniDetFHPieceViewModel;

@@ -1,8 +1,8 @@
 using EvbeRel.API;
 using EvbeRel.ENUMS;
+using EvbeRel.Frames;
 using EvbeRel.Frames.TFrames;
 using EvbeRel.Frames.LorriraFrames;
-using EvbeRel.GlobalParams;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;

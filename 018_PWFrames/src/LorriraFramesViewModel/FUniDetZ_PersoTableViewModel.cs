@@ -10,7 +10,6 @@ using EvbeRel.InputControls;
 using EvbeRel.MVVM;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
-using EvbeRel.Specif;
 using EvbeRel.Work;
 using EvbeRel.ViewModels;
 using System.Collections.ObjectModel;
@@ -40,8 +39,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 else
                     Message = Messages.getMessage(29301);
 
-                GenericPopup popup = new GenericPopup(PopupType.Msg, false, PRessourceAPI.getMessage("BPValider", TypeRessource.Label), Message, PopupSize.SIZE_MEDIUM, false, null, false, false, "");
-                popup.Owner = MainWindowAPI.getWindow();
+                GenericPopup popup = new GenericPopup(PopupType.Information, false, PRessourceAPI.getMessage("BPValider", TypeRessource.PRessource), Message, PopupSize.Middle, false, null, false, false, "");
+                popup.Owner = (Window)MainWindowAPI.getWindow();
                 popup.ShowDialog();
             });
             cmdAnnuler = new EvbeRel.MVVM.BasicCommand(w => load());
@@ -161,19 +160,7 @@ namespace PW.Frames.LorriraFramesViewModel
                    {
                        try
                        {
-                           
-                           byte[] bitmap = null;
-                           if (persoTableViewModel.Icone is BitmapSource)
-                           {
-                               BitmapEncoder encoder = new PngBitmapEncoder();
-                               encoder.Frames.Add(BitmapFrame.Create((BitmapSource)persoTableViewModel.Icone));
-                               using (var stream = new System.IO.MemoryStream())
-                               {
-                                   encoder.Save(stream);
-                                   bitmap = stream.ToArray();
-                               }
-                           }
-                           ZPersoTable.Icone = bitmap;
+                           ZPersoTable.Icone = IconePng(persoTableViewModel.Icone);
                        }
                            // Image impossible à mettre en base de données on efface celle existante
                        catch (Exception)
@@ -194,6 +181,32 @@ namespace PW.Frames.LorriraFramesViewModel
 
         }
 
+
+        private static byte[] IconePng(object icone)
+        {
+            byte[] bitmap = null;
+            if (icone is BitmapSource)
+            {
+                BitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create((BitmapSource)icone));
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    encoder.Save(stream);
+                    bitmap = stream.ToArray();
+                }
+            }
+            return bitmap;
+        }
+
+        private static object Icone(byte[] icone)
+        {
+            return icone == null ? null : Image(icone);
+        }
+
+        private static object Image(byte[] icone)
+        {
+            return PRessourceAPI.getImage(icone);
+        }
 
         private void load()
         {
@@ -235,11 +248,11 @@ namespace PW.Frames.LorriraFramesViewModel
 
                     // On ajoutela tâble à l'onglet qui lui correspond en focntion de son nom table
                     if (item.Table.Substring(0, 2).ToUpper() == "FG")
-                        PersoTablesFGViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesFGViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                     else if (item.Table.Substring(0, 2).ToUpper() == "FH" || item.Table.Substring(0,2).ToUpper()=="V_")
-                        PersoTablesFHViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesFHViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                     else
-                        PersoTablesParamViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone =PRessourceAPI.getImage(item.Icone) });
+                        PersoTablesParamViewModel.Add(new PersoTableViewModel { Id = item.Id, MessageTable = LibelleFrame, Libelle = item.Libelle, Actif = item.Actif, Icone = Icone(item.Icone) });
                 }
             }
         }

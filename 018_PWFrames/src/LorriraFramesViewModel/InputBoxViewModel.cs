@@ -6,15 +6,14 @@ using EvbeRel.API;
 using EvbeRel.ENUMS;
 using EvbeRel.MVVM;
 using EvbeRel.ViewModels;
-using Core = EvbeRel.API.CultureAPI;
 
 namespace PW.Frames.LorriraFramesViewModel
 {
     public class InputBoxViewModel : ShowViewModel
     {
         private string _Titre;
-        private BitmapImage _BPOuiImage = PRessourceAPI.getImage("BPOui", TypeRessource.System);
-        private BitmapImage _BPNonImage = PRessourceAPI.getImage("BPNon", TypeRessource.System);
+        private BitmapImage _BPOuiImage = PRessourceAPI.getImage("BPOui", TypeRessource.PRessource);
+        private BitmapImage _BPNonImage = PRessourceAPI.getImage("BPNon", TypeRessource.PRessource);
       
 
         private ICommand _BPAnnulerClick;
@@ -35,8 +34,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 else
                 {
                     Result = MessageBoxResult.Cancel;
-                    PopupApi.ShowModal(PopupType.Info, false, PRessourceAPI.getMessage("BPInformation", TypeRessource.System), PRessourceAPI.getMessage("LMotDePasseIncorrect", TypeRessource.System),
-                        size: PopupSize.Petite);
+                    PopupApi.ShowModal(PopupType.Information, false, PRessourceAPI.getMessage("BPInformation", TypeRessource.PRessource), PRessourceAPI.getMessage("LMotDePasseIncorrect", TypeRessource.PRessource),
+                        size: PopupSize.Little);
                 }
                 wnd.Close();
             });

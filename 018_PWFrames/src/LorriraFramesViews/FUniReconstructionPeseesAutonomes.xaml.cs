@@ -1,14 +1,10 @@
 using EvbeRel;
 using EvbeRel.API;
-using EvbeRel.Configuration;
 using EvbeRel.ENUMS;
 using EvbeRel.Extended.ViewModel;
 using EvbeRel.Frames.LorriraFrames;
 using EvbeRel.ReflectionApi;
 using EvbeRel.Repositories;
-using EvbeRel.Session;
-using EvbeRel.Utils;
-using EvbeRel.Utils.Converter;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
 using PW.Frames.LorriraFramesControls;
@@ -403,7 +399,7 @@ namespace PW.Frames.LorriraFramesViews
                                     if (t != null)
                                         assemblyName = t.Message;
                                     else
-                                        assemblyName = PRessourceAPI.getRessource(nameof(FGProduit), TypeRessource.Table).Message;
+                                        assemblyName = PRessourceAPI.getRessource(nameof(FGProduit), TypeRessource.PDicoTable).Message;
                                     listeDeDonneesDifferentes.Add($"{assemblyName} : {FHPesees1Selected.FGProduit_Id}-{FHPesees1Selected.FGProduit_Designation} / {FHPesees2Selected.FGProduit_Id}-{FHPesees2Selected.FGProduit_Designation}");
                                 }
                                 break;
@@ -586,11 +582,11 @@ namespace PW.Frames.LorriraFramesViews
                     FUniDetFHPesees frame = new FUniDetFHPesees(DetailActions.LORRIRA_RECONSTRUCTION_PESEES, nouvelleEntree, this);
                     if (listeDeDonneesDifferentes.Count > 0)
                         frame.setCustomControl(new ListeDifferencesPeseesAutonomes(EvbeRel.API.Messages.getMessage(30173), String.Join("\r\n", listeDeDonneesDifferentes)));
-                    AMKWindow.changePFrame(frame, true); 
+                    RALVALINWindow.changePFrame(frame, true); 
                 }
                 else
                 {
-                    EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.VALIDATION, false, EvbeRel.API.Messages.getMessage(30171), EvbeRel.API.Messages.getMessage(30172), EvbeRel.ENUMS.PopupSize.NORMAL, false, null, false);
+                    EvbeRel.API.PopupApi.ShowModal(EvbeRel.ENUMS.PopupType.Avertissement, false, EvbeRel.API.Messages.getMessage(30171), EvbeRel.API.Messages.getMessage(30172), EvbeRel.ENUMS.PopupSize.Middle, false, null, false);
                 }
             }
             catch (Exception)
@@ -605,7 +601,7 @@ namespace PW.Frames.LorriraFramesViews
             if (t != null)
                 assemblyName = t.Message;
             else
-                assemblyName = PRessourceAPI.getRessource(nomTable, TypeRessource.Table).Message;
+                assemblyName = PRessourceAPI.getRessource(nomTable, TypeRessource.PDicoTable).Message;
             return $"{assemblyName} : {donnee1} / {donnee2}";
         }
 
