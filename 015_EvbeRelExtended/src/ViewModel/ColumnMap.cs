@@ -16,5 +16,11 @@ namespace EvbeRel.Extended.ViewModel
 
         /// <summary>La colonne est imprimée sur le ticket.</summary>
         public bool TakeInTicket { get; set; }
+
+        /// <summary>Propriété de la fiche que la colonne reprend (ex. Designation pour FGTiers_Designation).</summary>
+        public string ColumnMapObject { get; set; }
+
+        /// <summary>La colonne reçoit la valeur saisie quand elle n'est pas une fiche du fichier.</summary>
+        public bool IsValeurEnSaisieLibre { get; set; }
     }
 }

@@ -31,6 +31,47 @@ namespace EvbeRel.Extended.ViewModel
 
         public List<ColumnMap> ColumnMaps { get; } = new List<ColumnMap>();
 
+        /// <summary>La table des fiches (PDicoTable.RefTable) et son type d'entité.</summary>
+        public string RefTableName => Table;
+        public Type Type => typeof(workEntities).Assembly.GetType(typeof(FHMouvement).Namespace + "." + Table);
+
+        /// <summary>Ressource de l'icône du fichier.</summary>
+        public string Image => Table;
+
+        /// <summary>Filtre propre au fichier pour ses recherches (Expression&lt;Func&lt;T, bool&gt;&gt;), aucun par défaut.</summary>
+        public dynamic Expr { get; set; }
+
+        /// <summary>Fichiers qu'une fiche référence (propriétés de navigation) : leurs barres de recherche se remplissent avec elle.</summary>
+        public List<string> UnderToLoad => Type == null ? new List<string>() : Type.GetProperties()
+            .Where(w => w.PropertyType.Namespace == Type.Namespace && w.PropertyType.Name == w.Name).Select(w => w.Name).ToList();
+
+        /// <summary>Fichiers qu'une fiche donne par une liste quand elle n'en a qu'un (fichier, nom de la liste).</summary>
+        public List<Tuple<string, string>> UnderToLoadIfSingle => Type == null ? new List<Tuple<string, string>>() : Type.GetProperties()
+            .Where(w => w.PropertyType.IsGenericType && typeof(System.Collections.IEnumerable).IsAssignableFrom(w.PropertyType))
+            .SelectMany(w => w.PropertyType.GetGenericArguments()[0].GetProperties()
+                .Where(z => z.PropertyType.Namespace == Type.Namespace && z.PropertyType.Name == z.Name && z.PropertyType != Type)
+                .Select(z => Tuple.Create(z.Name, w.Name))).ToList();
+
+        /// <summary>La fiche que le mouvement référence (colonne de référence), ou null.</summary>
+        public static object ObjectFromItem(string table, FHMouvement mouvement)
+        {
+            TableMap tableMap = GetTable(table);
+            ColumnMap reference = tableMap.ColumnMaps.FirstOrDefault(w => w.IsReference);
+            object id = reference == null ? null : typeof(FHMouvement).GetProperty(reference.ColumnName)?.GetValue(mouvement);
+            if (id == null || tableMap.Type == null) return null;
+            using (workEntities work = new workEntities())
+                return work.Set(tableMap.Type).Find(id);
+        }
+
+        /// <summary>La valeur que le mouvement garde du fichier : la saisie libre, ou la référence pour un objet complet.</summary>
+        public static object PropertyValueFromItem(string table, FHMouvement mouvement, bool fullObject)
+        {
+            TableMap tableMap = GetTable(table);
+            ColumnMap colonne = tableMap.ColumnMaps.FirstOrDefault(w => w.IsValeurEnSaisieLibre);
+            if (colonne == null || fullObject) colonne = tableMap.ColumnMaps.FirstOrDefault(w => w.IsReference);
+            return colonne == null ? null : typeof(FHMouvement).GetProperty(colonne.ColumnName)?.GetValue(mouvement);
+        }
+
         public static TableMap GetTable(string table)
         {
             TableMap tableMap = new TableMap { Table = table, Message = Libelle(table) };
@@ -44,7 +85,8 @@ namespace EvbeRel.Extended.ViewModel
                         ColumnName = colonne,
                         Message = colonne == colonnesLignes[0] ? tableMap.Message : colonne,
                         IsReference = colonne == colonnesLignes[0],
-                        TakeInTicket = true
+                        TakeInTicket = true,
+                        ColumnMapObject = colonne
                     });
             }
             else
@@ -58,7 +100,9 @@ namespace EvbeRel.Extended.ViewModel
                         ColumnName = propriete.Name,
                         Message = champ == "Id" ? tableMap.Message : champ,
                         IsReference = champ == "Id",
-                        TakeInTicket = champ == "Id" || champ == "Designation"
+                        TakeInTicket = champ == "Id" || champ == "Designation",
+                        ColumnMapObject = champ,
+                        IsValeurEnSaisieLibre = champ == "Designation"
                     });
                 }
             }
