@@ -47,7 +47,7 @@ namespace PW.Frames.LorriraFramesViewModel
         public string DisplayColumn { get; protected set; }
         public string ReferenceColumn { get; protected set; }
         public List<string> UnderSearchBar { get; set; }
-        public bool UnderIsSingleSearchBar { get; set; }
+        public List<Tuple<string, string>> UnderIsSingleSearchBar { get; set; }
         public bool ChangingBySelection { get; set; }
         public bool Command { get; set; }
         public PaginationViewModel PaginationBase { get; set; }
