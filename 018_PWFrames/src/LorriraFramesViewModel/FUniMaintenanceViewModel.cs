@@ -2,8 +2,6 @@ namespace PW.Frames.LorriraFramesViewModel
 {
     using EvbeRel.API;
     using EvbeRel.ENUMS;
-    using EvbeRel.Logique;
-    using EvbeRel.Manager;
     using EvbeRel.MVVM;
     using EvbeRel.Params;
     using EvbeRel.ViewModels;
@@ -12,9 +10,7 @@ namespace PW.Frames.LorriraFramesViewModel
     using Microsoft.SqlServer.Management.Smo;
     using Microsoft.Win32;
     using PW.Frames.LorriraFramesWindow;
-    using PW.Logique;
     using PW.PWSyncService;
-    using PW.ServiceLicence;
     using PW.ServiceProcess;
     using System;
     using System.Collections.Generic;
@@ -36,21 +32,21 @@ namespace PW.Frames.LorriraFramesViewModel
         public bool droitUtilisateur { get; private set; } = false; //en objet visibilité 
 
         //Titre de la fenêtre
-        private PRessourceViewModel _TitreFenetre = PRessourceAPI.getRessource("BPMaintenance", TypeRessource.Bouton);
-        private PRessourceViewModel _CadreBaseDeDonnees = PRessourceAPI.getRessource("CadreBaseDeDonnees", TypeRessource.Bouton);
-        private PRessourceViewModel _CadreService = PRessourceAPI.getRessource("CadreService", TypeRessource.Bouton);
-        private PRessourceViewModel _CadreHotline = PRessourceAPI.getRessource("CadreHotline", TypeRessource.Bouton);
-        private static PRessourceViewModel _CadreAffectPoste = PRessourceAPI.getRessource("CadreAffectPoste", TypeRessource.Bouton);
-        private PRessourceViewModel _CadreServiceSpecifique = PRessourceAPI.getRessource("FUniParametrageSynchroService", TypeRessource.Fenetre);
+        private PRessourceViewModel _TitreFenetre = PRessourceAPI.getRessource("BPMaintenance", TypeRessource.PRessource);
+        private PRessourceViewModel _CadreBaseDeDonnees = PRessourceAPI.getRessource("CadreBaseDeDonnees", TypeRessource.PRessource);
+        private PRessourceViewModel _CadreService = PRessourceAPI.getRessource("CadreService", TypeRessource.PRessource);
+        private PRessourceViewModel _CadreHotline = PRessourceAPI.getRessource("CadreHotline", TypeRessource.PRessource);
+        private static PRessourceViewModel _CadreAffectPoste = PRessourceAPI.getRessource("CadreAffectPoste", TypeRessource.PRessource);
+        private PRessourceViewModel _CadreServiceSpecifique = PRessourceAPI.getRessource("FUniParametrageSynchroService", TypeRessource.PFenetre_PFenetre_Unique);
         private PRessourceViewModel _CadreUtilisateurs;
 
         // Boutons de la fenêtre
-        private PRessourceViewModel _BPSauvegarder = PRessourceAPI.getRessource("BPSauvegarder", TypeRessource.Bouton);
-        private PRessourceViewModel _BPPriseMainDistance = PRessourceAPI.getRessource("BPPriseMainDistance", TypeRessource.Bouton);
+        private PRessourceViewModel _BPSauvegarder = PRessourceAPI.getRessource("BPSauvegarder", TypeRessource.PRessource);
+        private PRessourceViewModel _BPPriseMainDistance = PRessourceAPI.getRessource("BPPriseMainDistance", TypeRessource.PRessource);
         private PRessourceViewModel _BPRedemarrerServicePesage = null;
         private PRessourceViewModel _BPPontPoste = null;
         private PRessourceViewModel _BPRedemarrerServiceLicence = null;
-        private static PRessourceViewModel _BPAffectPont = PRessourceAPI.getRessource("BPAffectPont", TypeRessource.Bouton);
+        private static PRessourceViewModel _BPAffectPont = PRessourceAPI.getRessource("BPAffectPont", TypeRessource.PRessource);
         private PRessourceViewModel _BPRafraichirListeUtilisateurs = null;
         private PRessourceViewModel _BPRedemarrerServiceSpecifique = null;
         private PRessourceViewModel _BPActionServiceSpecifique = null;
@@ -178,7 +174,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
                 catch (Exception ex)
                 {
-                    PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Small_1_1);
+                    PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Little);
                 }
             });
 
@@ -207,37 +203,37 @@ namespace PW.Frames.LorriraFramesViewModel
 
             _BPRedemarrerServicePesage = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.Bouton),
+                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.PRessource),
                 Message = Messages.getMessage(30120)
             };
 
             _BPRedemarrerServiceLicence = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.Bouton),
+                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.PRessource),
                 Message = Messages.getMessage(30121)
             };
             
             _BPActionServiceSpecifique = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("FUniParametrageSynchroService", TypeRessource.Fenetre),
+                Icone = PRessourceAPI.getImage("FUniParametrageSynchroService", TypeRessource.PFenetre_PFenetre_Unique),
                 Message = Messages.getMessage(20019)
             };
 
             _BPRedemarrerServiceSpecifique = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.Bouton),
+                Icone = PRessourceAPI.getImage("BPRedemarrer", TypeRessource.PRessource),
                 Message = Messages.getMessage(30122)
             };
 
             _BPRafraichirListeUtilisateurs = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("BPRafraichirRapport", TypeRessource.Bouton),
+                Icone = PRessourceAPI.getImage("BPRafraichirRapport", TypeRessource.PRessource),
                 Message = Messages.getMessage(20019)
             };
 
             _CadreUtilisateurs = new PRessourceViewModel
             {
-                Icone = PRessourceAPI.getImage("FLstZ_Utilisateur", TypeRessource.Liste),
+                Icone = PRessourceAPI.getImage("FLstZ_Utilisateur", TypeRessource.PFenetre_PFenetre_Liste),
                 Message = Messages.getMessage(30004)           
             };
 
@@ -316,17 +312,17 @@ namespace PW.Frames.LorriraFramesViewModel
 
                         if (objService.RedemarrerService())
                         {
-                            PopupApi.ShowModal(PopupType.Info, false, BPRedemarrerServicePesage.Message, Messages.getMessage(30125), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Information, false, BPRedemarrerServicePesage.Message, Messages.getMessage(30125), PopupSize.Little);
                         }
                         else
                         {
-                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServicePesage.Message, Messages.getMessage(30126), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServicePesage.Message, Messages.getMessage(30126), PopupSize.Little);
                         }
                         objService = null;
                     }
                     catch (Exception ex)
                     {
-                        PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServicePesage.Message, ex.Message, PopupSize.Small_1_1);
+                        PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServicePesage.Message, ex.Message, PopupSize.Little);
                     }
 
                     return;
@@ -338,11 +334,11 @@ namespace PW.Frames.LorriraFramesViewModel
                     {
                         if (PWLicenceApi.restartService())
                         {
-                            PopupApi.ShowModal(PopupType.Info, false, BPRedemarrerServiceLicence.Message, Messages.getMessage(30125), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Information, false, BPRedemarrerServiceLicence.Message, Messages.getMessage(30125), PopupSize.Little);
                         }
                         else
                         {
-                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceLicence.Message, Messages.getMessage(30126), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceLicence.Message, Messages.getMessage(30126), PopupSize.Little);
                         }
                     }
                     catch (Exception)
@@ -360,17 +356,17 @@ namespace PW.Frames.LorriraFramesViewModel
 
                         if (objService.RedemarrerService())
                         {
-                            PopupApi.ShowModal(PopupType.Info, false, BPRedemarrerServiceSpecifique.Message, Messages.getMessage(30125), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Information, false, BPRedemarrerServiceSpecifique.Message, Messages.getMessage(30125), PopupSize.Little);
                         }
                         else
                         {
-                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceSpecifique.Message, Messages.getMessage(30126), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceSpecifique.Message, Messages.getMessage(30126), PopupSize.Little);
                         }
                         objService = null;
                     }
                     catch (Exception ex)
                     {
-                       PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceSpecifique.Message, ex.Message, PopupSize.Small_1_1);
+                       PopupApi.ShowModal(PopupType.Erreur, false, BPRedemarrerServiceSpecifique.Message, ex.Message, PopupSize.Little);
                     }
                     return;
                 }
@@ -384,17 +380,17 @@ namespace PW.Frames.LorriraFramesViewModel
 				PWSyncServiceCommunicationClient objService = new PWSyncServiceCommunicationClient(PW.Properties.Settings.Default.TypeConnexionServiceSpecifique);
 				if (objService.ImporterImmediatement())
                 {
-                    PopupApi.ShowModal(PopupType.Info, false, BPActionServiceSpecifique.Message, Messages.getMessage(30125), PopupSize.Small_1_1);
+                    PopupApi.ShowModal(PopupType.Information, false, BPActionServiceSpecifique.Message, Messages.getMessage(30125), PopupSize.Little);
                 }
                 else
                 {
-                    PopupApi.ShowModal(PopupType.Erreur, false, BPActionServiceSpecifique.Message, Messages.getMessage(30126), PopupSize.Small_1_1);
+                    PopupApi.ShowModal(PopupType.Erreur, false, BPActionServiceSpecifique.Message, Messages.getMessage(30126), PopupSize.Little);
                 }
                 objService = null;
             }
             catch (Exception ex)
             {
-                PopupApi.ShowModal(PopupType.Erreur, false, BPActionServiceSpecifique.Message, ex.Message, PopupSize.Small_1_1);
+                PopupApi.ShowModal(PopupType.Erreur, false, BPActionServiceSpecifique.Message, ex.Message, PopupSize.Little);
             }
         }
 
@@ -481,7 +477,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
                                 if (IsServerRemote)
                                 {
-                                    PopupApi.ShowModal(PopupType.Info, false, BPSauvegarder.Message, Messages.getMessage(30124) + "\r\n'" + sBackup + "'", PopupSize.Small_1_1);
+                                    PopupApi.ShowModal(PopupType.Information, false, BPSauvegarder.Message, Messages.getMessage(30124) + "\r\n'" + sBackup + "'", PopupSize.Little);
                                 }
                                 else
                                 {
@@ -500,7 +496,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
                                         if (sFilename.ToUpper() == sBackup.ToUpper())
                                         {
-                                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, Messages.getMessage(30123), PopupSize.Small_1_1);
+                                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, Messages.getMessage(30123), PopupSize.Little);
                                         }
                                         else
                                         {
@@ -511,12 +507,12 @@ namespace PW.Frames.LorriraFramesViewModel
                             }
                             catch (Exception ex)
                             {
-                                PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Small_1_1);
+                                PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Little);
                             }
                         }
                         catch (Exception ex)
                         {
-                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Little);
                         }
                     }
                 }
@@ -544,7 +540,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
                         if (sNew.ToUpper() == DataBaseFullPath.ToUpper())
                         {
-                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, Messages.getMessage(30123), PopupSize.Small_1_1);
+                            PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, Messages.getMessage(30123), PopupSize.Little);
                         }
                         else
                         {
@@ -557,7 +553,7 @@ namespace PW.Frames.LorriraFramesViewModel
             }
             catch (Exception ex)
             {
-                PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Small_1_1);
+                PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Little);
             }
         }
         #endregion

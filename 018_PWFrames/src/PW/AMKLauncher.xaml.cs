@@ -18,7 +18,6 @@ using EvbeRel.ReflectionApi;
 using EvbeRel.Work;
 using System.Linq.Expressions;
 using AldaBex;
-using Utils.Cryptage;
 namespace PW
 {
     /// <summary>
@@ -31,7 +30,7 @@ namespace PW
         /// <summary>
         /// fenêtre principale
         /// </summary>
-        AMKWindow AMKWindowMain { get; set; }
+        RALVALINWindow AMKWindowMain { get; set; }
 		#endregion
 
 		#region constructor
@@ -42,6 +41,7 @@ namespace PW
 		/// </summary>
 		public AMKLauncher()
         {
+            InitializeComponent();
             // theme
             try
             {
@@ -176,13 +176,13 @@ namespace PW
             #region lancement et initialisations de la fenêtre principale  / main window launching and initializations
 
             // initialisations de la fenêtre principale / main window initialization
-            AMKWindowMain = new AMKWindow();
+            AMKWindowMain = new RALVALINWindow();
 
             AMKWindowMain.UtilisateurChanged += AMKWindowMain_UtilisateurChanged;
             AMKWindowMain.UtilisateurThemeChanged += AMKWindowMain_UtilisateurThemeChanged;
 
             List<Type> types = new List<Type>();
-            string extendedFile = string.Format(@"{0}{1}",folderPath,@"\Power-Weight.Extended.exe"); // extended assembly path
+            string extendedFile = Path.Combine(folderPath, "Power-Weight.Extended.exe"); // extended assembly path
             if (File.Exists(extendedFile)) // assembly existance
             {
                 Assembly AsmExtended = Assembly.LoadFile(extendedFile); // assembly loading by assembly location
@@ -218,7 +218,7 @@ namespace PW
 			int portLicence = PW.Properties.Settings.Default.PortLicence;
             string urlLicence = PW.Properties.Settings.Default.UrlLicence;
             bool https = PW.Properties.Settings.Default.Https;
-            EvbeRel.API.PWLicenceApi<Api.PWLicenceApiExt>.New(urlLicence, portLicence, https);
+            EvbeRel.API.PWLicenceApi<VelvaVo.Api.PWLicenceApiExt>.New(urlLicence, portLicence, https);
 			#endregion
 
 			#region MultiSite
@@ -310,11 +310,11 @@ namespace PW
                     setTheme(theme);
                 else
                     setTheme(PW.Properties.Settings.Default.Theme);
-                  AMKWindow.SetFUniInformation(new FUniInformation());
+                  RALVALINWindow.SetFUniInformation(new FUniInformation());
             }
             else
             {
-                AMKWindow.SetFUniInformation(null);
+                RALVALINWindow.SetFUniInformation(null);
             }
         }
 

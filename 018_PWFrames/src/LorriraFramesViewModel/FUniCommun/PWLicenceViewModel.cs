@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
-using EvbeRel.Local;
 using EvbeRel.MVVM;
-using EvbeRel.Net;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 

@@ -1,9 +1,7 @@
 using EvbeRel.API;
-using EvbeRel.Models;
 using EvbeRel.Param;
 using EvbeRel.Repositories;
 using EvbeRel.Work;
-using PW.Library.Theme.commonClass;
 using System;
 
 namespace PW.Api

@@ -1,4 +1,3 @@
-using PW.Entities;
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
