@@ -3,6 +3,7 @@ namespace PW.Frames.LorriraFramesViewModel
     using EvbeRel.API;
     using EvbeRel.ENUMS;
     using EvbeRel.MVVM;
+    using EvbeRel.RuleHelpers;
     using EvbeRel.Params;
     using EvbeRel.ViewModels;
     using EvbeRel.Work;
@@ -119,11 +120,11 @@ namespace PW.Frames.LorriraFramesViewModel
             try
             {
                 // Recherche des droits utilisateurs concernant la fenêtre FUniMaintenance
-                droitMaintenanceBDD = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceBDD) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceBDD).Actif;
-                droitMaintenanceService = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceService) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceService).Actif;
-                droitAffectPoste = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceAffectationPoste) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)eAction.MaintenanceAffectationPoste).Actif;
-                droitMaintenanceServiceSpecifique = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniParametrageSynchroService" && w.Z_Action_Id == (int)eAction.Maintenance) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniParametrageSynchroService" && w.Z_Action_Id == (int)eAction.Maintenance).Actif;
-                droitUtilisateur = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FLstZ_Utilisateur" && w.Z_Action_Id == (int)eAction.Maintenance) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FLstZ_Utilisateur" && w.Z_Action_Id == (int)eAction.Maintenance).Actif;
+                droitMaintenanceBDD = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceBDD) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceBDD).Actif;
+                droitMaintenanceService = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceService) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceService).Actif;
+                droitAffectPoste = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceAffectationPoste) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniMaintenance" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.MaintenanceAffectationPoste).Actif;
+                droitMaintenanceServiceSpecifique = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniParametrageSynchroService" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.Maintenance) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FUniParametrageSynchroService" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.Maintenance).Actif;
+                droitUtilisateur = UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FLstZ_Utilisateur" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.Maintenance) != null && UserApi.takeRules().FirstOrDefault(w => w.PFenetre_Id == "FLstZ_Utilisateur" && w.Z_Action_Id == (int)FenetreAction.ActionEnum.Maintenance).Actif;
 
             }
             catch (Exception)

@@ -13,6 +13,10 @@ namespace EvbeRel.RuleHelpers
             Supprimer = 4,
             Imprimer = 5,
             Exporter = 6,
+            Maintenance = 100,
+            MaintenanceBDD = 101,
+            MaintenanceService = 104,
+            MaintenanceAffectationPoste = 105,
             Genérer_Bordereaux = 108,
         }
     }
