@@ -3,7 +3,7 @@ namespace PW.ServiceProcess {
     
     
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-[System.ServiceModel.ServiceContractAttribute(ConfigurationName="ServiceProcess.IVelvaVoServiceCommunication")]
+[System.ServiceModel.ServiceContractAttribute(ConfigurationName="PW.ServiceProcess.IVelvaVoServiceCommunication, Power-Weight")]
 public interface IVelvaVoServiceCommunication
 {
     
