@@ -15,6 +15,8 @@ namespace EvbeRel.Work
             Type = 0;
 
             Transporteur_TransportMultimodal = false;
+            if (workEntities.IsSQLiteDataBase)
+                Id = Guid.NewGuid();
         }
 
         public System.Guid Id { get; set; }

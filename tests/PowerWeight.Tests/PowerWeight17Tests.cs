@@ -60,7 +60,14 @@ namespace PowerWeight.Tests
                 d.SaveChanges();
             }
             Assert.Equal(Tuple.Create(true, "1"), BordereauApi.ExisteBordereau(pesee));
-            Assert.Equal("2", BordereauApi.CreationBordereau(pesee).Numero);
+
+            // un second bordereau prend le numéro suivant
+            using (var d = new workEntities())
+            {
+                d.FHBordereau.Add(BordereauApi.CreationBordereau(pesee));
+                d.SaveChanges();
+                Assert.Equal(new[] { "1", "2" }, d.FHBordereau.Select(w => w.Numero).OrderBy(w => w).ToArray());
+            }
         }
 
         [Fact]
