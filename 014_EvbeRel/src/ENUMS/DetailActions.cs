@@ -9,5 +9,6 @@ namespace EvbeRel.ENUMS
         Imprimer = 20005,
         Exporter = 20006,
         Rien = 20007,
+        LORRIRA_RECONSTRUCTION_PESEES = 20008,
     }
 }

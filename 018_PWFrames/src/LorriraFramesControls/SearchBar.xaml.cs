@@ -14,6 +14,8 @@ namespace PW.Frames.LorriraFramesControls
             InitializeComponent();
         }
 
+        public new dynamic DataContext { get => base.DataContext; set => base.DataContext = value; }
+
         private void ValueText_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
             (DataContext as ISearchBarViewModel)?.LostFocus?.Execute(null);

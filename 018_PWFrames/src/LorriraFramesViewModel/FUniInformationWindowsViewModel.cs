@@ -4,6 +4,7 @@ using EvbeRel.MVVM;
 using EvbeRel.Param;
 using EvbeRel.ViewModels;
 using PW.Api;
+using VelvaVo.Api;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -81,8 +81,8 @@ namespace PW.Frames.LorriraFramesViewModel
                 ValidControl();
             }
         }
-        public virtual object BindingValue { get; set; }
-        public object ItemT => GetItemT();
+        public virtual dynamic BindingValue { get; set; }
+        public object ItemT { get => GetItemT(); set => SetItemT(value); }
         public bool IsNotReadOnly { get => _IsNotReadOnly; set { _IsNotReadOnly = value; Raise(nameof(IsNotReadOnly)); } }
         public bool IsFocused { get => _IsFocused; set { _IsFocused = value; Raise(nameof(IsFocused)); } }
         public bool JustObject { get => _JustObject; set { _JustObject = value; Raise(nameof(JustObject)); } }
@@ -92,6 +92,12 @@ namespace PW.Frames.LorriraFramesViewModel
         public StackPanel StackPanel { get => _StackPanel; set { _StackPanel = value; Raise(nameof(StackPanel)); } }
 
         protected virtual object GetItemT() => null;
+        protected virtual void SetItemT(object value) { }
+
+        // filtres des fichiers liés : ceux de ISearchBarViewModel<T>, appelés sur la barre sans connaître T
+        public object CreateListeOfT() => ((dynamic)this).CreateListeOfT();
+        public void AddOrUpdateRelatedTableFilter(string relatedTable, object elements) => ((dynamic)this).AddOrUpdateRelatedTableFilter(relatedTable, (dynamic)elements);
+        public void RemoveRelatedTableFilter(string relatedTable) => ((dynamic)this).RemoveRelatedTableFilter(relatedTable);
 
         public abstract void getData(PaginationViewModel pagination = null);
 

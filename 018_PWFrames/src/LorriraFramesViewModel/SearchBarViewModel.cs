@@ -26,6 +26,7 @@ namespace PW.Frames.LorriraFramesViewModel
         #region Méthodes public
 
         protected override object GetItemT() => ItemT;
+        protected override void SetItemT(object value) => ItemT = (T)value;
 
         public T ItemT
         {
