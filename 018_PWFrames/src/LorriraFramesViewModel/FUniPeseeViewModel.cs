@@ -236,15 +236,16 @@ namespace PW.Frames.LorriraFramesViewModel
         /// <summary>L'activité choisie : directement, par le type du produit ou par le type du tiers</summary>
         public string GetActivityId()
         {
-            object item = null;
-            if (FUniPeseeActiviteFichierViewModel != null && FUniPeseeActiviteFichierViewModel.SearchBar != null)
-                item = FUniPeseeActiviteFichierViewModel.SearchBar.ItemT;
+            object item = FUniPeseeActiviteFichierViewModel != null ? FicheDeLActivite() : null;
             if (item is PAActivite activite) return activite.Id;
             if (item is FGProduit produit && produit.FGTypeProduit != null && produit.FGTypeProduit.PAActivite != null) return produit.FGTypeProduit.PAActivite.Id;
             if (item is FGTiers tiers && tiers.FGTypeTiers != null && tiers.FGTypeTiers.PAActivite != null) return tiers.FGTypeTiers.PAActivite.Id;
             if (FHMouvement != null && FHMouvement.PAActivite != null) return FHMouvement.PAActivite.Id;
             return null;
         }
+
+        // à part : la vue modèle des fichiers de l'activité a des champs WPF (Mono compile une méthode en entier)
+        private object FicheDeLActivite() => FUniPeseeActiviteFichierViewModel.SearchBar?.ItemT;
 
         /// <summary>Recopie une fiche (FGTiers, FGProduit...) dans les colonnes Table_Champ du mouvement ; une fiche vide les efface</summary>
         public void SetObjectOnPesee<T>(T objet, FHMouvement mouvement)

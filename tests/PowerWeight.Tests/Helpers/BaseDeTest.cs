@@ -28,6 +28,9 @@ namespace PowerWeight.Tests.Helpers
             string connexion = "Data Source=" + Path.Combine(update, "..", "PowerWeight.db") + ";BinaryGUID=False";
             workEntities.Provider = paramsEntities.Provider = typeof(SQLiteConnection);
             workEntities.ConnectionString = paramsEntities.ConnectionString = connexion;
+            // EvbeRel's repositories keep one context per DbContext type: drop the one of the previous base
+            EvbeRel.Repositories.TrameAppManager<workEntities>.disposeContext();
+            EvbeRel.Repositories.TrameAppManager<paramsEntities>.disposeContext();
             MethodInfo executeScript = typeof(VelvaVo.GestionMajBDD).GetMethod("executeScript", BindingFlags.NonPublic | BindingFlags.Static);
             foreach (string script in Directory.GetFiles(update, "*.sql").OrderBy(f => f))
                 if (!(bool)executeScript.Invoke(null, new object[] { script }))
