@@ -172,7 +172,7 @@ namespace EvbeRel.Extended.Generics
                             using (var db = new workEntities())
                             {
                                 var directory = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-                                var pathPWEXE = string.Format("{0}{1}", directory, "\\Power-Weight.exe");
+                                var pathPWEXE = Path.Combine(directory, "Power-Weight.exe");
                                 var assemblyPW = Assembly.LoadFile(pathPWEXE);
                                 if (assemblyPW != null)
                                 {
