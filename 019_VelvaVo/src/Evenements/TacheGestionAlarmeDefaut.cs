@@ -58,11 +58,11 @@ namespace VelvaVo.Evenements
                         {
                             if (Parametres.V_SiteId != null)
                             {
-                                FHPeseesEntreeAlarme = Repository<FHPesees>.Get(w => w.Type == 1 && w.Annule == false && w.V_SiteCreation_Id == Parametres.V_SiteId && w.DateHeure1 == dateHeureAlarmePeseeEntree);
+                                FHPeseesEntreeAlarme = Repository<FHPesees>.Get(w => w.Type == 1 && w.Annule == false && w.V_SiteCreation_Id == Parametres.V_SiteId && w.DateHeure1 > derniereDateHeureAlarmePeseeEntree && w.DateHeure1 <= dateHeureAlarmePeseeEntree);
                             }
                             else
                             {
-                                FHPeseesEntreeAlarme = Repository<FHPesees>.Get(w => w.Type == 1 && w.Annule == false && w.DateHeure1 == dateHeureAlarmePeseeEntree);
+                                FHPeseesEntreeAlarme = Repository<FHPesees>.Get(w => w.Type == 1 && w.Annule == false && w.DateHeure1 > derniereDateHeureAlarmePeseeEntree && w.DateHeure1 <= dateHeureAlarmePeseeEntree);
                             }
                         }
 

@@ -75,31 +75,31 @@ namespace VelvaVo.Evenements
 
                             if (evenement.idPeripherique != null)
                             {
-                                if (evenement.typeGroupePeripherique == typeof(ValmeTia.Borne))
+                                if (evenement.typePeripherique.BaseType == typeof(ValmeTia.Borne))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.Borne>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(ElroVex.Indicateur))
+                                else if (evenement.typePeripherique.BaseType == typeof(ElroVex.Indicateur))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.Indicateur>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(EvbeNex.Camera))
+                                else if (evenement.typePeripherique.BaseType == typeof(EvbeNex.Camera))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.Camera>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(RALVALIN_LAPI.LAPI))
+                                else if (evenement.typePeripherique.BaseType == typeof(RALVALIN_LAPI.LAPI))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.CameraLAPI>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(TelneTec.ModuleES))
+                                else if (evenement.typePeripherique.BaseType == typeof(TelneTec.ModuleES))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.ModuleES>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(PellaBex.Detecteur))
+                                else if (evenement.typePeripherique.BaseType == typeof(PellaBex.Detecteur))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.DetecteurRadioactivite>(evenement.idPeripherique.Value);
                                 }
-                                else if (evenement.typeGroupePeripherique == typeof(LanbeNo.Barriere))
+                                else if (evenement.typePeripherique.BaseType == typeof(LanbeNo.Barriere))
                                 {
                                     Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.Barriere>(evenement.idPeripherique.Value);
                                 }
@@ -160,15 +160,15 @@ namespace VelvaVo.Evenements
                                 }
                                 else if (alarme.typePeripherique.BaseType == typeof(RALVALIN_LAPI.LAPI))
                                 {
-                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<RALVALIN_LAPI.LAPI>(alarme.idPeripherique.Value);
+                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.CameraLAPI>(alarme.idPeripherique.Value);
                                 }
                                 else if (alarme.typePeripherique.BaseType == typeof(TelneTec.ModuleES))
                                 {
-                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.Indicateur>(alarme.idPeripherique.Value);
+                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.ModuleES>(alarme.idPeripherique.Value);
                                 }
                                 else if (alarme.typePeripherique.BaseType == typeof(PellaBex.Detecteur))
                                 {
-                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<PellaBex.Detecteur>(alarme.idPeripherique.Value);
+                                    Peripherique = GestionGroupesPeripheriques.getPeripherique<Peripheriques.DetecteurRadioactivite>(alarme.idPeripherique.Value);
                                 }
                                 else if (alarme.typePeripherique.BaseType == typeof(BelriRen.TagRFID))
                                 {

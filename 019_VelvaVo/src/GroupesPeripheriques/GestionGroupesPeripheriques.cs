@@ -249,6 +249,8 @@ namespace VelvaVo.GroupesPeripheriques
             catch (Exception)
             {
             }
+            ListeGroupesPeripheriques.Clear();
+            finTaskPlanning = false;
         }
         #endregion
 
