@@ -39,6 +39,7 @@ namespace VelvaVo.GroupesPeripheriques
         public bool EvacuationPontParTemporisation { get; private set; }
         public int? TemporisationEvacuationPont { get; private set; }
         public bool IdentificationParCodeAleatoire { get; private set; }
+        public bool IdentificationParCodeBadge { get; private set; }
         public bool AvecGestionQuaiTransfert { get; private set; }
         public ModuleES ModuleES_QuaiTransfert { get; private set; } = null;
 
@@ -50,6 +51,7 @@ namespace VelvaVo.GroupesPeripheriques
             this.EvacuationPontParTemporisation = PMPont.EvacuationPontParTemporisation;
             this.TemporisationEvacuationPont = PMPont.TemporisationEvacuationPont;
             this.IdentificationParCodeAleatoire = PMPont.IdentificationParCodeAleatoire == true;
+            this.IdentificationParCodeBadge = PMPont.IdentificationParCodeBadge != false;
             if (this.IdentificationParCodeAleatoire)
             {
                 IdentificationParCodeAleatoireSurUnPont = true;
@@ -114,12 +116,10 @@ namespace VelvaVo.GroupesPeripheriques
                 ListeIdentification.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Borne, 3, 60003));
                 ListeIdentification.Add(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 60003));
 
+                // sans saisie active (pont d'entrée identifié par code aléatoire), l'entrée de relais de l'unique borne ouvre la pesée
                 List<Saisie> ListeSaisies = new List<Saisie>();
-                if (!(this.IdentificationParCodeAleatoire && this.SensPassage == (int)ESensPassage.Entree))
-                {
-                    ListeSaisies.Add(new LectureBadge(1, true, FonctionVerificationCodeBadge));
-                }
-                if (this.IdentificationParCodeAleatoire)
+                ListeSaisies.Add(new LectureBadge(1, this.IdentificationParCodeBadge, FonctionVerificationCodeBadge));
+                if (this.IdentificationParCodeAleatoire && this.SensPassage != (int)ESensPassage.Entree)
                 {
                     ListeSaisies.Add(new SaisieClavier(2, true, true, MessagesBorne.GetIdMessage(MessagesBorne.EMessageBorne.Identifiant), 3, true,
                         Parametres.LongueurCodeAleatoire, 4, 1, FonctionVerificationCodeAleatoire, ""));
