@@ -91,6 +91,12 @@ namespace VelvaVo
         }
 
 
+        // seule méthode qui nomme l'image WPF : sous Mono, lancementService se compile sans elle
+        private static void setImageTable(string refTable, byte[] icone)
+        {
+            PRessourceAPI.setImage(refTable, TypeRessource.PDicoTable, PRessourceAPI.getImage(icone));
+        }
+
         public void lancementService(bool sErreur)
         {
             bool startErreur = sErreur;
@@ -127,7 +133,7 @@ namespace VelvaVo
                         }
                         if (perso != null && perso.Icone != null)
                         {
-                            PRessourceAPI.setImage(dico.RefTable, TypeRessource.PDicoTable, PRessourceAPI.getImage(perso.Icone));
+                            setImageTable(dico.RefTable, perso.Icone);
                         }
                         if (perso != null && EvbeRel.API.Messages.getMessage(dico.PMessage_Id, false) != perso.Libelle)
                         {
@@ -333,8 +339,15 @@ namespace VelvaVo
                     if (wbase)
                         hoteServiceWCF = new ServiceHost(typeof(VelvaVoServiceCommunication));
                     else
-                        hoteServiceWCF = new ServiceHost(typeof(VelvaVoServiceCommunication), baseAddress, new Uri("net.pipe://localhost/VelvaVoServiceCommunication/"));
+                    {
+                        // un point d'accès net.tcp explicite (Mono n'a pas net.pipe ; son net.tcp veut la sécurité None des deux côtés)
+                        hoteServiceWCF = new ServiceHost(typeof(VelvaVoServiceCommunication), baseAddress);
+                        hoteServiceWCF.AddServiceEndpoint(typeof(IVelvaVoServiceCommunication), new NetTcpBinding(SecurityMode.None), "");
+                    }
+                    // sous Mono, l'ouverture net.tcp laisse sa propre transaction comme transaction ambiante du thread
+                    System.Transactions.Transaction ambiante = System.Transactions.Transaction.Current;
                     hoteServiceWCF.Open();
+                    System.Transactions.Transaction.Current = ambiante;
 
 
                     GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Avertissement, LectureInfosHoteServiceWCF(), new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name);

@@ -30,12 +30,11 @@ namespace VelvaVo.Gestion
 		{
 			taskListener = new Task(() =>
 			{
-				while (true)
+				while (!stopTask)
 				{
-					HttpListenerContext context = listener.GetContext();
-
 					try
 					{
+						HttpListenerContext context = listener.GetContext();
 						// Récupérer les données du POST
 						HttpListenerRequest request = context.Request;
 						using (var body = request.InputStream)

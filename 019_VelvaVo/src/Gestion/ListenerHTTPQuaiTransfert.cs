@@ -23,11 +23,11 @@ namespace VelvaVo.Gestion
         {
             taskListener = new Task(new Action(() =>
            {
-               while (true)
+               while (!stopTask)
                {
-                   var context = listener.GetContext();
                    try
                    {
+                       var context = listener.GetContext();
                        HttpListenerRequest request = context.Request;
                        string dataContent;
                        using (Stream receiveStream = request.InputStream)
@@ -368,7 +368,7 @@ namespace VelvaVo.Gestion
                                                                        Pont _gp = GestionGroupesPeripheriques.getGroupePeripherique<Pont>(_pont.Id) as Pont;
                                                                        if (_gp != null)
                                                                        {
-                                                                           if ((_gp.AvecGestionQuaiTransfert) && (_gp.ModuleES_QuaiTransfert != null))
+                                                                           if ((_gp.AvecGestionQuaiTransfert) && (_gp.ModuleES_QuaiTransfert != null) && _emplacement.NoRelais.HasValue)
                                                                            {
                                                                                for (int i = 0; i < 3; i++)
                                                                                {
@@ -516,7 +516,7 @@ namespace VelvaVo.Gestion
                                                                        Pont _gp = GestionGroupesPeripheriques.getGroupePeripherique<Pont>(_pont.Id) as Pont;
                                                                        if (_gp != null)
                                                                        {
-                                                                           if ((_gp.AvecGestionQuaiTransfert) && (_gp.ModuleES_QuaiTransfert != null))
+                                                                           if ((_gp.AvecGestionQuaiTransfert) && (_gp.ModuleES_QuaiTransfert != null) && _emplacement.NoRelais.HasValue)
                                                                            {
                                                                                for (int i = 0; i < 3; i++)
                                                                                {

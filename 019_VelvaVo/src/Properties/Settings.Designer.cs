@@ -264,6 +264,39 @@ namespace VelvaVo.Properties {
             }
         }
 
+        /// <summary>
+        /// Préfixes (séparés par ';') de l'écouteur HTTP des apports, ex. http://127.0.0.1:8810/ ; vide : apports inactifs
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PrefixeHTTPApport {
+            get {
+                return ((string)(this["PrefixeHTTPApport"]));
+            }
+        }
+
+        /// <summary>
+        /// URL à laquelle les apports reçoivent les immatriculations lues aux points d'accès
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string UrlApportImmatriculation {
+            get {
+                return ((string)(this["UrlApportImmatriculation"]));
+            }
+        }
+
+        /// <summary>
+        /// Préfixes (séparés par ';') de l'écouteur HTTP du quai de transfert, ex. http://127.0.0.1:8811/
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PrefixeHTTPQuaiTransfert {
+            get {
+                return ((string)(this["PrefixeHTTPQuaiTransfert"]));
+            }
+        }
+
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source=PowerWeight.db;BinaryGUID=False")]
