@@ -201,7 +201,7 @@ namespace VelvaVo.Gestion
                                                        if ((_emplacement.Etat != 2) && (_benne.Etat != 2))
                                                        {
                                                            _benne.PMEmplacement = _emplacement;
-                                                           _benne.V_Site = VelvaVo.Donnees.Repository<V_Site>.GetFirstOrDefault(w => w.Id == Parametres.V_SiteId);
+                                                           _benne.V_Site = VelvaVo.Donnees.Repository<V_Site>.GetFirstOrDefault(_db, w => w.Id == Parametres.V_SiteId);
 
                                                            if (Donnees.Repository<FGBenne>.Update(_db, _benne))
                                                                resultat = "true";
