@@ -254,6 +254,61 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void QuaiTransfert_BasDeQuai_EnlevementBenne_PuisPeseeDeSortie_EcartSignale_BenneRemiseAVide()
+        {
+            Guid idLot;
+            using (var db = new workEntities())
+            {
+                db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
+                db.FGBadge.Add(new FGBadge { Id = "BADGE1", Actif = true });
+                db.PGQuaiTransfert.Add(new PGQuaiTransfert { Id = 1, ControleEnSortie = true, DeltaPoidsNetControleEnSortie = 200 });
+                var emplacement = new PMEmplacement { Id = "E1", Designation = "QUAI 1", Etat = 1 };
+                db.PMEmplacement.Add(emplacement);
+                var lot = new FHLotPeseesBenne { FGBenne_Id = "B1", FGBenne_CumulPoids = 8000 };
+                db.FHLotPeseesBennes.Add(lot);
+                idLot = lot.Id;
+                db.FGBenne.Add(new FGBenne { Id = "B1", Tare = 2000, PTAC = 10000, CumulPoids = 8000, Etat = 4, PMEmplacement = emplacement, FHLotPeseesBenne_Id = lot.Id });
+                db.FGBenne.Add(new FGBenne { Id = "B2", Tare = 2000, PTAC = 10000 });
+                db.SaveChanges();
+            }
+            GestionQuaiTransfert quai = GestionQuaiTransfert.GetInstance();
+
+            // le camion qui apporte la benne vide B2 est pesé en entrée, puis enlève la benne pleine B1 en bas de quai
+            var resultat = new ResultatPesage();
+            VelvaVo.Processus.Pesage.PesageAvecSaisiePoids(new FHPesees { Type = 1, Poids1 = 14000, DateHeure1 = DateTime.Now, FGBadge_Id = "BADGE1" }, "VRAC", ref resultat, null, null);
+            Assert.True(resultat.EnregistrementEnBaseDeDonnees);
+            var acces = new VelvaVo.Historiques.Acces(VelvaVo.Historiques.Acces.ETypeAcces.Entree, Repository<FGBadge>.GetFirstOrDefault(w => w.Id == "BADGE1"));
+            Assert.True(acces.setFGBenne("B2", false, false));
+            Assert.False(quai.EnlevementBenne(acces, "B2", false)); // une benne qui n'est pas à enlever
+            Assert.True(quai.EnlevementBenne(acces, "B1", false));
+
+            Assert.Null(Repository<FGBenne>.GetFirstOrDefault(w => w.Id == "B1").PMEmplacement);
+            Assert.Equal("E1", Repository<FGBenne>.GetFirstOrDefault(w => w.Id == "B2").PMEmplacement.Id);
+            FHLotPeseesBenne clos = Repository<FHLotPeseesBenne>.GetFirstOrDefault(w => w.Id == idLot);
+            Assert.NotNull(clos.DateHeureFin);
+            Assert.Equal("E1", clos.PMEmplacement_Id);
+            FHPesees sortie = Repository<FHPesees>.GetFirstOrDefault(w => w.Id == resultat.FHMouvement_Id.Value);
+            Assert.Equal("B1", sortie.FGBenne_Id);
+
+            // pesée de sortie : 8 500 kg nets pour un cumul de 8 000, au-delà des 200 kg admis
+            sortie.Type = 2;
+            sortie.Poids2 = 22500;
+            sortie.DateHeure2 = DateTime.Now;
+            sortie.PoidsBrut = 22500;
+            sortie.PoidsTare = 14000;
+            sortie.PoidsNet = 8500;
+            resultat = new ResultatPesage();
+            VelvaVo.Processus.Pesage.PesageAvecSaisiePoids(sortie, "VRAC", ref resultat, null, null);
+            Assert.True(resultat.EnregistrementEnBaseDeDonnees);
+
+            FGBenne b1 = Repository<FGBenne>.GetFirstOrDefault(w => w.Id == "B1");
+            Assert.Equal(0, b1.CumulPoids);
+            Assert.Equal(0, b1.Etat);
+            Assert.Null(b1.FHLotPeseesBenne_Id);
+            Assert.Contains(Repository<FHAlarmeProcess>.Get(), a => a.Description != null && a.Description.Contains("B1"));
+        }
+
+        [Fact]
         public void Demarrage_SansServiceDeLicence_SArreteEtLeDit()
         {
             string actif = FichierLog.nomFichierLogActif;
