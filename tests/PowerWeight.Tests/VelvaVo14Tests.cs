@@ -34,7 +34,7 @@ namespace PowerWeight.Tests
         private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private IDisposable licence;
         private ServiceVelvaVo service;
-        private ChannelFactory<IVelvaVoServiceCommunication> fabrique;
+        private readonly System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>> fabriques = new System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>>();
 
         public VelvaVo14Tests()
         {
@@ -49,7 +49,8 @@ namespace PowerWeight.Tests
 
         public void Dispose()
         {
-            try { fabrique?.Abort(); } catch (Exception) { }
+            foreach (var fabrique in fabriques)
+                fabrique.Abort();
             service?.debugStop();
             GestionQuaiTransfert.GetInstance().Dispose();
             licence?.Dispose();
@@ -104,8 +105,9 @@ namespace PowerWeight.Tests
 
         private IVelvaVoServiceCommunication ClientWCF(int portWCF)
         {
-            fabrique = new ChannelFactory<IVelvaVoServiceCommunication>(new NetTcpBinding(SecurityMode.None),
+            var fabrique = new ChannelFactory<IVelvaVoServiceCommunication>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://127.0.0.1:" + portWCF + "/VelvaVoServiceCommunication/ServiceVelvaVo"));
+            fabriques.Add(fabrique);
             Transaction ambiante = Transaction.Current;
             IVelvaVoServiceCommunication canal = fabrique.CreateChannel();
             ((ICommunicationObject)canal).Open();
@@ -153,12 +155,11 @@ namespace PowerWeight.Tests
             Assert.Contains("net.tcp://127.0.0.1:" + portWCF + "/", ServiceVelvaVo.LectureInfosHoteServiceWCF());
 
             IVelvaVoServiceCommunication wcf = ClientWCF(portWCF);
-            // sans authentification, l'appel est refusé
-            Assert.False(wcf.IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10));
             Assert.True(wcf.AuthentificationClientWCF("Tests"));
-
-            // le poids du pont : l'indicateur de démonstration
-            Assert.True(wcf.IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10));
+            // le poids du pont : l'indicateur de démonstration (une fois le pont construit par la tâche du service)
+            Assert.True(Attendre(() => wcf.IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10)));
+            // une autre session, sans authentification : l'appel est refusé
+            Assert.False(ClientWCF(portWCF).IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10));
             DataIndicateur data = null;
             Assert.True(Attendre(() => wcf.IndicateurPoidsVolee(11, ref data) && data.Brut == 4560));
 
@@ -192,7 +193,7 @@ namespace PowerWeight.Tests
 
                 Assert.Contains("\"true\"", Get(url));
                 Assert.Contains("\"false\"", Get(url + "ouvrirbarriere/99"));
-                Assert.Contains("\"true\"", Get(url + "ouvrirbarriere/21"));
+                Assert.True(Attendre(() => Get(url + "ouvrirbarriere/21").Contains("\"true\"")));
                 Assert.Equal(0x0004, pair.Lire(0x33));
 
                 // l'état de la barrière connu du service : fermée
