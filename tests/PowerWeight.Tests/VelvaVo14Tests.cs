@@ -45,6 +45,7 @@ namespace PowerWeight.Tests
                 .GetProperty("Default").GetValue(null))["TaskUserPassword"]);
             Reglage("PrefixeHTTPApport", "");
             Reglage("PrefixeHTTPQuaiTransfert", "");
+            Reglage("UrlApportImmatriculation", "");
         }
 
         public void Dispose()
@@ -204,6 +205,31 @@ namespace PowerWeight.Tests
                 Assert.True(wcf.BarriereLectureEtat(21, ref etat));
                 Assert.Equal(0, etat);
                 Assert.False(wcf.BarriereLectureEtat(99, ref etat));
+            }
+        }
+
+        [Fact]
+        public void Apports_ImmatriculationLueEnvoyeeEnJson()
+        {
+            using (var pair = new PairHttp(Tuple.Create(200, "{}")))
+            {
+                Reglage("PrefixeHTTPApport", "http://127.0.0.1:" + PortLibre() + "/");
+                Reglage("UrlApportImmatriculation", pair.Url + "immatriculation");
+                GestionApport apport = GestionApport.GetInstance();
+                try
+                {
+                    Assert.True(apport.Active);
+                    apport.SendImmatriculation(" AB-123-CD ");
+                    Assert.True(Attendre(() => { lock (pair.Requetes) return pair.Requetes.Count == 1; }));
+                    PairHttp.Requete requete = pair.Requetes[0];
+                    Assert.Equal("POST", requete.Methode);
+                    Assert.EndsWith("immatriculation", requete.Chemin);
+                    Assert.Equal("{\"Immatriculation\":\"AB-123-CD\"}", requete.Corps);
+                }
+                finally
+                {
+                    apport.Dispose();
+                }
             }
         }
 
