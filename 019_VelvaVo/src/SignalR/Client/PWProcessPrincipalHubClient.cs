@@ -16,7 +16,7 @@ namespace VelvaVo.SignalR.Client
         {
             if (_Instance == null)
             {
-                string serverUrl = $"{"http://"}{Settings.Default.UrlProcessPrincipal}:{Settings.Default.PortGestionProcessAutonomes}/";
+                string serverUrl = $"{"http://"}{Settings.Default.UrlProcessPrincipal.Split(':')[0]}:{Settings.Default.PortGestionProcessAutonomes}/";
                 string hubName = "PWProcessAutonomeHub";
                 Dictionary<string, string> headers = new Dictionary<string, string>(3);
                 headers.Add("Name", "VelvaVo");

@@ -111,7 +111,7 @@ namespace VelvaVo.SignalR.Serveur
         /// </summary>
         public bool IsConnected()
         {
-            return SignalRClient != null;
+            return ListSignalRClient.Any(w => w.UserContext.ConnectionId == Context.ConnectionId);
         }
     }
 }

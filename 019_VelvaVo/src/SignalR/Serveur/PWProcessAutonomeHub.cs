@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.AspNet.SignalR;
 using VelvaVo.WCF;
 using VelvaVo.ModeAutonome;
@@ -30,6 +31,18 @@ namespace VelvaVo.SignalR.Serveur
             }
 
             return licenceExt.GetProperties();
+        }
+
+        /// <summary>
+        /// Mode autonome du process secondaire appelant
+        /// </summary>
+        public void GetModeAutonome(bool actif)
+        {
+            SignalRClientProcessAutonome client = ListSignalRClient.ToList().OfType<SignalRClientProcessAutonome>().FirstOrDefault(w => w.UserContext.ConnectionId == Context.ConnectionId);
+            if (client != null)
+            {
+                client.ModeAutonomeActif = actif;
+            }
         }
     }
 }

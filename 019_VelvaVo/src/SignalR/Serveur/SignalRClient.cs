@@ -25,5 +25,6 @@ namespace VelvaVo.SignalR.Serveur
             }
         }
         public int PontId { get; private set; }
+        public bool ModeAutonomeActif { get; set; }
     }
 }
