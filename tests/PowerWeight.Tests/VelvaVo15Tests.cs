@@ -315,7 +315,7 @@ namespace PowerWeight.Tests
                 }
 
                 using (new TacheRNDTS())
-                    Assert.True(Attendre(() => new workEntities().FHPesees.First(w => w.Id == id).ExportRNDTS == 3, 20));
+                    Assert.True(Attendre(() => new workEntities().FHPesees.First(w => w.Id == id).ExportRNDTS == 3, 20)));
 
                 FHPesees envoyee = new workEntities().FHPesees.First(w => w.Id == id);
                 Assert.Equal("DND-15", envoyee.IdRNDTS);

@@ -57,7 +57,7 @@ namespace VelvaVo.RegistresDechets
                     {
                         //Les pesées en mode data
                         int nbEnvoyees = 0;
-                        foreach (Guid id in bdd.FHPesees.OrderBy(w => w.DateHeure).Where(w => w.Annule == false && w.ExportRNDTS == 1).Take(nbPeseesPaquet).Select(w => w.Id))
+                        foreach (Guid id in bdd.FHPesees.OrderBy(w => w.DateHeure).Where(w => w.Annule == false && w.ExportRNDTS == 1).Take(nbPeseesPaquet).Select(w => w.Id).ToList())
                         {
                             if(!EcriturePesee(id))
                             {
@@ -73,7 +73,7 @@ namespace VelvaVo.RegistresDechets
                             //Les pesées pas exportées ou exportées en erreur de protocole
                             int paquetRestant = nbPeseesPaquet - nbEnvoyees;
                             foreach (Guid id in bdd.FHPesees.OrderBy(w => w.DateHeure).Where(w => w.Annule == false && (w.ExportRNDTS == 2 || w.ExportRNDTS == 4) && 
-                                !w.InfosRNDTS.Contains("BAD_REQUEST")).Take(paquetRestant).Select(w => w.Id))
+                                !w.InfosRNDTS.Contains("BAD_REQUEST")).Take(paquetRestant).Select(w => w.Id).ToList())
                             {
                                 if (!EcriturePesee(id))
                                 {
