@@ -202,6 +202,7 @@ namespace PowerWeight.Tests
             finally
             {
                 tache?.Dispose();
+                GestionModeAutonome.DesactivationManuelle();
                 try { principal.Arreter(); } catch (Exception) { }
                 AppDomain.Unload(domaine);
             }
@@ -315,7 +316,7 @@ namespace PowerWeight.Tests
                 }
 
                 using (new TacheRNDTS())
-                    Assert.True(Attendre(() => new workEntities().FHPesees.First(w => w.Id == id).ExportRNDTS == 3, 20)));
+                    Assert.True(Attendre(() => new workEntities().FHPesees.First(w => w.Id == id).ExportRNDTS == 3, 20));
 
                 FHPesees envoyee = new workEntities().FHPesees.First(w => w.Id == id);
                 Assert.Equal("DND-15", envoyee.IdRNDTS);
