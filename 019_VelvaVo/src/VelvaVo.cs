@@ -840,6 +840,11 @@ namespace VelvaVo
                 TacheReconstructionPesees.Dispose();
                 TacheReconstructionPesees = null;
             }
+            if (TacheBasculementModeAutonome != null)
+            {
+                TacheBasculementModeAutonome.Dispose();
+                TacheBasculementModeAutonome = null;
+            }
             if (hoteServiceWCF != null)
             {
                 try
