@@ -151,7 +151,8 @@ namespace PowerWeight.Tests
                 Assert.True(principal.ProcessAutonomesConnectesInsuffisants);
 
                 // le process secondaire démarre comme lancementService : rôle, licence du mode autonome, tâche de basculement
-                Reglages["UrlProcessPrincipal"] = "127.0.0.1";
+                // (UrlProcessPrincipal sous la forme "hôte:port" du service WCF : le hub reste sur PortGestionProcessAutonomes)
+                Reglages["UrlProcessPrincipal"] = "127.0.0.1:8808";
                 Reglages["PortGestionProcessAutonomes"] = PortPrincipal;
                 GestionModeAutonome.Initialisation();
                 Assert.False(GestionModeAutonome.ProcessGeneral);
@@ -168,6 +169,11 @@ namespace PowerWeight.Tests
                 Assert.Equal(5, licence.NombreUtilisateurs);
                 Assert.False(GestionModeAutonome.Actif);
                 Assert.True(Attendre(() => !principal.ProcessAutonomesConnectesInsuffisants, 10));
+                var poste = new HubConnection("http://127.0.0.1:" + PortPrincipal);
+                IHubProxy hubPoste = poste.CreateHubProxy("PWProcessAutonomeHub");
+                poste.Start().Wait();
+                Assert.True(hubPoste.Invoke<bool>("IsConnected").Result);
+                poste.Stop();
 
                 // le principal disparaît : le secondaire passe en mode autonome et pèse seul (pesée autonome, sans numéro)
                 principal.Arreter();
