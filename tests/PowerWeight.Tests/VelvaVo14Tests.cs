@@ -53,6 +53,8 @@ namespace PowerWeight.Tests
             foreach (var fabrique in fabriques)
                 fabrique.Abort();
             service?.debugStop();
+            // le service ne démarre qu'une fois par process : la licence Inconnue d'un test ne retire pas les bornes aux suivants
+            VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.pesageAutomatiqueAutorise = true;
             GestionQuaiTransfert.GetInstance().Dispose();
             licence?.Dispose();
         }
