@@ -43,6 +43,8 @@ namespace PowerWeight.Tests
         {
             client?.Abort();
             service?.debugStop();
+            // une licence sans mode coupe le pesage automatique pour tout le processus (le service réel démarre une fois)
+            VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.pesageAutomatiqueAutorise = true;
             licence?.Dispose();
         }
 
