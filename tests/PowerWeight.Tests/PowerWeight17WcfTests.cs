@@ -101,8 +101,8 @@ namespace PowerWeight.Tests
         {
             using (var db = new workEntities())
             {
-                var indicateur = new PMIndicateur { Id = 11, Designation = "IND 11", Type = 0 };
-                indicateur.PMPont.Add(new PMPont { Id = 11, Designation = "PONT 11", Actif = true, SensPassage = 0 });
+                var indicateur = new PMIndicateur { Id = 41, Designation = "IND 41", Type = 0 };
+                indicateur.PMPont.Add(new PMPont { Id = 41, Designation = "PONT 41", Actif = true, SensPassage = 0 });
                 db.PMIndicateur.Add(indicateur);
                 db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
                 db.SaveChanges();
@@ -110,19 +110,19 @@ namespace PowerWeight.Tests
             Demarre(ModeApplication.Demo);
 
             // sans authentification, le service refuse
-            Assert.False(client.IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10));
+            Assert.False(client.IndicateurDemoEcriturePoidsBrut(41, 4560, 0, 10));
             Assert.True(client.AuthentificationClientWCF("Power-Weight"));
-            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(11, 4560, 0, 10)));
+            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(41, 4560, 0, 10)));
             // le poids de l'indicateur (contrat de message, DataIndicateur) et le pont (DataPont)
             var indicateurLu = new PW.ServiceProcess.DataIndicateur();
-            Assert.True(Attendre(() => client.IndicateurLecture(11, ref indicateurLu) && indicateurLu.Brut == 4560));
+            Assert.True(Attendre(() => client.IndicateurLecture(41, ref indicateurLu) && indicateurLu.Brut == 4560));
             Assert.Equal(PW.ServiceProcess.IndicateurUnitePoids.kilogramme, indicateurLu.UnitePoids);
             var pontLu = new PW.ServiceProcess.DataPont();
-            Assert.True(client.PontLecture(11, ref pontLu));
-            Assert.Equal("PONT 11", pontLu.Designation);
+            Assert.True(client.PontLecture(41, ref pontLu));
+            Assert.Equal("PONT 41", pontLu.Designation);
 
             // une pesée au poids saisi : son ResultatPesage et la pesée enregistrée
-            var saisie = new FHPesees { Type = 1, Poids1 = 12340, DateHeure1 = DateTime.Now, PMPointPassage1_Id = 11, FGVehicule_Id = "AB-123-CD" };
+            var saisie = new FHPesees { Type = 1, Poids1 = 12340, DateHeure1 = DateTime.Now, PMPointPassage1_Id = 41, FGVehicule_Id = "AB-123-CD" };
             PW.ServiceProcess.ResultatPesage resultat = client.PesageAvecSaisiePoids(saisie, "VRAC", new PW.ServiceProcess.DataImpression[0], new PW.ServiceProcess.DataAction[0]);
             Assert.True(resultat.Authentification && resultat.EnregistrementEnBaseDeDonnees);
             Assert.Equal(12340, Repository<FHPesees>.GetFirstOrDefault(w => w.Id == resultat.FHMouvement_Id.Value).Poids1);
@@ -164,10 +164,10 @@ namespace PowerWeight.Tests
             {
                 using (var db = new workEntities())
                 {
-                    var liaison = new PMLiaison { Id = 21, Type = 0, Protocole = 2, AdresseIp = "127.0.0.1", PortTCP = barriere.Port, TimeOut = 1500 };
+                    var liaison = new PMLiaison { Id = 51, Type = 0, Protocole = 2, AdresseIp = "127.0.0.1", PortTCP = barriere.Port, TimeOut = 1500 };
                     db.PMLiaison.Add(liaison);
-                    db.PMBarriere.Add(new PMBarriere { Id = 21, Designation = "BARRIERE 21", Actif = true, Type = 0, NoStation = 1, PMLiaison = liaison,
-                        PMPointPassage = new PMPont { Id = 21, Designation = "PONT 21", Actif = true, SensPassage = 0 } });
+                    db.PMBarriere.Add(new PMBarriere { Id = 51, Designation = "BARRIERE 51", Actif = true, Type = 0, NoStation = 1, PMLiaison = liaison,
+                        PMPointPassage = new PMPont { Id = 51, Designation = "PONT 51", Actif = true, SensPassage = 0 } });
                     db.SaveChanges();
                 }
                 barriere.EcrireMots(0x31, 0x0021); // fermée, mode automatique
@@ -175,7 +175,7 @@ namespace PowerWeight.Tests
 
                 int etat = -1;
                 Assert.True(client.AuthentificationClientWCF("Power-Weight"));
-                Assert.True(Attendre(() => client.BarriereLectureEtat(21, ref etat)));
+                Assert.True(Attendre(() => client.BarriereLectureEtat(51, ref etat)));
                 Assert.Equal(0, etat);
                 Assert.False(client.BarriereLectureEtat(99, ref etat));
             }
