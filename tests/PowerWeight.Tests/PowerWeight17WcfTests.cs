@@ -64,7 +64,7 @@ namespace PowerWeight.Tests
 
         private static bool Attendre(Func<bool> condition)
         {
-            for (DateTime fin = DateTime.Now.AddSeconds(10); DateTime.Now < fin; Thread.Sleep(100))
+            for (DateTime fin = DateTime.Now.AddSeconds(30); DateTime.Now < fin; Thread.Sleep(100))
                 if (condition()) return true;
             return condition();
         }

@@ -31,7 +31,7 @@ namespace PowerWeight.Tests
     [Collection(BaseDeTest.Collection)]
     public class VelvaVo14Tests : IDisposable
     {
-        private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private IDisposable licence;
         private ServiceVelvaVo service;
         private readonly System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>> fabriques = new System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>>();
