@@ -17,7 +17,7 @@ namespace VelvaVo
 
         public TacheGestionProcess()
         {
-            Thread = new Task(Run);
+            Thread = new Task(Run, TaskCreationOptions.LongRunning);
             Thread.Start();
         }
 

@@ -135,7 +135,7 @@ namespace PowerWeight.Tests
             return http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
         }
 
-        private static bool Attendre(Func<bool> condition, int secondes = 10)
+        private static bool Attendre(Func<bool> condition, int secondes = 30)
         {
             for (DateTime fin = DateTime.Now.AddSeconds(secondes); DateTime.Now < fin; Thread.Sleep(100))
                 if (condition()) return true;

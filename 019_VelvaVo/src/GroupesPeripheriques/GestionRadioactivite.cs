@@ -23,7 +23,7 @@ namespace VelvaVo.GroupesPeripheriques
 
         private GestionRadioactivite()
         {
-            Thread = new Task(Run);
+            Thread = new Task(Run, TaskCreationOptions.LongRunning);
             Thread.Start();
         }
 

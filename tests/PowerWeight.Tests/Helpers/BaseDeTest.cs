@@ -20,6 +20,8 @@ namespace PowerWeight.Tests.Helpers
 
         public static string Creer()
         {
+            // the services started by the tests leave device tasks on Mono's slowly growing thread pool
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
             string update = Path.Combine(Path.GetTempPath(), "pw-base-" + Guid.NewGuid().ToString("N"), "UPDATE");
             Directory.CreateDirectory(Path.Combine(update, "ARCHIVE"));
             Directory.CreateDirectory(Path.Combine(update, "ERREUR"));
