@@ -10,8 +10,7 @@ namespace PowerWeight.Tests
 {
     /// <summary>
     /// The weighing rules of Power-Weight's weighing screens (FUniPeseeViewModel and its pending entries), without WPF.
-    /// With VelvaVo's WCF service running on 127.0.0.1 (once it is in the build) these would follow: Pesage writes FHPesees
-    /// with gross, tare and net read from the bridge's indicator; a pending entry is completed by its exit weighing.
+    /// Pesage against VelvaVo's WCF service on 127.0.0.1 (gross, tare and net from the bridge) is in PowerWeight17WcfTests.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
     public class PowerWeight18Tests

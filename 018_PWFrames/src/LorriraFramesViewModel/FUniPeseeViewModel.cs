@@ -305,7 +305,10 @@ namespace PW.Frames.LorriraFramesViewModel
             if (enAttente != null)
             {
                 enAttente.Type = 2;
-                pesee = enAttente;
+                // le service reçoit la pesée elle-même, non le proxy EF de la liste (type inconnu de son contrat)
+                pesee = new FHPesees();
+                foreach (PropertyInfo propriete in typeof(FHPesees).GetProperties().Where(w => w.CanWrite && (w.PropertyType.IsValueType || w.PropertyType == typeof(string))))
+                    propriete.SetValue(pesee, propriete.GetValue(enAttente));
             }
             else
                 pesee.Type = ModePeseeSelection.Key + 1;

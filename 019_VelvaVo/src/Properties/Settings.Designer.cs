@@ -299,7 +299,7 @@ namespace VelvaVo.Properties {
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=PowerWeight.db;BinaryGUID=False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=PowerWeight.db;BinaryGUID=False;Journal Mode=Wal")]
         public string workEntities {
             get {
                 return ((string)(this["workEntities"]));
@@ -308,7 +308,7 @@ namespace VelvaVo.Properties {
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=PowerWeight.db;BinaryGUID=False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=PowerWeight.db;BinaryGUID=False;Journal Mode=Wal")]
         public string paramEntities {
             get {
                 return ((string)(this["paramEntities"]));

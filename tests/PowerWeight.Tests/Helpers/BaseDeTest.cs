@@ -27,7 +27,7 @@ namespace PowerWeight.Tests.Helpers
             Directory.CreateDirectory(Path.Combine(update, "ERREUR"));
             foreach (string script in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(BaseDeTest).Assembly.Location), "UPDATE"), "*.sql"))
                 File.Copy(script, Path.Combine(update, Path.GetFileName(script)));
-            string connexion = "Data Source=" + Path.Combine(update, "..", "PowerWeight.db") + ";BinaryGUID=False";
+            string connexion = "Data Source=" + Path.Combine(update, "..", "PowerWeight.db") + ";BinaryGUID=False;Journal Mode=Wal";
             workEntities.Provider = paramsEntities.Provider = typeof(SQLiteConnection);
             workEntities.ConnectionString = paramsEntities.ConnectionString = connexion;
             // EvbeRel's repositories keep one context per DbContext type: drop the one of the previous base

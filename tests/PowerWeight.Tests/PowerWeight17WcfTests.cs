@@ -1,0 +1,201 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
+using System.Threading;
+using System.Transactions;
+using AldaBex;
+using EvbeRel.Work;
+using Microsoft.Owin.Hosting;
+using PowerWeight.Tests.Helpers;
+using PWLicenceService.Hubs;
+using Utils.API;
+using VelvaVo;
+using VelvaVo.Donnees;
+using Xunit;
+
+namespace PowerWeight.Tests
+{
+    /// <summary>
+    /// Le client WCF de Power-Weight (PW.ServiceProcess) contre le service VelvaVo démarré comme au OnStart, sur 127.0.0.1
+    /// </summary>
+    [Collection(BaseDeTest.Collection)]
+    public class PowerWeight17WcfTests : IDisposable
+    {
+        private IDisposable licence;
+        private ServiceVelvaVo service;
+        private PW.ServiceProcess.VelvaVoServiceCommunicationClient client;
+
+        public PowerWeight17WcfTests()
+        {
+            BaseDeTest.Creer();
+            Reglage("PortGestionProcessAutonomes", PortLibre());
+            Reglage("UrlLicence", "127.0.0.1");
+            Reglage("TaskUserPassword", ((ApplicationSettingsBase)typeof(PWHub).Assembly.GetType("PWLicenceService.Properties.Settings").GetProperty("Default").GetValue(null))["TaskUserPassword"]);
+            Reglage("PrefixeHTTPApport", "");
+            Reglage("PrefixeHTTPQuaiTransfert", "");
+        }
+
+        public void Dispose()
+        {
+            client?.Abort();
+            service?.debugStop();
+            // une licence sans mode coupe le pesage automatique pour tout le processus (le service réel démarre une fois)
+            VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.pesageAutomatiqueAutorise = true;
+            licence?.Dispose();
+        }
+
+        private static void Reglage(string nom, object valeur)
+        {
+            ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
+        }
+
+        private static int PortLibre()
+        {
+            var libre = new TcpListener(IPAddress.Loopback, 0);
+            libre.Start();
+            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
+            libre.Stop();
+            return port;
+        }
+
+        private static bool Attendre(Func<bool> condition)
+        {
+            for (DateTime fin = DateTime.Now.AddSeconds(30); DateTime.Now < fin; Thread.Sleep(100))
+                if (condition()) return true;
+            return condition();
+        }
+
+        /// <summary>
+        /// Le service de licences puis VelvaVo en marche ; le client de Power-Weight ouvert sur son point de terminaison
+        /// </summary>
+        private void Demarre(ModeApplication mode)
+        {
+            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            File.Delete("AldaBex.cle");
+            Licence.New("0112").SetValue("ModeApplication", mode);
+            BaseHub.Users.Clear();
+            int portLicence = PortLibre(), portWCF = PortLibre();
+            licence = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
+                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + portLicence });
+            Reglage("PortLicence", portLicence);
+            Reglage("UrlProcessPrincipal", "127.0.0.1:" + portWCF);
+            service = new ServiceVelvaVo();
+            string update = Path.Combine(Path.GetDirectoryName(typeof(ServiceVelvaVo).Assembly.Location), "UPDATE");
+            Directory.Move(update, update + ".tests");
+            try { service.lancementService(false); }
+            finally { Directory.Move(update + ".tests", update); }
+
+            Transaction ambiante = Transaction.Current;
+            client = new PW.ServiceProcess.VelvaVoServiceCommunicationClient(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://127.0.0.1:" + portWCF + "/VelvaVoServiceCommunication/ServiceVelvaVo"));
+            client.Open();
+            Transaction.Current = ambiante;
+        }
+
+        [Fact]
+        public void ClientWCF_Authentification_PoidsDeLIndicateur_PeseeSaisieEtSonResultat()
+        {
+            using (var db = new workEntities())
+            {
+                var indicateur = new PMIndicateur { Id = 41, Designation = "IND 41", Type = 0 };
+                indicateur.PMPont.Add(new PMPont { Id = 41, Designation = "PONT 41", Actif = true, SensPassage = 0 });
+                db.PMIndicateur.Add(indicateur);
+                db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
+                db.SaveChanges();
+            }
+            Demarre(ModeApplication.Demo);
+
+            // sans authentification, le service refuse
+            Assert.False(client.IndicateurDemoEcriturePoidsBrut(41, 4560, 0, 10));
+            Assert.True(client.AuthentificationClientWCF("Power-Weight"));
+            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(41, 4560, 0, 10)));
+            // le poids de l'indicateur (contrat de message, DataIndicateur) et le pont (DataPont)
+            var indicateurLu = new PW.ServiceProcess.DataIndicateur();
+            Assert.True(Attendre(() => client.IndicateurLecture(41, ref indicateurLu) && indicateurLu.Brut == 4560));
+            Assert.Equal(PW.ServiceProcess.IndicateurUnitePoids.kilogramme, indicateurLu.UnitePoids);
+            var pontLu = new PW.ServiceProcess.DataPont();
+            Assert.True(client.PontLecture(41, ref pontLu));
+            Assert.Equal("PONT 41", pontLu.Designation);
+
+            // une pesée au poids saisi : son ResultatPesage et la pesée enregistrée
+            var saisie = new FHPesees { Type = 1, Poids1 = 12340, DateHeure1 = DateTime.Now, PMPointPassage1_Id = 41, FGVehicule_Id = "AB-123-CD" };
+            PW.ServiceProcess.ResultatPesage resultat = client.PesageAvecSaisiePoids(saisie, "VRAC", new PW.ServiceProcess.DataImpression[0], new PW.ServiceProcess.DataAction[0]);
+            Assert.True(resultat.Authentification && resultat.EnregistrementEnBaseDeDonnees);
+            Assert.Equal(12340, Repository<FHPesees>.GetFirstOrDefault(w => w.Id == resultat.FHMouvement_Id.Value).Poids1);
+        }
+
+        [Fact]
+        public void EcranDePesee_ValiderEnregistreLEntreePuisLaSortieAuPoidsDuPont()
+        {
+            using (var db = new workEntities())
+            {
+                var indicateur = new PMIndicateur { Id = 31, Designation = "IND 31", Type = 0 };
+                indicateur.PMPont.Add(new PMPont { Id = 31, Designation = "PONT 31", Actif = true, SensPassage = 0 });
+                db.PMIndicateur.Add(indicateur);
+                db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
+                db.SaveChanges();
+            }
+            Demarre(ModeApplication.Demo);
+            Assert.True(client.AuthentificationClientWCF("Power-Weight"));
+            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(31, 8250, 0, 10)));
+            var lu = new PW.ServiceProcess.DataIndicateur();
+            Assert.True(Attendre(() => client.IndicateurLecture(31, ref lu) && lu.Brut == 8250));
+
+            // l'écran de pesée : le pont choisi, l'activité, puis Valider (FUniPeseeViewModel.Pesage)
+            var ecran = new PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel
+            {
+                SelectedPontViewModel = new PMPont { Id = 31 },
+                FHPesees = new FHPesees { PAActivite = new PAActivite { Id = "VRAC" }, FGVehicule_Id = "EF-456-GH" }
+            };
+            Assert.True(Attendre(() => ecran.Pesage(client)), ecran.MessageErreur);
+            FHPesees ecrite = Repository<FHPesees>.GetFirstOrDefault(w => w.FGVehicule_Id == "EF-456-GH");
+            Assert.Equal(8250, ecrite.Poids1);
+            Assert.Equal(31, ecrite.PMPointPassage1_Id);
+
+            // la sortie du même véhicule, à vide : sa pesée en attente complétée, brut, tare et net
+            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(31, 3100, 0, 10)));
+            Assert.True(Attendre(() => client.IndicateurLecture(31, ref lu) && lu.Brut == 3100));
+            ecran.FUniPeseesEntreeViewModel = new PW.Frames.LorriraFramesViewModel.FUniPeseesEntreeViewModel(null, ecran, false);
+            ecran.FGVehicule = new FGVehicule { Id = "EF-456-GH" };
+            ecran.RefreshFUniPeseeEntreesViewModelCollection(null);
+            Assert.Equal(ecrite.Id, ecran.FUniPeseesEntreeViewModel.PeseeEntreeSelectionnee.Id);
+            ecran.FHPesees = new FHPesees { PAActivite = new PAActivite { Id = "VRAC" } };
+            // le pont est réservé le temps du message de la pesée précédente
+            Assert.True(Attendre(() => ecran.Pesage(client)), ecran.MessageErreur);
+            FHPesees complete = Repository<FHPesees>.GetFirstOrDefault(w => w.Id == ecrite.Id);
+            Assert.Equal(3100, complete.Poids2);
+            Assert.Equal(8250, complete.PoidsBrut);
+            Assert.Equal(3100, complete.PoidsTare);
+            // calcul du net par défaut (mode 0) : Poids2 - Poids1, négatif pour un apport
+            Assert.Equal(-5150, complete.PoidsNet);
+        }
+
+        [Fact]
+        public void ClientWCF_EtatDUneBarriere_ParSonContratDeMessage()
+        {
+            using (var barriere = new PairModbus())
+            {
+                using (var db = new workEntities())
+                {
+                    var liaison = new PMLiaison { Id = 51, Type = 0, Protocole = 2, AdresseIp = "127.0.0.1", PortTCP = barriere.Port, TimeOut = 1500 };
+                    db.PMLiaison.Add(liaison);
+                    db.PMBarriere.Add(new PMBarriere { Id = 51, Designation = "BARRIERE 51", Actif = true, Type = 0, NoStation = 1, PMLiaison = liaison,
+                        PMPointPassage = new PMPont { Id = 51, Designation = "PONT 51", Actif = true, SensPassage = 0 } });
+                    db.SaveChanges();
+                }
+                barriere.EcrireMots(0x31, 0x0021); // fermée, mode automatique
+                Demarre(ModeApplication.Inconnu);
+
+                int etat = -1;
+                Assert.True(client.AuthentificationClientWCF("Power-Weight"));
+                Assert.True(Attendre(() => client.BarriereLectureEtat(51, ref etat)));
+                Assert.Equal(0, etat);
+                Assert.False(client.BarriereLectureEtat(99, ref etat));
+            }
+        }
+    }
+}
