@@ -2,14 +2,17 @@
 // and its LocalReport; not served here). Only the members EvbeRel (014, 015, 027's EvbeRel/RDLC) and PWExportService
 // (023) call. No report renderer: LocalReport.Render writes, whatever the format asked, a plain PDF of the report's
 // text (the literal textbox values of the report and of its loaded subreports, in order) followed by the rows of its
-// data sources; asked page by page (a stream callback, as printing asks), one such PDF a page.
-// ReportViewer is not a WinForms control: services create it without a display.
+// data sources; asked page by page (a stream callback, as printing asks), one PNG image of those lines a page.
+// ReportViewer is not a WinForms control: services create it without a display; its PrintDialog prints those images.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -74,16 +77,15 @@ namespace Microsoft.Reporting.WinForms
             return Pdf.Write(Lines());
         }
 
-        // Paged rendering (the print path asks "Image"): one stream a page, each here a one-page plain PDF.
+        // Paged rendering (the print path asks "Image", EMF): one stream a page, each here a PNG of the page's lines
+        // (no EMF encoder here; Image.FromStream reads both).
         public void Render(string format, string deviceInfo, CreateStreamCallback createStream, out Warning[] warnings)
         {
             warnings = new Warning[0];
             int numero = 0;
             foreach (var page in Pdf.Pages(Lines()))
-            {
-                var bytes = Pdf.Write(page);
-                createStream("Page" + (++numero), "pdf", null, "application/pdf", true).Write(bytes, 0, bytes.Length);
-            }
+                using (var image = Pdf.Dessiner(page))
+                    image.Save(createStream("Page" + (++numero), "png", null, "image/png", true), ImageFormat.Png);
         }
 
         internal int GetTotalPages() { return Pdf.Pages(Lines()).Count; }
@@ -170,8 +172,26 @@ namespace Microsoft.Reporting.WinForms
             return LocalReport.GetTotalPages();
         }
 
-        // No printer here: the print dialog is never shown and answers as if cancelled.
-        public DialogResult PrintDialog() { return DialogResult.Cancel; }
+        // The WinForms print dialog (a window: a display is needed), then the report's pages, drawn as for a direct print,
+        // sent to the printer chosen.
+        public DialogResult PrintDialog()
+        {
+            using (var document = new PrintDocument())
+            using (var dialogue = new System.Windows.Forms.PrintDialog { Document = document, UseEXDialog = true })
+            {
+                DialogResult resultat = dialogue.ShowDialog();
+                if (resultat != DialogResult.OK) return resultat;
+                var pages = Pdf.Pages(LocalReport.Lines());
+                int numero = 0;
+                document.PrintPage += (sender, e) =>
+                {
+                    using (var page = Pdf.Dessiner(pages[numero])) e.Graphics.DrawImage(page, e.PageBounds);
+                    e.HasMorePages = ++numero < pages.Count;
+                };
+                document.Print();
+                return resultat;
+            }
+        }
 
         // What a window's WindowsFormsHost shows (host.Child = reportViewer): a read-only text box of the report's
         // lines, made only when a window asks for it, so that services never create a control.
@@ -237,6 +257,22 @@ namespace Microsoft.Reporting.WinForms
                     + "trailer\n<< /Size " + (objects.Count + 1) + " /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
                 return pdf.ToArray();
             }
+        }
+
+        // The same page as an A4 image at 150 dpi: white, black text, the PDF's margins and leading.
+        internal static Bitmap Dessiner(List<string> lines)
+        {
+            var image = new Bitmap(1240, 1754);
+            image.SetResolution(150, 150);
+            using (var graphics = Graphics.FromImage(image))
+            using (var police = new Font(FontFamily.GenericSansSerif, 10, GraphicsUnit.Pixel))
+            {
+                graphics.Clear(Color.White);
+                graphics.ScaleTransform(150f / 72, 150f / 72); // in points
+                for (int i = 0; i < lines.Count; i++)
+                    graphics.DrawString(lines[i], police, Brushes.Black, 40, 40 + 12 * i);
+            }
+            return image;
         }
 
         private static void Ecrire(Stream pdf, string text)

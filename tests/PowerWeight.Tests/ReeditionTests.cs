@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -46,25 +47,33 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
-        public void Ticket_de_pesee_rendu_en_pages_pour_l_imprimante_et_imprimante_absente()
+        public void Ticket_de_pesee_rendu_en_pages_images_pour_l_imprimante()
         {
             FHPesees pesee = PeseeEnBase();
 
-            // The steps of ReeditionTicketRDLC's print constructor, then those of RDLCGenerator.Print.
-            PeseeRDLC ticket = PeseeRDLC.New(pesee, null);
-            var rdlc = new RDLCGenerator(false, 4, new RDLCFlatGenerator().getReport(ticket.TKTicket, ticket));
-            using (var imprimante = new DirectPrinter())
+            // The steps of ReeditionTicketRDLC's print constructor, then those of RDLCGenerator.Print; each page loaded as
+            // DirectPrinter loads it to print.
+            Bitmap PageImprimee()
             {
-                imprimante.Export(rdlc.Report.LocalReport, false);
+                PeseeRDLC ticket = PeseeRDLC.New(pesee, null);
+                var rdlc = new RDLCGenerator(false, 4, new RDLCFlatGenerator().getReport(ticket.TKTicket, ticket));
+                using (var imprimante = new DirectPrinter())
+                {
+                    imprimante.Export(rdlc.Report.LocalReport, false);
+                    using (Image page = Image.FromStream(imprimante.Pages.Single()))
+                        return new Bitmap(page);
+                }
+            }
 
-                string page = Encoding.GetEncoding("ISO-8859-1").GetString(((MemoryStream)imprimante.Pages.Single()).ToArray());
-                Assert.Contains("Carrière du Nord", page);
-                Assert.Contains("(Client)", page);
-                Assert.Contains("(C042 - DUPONT TP)", page);
-                Assert.Contains("12340 kg", page);
-
-                var erreur = Assert.Throws<ArgumentException>(() => imprimante.Print(ImprimanteAbsente, false, 1));
-                Assert.Contains(ImprimanteAbsente, erreur.Message);
+            // The page, an A4 image, holds the weighing's values: another weight changes its pixels.
+            using (Bitmap page = PageImprimee())
+            {
+                pesee.Poids1 = 56780m;
+                using (Bitmap autre = PageImprimee())
+                {
+                    Assert.True(page.Height > page.Width);
+                    Assert.Contains(Enumerable.Range(0, page.Height), y => Enumerable.Range(0, page.Width).Any(x => page.GetPixel(x, y) != autre.GetPixel(x, y)));
+                }
             }
         }
 

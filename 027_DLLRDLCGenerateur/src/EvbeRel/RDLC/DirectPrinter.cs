@@ -11,7 +11,7 @@ using System.Text;
 namespace EvbeRel.Code
 {
     /// <summary>
-    /// Impression directe d'un rapport, sans aperçu : Export rend ses pages (EMF), Print les envoie à l'imprimante.
+    /// Impression directe d'un rapport, sans aperçu : Export rend ses pages (images : EMF, ou PNG du rendu de remplacement), Print les envoie à l'imprimante.
     /// </summary>
     public class DirectPrinter : IDisposable
     {
@@ -58,7 +58,7 @@ namespace EvbeRel.Code
         {
             Stream flux = Pages[pageCourante];
             flux.Position = 0;
-            using (Metafile page = new Metafile(flux))
+            using (Image page = Image.FromStream(flux))
             {
                 Rectangle zone = new Rectangle(
                     ev.PageBounds.Left - (int)ev.PageSettings.HardMarginX,
