@@ -136,6 +136,8 @@ namespace ElroVex
                 {
                     if (this.Liaison.verrouilleRessource(attenteVerrouRessourceLiaison, "Winstar.PoidsVolee"))
                     {
+                        try
+                        {
                         if (this.typeIndicateur == TypeIndicateur.IDE200)
                         {
                             int nbOctetsALire = 20;
@@ -277,7 +279,11 @@ namespace ElroVex
                                 retour = EReponseFonction.ErreurCommunication;
                             }
                         }
-                        this.Liaison.deverrouilleRessource();
+                        }
+                        finally
+                        {
+                            this.Liaison.deverrouilleRessource();
+                        }
                     }
                     else
                     {

@@ -219,6 +219,34 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void Winstar_pont_vide_sonde_un_autre_modele_puis_rend_la_liaison_au_poids_stable_d_un_autre_thread()
+        {
+            using (var pair = new PairModbus())
+            using (var liaison = Relier(pair.Port, 100, new ModbusTCP()))
+            {
+                // pont vide : la première volée sonde le bloc de l'IDE200 (0x1100), auquel l'indicateur répond des registres à zéro
+                pair.EcrireMots(0x1692, 0x4000, 0x006B, 0, 0, 0, 0, 0, 0);
+                const string pesee = "000000000000000000000043150324101500";
+                pair.ApresEcriture = (adresse, nb) =>
+                {
+                    if (adresse != 0x2800 || pair.Lire(0x2800) != 0x40) return;
+                    pair.EcrireMots(0x2802, 0x0101);
+                    for (int i = 0; i < 18; i++) pair.EcrireMots(0x2803 + i, (ushort)(pesee[2 * i] << 8 | pesee[2 * i + 1]));
+                };
+                var w = new Winstar(9052, "Winstar", liaison, 1, true);
+                Assert.Equal(FonctionReussie, w.PoidsVolee());
+
+                // le poids stable qu'un appel WCF demande sur un autre thread que celui de la scrutation
+                EReponseFonction immobilite = ErreurInconnue;
+                var thread = new System.Threading.Thread(() => immobilite = w.PoidsImmobilite());
+                thread.Start();
+                thread.Join();
+                Assert.Equal(FonctionReussie, immobilite);
+                Assert.Equal(43, w.noDSD);
+            }
+        }
+
+        [Fact]
         public void Un_indicateur_muet_rend_ErreurCommunication()
         {
             using (var modbus = new PairModbus { Muet = true })
