@@ -99,25 +99,34 @@ namespace NorreVel
         #endregion
 
         #region entrées / sorties via le protocole
+        // La liaison est réservée avant le verrou du protocole, dans l'ordre où la prend un driver qui l'a réservée (Winstar.PoidsVolee)
 
         public bool ecrire(byte[] adresse, byte[] data, int lgData)
         {
-            return protocole != null && protocole.ecrire(this, adresse, data, lgData);
+            if (protocole == null || !verrouilleRessource(timeout * 10, "Liaison.ecrire")) return false;
+            try { return protocole.ecrire(this, adresse, data, lgData); }
+            finally { deverrouilleRessource(); }
         }
 
         public bool ecrire(int noStation, byte[] adresse, byte[] data, int lgData)
         {
-            return protocole != null && protocole.ecrire(this, noStation, adresse, data, lgData);
+            if (protocole == null || !verrouilleRessource(timeout * 10, "Liaison.ecrire")) return false;
+            try { return protocole.ecrire(this, noStation, adresse, data, lgData); }
+            finally { deverrouilleRessource(); }
         }
 
         public bool lire(byte[] adresse, int nbOctets, ref byte[] data, ref int lgData)
         {
-            return protocole != null && protocole.lire(this, adresse, nbOctets, ref data, ref lgData);
+            if (protocole == null || !verrouilleRessource(timeout * 10, "Liaison.lire")) return false;
+            try { return protocole.lire(this, adresse, nbOctets, ref data, ref lgData); }
+            finally { deverrouilleRessource(); }
         }
 
         public bool lire(int noStation, byte[] adresse, int nbOctets, ref byte[] data, ref int lgData)
         {
-            return protocole != null && protocole.lire(this, noStation, adresse, nbOctets, ref data, ref lgData);
+            if (protocole == null || !verrouilleRessource(timeout * 10, "Liaison.lire")) return false;
+            try { return protocole.lire(this, noStation, adresse, nbOctets, ref data, ref lgData); }
+            finally { deverrouilleRessource(); }
         }
 
         #endregion

@@ -80,6 +80,28 @@ namespace PowerWeight.Tests
             }));
         }
 
+        [Fact]
+        public void Une_commande_pendant_la_lecture_de_scrutation_ModbusTCP_reussit()
+        {
+            using (var pair = new PairModbus())
+            using (var liaison = new Ethernet(new ModbusTCP(1), "127.0.0.1", pair.Port, 200))
+            {
+                // la scrutation réserve la liaison puis lit (Winstar.PoidsVolee) ; une commande part d'un autre thread entre les deux
+                Assert.True(liaison.verrouilleRessource(1000, "scrutation"));
+                bool commande = false;
+                var thread = new Thread(() => commande = liaison.ecrire(1, new byte[] { 0, 0x20 }, new byte[] { 0, 5 }, 2));
+                thread.Start();
+                Thread.Sleep(300);
+                byte[] data = new byte[2];
+                int lg = 0;
+                Assert.True(liaison.lire(1, new byte[] { 0, 0x10 }, 2, ref data, ref lg));
+                liaison.deverrouilleRessource();
+                thread.Join();
+                Assert.True(commande);
+                Assert.Equal(5, pair.Lire(0x20));
+            }
+        }
+
         private static bool SurUnAutreThread(System.Func<bool> action)
         {
             bool resultat = false;
