@@ -225,7 +225,7 @@ namespace VelvaVo.Properties {
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8083/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8082/")]
         public string URLServiceExport {
             get {
                 return ((string)(this["URLServiceExport"]));
