@@ -41,5 +41,35 @@ namespace PowerWeight.Tests
             Assert.Equal("8081", relu.Descendants("setting").Single(s => (string)s.Attribute("name") == "PortLicence").Element("value").Value);
             Assert.Equal("Data Source=PowerWeight.db;BinaryGUID=False", (string)relu.Descendants("connectionStrings").Elements("add").Single().Attribute("connectionString"));
         }
+
+        [Fact]
+        public void Une_cle_libre_et_une_valeur_de_la_page_serveurs_changees_ensemble_sont_enregistrees()
+        {
+            string fichier = Path.Combine(dossier, "VelvaVo.exe.config");
+            File.WriteAllText(fichier, @"<configuration><applicationSettings><VelvaVo.Properties.Settings>
+    <setting name=""UrlLicence"" serializeAs=""String""><value>10.0.0.1</value></setting>
+  </VelvaVo.Properties.Settings></applicationSettings></configuration>");
+            File.WriteAllText(Path.Combine(dossier, "PWLicenceService.exe.config"), @"<configuration><applicationSettings><PWLicenceService.Properties.Settings>
+    <setting name=""Https"" serializeAs=""String""><value>True</value></setting>
+    <setting name=""Port"" serializeAs=""String""><value>8081</value></setting>
+  </PWLicenceService.Properties.Settings></applicationSettings></configuration>");
+            var vm = new MainViewModel();
+            vm.Ouvrir(dossier);
+            // la page du serveur de licence : le port et le https sur lesquels PWLicenceService écoute
+            var licence = (ServerInstall)vm.BaseInstallView;
+            Assert.Equal(8081, licence.Port);
+            Assert.True(licence.SSL);
+
+            vm.ServeursInstallView.ConfigurationProperties.Single(p => p.Key == "UrlLicence").Value = "127.0.0.1";
+            FreeFrameInstall libre = vm.FrameInstall.OfType<FreeFrameInstall>().Single(f => f.TitleWindow == "VelvaVo.exe.config");
+            libre.NewKey = "CleLibre";
+            libre.AddCMD.Execute(null);
+            libre.ConfigurationProperties.Single().Value = "valeur";
+            vm.SetValues(vm.FrameInstall.SelectMany(f => f.ConfigurationProperties).ToList()); // Terminer
+
+            var relu = XDocument.Load(fichier);
+            Assert.Equal("127.0.0.1", relu.Descendants("setting").Single(s => (string)s.Attribute("name") == "UrlLicence").Element("value").Value);
+            Assert.Equal("valeur", (string)relu.Descendants("appSettings").Elements("add").Single(a => (string)a.Attribute("key") == "CleLibre").Attribute("value"));
+        }
     }
 }

@@ -1,5 +1,5 @@
 using EvbeRel.MVVM;
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using VelroFen.Enums;
@@ -27,7 +27,7 @@ namespace VelroFen.ViewModels
             set { _SaveState = value; Raise("SaveState"); }
         }
 
-        public List<ConfigurationProperty> ConfigurationProperties { get; } = new List<ConfigurationProperty>();
+        public ObservableCollection<ConfigurationProperty> ConfigurationProperties { get; } = new ObservableCollection<ConfigurationProperty>();
 
         public ICommand ValidateCMD { get; }
         #endregion
@@ -40,7 +40,8 @@ namespace VelroFen.ViewModels
         public FrameInstall(string title, ConfigurationFile configuration, Operation operation, params string[] keys) : this()
         {
             TitleWindow = title;
-            ConfigurationProperties.AddRange(keys.Select(key => new ConfigurationProperty(configuration, key, operation)));
+            foreach (string key in keys)
+                ConfigurationProperties.Add(new ConfigurationProperty(configuration, key, operation));
         }
 
         public void Validate()

@@ -27,7 +27,6 @@ namespace VelroFen.ViewModels
                 if (string.IsNullOrWhiteSpace(NewKey)) return;
                 ConfigurationProperties.Add(new ConfigurationProperty(configuration, NewKey, NewOperation));
                 NewKey = null;
-                Raise("ConfigurationProperties");
             });
         }
     }

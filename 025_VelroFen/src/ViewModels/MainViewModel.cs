@@ -5,6 +5,7 @@ using VelroFen.Models;
 using VelroFen.Views;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
@@ -103,6 +104,32 @@ namespace VelroFen.ViewModels
                     }
                 }
             });
+        }
+
+        /// <summary>
+        /// Les pages des serveurs installés dans le dossier ; un seul ConfigurationFile par fichier .config, que ses pages partagent
+        /// </summary>
+        public void Ouvrir(string dossier)
+        {
+            var configurations = Directory.GetFiles(dossier, "*.exe.config").ToDictionary(fichier => Path.GetFileName(fichier), fichier => new ConfigurationFile(fichier), StringComparer.OrdinalIgnoreCase);
+            // le serveur de licence : le port et le https sur lesquels PWLicenceService écoute
+            configurations.TryGetValue("PWLicenceService.exe.config", out ConfigurationFile licence);
+            ServerInstall serveur = new ServerInstall(Convert.ToBoolean(licence?.GetValue("Https", Operation.Setting)));
+            if (licence?.GetValue("Port", Operation.Setting) != null) serveur.Port = Convert.ToInt32(licence.GetValue("Port", Operation.Setting));
+            BaseInstallView = serveur;
+            FrameInstall.Add(BaseInstallView);
+            if (configurations.TryGetValue("VelvaVo.exe.config", out ConfigurationFile configuration))
+            {
+                ServeursInstallView = new ServeursInstall(configuration);
+                SQLWorkInstallView = new SQLInstall(configuration, "workEntities");
+                SQLParamInstallView = new SQLInstall(configuration, "paramEntities");
+                FrameInstall.AddRange(new FrameInstall[] { ServeursInstallView, SQLWorkInstallView, SQLParamInstallView });
+            }
+            foreach (ConfigurationFile fichier in configurations.Values)
+            {
+                FreeFrameInstall = new FreeFrameInstall(fichier);
+                FrameInstall.Add(FreeFrameInstall);
+            }
         }
 
         public void SetValues(List<ConfigurationProperty> values)
