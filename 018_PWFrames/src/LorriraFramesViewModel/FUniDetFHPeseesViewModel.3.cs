@@ -547,66 +547,11 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
                 else
                 {
-                    // On est en ajout
-                    if ((int)Action == (int)ActionType.Ajoute)
+                    // On est en ajout : une saisie, ou la reconstruction de deux pesées autonomes (FUniPeseeViewModel.AjoutPesee)
                     {
-                        try
-                        {
-                            FHPesees.DateCreation = DateTime.Now;
-                            FHPesees.Z_UtilisateurCreation_Id = UserApi.CurrentUser.Id;
-                        }
-                        catch (Exception) { }
-
                         GestionChariots();
 
-                        if (FHPesees.Numero == 0)
-                        {
-                            FHPesees.AffectationNumero();
-                        }
-
-                        try 
-                        {
-                            if(FHPesees.NumeroJournalier == null)
-                            {
-                                DateTime dtDebut = DateTime.Now.Date;
-                                DateTime dtFin = dtDebut.AddDays(1);
-
-                                if (FHPesees.DateHeure2 != null)
-                                {
-                                    dtDebut = FHPesees.DateHeure2.Value.Date;
-                                    dtFin = dtDebut.AddDays(1);
-                                }
-                                else if (FHPesees.DateHeure1 != null)
-                                {
-                                    dtDebut = FHPesees.DateHeure1.Value.Date;
-                                    dtFin = dtDebut.AddDays(1);
-                                }
-
-                                // on recupère le max du numeroJournalier pour cette journee
-                                IQueryable<FHPesees> statPesees = Repo<workEntities, FHPesees>.findElements(w => w.DateHeure1 >= dtDebut && w.DateHeure1 < dtFin);
-                                if (statPesees == null || statPesees.Count() == 0)
-                                    FHPesees.NumeroJournalier = 1;
-                                else
-                                    FHPesees.NumeroJournalier = statPesees.Max(x => x.NumeroJournalier.HasValue ? x.NumeroJournalier.Value : 0) + 1;
-
-                            }
-                        }
-                        catch (Exception e) 
-                        {
-                            System.Console.WriteLine(e.Message);
-                        }
-
-
-
-                        // Si les pesées sur des sites différents (site principal)
-                        List<string> v_SiteInfos = null;
-                        if (FHPesees.V_SiteCreation_Id != SiteApi.CurrentSiteId)
-                        {
-                            v_SiteInfos = new List<string>();
-                            v_SiteInfos.Add(FHPesees.V_SiteCreation_Id);
-                        }
-
-                        if (Repo<workEntities, FHPesees>.addElement(FHPesees, v_SiteInfos))
+                        if (AjoutPesee(Action, FHPesees))
                         {
                             result = true;
 

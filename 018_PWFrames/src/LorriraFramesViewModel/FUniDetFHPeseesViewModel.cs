@@ -68,7 +68,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         private int ModeCalculPoidsNet;
 
-        private List<object> DonneesModifiables;
+        private List<object> DonneesModifiables = new List<object>();
 
         public Visibility BPValiderVisibility
         {
@@ -254,6 +254,9 @@ namespace PW.Frames.LorriraFramesViewModel
                     RALVALINWindow.changePFrame(Parent, true);
                 }
             });
+
+            // la pesée est enregistrée ; le bon de livraison reste en attente (FUniLstV_BL_EnAttente)
+            ValiderEnAttente = ValiderPesee;
 
             ModeAvance = new BasicCommand(w =>
             {

@@ -1,7 +1,11 @@
 using EvbeRel.API;
+using EvbeRel.ENUMS;
+using EvbeRel.MultiSite;
 using EvbeRel.MVVM;
 using EvbeRel.Repositories;
 using EvbeRel.Work;
+using PW.ENUMS;
+using PW.Frames.LorriraFramesWindow;
 using PW.ServiceProcess;
 using System;
 using System.Collections.Generic;
@@ -184,6 +188,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public ICommand ValiderPesee { get; set; }
         public ICommand AnnulerPesee { get; set; }
+        public ICommand SaisieManuellePoids { get; set; }
 
         #endregion
 
@@ -193,6 +198,7 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             ValiderPesee = new BasicCommand(w => Validation());
             AnnulerPesee = new BasicCommand(w => Annulation());
+            SaisieManuellePoids = new BasicCommand(w => SaisieManuelle());
         }
 
         /// <summary>Écran de pesée ouvert du menu : ponts, mode, pesées en attente, lecture du poids</summary>
@@ -300,26 +306,15 @@ namespace PW.Frames.LorriraFramesViewModel
             string activiteId = GetActivityId();
             if (activiteId == null) { MessageErreur = PasDActivite; return false; }
 
-            FHPesees pesee = FHPesees ?? new FHPesees();
-            FHPesees enAttente = FUniPeseesEntreeViewModel != null ? FUniPeseesEntreeViewModel.PeseeEntreeSelectionnee : null;
-            if (enAttente != null)
-            {
-                enAttente.Type = 2;
-                // le service reçoit la pesée elle-même, non le proxy EF de la liste (type inconnu de son contrat)
-                pesee = new FHPesees();
-                foreach (PropertyInfo propriete in typeof(FHPesees).GetProperties().Where(w => w.CanWrite && (w.PropertyType.IsValueType || w.PropertyType == typeof(string))))
-                    propriete.SetValue(pesee, propriete.GetValue(enAttente));
-            }
-            else
-                pesee.Type = ModePeseeSelection.Key + 1;
-
+            FHPesees pesee = PeseeAEnvoyer();
             if (Poids.HasValue && DepassePTAC(FGVehicule, Poids.Value, Repo<workEntities, PGParametre>.findElement()?.PTACParDefaut))
             {
                 MessageErreur = PoidsSuperieurAuPTAC;
                 return false;
             }
 
-            ResultatPesage resultat = client.PontPesage(SelectedPontViewModel.Id, null, pesee, activiteId, new DataImpression[0], new DataAction[0]);
+            int? borne = BorneDuPont();
+            ResultatPesage resultat = client.PontPesage(SelectedPontViewModel.Id, borne, pesee, activiteId, Impressions(activiteId, pesee.Type, borne), new DataAction[0]);
             if (resultat == null || !resultat.PontExiste || !resultat.PontDisponible) MessageErreur = PontIndisponible;
             else if (resultat.Surcharge) MessageErreur = PoidsSuperieurAuPTAC;
             else if (!resultat.EnregistrementEnBaseDeDonnees) MessageErreur = Erreur;
@@ -328,6 +323,165 @@ namespace PW.Frames.LorriraFramesViewModel
             FHPesees = new FHPesees();
             InitFUniPeseeEntreesViewModelCollection();
             return true;
+        }
+
+        /// <summary>
+        /// Pesée au poids saisi par l'opérateur (FUniPeseeSaisieManuelle) : la sortie de la pesée en attente choisie,
+        /// sinon la première pesée du mode choisi, enregistrée par le service process sans lire le pont.
+        /// </summary>
+        public bool PesageSaisiePoids(VelvaVoServiceCommunicationClient client, decimal poids, DateTime dateHeure, string siteId)
+        {
+            MessageErreur = null;
+            string activiteId = GetActivityId();
+            if (activiteId == null) { MessageErreur = PasDActivite; return false; }
+
+            FHPesees pesee = PeseeAEnvoyer();
+            if (pesee.Type == 2 && pesee.Poids1.HasValue)
+            {
+                pesee.Poids2 = poids;
+                pesee.DateHeure2 = dateHeure;
+                pesee.PMPointPassage2_Id = SelectedPontViewModel?.Id;
+            }
+            else
+            {
+                pesee.Poids1 = poids;
+                pesee.DateHeure1 = dateHeure;
+                pesee.PMPointPassage1_Id = SelectedPontViewModel?.Id;
+            }
+            if (!string.IsNullOrEmpty(siteId)) pesee.V_SiteCreation_Id = siteId;
+            if (DepassePTAC(FGVehicule, poids, Repo<workEntities, PGParametre>.findElement()?.PTACParDefaut))
+            {
+                MessageErreur = PoidsSuperieurAuPTAC;
+                return false;
+            }
+
+            ResultatPesage resultat = client.PesageAvecSaisiePoids(pesee, activiteId, Impressions(activiteId, pesee.Type, BorneDuPont()), new DataAction[0]);
+            if (resultat == null || !resultat.EnregistrementEnBaseDeDonnees) { MessageErreur = Erreur; return false; }
+
+            FHPesees = new FHPesees();
+            InitFUniPeseeEntreesViewModelCollection();
+            return true;
+        }
+
+        /// <summary>
+        /// La pesée envoyée au service : la sortie de la pesée en attente choisie (la pesée elle-même, non le proxy EF
+        /// de la liste, type inconnu du contrat du service), sinon la pesée en cours du mode choisi ; avec les fichiers de l'activité
+        /// </summary>
+        private FHPesees PeseeAEnvoyer()
+        {
+            FHPesees pesee = FHPesees ?? new FHPesees();
+            FHPesees enAttente = FUniPeseesEntreeViewModel != null ? FUniPeseesEntreeViewModel.PeseeEntreeSelectionnee : null;
+            if (enAttente != null)
+            {
+                enAttente.Type = 2;
+                pesee = new FHPesees();
+                foreach (PropertyInfo propriete in typeof(FHPesees).GetProperties().Where(w => w.CanWrite && (w.PropertyType.IsValueType || w.PropertyType == typeof(string))))
+                    propriete.SetValue(pesee, propriete.GetValue(enAttente));
+            }
+            else
+                pesee.Type = ModePeseeSelection.Key + 1;
+            if (FUniPeseeActiviteFichierViewModel != null) FichiersSurPesee(pesee);
+            return pesee;
+        }
+
+        /// <summary>Les fichiers choisis ou saisis par l'opérateur dans les barres de l'activité, recopiés sur la pesée</summary>
+        private void FichiersSurPesee(FHMouvement pesee)
+        {
+            FUniPeseeActiviteFichierViewModel fichiers = FUniPeseeActiviteFichierViewModel;
+            foreach (ISearchBarViewModel val in fichiers.ActiviteFichiersObligatoires.Concat(fichiers.ActiviteFichiersFacultatifs))
+            {
+                object valeur = val.BindingValue;
+                if (val.ItemT != null)
+                    SetObjectOnPesee(val.ItemT, pesee);
+                else if (valeur == null || valeur.ToString().Length == 0)
+                    SetObjectOnPesee(Activator.CreateInstance(val.TypeOfT), pesee);
+                else
+                    SetObjectOnPesee(val.TypeOfT, pesee, valeur);
+            }
+            if ((fichiers is FUniPeseeActiviteFichierProduitViewModel || fichiers is FUniPeseeActiviteFichierTiersViewModel) && fichiers.SearchBar.ItemT != null)
+                SetObjectOnPesee(fichiers.SearchBar.ItemT, pesee);
+        }
+
+        /// <summary>La borne du pont choisi (celle qui imprime d'abord) : ses relais et l'impression des tickets sur borne</summary>
+        public int? BorneDuPont()
+        {
+            if (SelectedPontViewModel == null || SelectedPontViewModel.PMBorne == null) return null;
+            return SelectedPontViewModel.PMBorne.OrderByDescending(w => w.Imprimante).FirstOrDefault()?.Id;
+        }
+
+        /// <summary>Les tickets que l'activité imprime pour une pesée opérateur de ce type (PAActivite_Impression.PeseeOperateur)</summary>
+        public static DataImpression[] Impressions(string activiteId, int? typePesee, int? borneId)
+        {
+            return Repo<workEntities, PAActivite_Impression>.findElements(w => w.PAActivite.Id == activiteId && w.TypePesee == typePesee && w.PeseeOperateur == true)
+                .ToList().Select(w => new DataImpression
+                {
+                    Type = w.Type, TypeImprimante = w.TypeImprimante, TypeImpression = w.TypeImpression, Imprimante = w.Imprimante,
+                    EditionParametrable = w.EditionParametrable, NbEdition = w.NbEdition, PMBorne_Id = borneId ?? 0, pAActiviteImpression_Id = w.Id
+                }).ToArray();
+        }
+
+        /// <summary>
+        /// Ajout d'une pesée saisie (Ajouter) ou reconstruite de deux pesées autonomes (LORRIRA_RECONSTRUCTION_PESEES) :
+        /// création, numéro, numéro journalier et site, puis l'enregistrement. Rend faux pour une autre action.
+        /// </summary>
+        public static bool AjoutPesee(DetailActions action, FHPesees FHPesees)
+        {
+            if ((int)action != (int)ActionType.Ajoute && action != DetailActions.LORRIRA_RECONSTRUCTION_PESEES)
+                return false;
+
+            try
+            {
+                FHPesees.DateCreation = DateTime.Now;
+                FHPesees.Z_UtilisateurCreation_Id = UserApi.CurrentUser.Id;
+            }
+            catch (Exception) { }
+
+            if (FHPesees.Numero == 0)
+            {
+                FHPesees.AffectationNumero();
+            }
+
+            try 
+            {
+                if(FHPesees.NumeroJournalier == null)
+                {
+                    DateTime dtDebut = DateTime.Now.Date;
+                    DateTime dtFin = dtDebut.AddDays(1);
+
+                    if (FHPesees.DateHeure2 != null)
+                    {
+                        dtDebut = FHPesees.DateHeure2.Value.Date;
+                        dtFin = dtDebut.AddDays(1);
+                    }
+                    else if (FHPesees.DateHeure1 != null)
+                    {
+                        dtDebut = FHPesees.DateHeure1.Value.Date;
+                        dtFin = dtDebut.AddDays(1);
+                    }
+
+                    // on recupère le max du numeroJournalier pour cette journee
+                    IQueryable<FHPesees> statPesees = Repo<workEntities, FHPesees>.findElements(w => w.DateHeure1 >= dtDebut && w.DateHeure1 < dtFin);
+                    if (statPesees == null || statPesees.Count() == 0)
+                        FHPesees.NumeroJournalier = 1;
+                    else
+                        FHPesees.NumeroJournalier = statPesees.Max(x => x.NumeroJournalier.HasValue ? x.NumeroJournalier.Value : 0) + 1;
+
+                }
+            }
+            catch (Exception e) 
+            {
+                System.Console.WriteLine(e.Message);
+            }
+
+            // Si les pesées sur des sites différents (site principal)
+            List<string> v_SiteInfos = null;
+            if (FHPesees.V_SiteCreation_Id != SiteApi.CurrentSiteId)
+            {
+                v_SiteInfos = new List<string>();
+                v_SiteInfos.Add(FHPesees.V_SiteCreation_Id);
+            }
+
+            return Repo<workEntities, FHPesees>.addElement(FHPesees, v_SiteInfos);
         }
 
         /// <summary>Client du service process, authentifié</summary>
@@ -364,13 +518,17 @@ namespace PW.Frames.LorriraFramesViewModel
             }
         }
 
-        /// <summary>Lecture du poids toutes les demi-secondes jusqu'à l'arrêt (Stop)</summary>
-        public void LectureContinue()
+        private object Lecteur;
+
+        /// <summary>Lecture du poids toutes les demi-secondes jusqu'à l'arrêt (Stop) ou la lecture suivante</summary>
+        public Task LectureContinue()
         {
-            Task.Run(() =>
+            Stop = false;
+            object lecteur = Lecteur = new object();
+            return Task.Run(() =>
             {
                 VelvaVoServiceCommunicationClient client = null;
-                while (!Stop)
+                while (!Stop && lecteur == Lecteur)
                 {
                     try
                     {
@@ -383,10 +541,35 @@ namespace PW.Frames.LorriraFramesViewModel
             });
         }
 
+        /// <summary>Écran montré : la lecture du poids reprend si elle était arrêtée ; écran quitté : elle s'arrête</summary>
+        public void EcranVisible(bool visible)
+        {
+            if (!visible) Stop = true;
+            else if (Stop) LectureContinue();
+        }
+
         private void Validation()
         {
             bool ok = false;
             try { ok = Pesage(NouveauClientWCF()); }
+            catch (Exception e) { MessageErreur = e.Message; }
+            if (ok)
+            {
+                CommunFUniViewModel(FUniPeseeActiviteFichierViewModel.ETypeActiviteFichier.ActiviteFichierPesee);
+                FUniSupervisionViewModel.RefreshListeFHPesees();
+            }
+            else AfficherErreur();
+        }
+
+        // à part (fenêtre WPF) : la saisie du poids par l'opérateur, puis sa pesée
+        private void SaisieManuelle()
+        {
+            FUniPeseeSaisieManuelle fenetre = new FUniPeseeSaisieManuelle(FUniPeseesEntreeViewModel?.PeseeEntreeSelectionnee?.Numero);
+            fenetre.Owner = System.Windows.Application.Current.MainWindow;
+            fenetre.ShowDialog();
+            if (!fenetre.ViewModel.Valid || !fenetre.ViewModel.PoidsSaisi.HasValue) return;
+            bool ok = false;
+            try { ok = PesageSaisiePoids(NouveauClientWCF(), fenetre.ViewModel.PoidsSaisi.Value, fenetre.ViewModel.DatePesee ?? DateTime.Now, fenetre.ViewModel.Site?.Id); }
             catch (Exception e) { MessageErreur = e.Message; }
             if (ok)
             {
