@@ -26,8 +26,16 @@ namespace PW.Frames.LorriraFramesControls
 
         private void LorriraFrame_Loaded(object sender, RoutedEventArgs e)
         {
-            if (Generated)
+            // la vue modèle est gardée d'un affichage à l'autre ; la lecture du poids reprend
+            if (DataContext is FUniPriseTareViewModel vueModele)
+                vueModele.EcranVisible(true);
+            else if (Generated)
                 this.DataContext = new FUniPriseTareViewModel();
+        }
+
+        private void LorriraFrame_Unloaded(object sender, RoutedEventArgs e)
+        {
+            (DataContext as FUniPriseTareViewModel)?.EcranVisible(false);
         }
     }
 }

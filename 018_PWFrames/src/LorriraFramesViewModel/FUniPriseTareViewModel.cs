@@ -13,9 +13,14 @@ namespace PW.Frames.LorriraFramesViewModel
     {
         public static string VehiculeManquant { get; set; } = "Aucun véhicule";
 
+        /// <summary>Le véhicule dont la tare est prise</summary>
+        public SearchBarViewModel<FGVehicule> SearchBarVehicule { get; private set; }
+
         public FUniPriseTareViewModel()
         {
             Init();
+            SearchBarVehicule = ISearchBarViewModel.NewSearchBarViewModel<FGVehicule>(nameof(FGVehicule.CalcReference));
+            SearchBarVehicule.ItemChanged += (s, e) => FGVehicule = SearchBarVehicule.ItemT;
             ValiderPesee = new BasicCommand(w =>
             {
                 bool ok = false;

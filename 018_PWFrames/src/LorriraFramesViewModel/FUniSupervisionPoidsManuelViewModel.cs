@@ -37,9 +37,15 @@ namespace PW.Frames.LorriraFramesViewModel
             Pont = Ponts.FirstOrDefault();
             Valider = new BasicCommand(w =>
             {
-                try { EcriturePoids(FUniPeseeViewModel.NouveauClientWCF()); }
+                try { if (EcriturePoids(FUniPeseeViewModel.NouveauClientWCF())) Fermer(w); }
                 catch (Exception e) { Console.WriteLine(e.Message); }
             });
+        }
+
+        // à part (type WPF) : la fenêtre se ferme une fois le poids écrit
+        private static void Fermer(object fenetre)
+        {
+            (fenetre as System.Windows.Window)?.Close();
         }
 
         /// <summary>Écrit le poids saisi sur l'indicateur du pont choisi</summary>

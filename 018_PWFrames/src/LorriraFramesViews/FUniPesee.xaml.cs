@@ -33,8 +33,16 @@ namespace PW.Frames.LorriraFramesViews
 
 		public void FenetreUnique_Loaded(object sender, RoutedEventArgs e)
 		{
-			if (Generated)
+			// la vue modèle est gardée d'un affichage à l'autre (la saisie en cours aussi) ; la lecture du poids reprend
+			if (DataContext is PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel vueModele)
+				vueModele.EcranVisible(true);
+			else if (Generated)
 				{ var fUniPeseeViewModel = new PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel(); fUniPeseeViewModel.Init(); this.DataContext = fUniPeseeViewModel; }
+		}
+
+		public void FenetreUnique_Unloaded(object sender, RoutedEventArgs e)
+		{
+			(DataContext as PW.Frames.LorriraFramesViewModel.FUniPeseeViewModel)?.EcranVisible(false);
 		}
 	}
 }

@@ -31,5 +31,16 @@ namespace PW.Frames.LorriraFramesWindow
                     CustomControl.Content = fUniPesee;
                 }
         }
+
+        private void ButtonMinimize_Click(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+        }
+
+        // la pesée fermée, sa lecture du poids s'arrête (Unloaded de l'écran)
+        private void ButtonClose_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
     }
 }
