@@ -190,6 +190,9 @@ namespace PW.Frames.LorriraFramesViewModel
         public ICommand AnnulerPesee { get; set; }
         public ICommand SaisieManuellePoids { get; set; }
 
+        /// <summary>La saisie du poids par l'opérateur est-elle permise (PGParametre.AutorisationSaisiePoidsParOperateur) ?</summary>
+        public bool SaisiePoidsAutorisee => Repo<workEntities, PGParametre>.findElement()?.AutorisationSaisiePoidsParOperateur == true;
+
         #endregion
 
         #region Constructeur
@@ -409,10 +412,10 @@ namespace PW.Frames.LorriraFramesViewModel
             return SelectedPontViewModel.PMBorne.OrderByDescending(w => w.Imprimante).FirstOrDefault()?.Id;
         }
 
-        /// <summary>Les tickets que l'activité imprime pour une pesée opérateur de ce type (PAActivite_Impression.PeseeOperateur)</summary>
+        /// <summary>Les tickets de pesée (Type 0) que l'activité imprime pour une pesée opérateur de ce type (PAActivite_Impression.PeseeOperateur)</summary>
         public static DataImpression[] Impressions(string activiteId, int? typePesee, int? borneId)
         {
-            return Repo<workEntities, PAActivite_Impression>.findElements(w => w.PAActivite.Id == activiteId && w.TypePesee == typePesee && w.PeseeOperateur == true)
+            return Repo<workEntities, PAActivite_Impression>.findElements(w => w.PAActivite.Id == activiteId && w.Type == 0 && w.TypePesee == typePesee && w.PeseeOperateur == true)
                 .ToList().Select(w => new DataImpression
                 {
                     Type = w.Type, TypeImprimante = w.TypeImprimante, TypeImpression = w.TypeImpression, Imprimante = w.Imprimante,

@@ -1,7 +1,7 @@
+using EvbeRel.Extended;
 using EvbeRel.MVVM;
 using EvbeRel.Repositories;
 using EvbeRel.Work;
-using PW.Frames.LorriraFramesControls;
 using PW.Frames.LorriraFramesModel;
 using PW.Frames.LorriraFramesWindow;
 using PW.ServiceProcess;
@@ -35,10 +35,6 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public List<PMPont> Ponts { get; private set; } = new List<PMPont>();
         public List<PMPointAcces> PointsAcces { get; private set; } = new List<PMPointAcces>();
-        public Dictionary<int, DataPont> EtatsPonts { get; } = new Dictionary<int, DataPont>();
-        public Dictionary<int, DataIndicateur> Indicateurs { get; } = new Dictionary<int, DataIndicateur>();
-        public Dictionary<int, DataAcces> DataAcces { get; } = new Dictionary<int, DataAcces>();
-        public Dictionary<int, List<ValeurVoieRadioactiviteModel>> Radioactivite { get; } = new Dictionary<int, List<ValeurVoieRadioactiviteModel>>();
 
         private ObservableCollection<FHPesees> _DernieresPesees = new ObservableCollection<FHPesees>();
         public ObservableCollection<FHPesees> DernieresPesees
@@ -47,47 +43,58 @@ namespace PW.Frames.LorriraFramesViewModel
             set { _DernieresPesees = value; Raise("DernieresPesees"); }
         }
 
-        private ObservableCollection<Groupe> _Groupes;
-        public ObservableCollection<Groupe> Groupes
-        {
-            get { return _Groupes; }
-            set { _Groupes = value; Raise("Groupes"); }
-        }
+        /// <summary>Les tuiles du panneau de gauche (Pont, PointAcces)</summary>
+        public ObservableCollection<EtatGroupe> Groupes { get; } = new ObservableCollection<EtatGroupe>();
+
+        /// <summary>Les tuiles réduites (PontMini, PointAccesMini), glissées depuis le panneau de gauche</summary>
+        public ObservableCollection<EtatGroupe> GroupesMini { get; } = new ObservableCollection<EtatGroupe>();
 
         public ICommand OuvrirPesee { get; private set; }
+        public ICommand OuvrirPriseTare { get; private set; }
         public ICommand OuvrirPoidsManuel { get; private set; }
 
         private bool Suspendu;
         private bool Arret;
+        private object Lecteur;
 
         public FUniSupervisionViewModel()
         {
             Instance = this;
-            OuvrirPesee = new BasicCommand(w => FenetrePesee());
+            OuvrirPesee = new BasicCommand(w => FenetrePesee(null));
+            OuvrirPriseTare = new BasicCommand(w => FenetrePriseTare());
             OuvrirPoidsManuel = new BasicCommand(w => FenetrePoidsManuel());
         }
 
-        /// <summary>Ponts, points d'accès, leurs lectures et les dernières pesées</summary>
+        /// <summary>Ponts, points d'accès et leur état, les dernières pesées</summary>
         public void LoadMaterials()
         {
             Ponts = getPonts();
             PointsAcces = Repo<workEntities, PMPointAcces>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList();
-            foreach (PMPointAcces pointAcces in PointsAcces) DataAcces[pointAcces.Id] = new DataAcces();
+            Groupes.Clear();
+            GroupesMini.Clear();
             foreach (PMPont pont in Ponts)
-                Radioactivite[pont.Id] = new List<ValeurVoieRadioactiviteModel>
-                {
-                    new ValeurVoieRadioactiviteModel { TitreVoie = "1" },
-                    new ValeurVoieRadioactiviteModel { TitreVoie = "2" },
-                    new ValeurVoieRadioactiviteModel { TitreVoie = "1+2" }
-                };
+            {
+                EtatPont etat = new EtatPont(pont);
+                etat.BasculerHorsService = new BasicCommand(w => Commande(client => client.PontHorsService(etat.Id, !etat.HorsService)));
+                etat.MiseAZero = new BasicCommand(w => Commande(client => MiseAZero(client, etat)));
+                etat.Pesee = new BasicCommand(w => FenetrePesee(etat.PMPont));
+                Groupes.Add(etat);
+            }
+            foreach (PMPointAcces pointAcces in PointsAcces)
+            {
+                EtatPointAcces etat = new EtatPointAcces(pointAcces);
+                etat.BasculerHorsService = new BasicCommand(w => Commande(client => client.PointAccesHorsService(etat.Id, !etat.HorsService)));
+                Groupes.Add(etat);
+            }
             ChargerDernieresPesees();
-            ChargerControles();
         }
 
-        private void ChargerControles()
+        /// <summary>Une tuile glissée du panneau de gauche vers les tuiles réduites, ou l'inverse (Groupe : son DataContext)</summary>
+        public void Deplacer(object etat, bool versMini)
         {
-            Groupes = new ObservableCollection<Groupe>(Ponts.Select(w => (Groupe)new Pont { DataContext = w })
-                .Concat(PointsAcces.Select(w => (Groupe)new PointAcces { DataContext = w })));
+            EtatGroupe groupe = etat as EtatGroupe;
+            if (groupe == null || !(versMini ? Groupes : GroupesMini).Remove(groupe)) return;
+            (versMini ? GroupesMini : Groupes).Add(groupe);
         }
 
         public void ChargerDernieresPesees()
@@ -96,18 +103,21 @@ namespace PW.Frames.LorriraFramesViewModel
                 .OrderByDescending(w => w.DateHeure).Take(50).ToList());
         }
 
-        public void StartTask()
+        /// <summary>Lecture de l'état des ponts et points d'accès chaque seconde, jusqu'à l'arrêt ou la lecture suivante</summary>
+        public Task StartTask()
         {
             Arret = false;
-            Task.Run(() =>
+            object lecteur = Lecteur = new object();
+            return Task.Run(() =>
             {
                 VelvaVoServiceCommunicationClient client = null;
-                while (!Arret)
+                while (!Arret && lecteur == Lecteur)
                 {
                     if (!Suspendu)
                         try
                         {
-                            if (client == null) client = FUniPeseeViewModel.NouveauClientWCF();
+                            // le client de la supervision sert aussi au QR code des badges (015, StacksMethods)
+                            if (client == null) ProcessInstance.Process = client = FUniPeseeViewModel.NouveauClientWCF();
                             Lecture(client);
                         }
                         catch (Exception) { client = null; }
@@ -126,35 +136,59 @@ namespace PW.Frames.LorriraFramesViewModel
             Arret = true;
         }
 
-        /// <summary>Une lecture de tous les ponts et points d'accès</summary>
+        /// <summary>Une lecture de tous les ponts et points d'accès : leur état suit la lecture</summary>
         public void Lecture(VelvaVoServiceCommunicationClient client)
         {
-            foreach (PMPont pont in Ponts)
+            List<EtatGroupe> groupes = Groupes.Concat(GroupesMini).ToList();
+            foreach (EtatPont pont in groupes.OfType<EtatPont>())
             {
                 DataPont dataPont = new DataPont();
-                if (client.PontLecture(pont.Id, ref dataPont)) EtatsPonts[pont.Id] = dataPont;
+                if (client.PontLecture(pont.Id, ref dataPont) && dataPont != null)
+                {
+                    pont.HorsService = !dataPont.Actif;
+                    pont.EtapeEnCours = dataPont.EtapeEnCours;
+                }
                 PMIndicateur indicateur = FUniPeseeViewModel.IndicateurDuPont(pont.Id);
                 DataIndicateur dataIndicateur = new DataIndicateur();
-                if (indicateur != null && client.IndicateurLecture(indicateur.Id, ref dataIndicateur)) Indicateurs[pont.Id] = dataIndicateur;
-                foreach (PMDetecteurRadioactivite detecteur in pont.PMDetecteurRadioactivite ?? new List<PMDetecteurRadioactivite>())
+                if (indicateur != null && client.IndicateurLecture(indicateur.Id, ref dataIndicateur) && dataIndicateur != null && !dataIndicateur.ErreurCommunication)
+                {
+                    pont.ErreurCommunication = false;
+                    pont.Poids = dataIndicateur.Brut;
+                    pont.Immobilite = dataIndicateur.Immobilite;
+                }
+                else if (indicateur != null)
+                {
+                    pont.ErreurCommunication = true;
+                    pont.Poids = null;
+                }
+                foreach (PMDetecteurRadioactivite detecteur in pont.PMPont.PMDetecteurRadioactivite ?? new List<PMDetecteurRadioactivite>())
                 {
                     DataDetecteurRadioactivite mesure = new DataDetecteurRadioactivite();
-                    if (client.DetecteurRadioactiviteLectureMesure(detecteur.Id, ref mesure) && Radioactivite.ContainsKey(pont.Id))
-                        MajRadioactivite(Radioactivite[pont.Id], mesure);
+                    if (client.DetecteurRadioactiviteLectureMesure(detecteur.Id, ref mesure) && mesure != null)
+                        MajRadioactivite(pont.Radioactivite, mesure);
                 }
+                // un identifiant négatif : les messages en cours sur les bornes du pont
+                DataBorne borne = new DataBorne();
+                if (client.BorneLecture(-pont.Id, ref borne) && borne != null && borne.MessageAffiche != null)
+                    pont.BorneMessage = string.Join(Environment.NewLine, borne.MessageAffiche.Where(w => !string.IsNullOrWhiteSpace(w)));
             }
-            foreach (PMPointAcces pointAcces in PointsAcces)
+            foreach (EtatPointAcces pointAcces in groupes.OfType<EtatPointAcces>())
             {
-                if (!DataAcces.ContainsKey(pointAcces.Id)) DataAcces[pointAcces.Id] = new DataAcces();
-                DataAcces acces = DataAcces[pointAcces.Id];
-                PMBarriere barriere = (pointAcces.PMBarriere ?? new List<PMBarriere>()).FirstOrDefault();
+                DataPointAcces dataPointAcces = new DataPointAcces();
+                if (client.PointAccesLecture(pointAcces.Id, ref dataPointAcces) && dataPointAcces != null)
+                {
+                    pointAcces.HorsService = !dataPointAcces.Actif;
+                    pointAcces.EtapeEnCours = dataPointAcces.EtapeEnCours;
+                }
+                DataAcces acces = pointAcces.Acces;
+                PMBarriere barriere = (pointAcces.PMPointAcces.PMBarriere ?? new List<PMBarriere>()).FirstOrDefault();
                 if (barriere != null)
                 {
                     int etat = 0;
                     acces.Barriere.Result = client.BarriereLectureEtat(barriere.Id, ref etat);
                     acces.Barriere.State = etat;
                 }
-                PMModuleES module = (pointAcces.PMModuleES ?? new List<PMModuleES>()).FirstOrDefault();
+                PMModuleES module = (pointAcces.PMPointAcces.PMModuleES ?? new List<PMModuleES>()).FirstOrDefault();
                 if (module != null)
                 {
                     int etat = 0;
@@ -167,6 +201,32 @@ namespace PW.Frames.LorriraFramesViewModel
             }
         }
 
+        /// <summary>Mise à zéro de l'indicateur d'un pont</summary>
+        public static bool MiseAZero(VelvaVoServiceCommunicationClient client, EtatPont pont)
+        {
+            PMIndicateur indicateur = FUniPeseeViewModel.IndicateurDuPont(pont.Id);
+            return indicateur != null && client.IndicateurMiseAZero(indicateur.Id);
+        }
+
+        /// <summary>
+        /// Réédition du ticket d'une pesée sur une borne d'un pont (appelée par la liste des pesées, 015 StacksMethods) :
+        /// une impression de ticket de pesée (Type 0, sur borne)
+        /// </summary>
+        public static bool ReeditionTicket(int pont, int borne, FHPesees fHPesees)
+        {
+            try
+            {
+                return FUniPeseeViewModel.NouveauClientWCF().PontImpression(pont, fHPesees.Id, new DataImpression { Type = 0, TypeImprimante = 1, PMBorne_Id = borne, NbEdition = 1 });
+            }
+            catch (Exception e) { Console.WriteLine(e.Message); return false; }
+        }
+
+        private static void Commande(Func<VelvaVoServiceCommunicationClient, bool> commande)
+        {
+            try { commande(FUniPeseeViewModel.NouveauClientWCF()); }
+            catch (Exception e) { Console.WriteLine(e.Message); }
+        }
+
         private static void MajRadioactivite(List<ValeurVoieRadioactiviteModel> voies, DataDetecteurRadioactivite mesure)
         {
             voies[0].ValeurBruitDeFond = mesure.BruitFondVoie1; voies[0].ValeurSeuil = mesure.SeuilVoie1; voies[0].ValeurMax = mesure.MesureMaxVoie1; voies[0].ValeurAlarme = mesure.AlarmeVoie1;
@@ -174,11 +234,18 @@ namespace PW.Frames.LorriraFramesViewModel
             voies[2].ValeurBruitDeFond = mesure.BruitFondVoieSomme; voies[2].ValeurSeuil = mesure.SeuilVoieSomme; voies[2].ValeurMax = mesure.MesureMaxVoieSomme; voies[2].ValeurAlarme = mesure.AlarmeVoieSomme;
         }
 
-        private void FenetrePesee()
+        // à part (fenêtres WPF)
+        private void FenetrePesee(PMPont pont)
         {
             FUniPeseeViewModel pesee = new FUniPeseeViewModel();
             pesee.Init();
+            if (pont != null) pesee.SelectedPontViewModel = pesee.PontViewModels.FirstOrDefault(w => w.Id == pont.Id) ?? pesee.SelectedPontViewModel;
             new FUniPeseeWindow(pesee).Show();
+        }
+
+        private void FenetrePriseTare()
+        {
+            new FUniPeseeWindow(new FUniPriseTareViewModel()).Show();
         }
 
         private void FenetrePoidsManuel()

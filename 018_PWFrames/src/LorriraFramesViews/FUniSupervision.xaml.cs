@@ -19,7 +19,6 @@ namespace PW.Frames.LorriraFramesViews
 			InitializeComponent();
 
 			FUniSupervisionViewModel = new FUniSupervisionViewModel();
-			FUniSupervisionViewModel.StartTask();
 			this.DataContext = FUniSupervisionViewModel;
 
 			// Chargement en fin de contructeur
@@ -27,13 +26,27 @@ namespace PW.Frames.LorriraFramesViews
 		}
 
 
+		// la lecture de l'état des ponts et points d'accès tourne tant que la supervision est affichée
 		private void LorriraFrame_Loaded(object sender, RoutedEventArgs e)
 		{
+			FUniSupervisionViewModel.StartTask();
 		}
 
 
 		private void LorriraFrame_Unloaded(object sender, RoutedEventArgs e)
 		{
+			FUniSupervisionViewModel.StopTask();
+		}
+
+		// une tuile glissée vers les tuiles réduites, ou ramenée à gauche (Groupe.SourceName : "Left", "Right")
+		private void PanelRight_Drop(object sender, DragEventArgs e)
+		{
+			FUniSupervisionViewModel.Deplacer(e.Data.GetData("Left"), true);
+		}
+
+		private void PanelLeft_Drop(object sender, DragEventArgs e)
+		{
+			FUniSupervisionViewModel.Deplacer(e.Data.GetData("Right"), false);
 		}
 
 		/// <summary>
