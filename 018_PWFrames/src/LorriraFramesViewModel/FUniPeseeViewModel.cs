@@ -406,7 +406,7 @@ namespace PW.Frames.LorriraFramesViewModel
         }
 
         /// <summary>La borne du pont choisi (celle qui imprime d'abord) : ses relais et l'impression des tickets sur borne</summary>
-        public int? BorneDuPont()
+        private int? BorneDuPont()
         {
             if (SelectedPontViewModel == null || SelectedPontViewModel.PMBorne == null) return null;
             return SelectedPontViewModel.PMBorne.OrderByDescending(w => w.Imprimante).FirstOrDefault()?.Id;
