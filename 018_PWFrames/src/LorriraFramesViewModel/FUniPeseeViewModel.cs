@@ -190,9 +190,6 @@ namespace PW.Frames.LorriraFramesViewModel
         public ICommand AnnulerPesee { get; set; }
         public ICommand SaisieManuellePoids { get; set; }
 
-        /// <summary>La saisie du poids par l'opérateur est-elle permise (PGParametre.AutorisationSaisiePoidsParOperateur) ?</summary>
-        public bool SaisiePoidsAutorisee => Repo<workEntities, PGParametre>.findElement()?.AutorisationSaisiePoidsParOperateur == true;
-
         #endregion
 
         #region Constructeur
