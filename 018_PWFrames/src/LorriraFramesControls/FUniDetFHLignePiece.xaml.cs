@@ -39,11 +39,9 @@ namespace PW.Frames.LorriraFramesControls
             //Initialise le composant
             InitializeComponent();
             //Rafraichie la vue courante
-            if (action == DetailActions.Ajouter || action == DetailActions.Modifier)
-            {
-                fUniDetFHPieceViewModel = new FUniDetFHPieceViewModel(action, fHLignePiece.FHPiece, parent);
-                fUniDetFHPiece.DataContext = fUniDetFHPieceViewModel;
-            }
+            fUniDetFHPieceViewModel = new FUniDetFHPieceViewModel(action, fHLignePiece?.FHPiece, parent);
+            fUniDetFHPiece.DataContext = fUniDetFHPieceViewModel;
+            fUniDetFHPiece.ParentControl = ParentControl;
         }
         #endregion
     }

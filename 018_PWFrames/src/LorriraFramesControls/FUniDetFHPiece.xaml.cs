@@ -166,6 +166,16 @@ namespace PW.Frames.LorriraFramesControls
             return 0;
         }
 
+        /// <summary>
+        /// Annule : la pièce relue de la base, retour à la liste
+        /// </summary>
+        private void BPAnnuler_Click(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FUniDetFHPieceViewModel vm && vm.Action != DetailActions.Ajouter)
+                EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities>.ReloadEntity(vm.FHPiece);
+            EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
+        }
+
         private void BtnInformationLigne_Click(object sender, RoutedEventArgs e)
         {
             try {

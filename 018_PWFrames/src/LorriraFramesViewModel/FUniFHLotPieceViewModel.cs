@@ -441,7 +441,7 @@ namespace PW.Frames.LorriraFramesViewModel
                     if (lstFHPiece.Count > 0)
                     {
                         lotPiece.FHPiece = lstFHPiece;
-                        Repo<workEntities, FHLotPiece>.addElement(lotPiece);
+                        result = Repo<workEntities, FHLotPiece>.addElement(lotPiece);
                     }
                     else
                     { 

@@ -170,19 +170,10 @@ namespace PW.Frames.LorriraFramesViewModel
             #endregion
             #region Licences
             //Info Demo ou complet + nb licence
+            // hors démo, les nombres de la licence sont ceux de LicenceMessages
             if (PWLicenceApi.ModeApplication == Utils.API.ModeApplication.Demo)
             {
                 this.LblLicenceDetails += PRessourceAPI.getMessage("LLicenceDemo");
-            }
-            else
-            {
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxUtilisateur") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxPontActif") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxGroupeActif") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxPortiqueRadioactiviteActif") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxCameraActif") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LNbMaxCameraLapiActif") + ": XXXXXXXX \n";
-                this.LblLicenceDetails += PRessourceAPI.getMessage("LModuleFacturationActif") + ": XXXXXXXX \n";
             }
             #endregion
             #region Info configuration
