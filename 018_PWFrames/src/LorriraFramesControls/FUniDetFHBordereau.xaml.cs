@@ -51,5 +51,18 @@ namespace PW.Frames.LorriraFramesControls
         }
 
         #endregion       
+
+        /// <summary>
+        /// Annule : le bordereau relu de la base ; sa fenêtre fermée (après une pesée), sinon retour à la liste
+        /// </summary>
+        private void BPAnnuler_Click(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FUniDetFHBordereauViewModel vm && vm.Action != DetailActions.Ajouter)
+                EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities>.ReloadEntity(vm.FHBordereau);
+            if (Window.GetWindow(this) is LorriraFramesWindow.FUniGenericWindow fenetre)
+                fenetre.Close();
+            else
+                EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
+        }
     }
 }

@@ -53,5 +53,15 @@ namespace PW.Frames.LorriraFramesControls
 
         }
 
+        /// <summary>
+        /// Annule : le lot relu de la base, retour à la liste
+        /// </summary>
+        private void BPAnnuler_Click(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is LorriraFramesViewModel.FUniSpecifique.FUniDetFHLotPeseesBenneViewModel vm && vm.FHLotPeseesBenne != null)
+                EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities>.ReloadEntity(vm.FHLotPeseesBenne);
+            EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
+        }
+
     }
 }

@@ -21,6 +21,7 @@ namespace PW.Frames.LorriraFramesControls
                     icTodoList.Visibility = Visibility.Collapsed;
                     icTodoList2colonnes.Visibility = Visibility.Visible;
                     icTodoList.DataContext = null;
+                    icTodoList2colonnes.ClearValue(DataContextProperty);
                     icTodoList2colonnes.UpdateLayout();
                 }
                 else
@@ -28,6 +29,7 @@ namespace PW.Frames.LorriraFramesControls
                     icTodoList.Visibility = Visibility.Visible;
                     icTodoList2colonnes.Visibility = Visibility.Collapsed;
                     icTodoList2colonnes.DataContext = null;
+                    icTodoList.ClearValue(DataContextProperty);
                     icTodoList.UpdateLayout();
                 }
             }
@@ -68,6 +70,7 @@ namespace PW.Frames.LorriraFramesControls
                 icTodoList.Visibility = Visibility.Collapsed;
                 icTodoList2colonnes.Visibility = Visibility.Visible;
                 icTodoList.DataContext = null;
+                icTodoList2colonnes.ClearValue(DataContextProperty);
                 icTodoList2colonnes.UpdateLayout();
             }
             else
@@ -75,6 +78,7 @@ namespace PW.Frames.LorriraFramesControls
                 icTodoList.Visibility = Visibility.Visible;
                 icTodoList2colonnes.Visibility = Visibility.Collapsed;
                 icTodoList2colonnes.DataContext = null;
+                icTodoList.ClearValue(DataContextProperty);
                 icTodoList.UpdateLayout();
             }
         }

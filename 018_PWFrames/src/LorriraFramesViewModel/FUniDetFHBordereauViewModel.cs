@@ -19,6 +19,10 @@ namespace PW.Frames.LorriraFramesViewModel
         public FUniDetFHBordereauViewModel(DetailActions action, FHBordereau fHBordereau, BasicFrame parent)
         {
             Action = action;
+            // ajout depuis la liste : un bordereau neuf, numéroté à la suite
+            if (fHBordereau == null && action == DetailActions.Ajouter)
+                using (workEntities d = new workEntities())
+                    fHBordereau = new FHBordereau { Numero = PW.Api.BordereauApi.getNumero(d), Emetteur_DateSignature = System.DateTime.Today };
             FHBordereau = fHBordereau;
             Valider = new BasicCommand(w => Enregistrer());
         }

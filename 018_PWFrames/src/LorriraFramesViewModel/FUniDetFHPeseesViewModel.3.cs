@@ -624,7 +624,7 @@ namespace PW.Frames.LorriraFramesViewModel
                                         if (newBordereau != null)
                                             if (Repo<workEntities, FHBordereau>.addElement(newBordereau))
                                             {
-                                                var ucBordereau = new FUniDetFHBordereau(DetailActions.Consulter, newBordereau, Parent) as FUniDetFHBordereau;
+                                                var ucBordereau = new FUniDetFHBordereau(DetailActions.Modifier, newBordereau, Parent) as FUniDetFHBordereau;
                                                 var wBordereau = new FUniGenericWindow("Bordereau", ucBordereau.DataContext, ucBordereau);
                                                 Window w = (MainWindowAPI.getWindow() as Window);
                                                 wBordereau.Width = w.Width;

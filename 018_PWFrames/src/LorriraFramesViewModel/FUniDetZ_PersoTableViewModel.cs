@@ -152,7 +152,7 @@ namespace PW.Frames.LorriraFramesViewModel
             {
                if ((ZPersoTable.Actif != persoTableViewModel.Actif) || (ZPersoTable.Libelle != persoTableViewModel.Libelle) || (ZPersoTable.Icone != null || persoTableViewModel.Icone != null))
                {
-                   if (persoTableViewModel.Libelle.Trim().Length > 0)
+                   if (!string.IsNullOrWhiteSpace(persoTableViewModel.Libelle))
                             ZPersoTable.Libelle = persoTableViewModel.Libelle;
                    ZPersoTable.Actif = persoTableViewModel.Actif;
                    // Sauvegarde de l'icone

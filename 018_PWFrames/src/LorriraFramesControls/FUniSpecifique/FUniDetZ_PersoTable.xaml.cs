@@ -24,9 +24,5 @@ namespace PW.Frames.LorriraFramesControls.FUniSpecifique
             LabelParametres.Content = Messages.getMessage(10011).ToUpper();
             DataContext = new FUniDetZ_PersoTableViewModel();
         }
-        private void LorriraFrame_Loaded(object sender, RoutedEventArgs e)
-        {
-            DataContext = new FUniDetZ_PersoTableViewModel();
-        }
     }
 }

@@ -14,6 +14,14 @@ namespace PW.Api
 
         }
 
+        /// <summary>
+        /// Numéro suivant des bordereaux : le plus grand numéro entier plus un (Numero est du texte, où "9" passe "10")
+        /// </summary>
+        public static string getNumero(workEntities d)
+        {
+            return (d.FHBordereau.Select(p => p.Numero).ToList().Select(n => int.TryParse(n, out int num) ? num : 0).DefaultIfEmpty(0).Max() + 1).ToString();
+        }
+
         public static FHBordereau CreationBordereau(FHPesees fHPesee)
         {
             var bordereau = new FHBordereau();
@@ -43,12 +51,7 @@ namespace PW.Api
                         }
                         bordereau.FHMouvement_Id = fHPesee.Id;
                         bordereau.Type = 0;
-                        string maxNumero = d.FHBordereau.Max(p=>p.Numero);
-                        int num = -1;
-                        if (int.TryParse(maxNumero, out num))
-                            bordereau.Numero = (num+1).ToString();
-                        else
-                            bordereau.Numero = "1";
+                        bordereau.Numero = getNumero(d);
 
                         bordereau.Emetteur_DateSignature = DateTime.Today;
                         try
