@@ -1,6 +1,8 @@
 using Microsoft.AspNet.SignalR.Client;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Utils.API;
 
 namespace EvbeRel.API
@@ -170,6 +172,27 @@ namespace EvbeRel.API
         public static Dictionary<string, object> getProperties(List<string> names)
         {
             return Instance.UserHub.Invoke<Dictionary<string, object>>("LicenceProperties", names).Result;
+        }
+        #endregion
+
+        #region postes
+        /// <summary>
+        /// Ponts (WayPoints) du poste gardés par le service (PostWayPoint.json) ; null pour un poste qu'il ne connaît pas
+        /// </summary>
+        public static List<int> getPostWayPoints(int? poste)
+        {
+            JObject config = Instance.UserHub.Invoke<JObject>("WayPoints", poste).Result;
+            return config == null ? null : config["WayPoints"].Select(w => (int)w["Id"]).ToList();
+        }
+
+        /// <summary>
+        /// Enregistre au service les ponts du poste, créé (numéroté par le service) s'il ne le connaît pas ; rend son numéro, null si refusé
+        /// </summary>
+        public static int? setPostWayPoints(int? poste, List<int> ponts)
+        {
+            if (getPostWayPoints(poste) == null)
+                poste = (int?)Instance.UserHub.Invoke<JObject>("GetPostConfig", (int?)null).Result["Post"];
+            return Instance.UserHub.Invoke<bool>("SetPostConfig", new { Post = poste, WayPoints = ponts.Select(w => new { Id = w }) }).Result ? poste : null;
         }
         #endregion
     }

@@ -192,6 +192,8 @@ namespace PW.Frames.LorriraFramesViewModel
 			CmdPontPoste = new BasicCommand(w =>
 			{
 				var msg = ShowDialogExtension.ShowDialog(w as Window, new FUniAffectationPontPoste(), new FUniAffectationPontPosteViewModel());
+				if (msg == MessageBoxResult.OK)
+					PopupApi.ShowModal(PopupType.Information, false, BPAffectPont.Message, Messages.getMessage(20014), PopupSize.Little);
 			});
 
             CmdRafraichirListeUtilisateurs = new BasicCommand(w =>

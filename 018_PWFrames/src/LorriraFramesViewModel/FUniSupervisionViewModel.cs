@@ -25,7 +25,9 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public static List<PMPont> getPonts()
         {
-            return Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList();
+            // les ponts affectés au poste, sinon tous
+            List<int> pontsDuPoste = PW.Api.PontPosteApi.getPonts();
+            return Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList().Where(w => pontsDuPoste == null || pontsDuPoste.Contains(w.Id)).ToList();
         }
 
         public static void RefreshListeFHPesees()

@@ -105,6 +105,17 @@ namespace PW.Properties {
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int Poste {
+            get {
+                return ((int)(this["Poste"]));
+            }
+            set {
+                this["Poste"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("-1")]
         public int Dechet_ConditionnementNombreColis {
             get {
