@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using EvbeRel.API;
+using EvbeRel.Work;
 using Microsoft.AspNet.SignalR.Client;
 
 namespace PW.Api
@@ -26,6 +28,15 @@ namespace PW.Api
             {
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Les ponts proposés au poste : ceux qui lui sont affectés, sinon tous
+        /// </summary>
+        public static List<PMPont> filtrer(List<PMPont> ponts)
+        {
+            List<int> pontsDuPoste = getPonts();
+            return pontsDuPoste == null ? ponts : ponts.Where(w => pontsDuPoste.Contains(w.Id)).ToList();
         }
 
         /// <summary>

@@ -547,7 +547,7 @@ namespace PW.Frames.LorriraFramesViewModel
                         }
                         else
                         {
-                            SauvegarderBaseSQLite(ConnectionString, sNew);
+                            PW.Api.BaseDeDonneesApi.SauvegarderSQLite(ConnectionString, sNew);
                         }
                     }
                     //END SQLite
@@ -557,21 +557,6 @@ namespace PW.Frames.LorriraFramesViewModel
             catch (Exception ex)
             {
                 PopupApi.ShowModal(PopupType.Erreur, false, BPSauvegarder.Message, ex.Message, PopupSize.Little);
-            }
-        }
-
-        /// <summary>
-        /// Copie de la base SQLite par la sauvegarde de SQLite : la copie tient aussi les écritures encore dans le journal WAL
-        /// </summary>
-        public static void SauvegarderBaseSQLite(string connectionString, string fichier)
-        {
-            File.Delete(fichier);
-            using (System.Data.SQLite.SQLiteConnection source = new System.Data.SQLite.SQLiteConnection(connectionString))
-            using (System.Data.SQLite.SQLiteConnection copie = new System.Data.SQLite.SQLiteConnection(new System.Data.SQLite.SQLiteConnectionStringBuilder { DataSource = fichier }.ToString()))
-            {
-                source.Open();
-                copie.Open();
-                source.BackupDatabase(copie, "main", "main", -1, null, 0);
             }
         }
         #endregion

@@ -25,9 +25,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public static List<PMPont> getPonts()
         {
-            // les ponts affectés au poste, sinon tous
-            List<int> pontsDuPoste = PW.Api.PontPosteApi.getPonts();
-            return Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList().Where(w => pontsDuPoste == null || pontsDuPoste.Contains(w.Id)).ToList();
+            return PW.Api.PontPosteApi.filtrer(Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList());
         }
 
         public static void RefreshListeFHPesees()
