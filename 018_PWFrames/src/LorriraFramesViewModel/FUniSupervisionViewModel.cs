@@ -25,7 +25,7 @@ namespace PW.Frames.LorriraFramesViewModel
 
         public static List<PMPont> getPonts()
         {
-            return Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList();
+            return PW.Api.PontPosteApi.filtrer(Repo<workEntities, PMPont>.findElements(w => w.Actif).OrderBy(w => w.Id).ToList());
         }
 
         public static void RefreshListeFHPesees()
