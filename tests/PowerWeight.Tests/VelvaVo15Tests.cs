@@ -201,6 +201,7 @@ namespace PowerWeight.Tests
                     Assert.Equal(2, complete.PMPointPassage1_Id);
                     Assert.Equal(1, complete.PMPointPassage2_Id);
                     Assert.Equal("B1", complete.FGBadge_Id);
+                    Assert.Equal("PES", complete.PAActivite?.Id);
                     Assert.True(complete.Numero > 0);
                     Assert.All(ctx.FHPesees.Where(w => w.Type == 4).ToList(), p => Assert.True(p.Annule && p.ErreurReconstruction == false));
                 }

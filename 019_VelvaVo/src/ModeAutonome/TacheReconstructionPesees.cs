@@ -171,6 +171,7 @@ namespace VelvaVo.ModeAutonome
             complete.FHCameraLAPI2 = sortie.FHCameraLAPI1;
             complete.FHRadioactivite1 = entree.FHRadioactivite1;
             complete.FHCameraLAPI1 = entree.FHCameraLAPI1;
+            complete.PAActivite = entree.PAActivite;
 
             if (complete.Poids2 != null && complete.Poids1 != null)
             {
