@@ -787,6 +787,10 @@ namespace VelvaVo.Historiques
                     {
                         FHPesees.Numero = Numero.Value;
                     }
+                    if (FHPesees.Numero == 0)
+                    {
+                        FHPesees.AffectationNumero();
+                    }
                 }
 
                 if (MouvementManuel)
