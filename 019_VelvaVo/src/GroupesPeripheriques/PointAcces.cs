@@ -710,6 +710,7 @@ namespace VelvaVo.GroupesPeripheriques
                    ETypePeripherique.ModuleEntreesSorties, RalroTix.ETypeActionRelais.FeuRouge, true));
                 result.Item2.Insert(0, new ActionRelais(false, false, true,
                    ETypePeripherique.Indicateur, RalroTix.ETypeActionRelais.FeuRouge, true));
+                result.Item2.Add(new ActionTemporisation(false, false, true, this.TemporisationLongueMessage));
             }
 
             return result;

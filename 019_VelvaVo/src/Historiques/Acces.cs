@@ -267,6 +267,7 @@ namespace VelvaVo.Historiques
                                     }
                                 }
                                 catch(Exception) { }
+                                fhacces.AffectationNumero();
                                 resultat = Repository<FHAcces>.Add(ctx, fhacces);
                                 if (resultat)
                                 {

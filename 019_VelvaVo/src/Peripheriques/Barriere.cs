@@ -32,12 +32,12 @@ namespace VelvaVo.Peripheriques
                 if (this.Liaison != null)
                     Liaison = this.Liaison.NorreVel;
 
+                this.NoStation = PMBarriere.NoStation;
                 if (PMBarriere.Type == 0)
                 {
                     RalroTix = new AutomaticSystemsPLA1300(this.Id, this.Designation, Liaison, NoStation, Actif);
                 }
 
-                this.NoStation = PMBarriere.NoStation;
                 this.SensPassageOuverture = PMBarriere.SensPassageOuverture;
 
                 if (PMBarriere.PMBorne != null)

@@ -475,6 +475,8 @@ namespace VelvaVo.WCF
                 else
                 {
                     acces.setHorsService(HorsService);
+                    if (!HorsService && acces.AMKProcessGeneral != null)
+                        acces.AMKProcessGeneral.DemandeInitialisationEtape = true;
                     resultat = true;
                 }
 
