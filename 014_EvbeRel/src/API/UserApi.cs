@@ -26,25 +26,39 @@ namespace EvbeRel.API
         public static Z_Utilisateur CurrentUser { get; private set; }
 
         /// <summary>
-        /// Connexion : l'utilisateur devient l'utilisateur courant si son mot de passe est le bon
+        /// La dernière connexion a été refusée par le service de licences (aucune place libre, ou service injoignable)
+        /// </summary>
+        public static bool PlaceRefusee { get; private set; }
+
+        /// <summary>
+        /// Connexion : l'utilisateur devient l'utilisateur courant si son mot de passe est le bon et, quand l'application a
+        /// un client du service de licences (PWLicenceApi), si le service lui donne une place de la licence
         /// </summary>
         public static bool connection(string login, string motDePasse)
         {
+            PlaceRefusee = false;
             using (workEntities db = new workEntities())
             {
                 Z_Utilisateur utilisateur = db.Z_Utilisateur.Include(w => w.Z_DroitsUtilisateur).FirstOrDefault(w => w.Id == login && w.MotDePasse == motDePasse);
                 if (utilisateur == null)
                     return false;
+                if (PWLicenceApi.Get() != null && !PWLicenceApi.Connect(login, motDePasse, false))
+                {
+                    PlaceRefusee = true;
+                    return false;
+                }
                 CurrentUser = utilisateur;
                 return true;
             }
         }
 
         /// <summary>
-        /// Déconnexion de l'utilisateur courant
+        /// Déconnexion de l'utilisateur courant : sa place de la licence est rendue au service
         /// </summary>
         public static void deconnection()
         {
+            if (CurrentUser != null)
+                PWLicenceApi.Get()?.HubConnection?.Stop();
             CurrentUser = null;
         }
 

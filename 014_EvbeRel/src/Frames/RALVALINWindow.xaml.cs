@@ -2,6 +2,7 @@ using EvbeRel.API;
 using EvbeRel.Frames;
 using EvbeRel.Frames.LorriraFrames;
 using EvbeRel.Frames.TFrames.Details;
+using EvbeRel.Frames.TFrames.Lists;
 using EvbeRel.Repositories;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
@@ -177,7 +178,20 @@ namespace EvbeRel
                     tabButton.IsVisible = tabButton.PositionNiveau1 == button.PositionNiveau1 && !tabButton.IsVisible;
             }
             else if (button != null)
+            {
                 afficherFrame(button.UserControlDyn, false);
+                // une liste ouverte du menu montre ses lignes (FList ne se remplit pas seule)
+                if (button.UserControlDyn is FrameList)
+                    ((dynamic)button.UserControlDyn).fillData(true, true, true);
+            }
+        }
+
+        /// <summary>
+        /// Bouton du menu qui ouvre la fenêtre fenetreId (null : pas dans le menu de l'utilisateur)
+        /// </summary>
+        public TabButton GetTabMenu(string fenetreId)
+        {
+            return (MenuItemsControl.ItemsSource as List<TabButton>)?.FirstOrDefault(w => w.TrueLibelle == fenetreId);
         }
 
         /// <summary>

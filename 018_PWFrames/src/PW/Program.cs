@@ -8,7 +8,10 @@ namespace PW
         [STAThread]
         public static void Main()
         {
-            new Application().Run(new AMKLauncher());
+            Application application = new Application();
+            // thème d'EvbeRel (couleurs, styles et police que les fenêtres lisent)
+            application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/EvbeRel;component/src/Themes/Theme.xaml") });
+            application.Run(new AMKLauncher());
         }
     }
 }

@@ -6,6 +6,7 @@ using System.ComponentModel; // CancelEventArgs
 using System.Windows.Input; // Key
 using System.Diagnostics;
 using EvbeRel.API;
+using EvbeRel.ENUMS;
 using EvbeRel.ViewModels;
 using EvbeRel.Work;
 using EvbeRel.Repositories;
@@ -72,6 +73,8 @@ namespace EvbeRel.Frames.LorriraFrames
 			else
 			{
 				Mdp.Password = "";
+				if (UserApi.PlaceRefusee)
+					PopupApi.ShowModal(PopupType.Erreur, false, IntituleBox.Content?.ToString(), PRessourceAPI.getMessage("LNbMaxUtilisateur"));
 			}
 		}
 

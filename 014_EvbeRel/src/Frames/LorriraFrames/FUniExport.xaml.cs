@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
+using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
@@ -114,7 +115,7 @@ namespace EvbeRel.Frames.LorriraFrames
 
             _ReflectionSelectors = new List<ReflectionSelector>();
 
-            List<Z_PersoTable> tables = Repo<workEntities, Z_PersoTable>.findElements(z => z.Actif).OrderBy(w => w.Table).ToList();
+            List<Z_PersoTable> tables = Repo<workEntities, Z_PersoTable>.findElements(z => z.Actif).AsNoTracking().OrderBy(w => w.Table).ToList();
             if (tables != null)
             {
                 tables.ForEach(z =>
@@ -276,7 +277,7 @@ namespace EvbeRel.Frames.LorriraFrames
             bool isAnnule = false;
             if (_Z_PersoTable != null)
             {
-                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                 if (type != null && type.GetProperty("Annule") != null)
                 {
                     isAnnule = true;
@@ -341,7 +342,7 @@ namespace EvbeRel.Frames.LorriraFrames
         {
             if (_Z_PersoTable != null)
             {
-                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                 if (type != null && type.GetProperty("DateHeure") != null) GridPeriode.Visibility = Visibility.Visible;
                 else GridPeriode.Visibility = Visibility.Hidden;
             }
@@ -352,7 +353,7 @@ namespace EvbeRel.Frames.LorriraFrames
         {
             if (_Z_PersoTable != null)
             {
-                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                 Z_Export zExport = ExportsList.SelectedItem as Z_Export;
                 if (type != null)
                 {
@@ -610,7 +611,7 @@ namespace EvbeRel.Frames.LorriraFrames
 
             if (_Z_PersoTable != null)
             {
-                type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                 if (type != null && type.GetProperty("DateHeure") != null)
                 {
                     if (DateHeureDebut.Value != null && DateHeureFin.Value != null)
@@ -1278,7 +1279,7 @@ namespace EvbeRel.Frames.LorriraFrames
                     sortMemberPath = sortMemberPath + "." + columnSelect.FakeLibelle;
                     if (_Z_PersoTable != null)
                     {
-                        Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                        Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                         if (type != null)
                         {
                             NavigationObject navigationObject = new NavigationObject(Activator.CreateInstance(type), sortMemberPath, true);
@@ -1348,7 +1349,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 sortMemberPath = sortMemberPath + "." + columnSelect.FakeLibelle;
                 if (_Z_PersoTable != null)
                 {
-                    Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table);
+                    Type type = ReflectionAPI.getTypeFromAssembly(_Z_PersoTable.Table, true);
                     if (type != null)
                     {
                         NavigationObject navigationObject = new NavigationObject(Activator.CreateInstance(type), sortMemberPath, true);
