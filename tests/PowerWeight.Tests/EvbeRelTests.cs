@@ -116,6 +116,8 @@ namespace PowerWeight.Tests
         public void UserApi_ConnexionEtTraceUtilisateur()
         {
             BaseDeTest.Creer();
+            // no licence client (the login then takes no licence seat)
+            typeof(PWLicenceApi).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Assert.False(UserApi.connection("ADMIN", "faux"));
             Assert.True(UserApi.connection("ADMIN", "ADMIN"));
             Assert.Equal("ADMIN", UserApi.CurrentUser.Id);
