@@ -30,7 +30,7 @@ namespace PowerWeight.Tests
         private static readonly string[] EspacesFenetres = { "EvbeRel.Frames.LorriraFrames", "PW.Frames.LorriraFramesViews",
             "PW.Frames.LorriraFramesControls", "PW.Frames.LorriraFramesControls.FUniSpecifique" };
 
-        // the field types TFrameDetail.switchControl builds a control for
+        // the field types TFrameDetail.switchControl builds a control for (the controls size their box by PDicoChamp.Taille)
         private static readonly string[] TypesChamps = { "int", "float", "numeric", "decimal", "text", "memo", "varchar", "liste",
             "listesystemrsimp", "listetable", "time", "date", "datetime", "bit", "image" };
 
@@ -82,7 +82,7 @@ namespace PowerWeight.Tests
                     Assert.True(ReflectionAPI.getTypeFromAssembly(table.RefTable, true) != null && texte(table.PMessage_Id), table.RefTable);
                 foreach (PDicoChamp champ in ctx.PDicoChamp.ToList())
                     Assert.True(ReflectionAPI.getTypeFromAssembly(champ.RefTable, true)?.GetProperty(champ.RefChamp) != null
-                        && texte(champ.PMessage_Id) && TypesChamps.Contains(champ.PTypeChamp_Id.ToLower()), champ.RefTable + "." + champ.RefChamp);
+                        && texte(champ.PMessage_Id) && TypesChamps.Contains(champ.PTypeChamp_Id.ToLower()) && champ.Taille != null, champ.RefTable + "." + champ.RefChamp);
 
                 foreach (PFenetre_Liste liste in ctx.PFenetre_PFenetre_Liste.ToList())
                 {

@@ -19,19 +19,21 @@ namespace PowerWeight.Tests
                 cnx.Open();
                 new SQLiteCommand(@"
 INSERT INTO PMessage (PLangue_Id, Id, Message) VALUES ('FR', 9001, 'Pesées'), ('FR', 9002, 'Numéro'), ('FR', 9003, 'Date entrée');
-INSERT INTO PDicoTable (RefTable) VALUES ('FHPesees');
-INSERT INTO PDicoChamp (RefTable, RefChamp, PMessage_Id, PTypeChamp_Id) VALUES ('FHPesees', 'Numero', 9002, 'Int'), ('FHPesees', 'DateHeure1', 9003, 'DateTime');
-INSERT INTO PFenetre (Id) VALUES ('FLstFHPesees');
-INSERT INTO PFenetre_PFenetre_Liste (Id, RefEntete, RefTable, PMessage_Id, FiltreCache) VALUES ('FLstFHPesees', 'FHPesees', 'FHPesees', 9001, 'Annule|Equal|False');
+INSERT INTO PDicoTable (RefTable) VALUES ('FHPassage');
+-- the other screens' tables: the badge and vehicle ones ship in the 005_ scripts
+INSERT OR IGNORE INTO PDicoTable (RefTable) VALUES ('FGBadge'), ('FGVehicule');
+INSERT INTO PDicoChamp (RefTable, RefChamp, PMessage_Id, PTypeChamp_Id) VALUES ('FHPassage', 'Numero', 9002, 'Int'), ('FHPassage', 'DateHeure1', 9003, 'DateTime');
+INSERT INTO PFenetre (Id) VALUES ('FLstFHPassage');
+INSERT INTO PFenetre_PFenetre_Liste (Id, RefEntete, RefTable, PMessage_Id, FiltreCache) VALUES ('FLstFHPassage', 'FHPassage', 'FHPassage', 9001, 'Annule|Equal|False');
 INSERT INTO PColonne (ElementParent, NoColonne, Ordre, RefTable, RefChamp, Taille, Visible) VALUES
-  ('FLstFHPesees', 1, 1, 'FHPesees', 'Numero', 80, 1), ('FLstFHPesees', 2, 2, 'FHPesees', 'DateHeure1', 120, 1), ('AutreEcran', 1, 1, 'FHPesees', 'Numero', 50, 1);", cnx).ExecuteNonQuery();
+  ('FLstFHPassage', 1, 1, 'FHPassage', 'Numero', 80, 1), ('FLstFHPassage', 2, 2, 'FHPassage', 'DateHeure1', 120, 1), ('AutreEcran', 1, 1, 'FHPassage', 'Numero', 50, 1);", cnx).ExecuteNonQuery();
             }
             Messages.initMessages("FR");
 
             MapItemApi.Set();
 
-            var modele = MapItemApi.GetTable("FLstFHPesees");
-            Assert.Equal("FHPesees", modele.TypeRef);
+            var modele = MapItemApi.GetTable("FLstFHPassage");
+            Assert.Equal("FHPassage", modele.TypeRef);
             Assert.Equal("Pesées", modele.Message);
             Assert.Equal("Annule|Equal|False", modele.Filter);
             Assert.Equal(new[] { "Numero:Numéro:80", "DateHeure1:Date entrée:120" },
