@@ -1,6 +1,6 @@
 -- Données des écrans du client dans la base work : les actions (Z_Action) et les droits de l'utilisateur ADMIN sur chaque
--- écran du menu (Z_DroitsUtilisateur), les tables personnalisables et exportables (Z_PersoTable ; celles des badges et
--- des véhicules sont dans les scripts 005_). Rejouable (INSERT OR IGNORE).
+-- écran du menu (Z_DroitsUtilisateur), les historiques personnalisables et exportables (Z_PersoTable, d'Id la liste :
+-- l'écran d'export propose ces tables ; celles des badges et des véhicules sont dans les scripts 005_). Rejouable (INSERT OR IGNORE).
 INSERT OR IGNORE INTO "Z_Action" ("Id", "Description") VALUES
 (1, 'Consulter'),
 (2, 'Ajouter'),
@@ -66,8 +66,4 @@ INSERT OR IGNORE INTO "Z_PersoTable" ("Id", "Libelle", "Actif", "Table") VALUES
 ('FLstFHAcces', 'Accès', 1, 'FHAcces'),
 ('FLstFHLotPeseesBenne', 'Lots de pesées benne', 1, 'FHLotPeseesBenne'),
 ('FLstFHBordereau', 'Bordereaux de suivi des déchets', 1, 'FHBordereau'),
-('FLstFHPiece', 'Pièces', 1, 'FHPiece'),
-('FLstFGTiers', 'Clients', 1, 'FGTiers'),
-('FLstFGProduit', 'Produits', 1, 'FGProduit'),
-('FLstFGTransporteur', 'Transporteurs', 1, 'FGTransporteur'),
-('FLstPAActivite', 'Activités', 1, 'PAActivite');
+('FLstFHPiece', 'Pièces', 1, 'FHPiece');

@@ -61,7 +61,8 @@ namespace PowerWeight.Tests
         public void ScriptEnErreur_AnnuleEtRangeDansERREUR()
         {
             string dossier = Path.GetDirectoryName(BaseDeTest.Creer().Substring("Data Source=".Length));
-            Assert.Equal(4, Directory.GetFiles(Path.Combine(dossier, "UPDATE", "ARCHIVE")).Length);
+            Assert.Equal(Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(BaseDeTest).Assembly.Location), "UPDATE"), "*.sql").Length,
+                Directory.GetFiles(Path.Combine(dossier, "UPDATE", "ARCHIVE")).Length);
             string script = Path.Combine(dossier, "UPDATE", "005_workEntities.sql");
             File.WriteAllText(script, "CREATE TABLE Essai (Id int); INSERT INTO TableAbsente VALUES (1);");
             MethodInfo executeScript = typeof(VelvaVo.GestionMajBDD).GetMethod("executeScript", BindingFlags.NonPublic | BindingFlags.Static);

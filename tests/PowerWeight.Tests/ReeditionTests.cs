@@ -97,7 +97,7 @@ namespace PowerWeight.Tests
             TableMap conteneurs = TableMap.GetTable("FGContainer");
             Assert.True(conteneurs.IsMultiple);
             Assert.Equal("FGContainer_Id", conteneurs.ColumnMaps.Single(w => w.IsReference).ColumnName);
-            Assert.Equal("FGProduit", TableMap.GetTable("FGProduit").Message);
+            Assert.Equal("Produit", TableMap.GetTable("FGProduit").Message); // no user label: the shipped dictionary's
         }
     }
 }
