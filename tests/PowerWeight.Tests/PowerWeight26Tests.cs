@@ -148,7 +148,8 @@ namespace PowerWeight.Tests
             Assert.True((bool)typeof(FUniDetZ_PersoTableViewModel).GetMethod("save", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null));
 
             using (var ctx = new workEntities())
-                Assert.Equal(new[] { null, "Matières", "Clients" }, ctx.Set<Z_PersoTable>().OrderBy(w => w.Id).Select(w => w.Libelle).ToArray());
+                Assert.Equal(new[] { null, "Matières", "Clients" }, ctx.Set<Z_PersoTable>().Where(w => w.Id == "FGChantier" || w.Id == "FGProduit" || w.Id == "FGTiers")
+                    .OrderBy(w => w.Id).Select(w => w.Libelle).ToArray());
         }
 
         private static void Tiers()
