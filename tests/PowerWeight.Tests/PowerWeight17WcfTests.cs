@@ -25,75 +25,26 @@ namespace PowerWeight.Tests
     [Collection(BaseDeTest.Collection)]
     public class PowerWeight17WcfTests : IDisposable
     {
-        private IDisposable licence;
-        private ServiceVelvaVo service;
+        private readonly ServiceProcessEnMarche processus;
         private PW.ServiceProcess.VelvaVoServiceCommunicationClient client;
 
         public PowerWeight17WcfTests()
         {
             BaseDeTest.Creer();
-            Reglage("PortGestionProcessAutonomes", PortLibre());
-            Reglage("UrlLicence", "127.0.0.1");
-            Reglage("TaskUserPassword", ((ApplicationSettingsBase)typeof(PWHub).Assembly.GetType("PWLicenceService.Properties.Settings").GetProperty("Default").GetValue(null))["TaskUserPassword"]);
-            Reglage("PrefixeHTTPApport", "");
-            Reglage("PrefixeHTTPQuaiTransfert", "");
+            processus = new ServiceProcessEnMarche();
         }
 
         public void Dispose()
         {
-            client?.Abort();
-            service?.debugStop();
-            // une licence sans mode coupe le pesage automatique pour tout le processus (le service réel démarre une fois)
-            VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.pesageAutomatiqueAutorise = true;
-            licence?.Dispose();
+            processus.Dispose();
         }
 
-        private static void Reglage(string nom, object valeur)
-        {
-            ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
-        }
+        private static bool Attendre(Func<bool> condition) => ServiceProcessEnMarche.Attendre(condition);
 
-        private static int PortLibre()
-        {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            return port;
-        }
-
-        private static bool Attendre(Func<bool> condition)
-        {
-            for (DateTime fin = DateTime.Now.AddSeconds(30); DateTime.Now < fin; Thread.Sleep(100))
-                if (condition()) return true;
-            return condition();
-        }
-
-        /// <summary>
-        /// Le service de licences puis VelvaVo en marche ; le client de Power-Weight ouvert sur son point de terminaison
-        /// </summary>
         private void Demarre(ModeApplication mode)
         {
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112").SetValue("ModeApplication", mode);
-            BaseHub.Users.Clear();
-            int portLicence = PortLibre(), portWCF = PortLibre();
-            licence = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + portLicence });
-            Reglage("PortLicence", portLicence);
-            Reglage("UrlProcessPrincipal", "127.0.0.1:" + portWCF);
-            service = new ServiceVelvaVo();
-            string update = Path.Combine(Path.GetDirectoryName(typeof(ServiceVelvaVo).Assembly.Location), "UPDATE");
-            Directory.Move(update, update + ".tests");
-            try { service.lancementService(false); }
-            finally { Directory.Move(update + ".tests", update); }
-
-            Transaction ambiante = Transaction.Current;
-            client = new PW.ServiceProcess.VelvaVoServiceCommunicationClient(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://127.0.0.1:" + portWCF + "/VelvaVoServiceCommunication/ServiceVelvaVo"));
-            client.Open();
-            Transaction.Current = ambiante;
+            processus.Demarre(mode);
+            client = processus.Client;
         }
 
         [Fact]

@@ -35,73 +35,28 @@ namespace PowerWeight.Tests
     [Collection(BaseDeTest.Collection)]
     public class PowerWeight25Tests : IDisposable
     {
-        private IDisposable licence;
-        private ServiceVelvaVo service;
+        private readonly ServiceProcessEnMarche processus;
         private PW.ServiceProcess.VelvaVoServiceCommunicationClient client;
 
         public PowerWeight25Tests()
         {
             BaseDeTest.Creer();
             TrameAppManager<workEntities>.disposeContext();
+            processus = new ServiceProcessEnMarche();
         }
 
         public void Dispose()
         {
-            client?.Abort();
-            service?.debugStop();
-            VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.pesageAutomatiqueAutorise = true;
-            licence?.Dispose();
+            processus.Dispose();
         }
 
-        private static void Reglage(string nom, object valeur)
-        {
-            ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
-        }
-
-        private static int PortLibre()
-        {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            return port;
-        }
-
-        private static bool Attendre(Func<bool> condition)
-        {
-            for (DateTime fin = DateTime.Now.AddSeconds(30); DateTime.Now < fin; Thread.Sleep(100))
-                if (condition()) return true;
-            return condition();
-        }
+        private static bool Attendre(Func<bool> condition) => ServiceProcessEnMarche.Attendre(condition);
 
         /// <summary>The licence service, then VelvaVo as its OnStart starts it; Power-Weight's client opened and authenticated</summary>
         private void Demarre()
         {
-            Reglage("PortGestionProcessAutonomes", PortLibre());
-            Reglage("UrlLicence", "127.0.0.1");
-            Reglage("TaskUserPassword", ((ApplicationSettingsBase)typeof(PWHub).Assembly.GetType("PWLicenceService.Properties.Settings").GetProperty("Default").GetValue(null))["TaskUserPassword"]);
-            Reglage("PrefixeHTTPApport", "");
-            Reglage("PrefixeHTTPQuaiTransfert", "");
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112").SetValue("ModeApplication", ModeApplication.Demo);
-            BaseHub.Users.Clear();
-            int portLicence = PortLibre(), portWCF = PortLibre();
-            licence = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + portLicence });
-            Reglage("PortLicence", portLicence);
-            Reglage("UrlProcessPrincipal", "127.0.0.1:" + portWCF);
-            service = new ServiceVelvaVo();
-            string update = Path.Combine(Path.GetDirectoryName(typeof(ServiceVelvaVo).Assembly.Location), "UPDATE");
-            Directory.Move(update, update + ".tests");
-            try { service.lancementService(false); }
-            finally { Directory.Move(update + ".tests", update); }
-
-            Transaction ambiante = Transaction.Current;
-            client = new PW.ServiceProcess.VelvaVoServiceCommunicationClient(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://127.0.0.1:" + portWCF + "/VelvaVoServiceCommunication/ServiceVelvaVo"));
-            client.Open();
-            Transaction.Current = ambiante;
+            processus.Demarre(ModeApplication.Demo);
+            client = processus.Client;
             Assert.True(client.AuthentificationClientWCF("Power-Weight"));
         }
 
