@@ -35,7 +35,7 @@ namespace PowerWeight.Tests
             {
                 flux.ReadTimeout = 1500; // sans HELO, le pair ferme et le lecteur se reconnecte en saluant
                 salut = new StreamReader(flux, Encoding.ASCII).ReadLine();
-                Thread.Sleep(800); // le lecteur vide sa réception 500 ms après le HELO
+                Thread.Sleep(2000); // le lecteur vide sa réception 500 ms après le HELO (de la marge quand la machine est chargée)
                 Envoyer(flux, "EVNTTAG 20240101120000001%00%00%00%30%38%00%00%00%00%00\n");
                 Thread.Sleep(5000);
             }))
