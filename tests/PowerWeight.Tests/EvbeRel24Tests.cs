@@ -154,18 +154,9 @@ namespace PowerWeight.Tests
                 cnx.Open();
                 new SQLiteCommand("INSERT INTO Z_Utilisateur (Id, MotDePasse) VALUES ('PESEUR', 'PESEUR')", cnx).ExecuteNonQuery();
             }
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112");
-            BaseHub.Users.Clear();
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
             PropertyInfo instance = typeof(PWLicenceApi).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static);
             PWLicenceApi poste1 = null, poste2 = null;
-            using ((IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + port }))
+            using (ServiceLicences.Demarrer(out int port))
             {
                 try
                 {

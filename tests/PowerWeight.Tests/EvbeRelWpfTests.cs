@@ -28,16 +28,7 @@ namespace PowerWeight.Tests
         public EvbeRelWpfTests()
         {
             BaseDeTest.Creer();
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112");
-            BaseHub.Users.Clear();
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            serveur = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + port });
+            serveur = ServiceLicences.Demarrer(out port);
         }
 
         public void Dispose()

@@ -42,10 +42,7 @@ namespace PowerWeight.Tests
 
         public ExportTests()
         {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
+            port = PairTcpScript.PortLibre();
             serveur = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
                 .MakeGenericMethod(typeof(RWExportFiles).Assembly.GetType("PWExportService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + port });
             BaseDeTest.Creer();

@@ -15,6 +15,7 @@ using PWLicenceService.Hubs;
 using Utils.API;
 using VelvaVo;
 using VelvaVo.Donnees;
+using static PowerWeight.Tests.Helpers.ServiceProcessEnMarche;
 using Xunit;
 
 namespace PowerWeight.Tests
@@ -38,8 +39,6 @@ namespace PowerWeight.Tests
         {
             processus.Dispose();
         }
-
-        private static bool Attendre(Func<bool> condition) => ServiceProcessEnMarche.Attendre(condition);
 
         private void Demarre(ModeApplication mode)
         {

@@ -22,6 +22,7 @@ using PWLicenceService.Hubs;
 using Utils.API;
 using VelvaVo;
 using VelvaVo.Donnees;
+using static PowerWeight.Tests.Helpers.ServiceProcessEnMarche;
 using Xunit;
 
 namespace PowerWeight.Tests
@@ -49,8 +50,6 @@ namespace PowerWeight.Tests
         {
             processus.Dispose();
         }
-
-        private static bool Attendre(Func<bool> condition) => ServiceProcessEnMarche.Attendre(condition);
 
         /// <summary>The licence service, then VelvaVo as its OnStart starts it; Power-Weight's client opened and authenticated</summary>
         private void Demarre()

@@ -96,16 +96,7 @@ namespace PowerWeight.Tests
                     ctx.Set<PMPont>().Add(new PMPont { Id = i, Designation = "PONT " + i, Actif = true });
                 ctx.SaveChanges();
             }
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112");
-            BaseHub.Users.Clear();
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            var serveur = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + port });
+            var serveur = ServiceLicences.Demarrer(out int port);
             PWLicenceApi client = null;
             try
             {

@@ -20,6 +20,8 @@ using VelvaVo;
 using VelvaVo.Donnees;
 using VelvaVo.Gestion;
 using VelvaVo.WCF;
+using static PowerWeight.Tests.Helpers.PairTcpScript;
+using static PowerWeight.Tests.Helpers.ServiceProcessEnMarche;
 using Xunit;
 
 namespace PowerWeight.Tests
@@ -59,32 +61,12 @@ namespace PowerWeight.Tests
             licence?.Dispose();
         }
 
-        private static void Reglage(string nom, object valeur)
-        {
-            ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
-        }
-
-        private static int PortLibre()
-        {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            return port;
-        }
-
         /// <summary>
         /// Le service de licences en marche (licence sans clé, ou de démonstration) ; le port qu'il écoute
         /// </summary>
         private int DemarreServiceLicence(ModeApplication mode)
         {
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112").SetValue("ModeApplication", mode);
-            BaseHub.Users.Clear();
-            int port = PortLibre();
-            licence = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + port });
+            licence = ServiceLicences.Demarrer(out int port, mode);
             return port;
         }
 
@@ -133,13 +115,6 @@ namespace PowerWeight.Tests
         private static string Post(string url, string json)
         {
             return http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        private static bool Attendre(Func<bool> condition, int secondes = 30)
-        {
-            for (DateTime fin = DateTime.Now.AddSeconds(secondes); DateTime.Now < fin; Thread.Sleep(100))
-                if (condition()) return true;
-            return condition();
         }
 
         [Fact]

@@ -22,6 +22,8 @@ using VelvaVo.Historiques;
 using VelvaVo.ModeAutonome;
 using VelvaVo.RegistresDechets;
 using VelvaVo.SignalR.Serveur;
+using static PowerWeight.Tests.Helpers.PairTcpScript;
+using static PowerWeight.Tests.Helpers.ServiceProcessEnMarche;
 using Xunit;
 
 namespace PowerWeight.Tests
@@ -50,23 +52,6 @@ namespace PowerWeight.Tests
         {
             BaseDeTest.Creer();
             GestionModeAutonome.Initialisation();
-        }
-
-        private static int PortLibre()
-        {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            return port;
-        }
-
-        private static bool Attendre(Func<bool> condition, int secondes)
-        {
-            for (DateTime fin = DateTime.Now.AddSeconds(secondes); DateTime.Now < fin; Thread.Sleep(100))
-                if (condition())
-                    return true;
-            return condition();
         }
 
         /// <summary>

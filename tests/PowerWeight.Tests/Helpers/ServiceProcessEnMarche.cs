@@ -27,7 +27,7 @@ namespace PowerWeight.Tests.Helpers
 
         public ServiceProcessEnMarche()
         {
-            Reglage("PortGestionProcessAutonomes", PortLibre());
+            Reglage("PortGestionProcessAutonomes", PairTcpScript.PortLibre());
             Reglage("UrlLicence", "127.0.0.1");
             Reglage("TaskUserPassword", ((ApplicationSettingsBase)typeof(PWHub).Assembly.GetType("PWLicenceService.Properties.Settings").GetProperty("Default").GetValue(null))["TaskUserPassword"]);
             Reglage("PrefixeHTTPApport", "");
@@ -48,18 +48,9 @@ namespace PowerWeight.Tests.Helpers
             ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
         }
 
-        public static int PortLibre()
+        public static bool Attendre(Func<bool> condition, int secondes = 30)
         {
-            var libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int port = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            return port;
-        }
-
-        public static bool Attendre(Func<bool> condition)
-        {
-            for (DateTime fin = DateTime.Now.AddSeconds(30); DateTime.Now < fin; Thread.Sleep(100))
+            for (DateTime fin = DateTime.Now.AddSeconds(secondes); DateTime.Now < fin; Thread.Sleep(100))
                 if (condition()) return true;
             return condition();
         }
@@ -69,13 +60,8 @@ namespace PowerWeight.Tests.Helpers
         /// </summary>
         public void Demarre(ModeApplication mode)
         {
-            typeof(Licence).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            File.Delete("AldaBex.cle");
-            Licence.New("0112").SetValue("ModeApplication", mode);
-            BaseHub.Users.Clear();
-            int portLicence = PortLibre(), portWCF = PortLibre();
-            licence = (IDisposable)typeof(WebApp).GetMethod("Start", new[] { typeof(string) })
-                .MakeGenericMethod(typeof(PWHub).Assembly.GetType("PWLicenceService.Startup")).Invoke(null, new object[] { "http://127.0.0.1:" + portLicence });
+            licence = ServiceLicences.Demarrer(out int portLicence, mode);
+            int portWCF = PairTcpScript.PortLibre();
             Reglage("PortLicence", portLicence);
             Reglage("UrlProcessPrincipal", "127.0.0.1:" + portWCF);
             service = new ServiceVelvaVo();
