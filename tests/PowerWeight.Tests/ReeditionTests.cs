@@ -2,7 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using EvbeRel.API;
 using EvbeRel.Code;
 using EvbeRel.Extended.ViewModel;
@@ -56,7 +58,9 @@ namespace PowerWeight.Tests
             Bitmap PageImprimee()
             {
                 PeseeRDLC ticket = PeseeRDLC.New(pesee, null);
-                var rdlc = new RDLCGenerator(false, 4, new RDLCFlatGenerator().getReport(ticket.TKTicket, ticket));
+                var rapport = (MemoryStream)new RDLCFlatGenerator().getReport(ticket.TKTicket, ticket);
+                Assert.DoesNotContain(Messages.Notwrited, Encoding.UTF8.GetString(rapport.ToArray())); // each label has its text
+                var rdlc = new RDLCGenerator(false, 4, rapport);
                 using (var imprimante = new DirectPrinter())
                 {
                     imprimante.Export(rdlc.Report.LocalReport, false);
@@ -89,6 +93,20 @@ namespace PowerWeight.Tests
             // Without a printer name nothing is printed; the ticket is still made (the dematerialised ticket is its PDF).
             var reedition = new ReeditionTicketRDLC(pesee, "", 1);
             Assert.Contains("(C042 - DUPONT TP)", Encoding.GetEncoding("ISO-8859-1").GetString(reedition.ToPDF().ToArray()));
+        }
+
+        // The ids the ticket, invoice, report and reprint classes of 015 read as literals each have a shipped text.
+        [Fact]
+        public void Messages_lus_par_numero_par_les_tickets_factures_et_rapports_livres()
+        {
+            BaseDeTest.Creer();
+            Messages.initMessages("FR");
+            string Source([CallerFilePath] string ici = "") => Path.Combine(Path.GetDirectoryName(ici), "..", "..", "015_EvbeRelExtended", "src");
+            var ids = Directory.GetFiles(Source(), "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"\bMessages\.getMessage\((\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)))
+                .Concat(Enum.GetValues(typeof(TypesMessage)).Cast<int>()).Concat(Enum.GetValues(typeof(ItemsControlStringResources)).Cast<int>()).Distinct();
+            Assert.Contains(60109, ids);
+            Assert.Empty(ids.Where(id => Messages.getMessage(id) == Messages.Notwrited));
         }
 
         [Fact]
