@@ -97,6 +97,57 @@ namespace PowerWeight.Tests
             Assert.Equal("T1", complete.FGTiers_Id);
         }
 
+        /// <summary>A bridge whose demo indicator reads <paramref name="poids"/>, VelvaVo started and reading it</summary>
+        private void PontEnMarche(int id, decimal poids)
+        {
+            using (var db = new workEntities())
+            {
+                var indicateur = new PMIndicateur { Id = id, Designation = "IND " + id, Type = 0 };
+                indicateur.PMPont.Add(new PMPont { Id = id, Designation = "PONT " + id, Actif = true, SensPassage = 0 });
+                db.PMIndicateur.Add(indicateur);
+                db.SaveChanges();
+            }
+            Demarre();
+            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(id, poids, 0, 10)));
+            var lu = new PW.ServiceProcess.DataIndicateur();
+            Assert.True(Attendre(() => client.IndicateurLecture(id, ref lu) && lu.Brut == poids));
+        }
+
+        [Fact]
+        public void PeseeEnAttenteChoisieParSaCarte_ValiderEnregistreSaSortie()
+        {
+            var entree = new FHPesees { Type = 1, Poids1 = 14200, DateHeure1 = DateTime.Now.AddMinutes(-20), FGVehicule_Id = "ST-678-UV",
+                PAActivite = new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true } };
+            Assert.True(Repo<workEntities, FHPesees>.addElement(entree));
+            TrameAppManager<workEntities>.disposeContext();
+            PontEnMarche(61, 5300);
+
+            // its card clicked: the activity's files are rebuilt for it, and their search bar reloads the pending entries
+            // as ClearActiviteFichier does (that view model is WPF-typed)
+            var ecran = new FUniPeseeViewModel { SelectedPontViewModel = new PMPont { Id = 61 } };
+            ecran.FUniPeseesEntreeViewModel = new FUniPeseesEntreeViewModel(null, ecran, false);
+            ecran.PropertyChanged += (s, e) => { if (e.PropertyName == "FHPesees") ecran.InitFUniPeseeEntreesViewModelCollection(); };
+            ecran.FUniPeseesEntreeViewModel.Selection(ecran.FUniPeseesEntreeViewModel.PeseesEnAttente.Single());
+            Assert.True(Attendre(() => ecran.Pesage(client)), ecran.MessageErreur);
+            Assert.Equal(5300, Repository<FHPesees>.GetFirstOrDefault(w => w.Id == entree.Id).Poids2);
+        }
+
+        [Fact]
+        public void PriseTare_LaTareDuVehiculeDeLaBarreEstEnregistree()
+        {
+            Assert.True(Repo<workEntities, FGVehicule>.addElement(new FGVehicule { Id = "WX-901-YZ", Actif = true }));
+            TrameAppManager<workEntities>.disposeContext();
+            PontEnMarche(62, 7400);
+
+            // the screen's constructor builds its WPF-typed search bar: its tare taken without it
+            var ecran = (FUniPriseTareViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FUniPriseTareViewModel));
+            ecran.SelectedPontViewModel = new PMPont { Id = 62 };
+            // the vehicle as the search bar finds it, in its own context (SearchBarViewModel.getData)
+            ecran.FGVehicule = new workEntities().FGVehicule.First(w => w.Id == "WX-901-YZ");
+            Assert.True(Attendre(() => ecran.PriseTare(client)), ecran.MessageErreur);
+            Assert.Equal(7400, Repository<FGVehicule>.GetFirstOrDefault(w => w.Id == "WX-901-YZ").Tare);
+        }
+
         [Fact]
         public void Supervision_LEtatDuPontSuitLaLecture_AussiEnTuileReduite()
         {

@@ -10,5 +10,6 @@ namespace EvbeRel.ENUMS
         Exporter = 20006,
         Rien = 20007,
         LORRIRA_RECONSTRUCTION_PESEES = 20008,
+        MODIFIER_EN_ATTENTE = 20009,
     }
 }

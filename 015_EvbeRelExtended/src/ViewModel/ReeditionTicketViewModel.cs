@@ -144,7 +144,7 @@ namespace EvbeRel.Extended.ViewModel
             // Get All Pont and Bornes
             using (workEntities e = new workEntities())
             {
-                Ponts = new ObservableCollection<PMPont>(e.PMPont.Where(w => w.PMBorne.Where(z => z.Imprimante).Count() > 0).ToList());
+                Ponts = new ObservableCollection<PMPont>(e.PMPont.Include("PMBorne").Where(w => w.PMBorne.Where(z => z.Imprimante).Count() > 0).ToList());
                 if(Ponts != null)
                 {
                     Pont = Ponts.FirstOrDefault();
@@ -156,7 +156,7 @@ namespace EvbeRel.Extended.ViewModel
         {
             using (workEntities e = new workEntities())
             {
-                Ponts = new ObservableCollection<PMPont>(e.PMPont.Where(w=>w.Id == PontId && w.PMBorne.Where(z => z.Imprimante).Count() > 0).ToList());
+                Ponts = new ObservableCollection<PMPont>(e.PMPont.Include("PMBorne").Where(w=>w.Id == PontId && w.PMBorne.Where(z => z.Imprimante).Count() > 0).ToList());
                 if (Ponts != null)
                 {
                     Pont = Ponts.FirstOrDefault();

@@ -618,7 +618,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
 
                 if (Parent is FList<workEntities, FHPesees>)
-                    (Parent as FList<workEntities, FHPesees>).fillData();
+                    (Parent as FList<workEntities, FHPesees>).fillData(true, true, true);
 
                 Repo<workEntities>.ReloadEntity<FHPesees>(FHPesees);
             }

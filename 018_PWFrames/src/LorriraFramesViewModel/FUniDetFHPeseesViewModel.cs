@@ -74,7 +74,7 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             get
             {
-                if (Action == DetailActions.Modifier) return Visibility.Hidden;
+                if (Action == DetailActions.MODIFIER_EN_ATTENTE) return Visibility.Hidden;
                 else return Visibility.Visible;
             }
             private set { }
@@ -281,17 +281,17 @@ namespace PW.Frames.LorriraFramesViewModel
             InitDonneesPesee2();
             InitDonneesPoidsComplementaires();
 
-            if (FUniPeseeActiviteFichierViewModel.SearchBar != null) FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = Action != DetailActions.Modifier;
-            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs)item.IsNotReadOnly = Action != DetailActions.Modifier;
-            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = Action != DetailActions.Modifier;
+            if (FUniPeseeActiviteFichierViewModel.SearchBar != null) FUniPeseeActiviteFichierViewModel.SearchBar.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
+            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersFacultatifs)item.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
+            foreach (ISearchBarViewModel item in FUniPeseeActiviteFichierViewModel.ActiviteFichiersObligatoires) item.IsNotReadOnly = Action != DetailActions.MODIFIER_EN_ATTENTE;
 
             if (PeseeSaisiePoidsManuelle || PeseeSaisiePoidsManuelleP2)
             {
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action != DetailActions.Modifier);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action != DetailActions.Modifier);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGRemorque.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelFGContainer.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
 
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action != DetailActions.Modifier);
-                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action != DetailActions.Modifier);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGContainer.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
+                if (FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque != null) FUniPeseeActiviteFichierViewModel.MultiSearchBarViewModelSortieFGRemorque.IsNotReadOnly = (Action != DetailActions.MODIFIER_EN_ATTENTE);
             }
             else
             {

@@ -226,7 +226,7 @@ namespace PW.Frames.LorriraFramesViewModel
         /// <summary>Recharge les pesées en attente (mode entrée / sortie)</summary>
         public void InitFUniPeseeEntreesViewModelCollection()
         {
-            if (FUniPeseesEntreeViewModel != null) FUniPeseesEntreeViewModel.Init();
+            if (FUniPeseesEntreeViewModel != null && !FUniPeseesEntreeViewModel.ChangeByElement) FUniPeseesEntreeViewModel.Init();
         }
 
         /// <summary>Badge ou véhicule changé dans le formulaire : les pesées en attente sont celles du véhicule ou du badge</summary>

@@ -41,8 +41,9 @@ namespace PW.Frames.LorriraFramesViewModel
             FGVehicule.Tare = resultat.Poids;
             FGVehicule.DSDTare = resultat.NoDSD;
             FGVehicule.DateHeureTare = DateTime.Now;
-            Repo<workEntities, FGVehicule>.changeElement(FGVehicule);
-            return true;
+            if (Repo<workEntities, FGVehicule>.addOrUpdateElement(FGVehicule)) return true;
+            MessageErreur = Erreur;
+            return false;
         }
 
         private void AfficherErreurTare()
