@@ -183,14 +183,18 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
-        public void Piece_AjoutDesMouvementsNonVerrouillesDuTiers()
+        public void Piece_AjoutDesMouvementsNonVerrouillesDuTiersChoisi_VerrouillesALEnregistrement()
         {
             Tiers();
             DateTime hier = DateTime.Now.AddDays(-1);
             Assert.True(Repo<workEntities, FHPesees>.addElement(new FHPesees { Id = Guid.NewGuid(), Type = 2, DateHeure = hier, FGTiers_Id = "T1", FGProduit_Id = "P1", PoidsNet = -3000m }));
             Assert.True(Repo<workEntities, FHPesees>.addElement(new FHPesees { Id = Guid.NewGuid(), Type = 2, DateHeure = hier, FGTiers_Id = "T1", FGProduit_Id = "P1", PoidsNet = 5000m, Verrou = true }));
             Assert.True(Repo<workEntities, FHPesees>.addElement(new FHPesees { Id = Guid.NewGuid(), Type = 2, DateHeure = hier, FGTiers_Id = "T2", FGProduit_Id = "P1", PoidsNet = 7000m }));
+            Assert.True(Repo<workEntities, FHPesees>.addElement(new FHPesees { Id = Guid.NewGuid(), Type = 2, DateHeure = hier, FGProduit_Id = "P1", PoidsNet = 9000m }));
+            Func<decimal?[]> verrouillees = () => { using (var ctx = new workEntities()) return ctx.Set<FHPesees>().Where(w => w.Verrou == true).OrderBy(w => w.PoidsNet).Select(w => w.PoidsNet).ToArray(); };
             var vm = new FUniDetFHPieceViewModel(DetailActions.Ajouter, null, null);
+            // no customer chosen: nothing added (not the weighing without a customer), nothing locked
+            Assert.Equal(0, vm.AjoutMouvements());
             vm.Tiers = vm.TiersListe.Single(w => w.Id == "T1");
 
             Assert.Equal(1, vm.AjoutMouvements());
@@ -198,7 +202,10 @@ namespace PowerWeight.Tests
             // 3 t (sold by the ton) at 10, VAT 20 %
             Assert.Equal(new decimal?[] { 3m }, vm.Lignes.Select(w => w.FHLignePiece.Quantite));
             Assert.Equal(36m, vm.FHPiece.TotalTTC);
-            Assert.True(Repo<workEntities, FHPesees>.findElement(w => w.FGTiers_Id == "T1" && w.PoidsNet == -3000m).Verrou);
+            // locked when the piece is saved, not before
+            Assert.Equal(new decimal?[] { 5000m }, verrouillees());
+            Assert.True(vm.Enregistrer());
+            Assert.Equal(new decimal?[] { -3000m, 5000m }, verrouillees());
         }
 
         [Fact]

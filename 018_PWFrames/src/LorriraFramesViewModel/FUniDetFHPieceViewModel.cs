@@ -132,16 +132,20 @@ namespace PW.Frames.LorriraFramesViewModel
         }
 
         /// <summary>
-        /// Ajoute les pesées et apports du tiers, non annulés ni verrouillés, de la période de la pièce, puis les verrouille,
-        /// comme la création d'un lot de préfactures (quantité selon l'unité de vente du produit : 1 kg, 2 tonne, 3 une unité)
+        /// Ajoute les pesées et apports du tiers, non annulés ni verrouillés ni déjà dans la pièce, de la période de la pièce,
+        /// comme la création d'un lot de préfactures (quantité selon l'unité de vente du produit : 1 kg, 2 tonne, 3 une unité) ;
+        /// aucun sans tiers choisi ; ils sont verrouillés à l'enregistrement de la pièce
         /// </summary>
         public int AjoutMouvements()
         {
             string tiersId = FHPiece.FGTiers_Id;
+            if (tiersId == null)
+                return 0;
+            List<Guid> dejaAjoutes = Lignes.Select(w => w.FHLignePiece.FHPesees_Id ?? w.FHLignePiece.FHApportDetail_Id).OfType<Guid>().ToList();
             DateTime debut = FHPiece.DateDebut ?? DateTime.MinValue, fin = FHPiece.DateFin ?? DateTime.MaxValue;
             FGTiers tiers = Repo<workEntities, FGTiers>.findElement(w => w.Id == tiersId);
             int avant = Lignes.Count;
-            foreach (FHPesees pesee in Repo<workEntities, FHPesees>.findElements(w => w.FGTiers_Id == tiersId && w.Annule == false && w.Verrou != true && w.DateHeure >= debut && w.DateHeure <= fin && w.Type != 1).ToList())
+            foreach (FHPesees pesee in Repo<workEntities, FHPesees>.findElements(w => w.FGTiers_Id == tiersId && w.Annule == false && w.Verrou != true && w.DateHeure >= debut && w.DateHeure <= fin && w.Type != 1).ToList().Where(w => !dejaAjoutes.Contains(w.Id)))
             {
                 FGProduit produit = Repo<workEntities, FGProduit>.findElement(w => w.Id == pesee.FGProduit_Id);
                 decimal? net = pesee.PoidsNet.HasValue ? Math.Abs(pesee.PoidsNet.Value) : (decimal?)null;
@@ -149,16 +153,13 @@ namespace PW.Frames.LorriraFramesViewModel
                     continue;
                 Ajout(new FHLignePiece { FHPesees_Id = pesee.Id, FHPesees_DateHeure = pesee.DateHeure, FHPesees_Numero = pesee.Numero, FGProduit_Id = pesee.FGProduit_Id, FGProduit_Designation = pesee.FGProduit_Designation, FGProduit_DesignationComp1 = pesee.FGProduit_DesignationComp1, FGProduit_DesignationComp2 = pesee.FGProduit_DesignationComp2, FGProduit_DesignationComp3 = pesee.FGProduit_DesignationComp3,
                     Quantite = net.HasValue && produit?.UniteVente == 2 ? net / 1000m : net.HasValue && produit?.UniteVente == 3 ? 1m : net }, produit, tiers);
-                pesee.Verrou = true;
             }
-            foreach (FHApport apport in Repo<workEntities, FHApport>.findElements(w => w.FGTiers_Id == tiersId && w.Annule == false && w.Verrou != true && w.DateHeure >= debut && w.DateHeure <= fin).ToList())
+            foreach (FHApport apport in Repo<workEntities, FHApport>.findElements(w => w.FGTiers_Id == tiersId && w.Annule == false && w.Verrou != true && w.DateHeure >= debut && w.DateHeure <= fin).ToList().Where(w => !w.FHApportDetail.Any(d => dejaAjoutes.Contains(d.Id))))
             {
                 foreach (FHApportDetail detail in apport.FHApportDetail)
                     Ajout(new FHLignePiece { FHApportDetail_Id = detail.Id, FHApportDetail_DateHeure = detail.DateHeure, FHApportDetail_Numero = detail.Numero, FHApport_DateHeure = apport.DateHeure, FHApport_Numero = apport.Numero, FGProduit_Id = detail.FGProduit_Id, FGProduit_Designation = detail.FGProduit_Designation, FGProduit_DesignationComp1 = detail.FGProduit_DesignationComp1, FGProduit_DesignationComp2 = detail.FGProduit_DesignationComp2, FGProduit_DesignationComp3 = detail.FGProduit_DesignationComp3,
                         Quantite = detail.Quantite.HasValue ? Math.Abs(detail.Quantite.Value) : (decimal?)null }, Repo<workEntities, FGProduit>.findElement(w => w.Id == detail.FGProduit_Id), tiers);
-                apport.Verrou = true;
             }
-            Repo<workEntities>.saveChange();
             CalculTotaux();
             return Lignes.Count - avant;
         }
@@ -185,7 +186,8 @@ namespace PW.Frames.LorriraFramesViewModel
         }
 
         /// <summary>
-        /// Ajoute la pièce nouvelle, numérotée à la suite de son type, sinon enregistre ses modifications ; ses lignes suivent son numéro et son type
+        /// Ajoute la pièce nouvelle, numérotée à la suite de son type, sinon enregistre ses modifications ; ses lignes suivent son numéro et son type,
+        /// leurs pesées et apports sont verrouillés
         /// </summary>
         public bool Enregistrer()
         {
@@ -195,11 +197,26 @@ namespace PW.Frames.LorriraFramesViewModel
             for (int i = 0; i < Lignes.Count; i++)
                 Lignes[i].getLignePiece(FHPiece, i + 1);
             if (Action != DetailActions.Ajouter)
-                return Repo<workEntities, FHPiece>.changeElement(FHPiece) != null;
+                return Repo<workEntities, FHPiece>.changeElement(FHPiece) != null && Verrouiller();
             if (!Repo<workEntities, FHPiece>.addElement(FHPiece))
                 return false;
             Action = DetailActions.Modifier;
-            return true;
+            return Verrouiller();
+        }
+
+        /// <summary>
+        /// Verrouille les pesées et apports des lignes de la pièce enregistrée
+        /// </summary>
+        private bool Verrouiller()
+        {
+            foreach (FHLignePiece ligne in Lignes.Select(w => w.FHLignePiece))
+            {
+                Guid? peseeId = ligne.FHPesees_Id, detailId = ligne.FHApportDetail_Id;
+                FHMouvement mouvement = peseeId != null ? Repo<workEntities, FHPesees>.findElement(w => w.Id == peseeId) : detailId != null ? Repo<workEntities, FHApportDetail>.findElement(w => w.Id == detailId)?.FHApport : null;
+                if (mouvement != null)
+                    mouvement.Verrou = true;
+            }
+            return Repo<workEntities>.saveChange();
         }
     }
 }
