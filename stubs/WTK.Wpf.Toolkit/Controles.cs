@@ -11,8 +11,11 @@ namespace WTK.Wpf.Toolkit
 
     public abstract class SaisieValeur<T> : TextBox where T : struct, IComparable<T>
     {
-        private T? _value;
         private bool _miseAJour;
+
+        // as the toolkit's, Value is a dependency property that binds both ways by default
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(T?), typeof(SaisieValeur<T>),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((SaisieValeur<T>)d).Afficher((T?)e.OldValue, (T?)e.NewValue), (d, v) => ((SaisieValeur<T>)d).Borner((T?)v)));
 
         public event RoutedPropertyChangedEventHandler<object> ValueChanged;
 
@@ -22,18 +25,16 @@ namespace WTK.Wpf.Toolkit
 
         public T? Value
         {
-            get { return _value; }
-            set
-            {
-                T? nouvelle = Borner(value);
-                if (Equals(nouvelle, _value)) return;
-                T? ancienne = _value;
-                _value = nouvelle;
-                _miseAJour = true;
-                Text = nouvelle.HasValue ? Formater(nouvelle.Value) : "";
-                _miseAJour = false;
-                ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(ancienne, nouvelle));
-            }
+            get { return (T?)GetValue(ValueProperty); }
+            set { SetValue(ValueProperty, value); }
+        }
+
+        private void Afficher(T? ancienne, T? nouvelle)
+        {
+            _miseAJour = true;
+            Text = nouvelle.HasValue ? Formater(nouvelle.Value) : "";
+            _miseAJour = false;
+            ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(ancienne, nouvelle));
         }
 
         protected SaisieValeur()
