@@ -64,5 +64,25 @@ namespace PW.Frames.LorriraFramesControls
             else
                 EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
         }
+
+        /// <summary>
+        /// Valide : le bordereau enregistré, sa fenêtre fermée (après une pesée), sinon retour à la liste relue ;
+        /// un enregistrement refusé, le message d'erreur
+        /// </summary>
+        private void BPValider_Click(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FUniDetFHBordereauViewModel vm && vm.Action != DetailActions.Consulter && !vm.Enregistrer())
+            {
+                EvbeRel.API.PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, EvbeRel.API.Messages.getMessage(30123));
+                return;
+            }
+            if (Window.GetWindow(this) is LorriraFramesWindow.FUniGenericWindow fenetre)
+                fenetre.Close();
+            else
+            {
+                EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
+                (ParentControl as EvbeRel.Frames.TFrames.Lists.FList<EvbeRel.Work.workEntities, EvbeRel.Work.FHBordereau>)?.fillData(true, true, true);
+            }
+        }
     }
 }

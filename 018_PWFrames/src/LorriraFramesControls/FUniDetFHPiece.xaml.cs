@@ -176,6 +176,20 @@ namespace PW.Frames.LorriraFramesControls
             EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
         }
 
+        /// <summary>
+        /// Valide : la pièce enregistrée, retour à la liste relue ; un enregistrement refusé, le message d'erreur
+        /// </summary>
+        private void BPValider_Click(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FUniDetFHPieceViewModel vm && vm.Action != DetailActions.Consulter && !vm.Enregistrer())
+            {
+                EvbeRel.API.PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, EvbeRel.API.Messages.getMessage(30123));
+                return;
+            }
+            EvbeRel.RALVALINWindow.changePFrame(ParentControl, true);
+            (ParentControl as EvbeRel.Frames.TFrames.Lists.FList<EvbeRel.Work.workEntities, EvbeRel.Work.FHPiece>)?.fillData(true, true, true);
+        }
+
         private void BtnInformationLigne_Click(object sender, RoutedEventArgs e)
         {
             try {

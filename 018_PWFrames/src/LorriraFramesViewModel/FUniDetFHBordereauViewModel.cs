@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using EvbeRel.ENUMS;
 using EvbeRel.Frames;
 using EvbeRel.MVVM;
@@ -14,7 +13,6 @@ namespace PW.Frames.LorriraFramesViewModel
     {
         public DetailActions Action { get; private set; }
         public FHBordereau FHBordereau { get; private set; }
-        public ICommand Valider { get; private set; }
 
         public FUniDetFHBordereauViewModel(DetailActions action, FHBordereau fHBordereau, BasicFrame parent)
         {
@@ -24,7 +22,6 @@ namespace PW.Frames.LorriraFramesViewModel
                 using (workEntities d = new workEntities())
                     fHBordereau = new FHBordereau { Numero = PW.Api.BordereauApi.getNumero(d), Emetteur_DateSignature = System.DateTime.Today };
             FHBordereau = fHBordereau;
-            Valider = new BasicCommand(w => Enregistrer());
         }
 
         /// <summary>

@@ -26,7 +26,6 @@ namespace PW.Frames.LorriraFramesViewModel
         public DetailActions Action { get; private set; }
         public FHPiece FHPiece { get; private set; }
         public ObservableCollection<LignePieceViewModel> Lignes { get => _Lignes; set { _Lignes = value; Raise(nameof(Lignes)); } }
-        public ICommand Valider { get; private set; }
         public ICommand Facturer { get; private set; }
         public ICommand AjouterLigne { get; private set; }
         public ICommand AjouterMouvements { get; private set; }
@@ -43,7 +42,6 @@ namespace PW.Frames.LorriraFramesViewModel
             Lignes = new ObservableCollection<LignePieceViewModel>(FHPiece.FHLignePiece.OrderBy(w => w.Ordre).Select(w => new LignePieceViewModel(w)));
             TiersListe = Repo<workEntities, FGTiers>.findElements(w => w.Actif).OrderBy(w => w.Designation).ToList();
             Produits = Repo<workEntities, FGProduit>.findElements(w => w.Actif).OrderBy(w => w.Designation).ToList();
-            Valider = new BasicCommand(w => Enregistrer());
             Facturer = new BasicCommand(w =>
             {
                 if (PopupApi.ShowModal(PopupType.Avertissement, true, PRessourceAPI.getMessage("BPFacturer"), messageConfirmationFacturation) == PopupState.Oui)

@@ -19,7 +19,6 @@ namespace PW.Frames.LorriraFramesViewModel.FUniSpecifique
         public DetailActions Action { get; private set; }
         public FHLotPeseesBenne FHLotPeseesBenne { get; private set; }
         public ObservableCollection<FHLotPeseesBenneDetail> Details { get; private set; }
-        public ICommand Valider { get; private set; }
         public ICommand AjouterLigne { get; private set; }
         public List<FHPesees> PeseesDisponibles { get; private set; }
         public FHPesees PeseeSelectionnee { get; set; }
@@ -34,7 +33,6 @@ namespace PW.Frames.LorriraFramesViewModel.FUniSpecifique
             List<Guid?> dansUnLot = Repo<workEntities, FHLotPeseesBenneDetail>.findElements(w => w.FHPesees_Guid != null).Select(w => w.FHPesees_Guid).ToList();
             PeseesDisponibles = Repo<workEntities, FHPesees>.findElements(w => !w.Annule && w.PoidsNet != null && (produitId == null || w.FGProduit_Id == produitId))
                 .OrderByDescending(w => w.DateHeure).ToList().Where(w => !dansUnLot.Contains(w.Id)).ToList();
-            Valider = new BasicCommand(w => Enregistrer());
             AjouterLigne = new BasicCommand(w => AjoutLigne(PeseeSelectionnee));
         }
 
