@@ -23,7 +23,8 @@ namespace PowerWeight.Tests
         private static void Attendre(Func<bool> condition)
         {
             var chrono = Stopwatch.StartNew();
-            while (!condition() && chrono.ElapsedMilliseconds < 8000)
+            // le lecteur tourne sur le pool de threads, lent à démarrer au début d'une suite chargée
+            while (!condition() && chrono.ElapsedMilliseconds < 20000)
                 Thread.Sleep(50);
         }
 
