@@ -8,6 +8,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Transactions;
 using AldaBex;
+using EvbeRel.Repositories;
 using EvbeRel.Work;
 using Microsoft.Owin.Hosting;
 using PowerWeight.Tests.Helpers;
@@ -49,14 +50,8 @@ namespace PowerWeight.Tests
         [Fact]
         public void ClientWCF_Authentification_PoidsDeLIndicateur_PeseeSaisieEtSonResultat()
         {
-            using (var db = new workEntities())
-            {
-                var indicateur = new PMIndicateur { Id = 41, Designation = "IND 41", Type = 0 };
-                indicateur.PMPont.Add(new PMPont { Id = 41, Designation = "PONT 41", Actif = true, SensPassage = 0 });
-                db.PMIndicateur.Add(indicateur);
-                db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
-                db.SaveChanges();
-            }
+            PontDemo(41);
+            Assert.True(Repo<workEntities, PAActivite>.addElement(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true }));
             Demarre(ModeApplication.Demo);
 
             // sans authentification, le service refuse
@@ -81,14 +76,8 @@ namespace PowerWeight.Tests
         [Fact]
         public void EcranDePesee_ValiderEnregistreLEntreePuisLaSortieAuPoidsDuPont()
         {
-            using (var db = new workEntities())
-            {
-                var indicateur = new PMIndicateur { Id = 31, Designation = "IND 31", Type = 0 };
-                indicateur.PMPont.Add(new PMPont { Id = 31, Designation = "PONT 31", Actif = true, SensPassage = 0 });
-                db.PMIndicateur.Add(indicateur);
-                db.PAActivite.Add(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true });
-                db.SaveChanges();
-            }
+            PontDemo(31);
+            Assert.True(Repo<workEntities, PAActivite>.addElement(new PAActivite { Id = "VRAC", Designation = "Vrac", Actif = true }));
             Demarre(ModeApplication.Demo);
             Assert.True(client.AuthentificationClientWCF("Power-Weight"));
             Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(31, 8250, 0, 10)));

@@ -100,13 +100,7 @@ namespace PowerWeight.Tests
         /// <summary>A bridge whose demo indicator reads <paramref name="poids"/>, VelvaVo started and reading it</summary>
         private void PontEnMarche(int id, decimal poids)
         {
-            using (var db = new workEntities())
-            {
-                var indicateur = new PMIndicateur { Id = id, Designation = "IND " + id, Type = 0 };
-                indicateur.PMPont.Add(new PMPont { Id = id, Designation = "PONT " + id, Actif = true, SensPassage = 0 });
-                db.PMIndicateur.Add(indicateur);
-                db.SaveChanges();
-            }
+            PontDemo(id);
             Demarre();
             Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(id, poids, 0, 10)));
             var lu = new PW.ServiceProcess.DataIndicateur();
@@ -151,15 +145,7 @@ namespace PowerWeight.Tests
         [Fact]
         public void Supervision_LEtatDuPontSuitLaLecture_AussiEnTuileReduite()
         {
-            using (var db = new workEntities())
-            {
-                var indicateur = new PMIndicateur { Id = 71, Designation = "IND 71", Type = 0 };
-                indicateur.PMPont.Add(new PMPont { Id = 71, Designation = "PONT 71", Actif = true, SensPassage = 0 });
-                db.PMIndicateur.Add(indicateur);
-                db.SaveChanges();
-            }
-            Demarre();
-            Assert.True(Attendre(() => client.IndicateurDemoEcriturePoidsBrut(71, 4560, 0, 10)));
+            PontEnMarche(71, 4560);
 
             var supervision = new FUniSupervisionViewModel();
             supervision.LoadMaterials();

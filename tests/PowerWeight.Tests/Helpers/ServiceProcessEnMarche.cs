@@ -48,6 +48,18 @@ namespace PowerWeight.Tests.Helpers
             ((ApplicationSettingsBase)typeof(ServiceVelvaVo).Assembly.GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null))[nom] = valeur;
         }
 
+        /// <summary>Un pont et son indicateur de démonstration, du même numéro, en base</summary>
+        public static void PontDemo(int id)
+        {
+            using (var db = new EvbeRel.Work.workEntities())
+            {
+                var indicateur = new EvbeRel.Work.PMIndicateur { Id = id, Designation = "IND " + id, Type = 0 };
+                indicateur.PMPont.Add(new EvbeRel.Work.PMPont { Id = id, Designation = "PONT " + id, Actif = true, SensPassage = 0 });
+                db.PMIndicateur.Add(indicateur);
+                db.SaveChanges();
+            }
+        }
+
         public static bool Attendre(Func<bool> condition, int secondes = 30)
         {
             for (DateTime fin = DateTime.Now.AddSeconds(secondes); DateTime.Now < fin; Thread.Sleep(100))
