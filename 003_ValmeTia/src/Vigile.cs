@@ -195,6 +195,8 @@ namespace ValmeTia
                         {
                             if (Liaison.verrouilleRessource(attenteVerrouRessourceLiaison, new StackFrame().GetMethod().ReflectedType.Name + "." + new StackFrame().GetMethod().Name))
                             {
+                                try
+                                {
                                 if (Liaison.lire(NoStation, adresseEcriture, tableauAEcrire.Length, ref tableauAEcrire, ref nbLus))
                                 {
                                     if (tableauAEcrire.Length == nbLus)
@@ -233,7 +235,11 @@ namespace ValmeTia
                                 {
                                     resultat = EReponseFonction.ErreurCommunication;
                                 }
-                                Liaison.deverrouilleRessource();
+                                }
+                                finally
+                                {
+                                    Liaison.deverrouilleRessource();
+                                }
                             }
                             else
                             {
