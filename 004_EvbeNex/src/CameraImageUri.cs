@@ -41,6 +41,7 @@ namespace EvbeNex
                         memStream.Write(buffer, 0, read);
                     }
 
+                    memStream.Position = 0;
                     img = Image.FromStream(memStream);
                 }
             }
