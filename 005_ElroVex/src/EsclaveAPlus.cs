@@ -281,6 +281,7 @@ namespace ElroVex
                                                 noDSD = Convert.ToInt32(wDSD);
                                                 String decimalSep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
                                                 Boolean bNeg = false;
+                                                for (int s = 0; s < lgReponseAttendu - 10; s++) if ((buffer[s] == 0x2) && (buffer[s + 1] == 0x30) && (buffer[s + 2] == 0x34)) bNeg = (Convert.ToByte(buffer[s + 3] & 0X08) == 0X08);
                                                 for (int k = 0; k < lgReponseAttendu - 10; k++)
                                                 {
                                                     if ((buffer[k] == 0x2) && (buffer[k + 1] == 0x30) && (buffer[k + 2] == 0x31))
@@ -314,6 +315,7 @@ namespace ElroVex
                                                         bNeg = (Convert.ToByte(buffer[k + 3] & 0X08) == 0X08);
                                                     }
                                                 }
+                                                if (bNeg && ((tare + net) < 0M) && (brut > 0M)) brut = brut * decimal.MinusOne;
                                             }
                                             else
                                             {
@@ -378,7 +380,7 @@ namespace ElroVex
                 }
                 else retour = EReponseFonction.ErreurCommunication;
             }
-            catch (Exception) { }
+            catch (Exception) { retour = EReponseFonction.ErreurInconnue; }
             return retour;
         }
 
