@@ -322,6 +322,10 @@ namespace ElroVex
                         commande[1] = 8;
                         break;
                 }
+                if (!actif)
+                {
+                    commande[1] = 0;
+                }
                 for (int i = 2; i < commande.Length; i++)
                 {
                     commande[i] = 0;
@@ -507,6 +511,7 @@ namespace ElroVex
                             {
                                 //On attend la réponse et on la retourne
                                 bool attenteLectureFait = true;
+                                nbTour = 10;
                                 do
                                 {
                                     // Lecture du bloc data de la liaison
@@ -548,6 +553,17 @@ namespace ElroVex
                                     {
                                         attenteLectureFait = true;
                                         retour = EReponseFonction.ErreurCommunication;
+                                    }
+                                    if (!attenteLectureFait)
+                                    {
+                                        if (nbTour-- > 0)
+                                        {
+                                            Thread.Sleep(100);
+                                        }
+                                        else
+                                        {
+                                            attenteLectureFait = true;
+                                        }
                                     }
                                 }
                                 while (!attenteLectureFait);
