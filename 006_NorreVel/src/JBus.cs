@@ -52,7 +52,7 @@ namespace NorreVel
                     trameAEcrire[5] = Convert.ToByte(lgTrame / 2);
                     trameAEcrire[6] = Convert.ToByte(lgTrame);
 
-                    for (int i = 0; i < lgTrame; i++)
+                    for (int i = 0; i < lgTrame && i < data.Length; i++)
                     {
                         trameAEcrire[7 + i] = data[i];
                     }
