@@ -70,7 +70,7 @@ namespace NorreVel
                     trameAEcrire[11] = Convert.ToByte((lgData) / 2);
                     trameAEcrire[12] = Convert.ToByte(lgData);
 
-                    for (int i = 0; i < lgData; i++)
+                    for (int i = 0; i < lgData && i < data.Length; i++)
                     {
                         trameAEcrire[13 + i] = data[i];
                     }
@@ -86,9 +86,9 @@ namespace NorreVel
                             int lgReponse = 0;
                             if (liaison.lire(ref reponse, ref lgReponse))
                             {
-                                if (lgReponse > 1)
+                                if (lgReponse > 7)
                                 {
-                                    if ((reponse[0] == numeroTrame[0]) && (reponse[1] == numeroTrame[1]))
+                                    if ((reponse[0] == numeroTrame[0]) && (reponse[1] == numeroTrame[1]) && (reponse[7] == 16))
                                     {
                                         trouve = true;
                                         break;
