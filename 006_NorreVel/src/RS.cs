@@ -206,6 +206,13 @@ namespace NorreVel
                 portSerieN.BaudRate = portSerie.BaudRate;
                 portSerieN.DataBits = portSerie.DataBits;
                 portSerieN.StopBits = portSerie.StopBits;
+                try
+                {
+                    portSerie.Close();
+                }
+                catch (System.Exception)
+                {
+                }
                 portSerie = null;
 
                 portSerie = portSerieN;
