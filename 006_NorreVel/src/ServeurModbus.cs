@@ -20,8 +20,8 @@ namespace NorreVel
         // -----------------------------------------------------------------
 
         // sockets
-        private static NetworkStream stream = null;
-        private static TcpClient clientTCP = null;
+        private NetworkStream stream = null;
+        private TcpClient clientTCP = null;
         private TcpListener serverTCP = null;
         private int timeoutTCP;
 
@@ -483,6 +483,7 @@ namespace NorreVel
             }
             catch (Exception)
             {
+                ecritureAcceptee = false;
             }
 
             return ecritureAcceptee;
