@@ -155,7 +155,7 @@ namespace ZennoTor.Actions
                                             if (Message.Length < (i * 16 ))
                                                 (peripherique as Afficheur).dernierMessageAffiche[i] = "";
                                             else
-                                                (peripherique as Afficheur).dernierMessageAffiche[i] = Message.Substring(i * 16, 16);
+                                                (peripherique as Afficheur).dernierMessageAffiche[i] = Message.Substring(i * 16, Math.Min(16, Message.Length - i * 16));
                                         }
                                         catch { }
                                     }
@@ -178,7 +178,7 @@ namespace ZennoTor.Actions
                                             if( texte.Length<(i*16))
                                                 (peripherique as Afficheur).dernierMessageAffiche[i] = "";
                                             else
-                                                (peripherique as Afficheur).dernierMessageAffiche[i] = texte.Substring(i * 16, 16);
+                                                (peripherique as Afficheur).dernierMessageAffiche[i] = texte.Substring(i * 16, Math.Min(16, texte.Length - i * 16));
                                         }
                                         catch { }
                                     }
