@@ -82,6 +82,7 @@ namespace ZennoTor.Actions
                     return false;
 
                 IEnumerable<Peripherique> listPeripherique = null;
+                int indiceMessage = indiceListe;
                 if (Tous)
                 {
                     listPeripherique = groupePeripherique.Peripherique.Where(w => w.Actif && w.TypePeripherique == TypePeripherique);
@@ -141,7 +142,7 @@ namespace ZennoTor.Actions
                                                 if ( ListeMessages[indiceListe].Length < (i * 16))
                                                     (peripherique as Afficheur).dernierMessageAffiche[i] = "";
                                                 else
-                                                    (peripherique as Afficheur).dernierMessageAffiche[i] = ListeMessages[indiceListe].Substring(i * 16, 16);
+                                                    (peripherique as Afficheur).dernierMessageAffiche[i] = ListeMessages[indiceListe].Substring(i * 16, Math.Min(16, ListeMessages[indiceListe].Length - (i * 16)));
                                                 
                                             }
                                             catch { }
@@ -170,7 +171,7 @@ namespace ZennoTor.Actions
                                                     if (texte.Length < (i * 16))
                                                         (peripherique as Afficheur).dernierMessageAffiche[i] = "";
                                                     else
-                                                        (peripherique as Afficheur).dernierMessageAffiche[i] = texte.Substring(i * 16, 16);
+                                                        (peripherique as Afficheur).dernierMessageAffiche[i] = texte.Substring(i * 16, Math.Min(16, texte.Length - (i * 16)));
                                                 }
                                                 catch { }
                                             }
@@ -216,14 +217,14 @@ namespace ZennoTor.Actions
                                 {
                                     if (ListeMessages != null && ListeMessages.Count > 0)
                                     {
-                                        message = ListeMessages[indiceListe];
+                                        message = ListeMessages[indiceMessage];
                                     }
                                 }
                                 else
                                 {
                                     if (ListeMessagesId.Count > 0)
                                     {
-                                        message = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(ListeMessagesId[indiceListe]));
+                                        message = ZennoTor.Messages.Messages.getLibelleMessage(groupePeripherique.LangueId, Convert.ToInt32(ListeMessagesId[indiceMessage]));
                                     }
                                 }
                                 groupePeripherique.setMessage(this.NoLigne, message);
