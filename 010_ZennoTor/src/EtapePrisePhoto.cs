@@ -45,7 +45,8 @@ namespace ZennoTor
                             {
                                 if (FonctionEnregistrementPhoto(groupePeripherique, camera))
                                 {
-                                    resu = EResultatEtape.Reussie;
+                                    if (resu != EResultatEtape.Echec)
+                                        resu = EResultatEtape.Reussie;
                                 }
                                 else
                                 {
