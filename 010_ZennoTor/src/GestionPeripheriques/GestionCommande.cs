@@ -284,7 +284,10 @@ namespace ZennoTor.GestionPeripheriques
                     else
                     {
                         // Suppression de la commande de la liste en attente
-                        CommandeA.Remove(commandePeripherique);
+                        lock (lockCommande)
+                        {
+                            CommandeA.Remove(commandePeripherique);
+                        }
                         // Succès de la commande
                         result = true;
                     }
