@@ -48,6 +48,8 @@ namespace ZennoTor
 
         private bool _MasquerPoidsSurBorne = false;
 
+        private readonly object verrouEtape = new object();
+
         #endregion
 
         #endregion
@@ -327,7 +329,7 @@ namespace ZennoTor
         public void Dispose()
         {
             endThread = true;
-            thread.Wait();
+            thread?.Wait();
         }
 
         public void ExecuteCommandePeripheriqueAsync(Peripherique Peripherique, System.Reflection.MethodInfo Methode, object[] Parametres = null)
@@ -365,13 +367,16 @@ namespace ZennoTor
                 Task.Run(() =>
                 {
                     System.Threading.Thread.Sleep(Duree);
-                    if (IdReservationCalc == IdReservationRessource && ReservationRessource == true)
+                    lock (verrouEtape)
                     {
-                        ReservationRessource = false;
-                        if (GroupePeripherique is PointAcces)
-                            EtapeEnCours = EtapeIdentification;
-                        else
-                            EtapeEnCours = EtapePontLibre;
+                        if (IdReservationCalc == IdReservationRessource && ReservationRessource == true)
+                        {
+                            ReservationRessource = false;
+                            if (GroupePeripherique is PointAcces)
+                                EtapeEnCours = EtapeIdentification;
+                            else
+                                EtapeEnCours = EtapePontLibre;
+                        }
                     }
                 });
                 return true;
@@ -412,6 +417,8 @@ namespace ZennoTor
                 var PontHorsService = true;
                 while (endThread == false)
                 {
+                    lock (verrouEtape)
+                    {
                     try
                     {
                         motDeVie++;
@@ -642,7 +649,7 @@ namespace ZennoTor
                                         }
                                         else
                                         {
-                                            var message = strPoid.Insert(0, new string(' ', (Borne as Borne).nbCaracteresLigneAfficheur - strPoid.Length));
+                                            var message = strPoid.Insert(0, new string(' ', Math.Max(0, (Borne as Borne).nbCaracteresLigneAfficheur - strPoid.Length)));
                                             var message2 = new string('-', 16);
                                             var failorpaseanodinateur = false;
                                             if (Borne is ValmeTia.Vigile)
@@ -914,6 +921,7 @@ namespace ZennoTor
                             GestionEvenements.Enfile(new Evenement(ETypeEvenement.Exception, DateTime.Now, "", GroupePeripherique.Id, GroupePeripherique.GetType(), null, null, "", e.Message));
                         }
 
+                    }
                     }
                     thread.Wait(SleepTache);
                 }
