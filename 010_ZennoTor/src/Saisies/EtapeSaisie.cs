@@ -353,6 +353,7 @@ namespace ZennoTor.Saisies
                 // On met le compteur de saisie à 0 et on réinitialise le sens
                 indiceSaisieEnCours = 0;
                 sensIndiceArriere = false;
+                saisieAInitialiser = true;
             }
             catch (Exception ex)
             {
