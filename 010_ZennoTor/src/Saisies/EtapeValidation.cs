@@ -304,6 +304,7 @@ namespace ZennoTor.Saisies
                         parametresClavier[1] = true;
                         CommandePeripherique commandeClavier = new CommandePeripherique(peripherique,
                                                         peripherique.GetType().GetMethod("LectureTouche"), parametresClavier, false);
+                        GestionCommandes.Execute(commandeClavier, TimeoutCmdPeripherique);
                     }
                 }
 
