@@ -266,7 +266,7 @@ namespace PellaBex
                                     }
                                 }
 
-                                if (idxReceptionMot > 0)
+                                if (!finLecture)
                                 {
                                     if ((DateTime.Now - dtDernier).TotalSeconds >= 3)
                                     {
@@ -322,8 +322,8 @@ namespace PellaBex
                                 seuilVoie1 = 0;
                                 seuilVoie2 = 0;
                                 seuilVoieSomme = 0;
+                                resultat = RalroTix.EReponseFonction.FonctionReussie;
                             }
-                            resultat = RalroTix.EReponseFonction.FonctionReussie;
                         }
                         else
                         {
