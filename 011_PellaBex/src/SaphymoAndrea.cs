@@ -109,6 +109,7 @@ namespace PellaBex
                 t = LectureAlarme();
                 if (t == EReponseFonction.FonctionReussie)
                 {
+                    t = EReponseFonction.ErreurCommunication;
                     byte[] addrR = { 0x00, 0x87 }; // bruit de fond
                     byte[] msgR = new byte[20];
                     int nbOctetLu = 0;
@@ -143,6 +144,7 @@ namespace PellaBex
                     addrR[1] = 0x91;
                     if (t == EReponseFonction.FonctionReussie)
                     {
+                        t = EReponseFonction.ErreurCommunication;
                         if (Liaison.lire(NoStation, addrR, msgR.Length, ref msgR, ref nbOctetLu))
                         {
                             if (nbOctetLu == msgR.Length)
@@ -175,6 +177,7 @@ namespace PellaBex
                     addrR[1] = 0x9B;
                     if (t == EReponseFonction.FonctionReussie)
                     {
+                        t = EReponseFonction.ErreurCommunication;
                         if (Liaison.lire(NoStation, addrR, msgR.Length, ref msgR, ref nbOctetLu))
                         {
                             if (nbOctetLu == msgR.Length)
