@@ -82,6 +82,7 @@ namespace PellaBex
                     byte[] msgR = new byte[6];
                     byte[] msgR2 = new byte[6];
                     int nbOctetLu = 0;
+                    int nbLecturesOk = 0;
                     if (Liaison.lire(NoStation, addrR, msgR.Length, ref msgR, ref nbOctetLu))
                     {
                         if (nbOctetLu == msgR.Length)
@@ -100,7 +101,7 @@ namespace PellaBex
                                     bruitFondVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     bruitFondVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.FonctionReussie;
+                                    nbLecturesOk++;
                                 }
                             }
                         }
@@ -126,7 +127,7 @@ namespace PellaBex
                                     seuilVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     seuilVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.FonctionReussie;
+                                    nbLecturesOk++;
                                 }
                             }
                         }
@@ -152,11 +153,12 @@ namespace PellaBex
                                     mesureMaxVoie2 = SaphymoAndrea.ToInt32Saphymo(msgR16bits2, 0);
                                     mesureMaxVoieSomme = SaphymoAndrea.ToInt32Saphymo(msgR16bits3, 0);
 
-                                    t = EReponseFonction.FonctionReussie;
+                                    nbLecturesOk++;
                                 }
                             }
                         }
                     }
+                    t = nbLecturesOk == 3 ? EReponseFonction.FonctionReussie : EReponseFonction.ErreurCommunication;
                 }
             }
 
