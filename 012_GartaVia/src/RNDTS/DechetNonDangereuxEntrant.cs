@@ -169,6 +169,8 @@ namespace GartaVia.RNDTS
                     {
                         d[i] = getValeurString(pesee, param[i]);
                     }
+                    if (d.Any(v => v != null))
+                        valeurs.Add(d);
                 }
             }
             return valeurs;
@@ -351,7 +353,9 @@ namespace GartaVia.RNDTS
                     this.createdDate = getValeur(pesee, parametrageDD.createdDate) as DateTime?;
                     this.createdYearUtc = getValeurString(pesee, parametrageDD.createdYearUtc);
 
-                    this.dechetPOP = (getValeur(pesee, parametrageDD.dechetPOP) as bool?).GetValueOrDefault();
+                    object valeurPOP = getValeur(pesee, parametrageDD.dechetPOP);
+                    bool popConstante;
+                    this.dechetPOP = valeurPOP is string ? (bool.TryParse((string)valeurPOP, out popConstante) && popConstante) : (valeurPOP as bool?).GetValueOrDefault();
                     this.denominationUsuelle = getValeurString(pesee, parametrageDD.denominationUsuelle);
 
                     this.ecoOrganisme = EcoOrganisme.getNewObjectOrNull(
