@@ -177,7 +177,7 @@ namespace GartaVia.Trackdechets
                     try
                     {
                         var graphQLResponse = clientGraphQLHttp.SendMutationAsync<S>(graphQLRequest).GetAwaiter().GetResult();
-                        reponse = new Reponse<T>(t.GetValue(graphQLResponse.Data) as T, graphQLResponse.Errors);
+                        reponse = new Reponse<T>(graphQLResponse.Data == null ? null : t.GetValue(graphQLResponse.Data) as T, graphQLResponse.Errors);
                     }
                     catch (Exception exception)
                     {
@@ -240,7 +240,7 @@ namespace GartaVia.Trackdechets
                     try
                     {
                         var graphQLResponse = clientGraphQLHttp.SendQueryAsync<S>(graphQLRequest).GetAwaiter().GetResult();
-                        reponse = new Reponse<List<T>>(t.GetValue(graphQLResponse.Data) as List<T>, graphQLResponse.Errors);
+                        reponse = new Reponse<List<T>>(graphQLResponse.Data == null ? null : t.GetValue(graphQLResponse.Data) as List<T>, graphQLResponse.Errors);
                     }
                     catch (Exception exception)
                     {
@@ -302,7 +302,7 @@ namespace GartaVia.Trackdechets
                     try
                     {
                         var graphQLResponse = clientGraphQLHttp.SendQueryAsync<S>(graphQLRequest).GetAwaiter().GetResult();
-                        reponse = new Reponse<T>(t.GetValue(graphQLResponse.Data) as T, graphQLResponse.Errors);
+                        reponse = new Reponse<T>(graphQLResponse.Data == null ? null : t.GetValue(graphQLResponse.Data) as T, graphQLResponse.Errors);
                     }
                     catch (Exception exception)
                     {
