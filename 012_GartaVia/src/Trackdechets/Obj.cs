@@ -56,7 +56,7 @@ namespace GartaVia.Trackdechets
                                 }
                                 else { ligneRedultat = ""; } // On abandonne le sous-niveau qu'on aurait voulu prendre
                             }
-                            else { ligneRedultat = ""; } // On abandonne le sous-niveau qu'on aurait voulu prendre
+                            else if (typeargs == null || !(typeargs == typeof(string) || typeargs.IsEnum || typeargs.IsPrimitive)) { ligneRedultat = ""; } // On abandonne le sous-niveau qu'on aurait voulu prendre
                         }
                     }
                     // Ajout au résultat final
