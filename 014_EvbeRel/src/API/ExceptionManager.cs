@@ -43,8 +43,8 @@ namespace EvbeRel.API
         }
         public static ExceptionContainer dbUpdateException(DbUpdateException dbUpdateException)
         {
-            Type ty = dbUpdateException.InnerException.GetType();
-            return new ExceptionContainer();
+            Type ty = dbUpdateException.InnerException != null ? dbUpdateException.InnerException.GetType() : null;
+            return new ExceptionContainer() { Exception = dbUpdateException, ExceptionType = dbUpdateException.GetType(), Message = dbUpdateException.Message };
         }
         public static ExceptionContainer updateException(UpdateException exception)
         {
