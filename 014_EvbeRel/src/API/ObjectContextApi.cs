@@ -95,7 +95,7 @@ namespace EvbeRel.API
             lock (Locker)
             {
                 EntityContainer container = getObjectContext().MetadataWorkspace.GetEntityContainer(getObjectContext().DefaultContainerName, DataSpace.CSpace);
-                IEnumerable<string> GList = ((container.BaseEntitySets.ToList())[3] as EntitySet).ElementType.NavigationProperties.Select(w => w.Name);
+                IEnumerable<string> GList = container.BaseEntitySets.OfType<EntitySet>().Where(w => w.ElementType.Name == typeOfFrame.Name).SelectMany(w => w.ElementType.NavigationProperties).Select(w => w.Name);
 
 
                 reloadItem(typeOfFrame);
