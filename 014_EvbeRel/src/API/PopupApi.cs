@@ -89,6 +89,7 @@ namespace EvbeRel.API
         public static void ShowWaitForm(string titreMessage = null, bool isProgress = false)
         {
             _IsProgress = isProgress;
+            _Attente = true;
             _WaitMessage = "";
             StatusThread = new Thread(() =>
             {
@@ -191,6 +192,8 @@ namespace EvbeRel.API
                             _AttenteControl = null;
                             StatusThread = null;
                         };
+                    if (!_Attente)
+                        _AttenteControl.Dispatcher.BeginInvoke(new Action(_AttenteControl.Close));
 
                     System.Windows.Threading.Dispatcher.Run();
                 }
