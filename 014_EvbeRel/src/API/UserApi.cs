@@ -75,7 +75,7 @@ namespace EvbeRel.API
         /// </summary>
         public static IEnumerable<Z_DroitsUtilisateur> takeRules(string fenetreId)
         {
-            return takeRules().Where(w => w.PFenetre_Id == fenetreId);
+            return (takeRules() ?? Enumerable.Empty<Z_DroitsUtilisateur>()).Where(w => w.PFenetre_Id == fenetreId);
         }
 
         public static class TraceUtilisateur
