@@ -25,7 +25,11 @@ namespace EvbeRel.API
 
         public Rect WorkingArea
         {
-            get { return new Rect(screen.WorkingArea.X, screen.WorkingArea.Y, screen.WorkingArea.Width, screen.WorkingArea.Height); }
+            get
+            {
+                double facteur = SystemParameters.PrimaryScreenWidth / Screen.PrimaryScreen.Bounds.Width;
+                return new Rect(screen.WorkingArea.X * facteur, screen.WorkingArea.Y * facteur, screen.WorkingArea.Width * facteur, screen.WorkingArea.Height * facteur);
+            }
         }
 
         /// <summary>
