@@ -1144,7 +1144,7 @@ namespace EvbeRel.Frames.LorriraFrames
         private void FiltreLibelle_TextChanged(object sender, TextChangedEventArgs e)
         {
             ICollectionView view = CollectionViewSource.GetDefaultView(ColumnsNameList.ItemsSource);
-            view.Refresh();
+            if (view != null) view.Refresh();
         }
 
         private bool CustomFilter(object obj)
