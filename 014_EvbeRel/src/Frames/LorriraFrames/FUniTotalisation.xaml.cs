@@ -110,6 +110,10 @@ namespace EvbeRel.Frames.LorriraFrames
         private void reloadData()
         {
             var totalisation = _Z_Totalisation;
+            _ReflectionSelectors = new List<ReflectionSelector>();
+            OperationsList.ItemsSource = _ReflectionSelectors;
+            if (totalisation == null)
+                return;
             if (_Z_Totalisation != null)
             {
                 var filtre = _Z_Totalisation.Filtres;
