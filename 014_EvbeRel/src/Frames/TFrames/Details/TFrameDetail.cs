@@ -654,6 +654,7 @@ namespace EvbeRel.Frames.TFrames.Details
                     foreach (var colTabSelector in colTabSelectors)
                     {
                         ComboBoxControl fieldToFilter = lists.FirstOrDefault(z => z.PChamp.RefChamp == colTabSelector.Table);
+                        if (fieldToFilter == null) continue;
                         fieldToFilter.ColTabsSelector.Add(colTabSelector);
                         w.FilterControl.Add(fieldToFilter);
                     }
@@ -697,7 +698,7 @@ namespace EvbeRel.Frames.TFrames.Details
         {
             dependancySwitcher(propertyName, objet, control);
             ReflectedObject.setPropertyValue(propertyName, objet) ;
-            FormulaireChanged = (control is DateTimeControl || control is TimeControl) ? false : true;
+            if (!(control is DateTimeControl || control is TimeControl)) FormulaireChanged = true;
         }
         
         public void ComplexControl_ValueChange(string propertyName, object objet, BaseControl control)
