@@ -451,7 +451,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         /// <param name="e">Click infos</param>
         public override void BPDesendre_Click(object sender, RoutedEventArgs e)
         {
-            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.SelectionChanged, this))
+            if (!ExtendedGeneric.Extended(this.FenetreId, FrameAction.Down, this))
             {
                 base.BPDesendre_Click(sender, e);
                 bpUpAndDown(false);
