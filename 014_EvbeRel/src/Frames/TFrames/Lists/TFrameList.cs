@@ -196,10 +196,11 @@ namespace EvbeRel.Frames.TFrames.Lists
             List<PropertySet> properties = new List<PropertySet>();
 
             var columns = print ? this.GenericDataGrid.Columns.OrderBy(w => w.DisplayIndex).Where(w => w.Visibility == Visibility.Visible).Take(10) :
-                this.GenericDataGrid.Columns.OrderBy(w => w.DisplayIndex).Where(w => w.Visibility == Visibility.Visible).Select(w => { w.Width = new DataGridLength(w.Width.Value * 750 / 1000); return w; });
+                this.GenericDataGrid.Columns.OrderBy(w => w.DisplayIndex).Where(w => w.Visibility == Visibility.Visible);
             columns.Where(w => !string.IsNullOrWhiteSpace(w.SortMemberPath)).ToList().ForEach(w =>
             {
                 PropertySet property = new PropertySet();
+                DataGridLength width = print ? w.Width : new DataGridLength(w.Width.Value * 750 / 1000);
                 property.SortMemberPath = w.SortMemberPath;
                 if (w.SortMemberPath.Contains('.'))
                 {
@@ -235,8 +236,8 @@ namespace EvbeRel.Frames.TFrames.Lists
                 {
                     Operation = Operation,
                     TypeOfColumn = property.Property.PropertyType.Name,
-                    ColLength = w.Width.ToString(),
-                    ColPhysicLength = Convert.ToDouble(w.Width.Value),
+                    ColLength = width.ToString(),
+                    ColPhysicLength = Convert.ToDouble(width.Value),
                     DoTot = false,
                     enTonne = false,
                     FakeLibelle = FakeLibelle,
