@@ -21,7 +21,8 @@ namespace EvbeRel.InputControls
             BindingLabel.Content = message + " :";
             BindingName = propertyInfo.Name;
             BindingUnit.Content = PDicoChamp.Unite_Id;
-            BindingValue.Width = PDicoChamp.Taille.Value >= MAXWIDTH ? MAXWIDTH : PDicoChamp.Taille.Value;
+            if (PDicoChamp.Taille.HasValue)
+                BindingValue.Width = PDicoChamp.Taille.Value >= MAXWIDTH ? MAXWIDTH : PDicoChamp.Taille.Value;
             BindingValue.TabIndex = tabPosition;
             if (value.HasValue)
                 BindingValue.Value = value;
