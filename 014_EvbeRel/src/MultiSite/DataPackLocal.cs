@@ -105,6 +105,7 @@ namespace EvbeRel.MultiSite
                 using (SQLiteConnection connection = new SQLiteConnection("data source=" + databaseFileName))
                 {
                     connection.Open();
+                    SQLiteTransaction transaction = connection.BeginTransaction();
 
                     string sql = "INSERT INTO SyncPack(Id) VALUES (";
                     sql += pack.PackNumber.ToString();
@@ -167,6 +168,7 @@ namespace EvbeRel.MultiSite
                         catch (Exception) { }
                     }
 
+                    transaction.Commit();
                     connection.Close();
                 }
             }
