@@ -12,6 +12,7 @@ namespace EvbeRel.MultiSite
         private static int lockTimeout = 20;
 
         private static Object lockListPack = new Object();
+        private static Object lockTask = new Object();
 
         private static Task task = null;
         private static List<SyncPack> listPack = new List<SyncPack>();
@@ -19,7 +20,7 @@ namespace EvbeRel.MultiSite
         public static void SendPack(SyncPack pack, List<string> siteViewModel = null)
         {
 
-            if (Monitor.TryEnter(lockListPack, lockTimeout))
+            if (Monitor.TryEnter(lockListPack, Timeout.Infinite))
             {
                 try
                 {
@@ -41,7 +42,8 @@ namespace EvbeRel.MultiSite
 
 
 
-            if (task == null || task.Status == TaskStatus.RanToCompletion)
+            lock (lockTask)
+            if (task == null || task.IsCompleted)
             {
                 task = new Task(() =>
                 {
