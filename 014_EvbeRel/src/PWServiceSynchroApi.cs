@@ -89,7 +89,7 @@ namespace EvbeRel
             // Boucle de gestion de la connexion
             tsk = new Task(() =>
             {
-                while (true)
+                while (Instance == null || Instance == this)
                 {
                     tsk.Wait(50);
                     if (this.ConnectionState == ConnectionState.Connected)
