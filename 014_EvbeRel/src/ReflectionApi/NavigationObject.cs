@@ -163,7 +163,7 @@ namespace EvbeRel.ReflectionApi
 
         public void NavigationConstructor(CoupleNavigation currentNavigation, bool isAType = false)
         {
-            ReflectedClass currentObject = ReflectionAPI.getReflectedObject(Navigation.Object.getObject());
+            ReflectedClass currentObject = ReflectionAPI.getReflectedObject(currentNavigation.Object.getObject());
             currentNavigation.Child = new CoupleNavigation();
             currentNavigation.Child.Id = currentNavigation.Id + 1;
             currentNavigation.Child.CurrentPosition = currentNavigation.Path[0];
@@ -184,7 +184,7 @@ namespace EvbeRel.ReflectionApi
                     .ToArray();
             currentNavigation.Child.Parent = currentNavigation;
             if (currentNavigation.Child.Path.Length != 0)
-                NavigationConstructor(currentNavigation.Child);
+                NavigationConstructor(currentNavigation.Child, isAType && currentNavigation.Child.Path.Length > 1);
         }
 
         public bool Next()
