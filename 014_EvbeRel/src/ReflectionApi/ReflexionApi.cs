@@ -44,10 +44,11 @@ using System.Collections.Generic;
                 if (IsNew) {
                     this.Object = Activator.CreateInstance(this.TypeOfObject);
                     foreach (var p in this.Properties) {
+                        if (!p.CanWrite || p.GetIndexParameters().Length > 0) continue;
                         var value = objectValue.GetType().GetProperty(p.Name).GetValue(objectValue);
                         p.SetValue(this.Object, value);
                     }
-                }
+                } else this.Object = objectValue;
             }
         }
 
@@ -115,7 +116,7 @@ using System.Collections.Generic;
         /// <returns>operation status</returns>
         public bool setFieldValue(string propertyName, Object value) {
             bool save = false;
-            var field = Fields.FirstOrDefault(w => w.Name == propertyName);
+            var field = (Fields ?? this.TypeOfObject.GetFields()).FirstOrDefault(w => w.Name == propertyName);
             if (field != null) {
                 try {
                     if (value.GetType() == field.FieldType)
@@ -234,6 +235,7 @@ using System.Collections.Generic;
 
                 this.ClonedObject = Activator.CreateInstance(this.TypeOfObject);
                 foreach (var p in this.Properties) {
+                    if (!p.CanWrite || p.GetIndexParameters().Length > 0) continue;
                     this.setPropertyValue(p, this.getPropertyValue(p.Name));
                 }
             }
@@ -284,8 +286,8 @@ using System.Collections.Generic;
                                             Object dynamicInstance = Activator.CreateInstance(setType);
 
                                             foreach (var unit in value) {
-                                                Object rowValue = Activator.CreateInstance(unit.GetType().BaseType);
-                                                PropertyInfo[] rowProperties = unit.GetType().BaseType.GetProperties();
+                                                Object rowValue = Activator.CreateInstance(typeOfField);
+                                                PropertyInfo[] rowProperties = typeOfField.GetProperties();
                                                 foreach (var rowProperty in rowProperties) {
                                                     var rowIsClonable = true;
                                                     try {
