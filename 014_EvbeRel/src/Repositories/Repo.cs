@@ -16,6 +16,7 @@ namespace EvbeRel.Repositories
         where TDbContext : DbContext, new()
         where W : class
     {
+        private const int NbEssais = 3;
 
         protected static IQueryable<W> QueryableW()
         {
@@ -486,13 +487,14 @@ namespace EvbeRel.Repositories
         {
             lock (OperationMutex)
             {
+                for (int essai = 1; ; essai++)
                 try
                 {
                     return QueryableW().OrderBy(order).ToList();
                 }
                 catch (System.Exception e)
                 {
-                    return findElementsEnd(order);
+                    if (essai >= NbEssais) return new List<W>();
                 }
             }
         }
@@ -500,13 +502,14 @@ namespace EvbeRel.Repositories
         public static List<W> findElementsEnd<TOut>(Expression<Func<W, bool>> search, Expression<Func<W, TOut>> order){
             lock (OperationMutex)
             {
+                for (int essai = 1; ; essai++)
                 try
                 {
                     return QueryableW().OrderBy(order).Where(search).ToList();
                 }
                 catch (System.Exception e)
                 {
-                    return findElementsEnd(search, order);
+                    if (essai >= NbEssais) return new List<W>();
                 }
             }
         }
@@ -515,6 +518,7 @@ namespace EvbeRel.Repositories
         {
             lock (OperationMutex)
             {
+                for (int essai = 1; ; essai++)
                 try
                 {
                     IQueryable<W> list = QueryableW();
@@ -529,7 +533,7 @@ namespace EvbeRel.Repositories
                     Console.WriteLine("StaticRepo-18-" + e.Message);
                     if (e.InnerException != null)
                         Console.WriteLine(e.InnerException.Message);
-                    return fillList(search, spe, isDesk, order, take);
+                    if (essai >= NbEssais) return new List<W>();
                 }
             }
         }
@@ -538,6 +542,7 @@ namespace EvbeRel.Repositories
         {
             lock (OperationMutex)
             {
+                for (int essai = 1; ; essai++)
                 try
                 {
                     IQueryable<W> list = QueryableW();
@@ -549,7 +554,7 @@ namespace EvbeRel.Repositories
                 catch (System.Exception e)
                 {
                     Console.WriteLine("StaticRepo-19-" + e.Message);
-                    return fillList(search, spe, take);
+                    if (essai >= NbEssais) return new List<W>();
                 }
             }
         }
@@ -558,6 +563,7 @@ namespace EvbeRel.Repositories
         {
             lock (OperationMutex)
             {
+                for (int essai = 1; ; essai++)
                 try
                 {
                     return QueryableW().ToList();
@@ -567,13 +573,14 @@ namespace EvbeRel.Repositories
                     Console.WriteLine("StaticRepo-20-" + e.Message);
                     if (e.InnerException != null)
                         Console.WriteLine(e.InnerException.Message);
-                    return findElementsEnd();
+                    if (essai >= NbEssais) return new List<W>();
                 }
             }
         }
 
         public static List<W> findElementsEnd(Expression<Func<W, bool>> search)
         {
+            for (int essai = 1; ; essai++)
             try
             {
                 lock (OperationMutex)
@@ -588,7 +595,7 @@ namespace EvbeRel.Repositories
                 Console.WriteLine("StaticRepo-21-" + e.Message);
                 if (e.InnerException != null)
                     Console.WriteLine(e.InnerException.Message);
-                return findElementsEnd(search);
+                if (essai >= NbEssais) return new List<W>();
             }
         }
 
