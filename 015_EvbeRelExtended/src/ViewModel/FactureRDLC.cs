@@ -142,7 +142,7 @@ namespace EvbeRel.Extended.ViewModel
                         PAActivite  = entities.PAActivite.FirstOrDefault(w => w.Id == fHPiece.PAActivite.Id);
 
                     if (PAActivite == null)
-                        PAActivite = entities.PGParametre.FirstOrDefault() == null ? new PAActivite() : entities.PGParametre.FirstOrDefault().PAActivite;
+                        PAActivite = entities.PGParametre.FirstOrDefault() == null ? new PAActivite() : entities.PGParametre.FirstOrDefault().PAActivite ?? new PAActivite();
                 }
                 catch (Exception ex)
                 {
@@ -194,10 +194,10 @@ namespace EvbeRel.Extended.ViewModel
         void ajoutObjetsTKTicket(FHPiece fHPiece, bool deuxiemeTicket = false)
         {
             #region constantes taille de police
-            decimal Y_MARGE_LIGNE = new decimal(0.5) * multiplicateurPosition;
-            decimal Y_MARGE_PRODUIT = new decimal(0.4) * multiplicateurPosition;
+            decimal Y_MARGE_LIGNE = new decimal(0.5);
+            decimal Y_MARGE_PRODUIT = new decimal(0.4);
             decimal Y_POS_DEBUT = new decimal(6.6) * multiplicateurPosition;
-            decimal X_POS_DEBUT = new decimal(1) * multiplicateurPosition;
+            decimal X_POS_DEBUT = new decimal(1);
             string BGCOLOR1 = "#d3d3d3";
 
             decimal decX_POS_DEBUT_TICKET2 = 0;
@@ -1045,7 +1045,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = string.Format("{0} {1}", fHPiece.FGTiers_CodePostal, fHPiece.FGTiers_Ville),
                 });
 
-                Y_POS_DEBUT = new decimal(3.5) * multiplicateurPosition + new decimal(3.3) * multiplicateurPosition + Y_MARGE_LIGNE * 2;
+                Y_POS_DEBUT = new decimal(3.5) + new decimal(3.3) + new decimal(0.5) * 2;
                 decimal[] decTailleColonnes = new decimal[] { 0, 6.75m, 3, 2.5m, 2, 3, 1.75m, 0 };
 
                 if (PFFacturation.RegroupementLignes != true)
@@ -1071,7 +1071,7 @@ namespace EvbeRel.Extended.ViewModel
                         Libelle = EvbeRel.API.Messages.getMessage(11009),
                         BackgroundColor = BGCOLOR1
                     });
-                    X_POS_DEBUT += decTailleColonnes[0] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[0];
                 }
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
@@ -1086,7 +1086,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11003),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
                     Cadre = true,
@@ -1100,7 +1100,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11370),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
                     Cadre = true,
@@ -1114,7 +1114,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11669),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
                     Cadre = true,
@@ -1128,7 +1128,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11664),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
                     Cadre = true,
@@ -1142,7 +1142,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11691),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 if (cachet)
                 {
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
@@ -1158,7 +1158,7 @@ namespace EvbeRel.Extended.ViewModel
                         Libelle = EvbeRel.API.Messages.getMessage(10115),
                         BackgroundColor = BGCOLOR1
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 }
                 TKTicket.TKObjet.Add(new TKTextBlockValeur()
                 {
@@ -1173,7 +1173,7 @@ namespace EvbeRel.Extended.ViewModel
                     Libelle = EvbeRel.API.Messages.getMessage(11714),
                     BackgroundColor = BGCOLOR1
                 });
-                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++] * multiplicateurPosition;
+                X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes++];
                 Y_POS_DEBUT += Y_MARGE_LIGNE;
                 #endregion
 
@@ -1213,7 +1213,7 @@ namespace EvbeRel.Extended.ViewModel
 
                 foreach (FHLignePiece fHLigneCommande in fHLignePiecesTemp)
                 {
-                    X_POS_DEBUT = 1 * multiplicateurPosition;
+                    X_POS_DEBUT = 1;
                     int compteurTailleColonnes2 = 0;
                     if (decTailleColonnes[compteurTailleColonnes2] > 0)
                     {
@@ -1230,7 +1230,7 @@ namespace EvbeRel.Extended.ViewModel
                             Libelle = fHLigneCommande.FHApport_DateHeure == null ? fHLigneCommande.FHPesees_DateHeure == null ? "" : fHLigneCommande.FHPesees_DateHeure.Value.ToString("d") : fHLigneCommande.FHApport_DateHeure.Value.ToString("d")
                     });
                     }
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
                         Cadre = true,
@@ -1243,7 +1243,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.Designation ?? ""
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
                         Cadre = true,
@@ -1256,7 +1256,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.Quantite == null ? "" : string.Format("{0} {1}", fHLigneCommande.Quantite.ToString(), fHLigneCommande.UniteVente),
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
                         Cadre = true,
@@ -1269,7 +1269,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.Prix == null ? "" : string.Format("{0:C}", fHLigneCommande.Prix)
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
                         Cadre = true,
@@ -1282,7 +1282,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.Remise == null ? "" : string.Format("{0:P}", fHLigneCommande.Remise / 100)
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
                         Cadre = true,
@@ -1295,7 +1295,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.TotalHT == null ? "" : string.Format("{0:C}", fHLigneCommande.TotalHT)
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     if (cachet) {
                         TKTicket.TKObjet.Add(new TKTextBlockValeur()
                         {
@@ -1309,7 +1309,7 @@ namespace EvbeRel.Extended.ViewModel
                             Top = Y_POS_DEBUT * multiplicateurPosition,
                             Libelle = fHLigneCommande.TotalTGAP == null ? "" : string.Format("{0:C}", fHLigneCommande.TotalTGAP)
                         });
-                        X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                        X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     }
                     TKTicket.TKObjet.Add(new TKTextBlockValeur()
                     {
@@ -1323,7 +1323,7 @@ namespace EvbeRel.Extended.ViewModel
                         Top = Y_POS_DEBUT * multiplicateurPosition,
                         Libelle = fHLigneCommande.FFFamilleTaxe_Taux == null ? "" : string.Format("{0:P}", fHLigneCommande.FFFamilleTaxe_Taux / 100)
                     });
-                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++] * multiplicateurPosition;
+                    X_POS_DEBUT += decTailleColonnes[compteurTailleColonnes2++];
                     Y_POS_DEBUT += Y_MARGE_PRODUIT;
                 }
                 Y_POS_DEBUT += Y_MARGE_LIGNE;
