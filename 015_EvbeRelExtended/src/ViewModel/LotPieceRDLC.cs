@@ -96,7 +96,7 @@ namespace EvbeRel.Extended.ViewModel
       if (PAActivite == null)
       {
         workEntities entitiesParametre = new workEntities();
-        PAActivite = (entitiesParametre.PGParametre.FirstOrDefault()) == null ? new PAActivite() : (entitiesParametre.PGParametre.FirstOrDefault()).PAActivite;
+        PAActivite = (entitiesParametre.PGParametre.FirstOrDefault()) == null ? new PAActivite() : (entitiesParametre.PGParametre.FirstOrDefault()).PAActivite ?? new PAActivite();
       }
 
       if (typeFormatTicket == 1 || typeFormatTicket == 2)
@@ -127,7 +127,7 @@ namespace EvbeRel.Extended.ViewModel
 
     void ajoutObjetsTKTicket(FHLotPiece fHLotPiece, bool deuxiemeTicket = false)
     {
-      decimal hauteurLigneTableau = 0.5m * multiplicateurPosition;
+      decimal hauteurLigneTableau = 0.5m;
       decimal hauteurTableau = 0.2m * multiplicateurPosition;
       decimal hauteurPositionTableau = 0.2m * multiplicateurPosition;
 
@@ -253,7 +253,7 @@ namespace EvbeRel.Extended.ViewModel
           Top = 2.38m * multiplicateurPosition,
           Libelle = $"{EvbeRel.API.Messages.getMessage(24009)} {EvbeRel.API.Messages.getMessage(24032)} {fHLotPiece.DateDebut.Value.ToString("d")} {EvbeRel.API.Messages.getMessage(24033)} {fHLotPiece.DateFin.Value.ToString("d")}"
         });
-      decimal positionYTableauDevis = 2.28m * multiplicateurPosition + 3.15m * multiplicateurPosition + (hauteurLigneTableau * 2);
+      decimal positionYTableauDevis = 2.28m + 3.15m + (hauteurLigneTableau * 2);
       decimal[] coefDesT = { 2, 2, 6, 3, 3, 3,0,0 };
       decimal positionXTableauDevis = espacementX;
       TKTicket.TKObjet.Add(new TKTextBlockValeur()
@@ -264,7 +264,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[0] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = EvbeRel.API.Messages.getMessage(11010),
         BackgroundColor = backgroundColor
@@ -279,7 +279,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[1] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = EvbeRel.API.Messages.getMessage(11002),
         BackgroundColor = backgroundColor
@@ -299,7 +299,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[2] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = libelleTiers,
         BackgroundColor = backgroundColor
@@ -314,7 +314,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[3] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = EvbeRel.API.Messages.getMessage(11691),
         BackgroundColor = backgroundColor
@@ -329,7 +329,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[4] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = "Total TVA",
         BackgroundColor = backgroundColor
@@ -344,7 +344,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Center",
         Width = coefDesT[5] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = EvbeRel.API.Messages.getMessage(11692),
         BackgroundColor = backgroundColor
@@ -386,7 +386,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Left",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = type,
         });
@@ -400,7 +400,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Right",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = fHPieceElement.Numero.ToString(),
         });
@@ -414,7 +414,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Left",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = title,
         });
@@ -428,7 +428,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Right",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = fHPieceElement.TotalHT != null ? $"{fHPieceElement.TotalHT:C}" : "",
         });
@@ -444,7 +444,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Right",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = TVA != null ? $"{TVA:C}" : "",
         });
@@ -458,7 +458,7 @@ namespace EvbeRel.Extended.ViewModel
           Align = "Right",
           Width = coefDesT[indexcoefDesT] * multiplicateurPosition,
           Height = hauteurLigneTableau * multiplyCoefHauteur * multiplicateurPosition,
-          Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+          Left = positionXTableauDevis + positionDeuxiemeTicket,
           Top = positionYTableauDevis * multiplicateurPosition,
           Libelle = fHPieceElement.TotalTTC != null ? $"{fHPieceElement.TotalTTC:C}" : "",
         });
@@ -495,7 +495,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Right",
         Width = coefDesT[3] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = totalHTLot != null ? $"{totalHTLot:C}" : ""
       });
@@ -509,7 +509,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Right",
         Width = coefDesT[4] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = totalTVALot != null ? $"{totalTVALot:C}" : ""
       });
@@ -523,7 +523,7 @@ namespace EvbeRel.Extended.ViewModel
         Align = "Right",
         Width = coefDesT[5] * multiplicateurPosition,
         Height = hauteurLigneTableau * multiplicateurPosition,
-        Left = positionXTableauDevis * multiplicateurPosition + positionDeuxiemeTicket,
+        Left = positionXTableauDevis + positionDeuxiemeTicket,
         Top = positionYTableauDevis * multiplicateurPosition,
         Libelle = totalTTCLot != null ? $"{totalTTCLot:C}" : ""
       });
