@@ -179,9 +179,9 @@ namespace EvbeRel.Extended.ViewModel
                     if (printerName != null && printerName.Length > 0)
                         RDLCGenerator.Print(tiketRC, printerName, nbEdition);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-
+                    throw;
                 }
             }
         }
