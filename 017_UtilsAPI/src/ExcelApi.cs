@@ -430,7 +430,7 @@ namespace Utils.API
         public static string getConcatCollection(IEnumerable objects)
         {
             var transformation = "";
-            var objectsAsEnumerable = objects.OfType<object>();
+            var objectsAsEnumerable = objects?.OfType<object>();
             if(objectsAsEnumerable != null && objectsAsEnumerable.Count() > 0)
                 if(objectsAsEnumerable.FirstOrDefault().GetType().GetProperty("CalcReference") != null)
                         transformation = 
