@@ -220,7 +220,7 @@ namespace Utils.API
     public class MailCouple
     {
         private MailCouple() {}
-        private static Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+        private static Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
         public static MailAddress New(string email, string displayName = null)
         {
             if (email != null)
