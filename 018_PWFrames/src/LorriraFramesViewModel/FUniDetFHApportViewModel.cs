@@ -181,7 +181,7 @@ namespace PW.Frames.LorriraFramesViewModel {
             
             DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Annule", this.FHApport.Annule, Action == EvbeRel.ENUMS.DetailActions.Consulter, "Annule"));
             DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Exporte", this.FHApport.Exporte, Action == EvbeRel.ENUMS.DetailActions.Consulter, "Exporte"));
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Numero", this.FHApport.Numero, Action == EvbeRel.ENUMS.DetailActions.Modifier, "Numero"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("Numero", this.FHApport.Numero, Action == EvbeRel.ENUMS.DetailActions.Modifier || Action == EvbeRel.ENUMS.DetailActions.Consulter, "Numero"));
             List<EvbeRel.Work.V_Site> list_site = EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElementsEnd();
             if(list_site != null && list_site.Count > 0) {
                 if (this.FHApport.V_SiteCreation_Id == null) {
@@ -190,9 +190,9 @@ namespace PW.Frames.LorriraFramesViewModel {
                         if (site != null) this.FHApport.V_SiteCreation_Id = site.Id;
                     } else this.FHApport.V_SiteCreation_Id = SiteApi.CurrentSiteId;
                 }
-                DonneesModifiables.Add(SearchBarViewModel<EvbeRel.Work.V_Site>.CreationSearchBar("V_Site", EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElement(w => w.Id == this.FHApport.V_SiteCreation_Id), Action == EvbeRel.ENUMS.DetailActions.Modifier, false, true, false, z => z.ServerType == 1, "CalcReference"));
+                DonneesModifiables.Add(SearchBarViewModel<EvbeRel.Work.V_Site>.CreationSearchBar("V_Site", EvbeRel.Repositories.Repo<EvbeRel.Work.workEntities, EvbeRel.Work.V_Site>.findElement(w => w.Id == this.FHApport.V_SiteCreation_Id), Action == EvbeRel.ENUMS.DetailActions.Modifier || Action == EvbeRel.ENUMS.DetailActions.Consulter, false, true, false, z => z.ServerType == 1, "CalcReference"));
             }
-            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("DateHeure", this.FHApport.DateHeure, Action == EvbeRel.ENUMS.DetailActions.Modifier, "DateHeure"));
+            DonneesModifiables.Add(new Api.EditItemT<EvbeRel.Work.FHPesees>("DateHeure", this.FHApport.DateHeure, Action == EvbeRel.ENUMS.DetailActions.Modifier || Action == EvbeRel.ENUMS.DetailActions.Consulter, "DateHeure"));
         }
         private void SearchBarViewModel_ItemChanged(object sender, PropertyChangedEventArgs e) {
             if (sender is SearchBarViewModel<EvbeRel.Work.FGProduit>) {
