@@ -424,7 +424,7 @@ namespace PW.Frames.LorriraFramesViewModel
                     else
                         FHPesees.DateHeure = FHPesees.DateHeure1;
 
-                    if (FHPesees.DateHeure2 != null && FHPesees.DateHeure1 != null) FHPesees.Duree = new DateTime((FHPesees.DateHeure2.Value - FHPesees.DateHeure1.Value).Ticks);
+                    if (FHPesees.DateHeure2 != null && FHPesees.DateHeure1 != null) FHPesees.Duree = new DateTime((FHPesees.DateHeure2.Value - FHPesees.DateHeure1.Value).Duration().Ticks);
                 }
 
                 // Recopie des données de pesée dans les infos gestion
