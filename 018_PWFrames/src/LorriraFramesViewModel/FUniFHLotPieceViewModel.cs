@@ -142,7 +142,8 @@ namespace PW.Frames.LorriraFramesViewModel
                                     }
                                 }
                             }
-                            Repo<workEntities, FHLotPiece>.removeElement(SelectedFHLotPiece);
+                            if (!Repo<workEntities, FHLotPiece>.removeElement(SelectedFHLotPiece))
+                                PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, Messages.getMessage(30123));
                             try
                             {
                                 this.FListeFHLotPiece.fillData(true, true, true);
@@ -155,6 +156,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
                 catch (Exception ex)
                 {
+                    PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, ex.Message);
                 }
             });
 
@@ -227,7 +229,8 @@ namespace PW.Frames.LorriraFramesViewModel
                                         }
                                     }
                                     lot.Type = 1;
-                                    Repo<workEntities>.saveChange();
+                                    if (!Repo<workEntities>.saveChange())
+                                        PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, Messages.getMessage(30123));
                                 }
 
                                 try
@@ -243,6 +246,7 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
                 catch (Exception ex)
                 {
+                    PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, ex.Message);
                 }
             });
 
@@ -281,6 +285,7 @@ namespace PW.Frames.LorriraFramesViewModel
         {
             int quantite = 1;
             bool result = false;
+            string erreur = null;
 
             try
             {
@@ -325,6 +330,7 @@ namespace PW.Frames.LorriraFramesViewModel
                         List<FHLignePiece> lstFHLignePiece = new List<FHLignePiece>();
                         if (listeFHPesees != null)
                         {
+                            List<FHPesees> peseesIgnorees = new List<FHPesees>();
                             foreach (FHPesees pesees in listeFHPesees)
                             {
                                 bool error = false;
@@ -357,6 +363,7 @@ namespace PW.Frames.LorriraFramesViewModel
                                 }
                                 if (error)
                                 {
+                                    peseesIgnorees.Add(pesees);
                                     continue;
                                 }
                                 LignePieceViewModel lignePiece = new LignePieceViewModel(ligne);
@@ -366,7 +373,7 @@ namespace PW.Frames.LorriraFramesViewModel
                             }
                             try
                             {
-                                listeFHPesees.ToList().ForEach(z => z.Verrou = true);
+                                listeFHPesees.ToList().Where(z => !peseesIgnorees.Contains(z)).ToList().ForEach(z => z.Verrou = true);
                                 Repo<workEntities>.saveChange();
                             }
                             catch (Exception ex)
@@ -442,6 +449,7 @@ namespace PW.Frames.LorriraFramesViewModel
                     {
                         lotPiece.FHPiece = lstFHPiece;
                         result = Repo<workEntities, FHLotPiece>.addElement(lotPiece);
+                        if (!result) erreur = Messages.getMessage(30123);
                     }
                     else
                     { 
@@ -450,12 +458,15 @@ namespace PW.Frames.LorriraFramesViewModel
                 }
                 catch (Exception _e)
                 {
+                    erreur = _e.Message;
                 }
             }
             finally
             {
                 PopupApi.CloseWaitForm();
             }
+            if (erreur != null)
+                PopupApi.ShowModal(PopupType.Erreur, false, FUniPeseeViewModel.Erreur, erreur);
 
             return result;
         }
