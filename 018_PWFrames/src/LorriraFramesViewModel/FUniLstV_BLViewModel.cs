@@ -275,6 +275,8 @@ namespace PW.Frames.LorriraFramesViewModel
                                     try
                                     {
                                         FHPiece fp1 = Repo<workEntities, FHPiece>.changeElement(fp);
+                                        if (fp1 == null)
+                                            PopupApi.ShowModal(PopupType.Avertissement, false, PRessourceAPI.getMessage("BPFacturer"), @"La facture a été créée mais l'état du bon de livraison n'a pas pu être enregistré.", PopupSize.Little);
 
                                         FListeV_BL.fillData(true, true, true);
                                     }
@@ -589,7 +591,8 @@ namespace PW.Frames.LorriraFramesViewModel
                                         }
                                     }
 
-                                    Repo<workEntities>.saveChange();
+                                    if (!Repo<workEntities>.saveChange())
+                                        PopupApi.ShowModal(PopupType.Avertissement, false, PRessourceAPI.getMessage("BPFacturer"), @"La facture a été créée mais l'état des bons de livraison n'a pas pu être enregistré.", PopupSize.Little);
                                 }
                             }
                             catch (Exception e)
