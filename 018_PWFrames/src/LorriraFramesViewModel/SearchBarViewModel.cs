@@ -290,6 +290,8 @@ namespace PW.Frames.LorriraFramesViewModel
                             List<ReflectionSelector> selectors = new List<ReflectionSelector>();
                             foreach (T related in filter.Item2)
                             {
+                                if (related == null)
+                                    continue;
                                 object value = related.GetType().GetProperty(DisplayColumn).GetValue(related);
                                 selectors.Add(new ReflectionSelector { Key = DisplayColumn, Libelle = DisplayColumn, Value = value, TypeOfExpression = "Contains", TypeOfConcatenationExpression = "Or" });
                             }
@@ -470,6 +472,8 @@ namespace PW.Frames.LorriraFramesViewModel
                                 List<ReflectionSelector> selectors = new List<ReflectionSelector>();
                                 foreach (T related in filter.Item2)
                                 {
+                                    if (related == null)
+                                        continue;
                                     object value = related.GetType().GetProperty(DisplayColumn).GetValue(related);
                                     selectors.Add(new ReflectionSelector { Key = DisplayColumn, Libelle = DisplayColumn, Value = value, TypeOfExpression = "Contains", TypeOfConcatenationExpression = "Or" });
                                 }
