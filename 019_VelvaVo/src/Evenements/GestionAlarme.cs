@@ -158,7 +158,7 @@ namespace VelvaVo.Evenements
             {
                 using (workEntities pwdbe = new workEntities())
                 {
-                    var alarme = Repository<FHAlarmeProcess>.GetFirstOrDefault(pwdbe, w => w.Description.Contains(Description));
+                    var alarme = Repository<FHAlarmeProcess>.GetFirstOrDefault(pwdbe, w => w.Acquittement == false && w.Description.Contains(Description));
                     if (alarme == null)
                     {
                         AjoutAlarme(NiveauAlarme, Designation, GroupePeripherique_Designation, Description);
