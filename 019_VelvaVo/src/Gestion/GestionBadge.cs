@@ -29,9 +29,10 @@ namespace VelvaVo.Gestion
             }
 
             int intCodeBadge = 0;
+            long lngCodeBadge = 0;
             bool estUnNumeric = false;
 
-            if (Int32.TryParse(strCodeBadge, out intCodeBadge))
+            if (Int64.TryParse(strCodeBadge, out lngCodeBadge) && (strCodeBadge.Length == 12 || strCodeBadge.Length == 13 || Int32.TryParse(strCodeBadge, out intCodeBadge)))
             {
                 if (strCodeBadge.Length == 12)
                 {
@@ -65,7 +66,7 @@ namespace VelvaVo.Gestion
 
                     if (intCLM.ToString() == strCodeBadge[strCodeBadge.Length - 1].ToString())
                     {
-                        strCodeBadge = (intCodeBadge / 10).ToString();
+                        strCodeBadge = (lngCodeBadge / 10).ToString();
                         estUnNumeric = true;
                     }
                     else
