@@ -63,7 +63,7 @@ namespace VelvaVo.Gestion
 
                         try
                         {
-                            FHAcces = Repository<FHAcces>.GetFirstOrDefault(w => w.FGBadge_Id == FGBadge.Id && w.Type == 1);
+                            FHAcces = Repository<FHAcces>.GetFirstOrDefault(w => w.FGBadge_Id == FGBadge.Id && w.Type == 1 && w.Annule == false);
                         }
                         catch (Exception ex)
                         {
@@ -348,11 +348,11 @@ namespace VelvaVo.Gestion
                                                     Controler = true;
                                                 break;
                                             case 4:
-                                                if (TypePesee == Historiques.Pesee.ETypePesee.PeseeEntree || Pesee.TypePesee == Historiques.Pesee.ETypePesee.PeseeAvecTare)
+                                                if (TypePesee == Historiques.Pesee.ETypePesee.PeseeEntree || TypePesee == Historiques.Pesee.ETypePesee.PeseeAvecTare)
                                                     Controler = true;
                                                 break;
                                             case 5:
-                                                if (TypePesee == Historiques.Pesee.ETypePesee.PeseeSortie || Pesee.TypePesee == Historiques.Pesee.ETypePesee.PeseeAvecTare)
+                                                if (TypePesee == Historiques.Pesee.ETypePesee.PeseeSortie || TypePesee == Historiques.Pesee.ETypePesee.PeseeAvecTare)
                                                     Controler = true;
                                                 break;
                                             default:
