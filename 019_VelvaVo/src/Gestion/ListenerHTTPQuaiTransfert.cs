@@ -245,7 +245,8 @@ namespace VelvaVo.Gestion
                                                                    if (index == 0)
                                                                    {
                                                                        _benne = VelvaVo.Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.PMEmplacement.Id == sIdEmplacement);
-                                                                       FHPeseesId = _benne.FHPesees_Id;
+                                                                       if (_benne != null)
+                                                                           FHPeseesId = _benne.FHPesees_Id;
                                                                    }
                                                                    else
                                                                        _benne = VelvaVo.Donnees.Repository<FGBenne>.GetFirstOrDefault(_db, w => w.Id == sIdBenneNo2);
