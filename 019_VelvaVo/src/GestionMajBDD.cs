@@ -55,7 +55,7 @@ namespace VelvaVo
             {
                 var wk1 = EvbeRel.Work.workEntities.ConnectionString;
                 var wk2 = EvbeRel.Work.workEntities.Provider;
-                if (!fichier.ToUpper().Contains("WORK"))
+                if (!Path.GetFileName(fichier).ToUpper().Contains("WORK"))
                 {
                     var aa = EvbeRel.Param.paramsEntities.ConnectionString;
                     var bb = EvbeRel.Param.paramsEntities.Provider;
