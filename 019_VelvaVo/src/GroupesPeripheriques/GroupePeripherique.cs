@@ -935,6 +935,7 @@ namespace VelvaVo.GroupesPeripheriques
             }
             catch (Exception)
             {
+                ret = false;
             }
 
             if (!ret)
@@ -1066,6 +1067,7 @@ namespace VelvaVo.GroupesPeripheriques
             }
             catch (Exception)
             {
+                ret = false;
             }
             return new Tuple<bool, List<ActionEtape>>(ret, ListeActions);
         }
@@ -1100,7 +1102,7 @@ namespace VelvaVo.GroupesPeripheriques
                     try
                     {
                         List<FGBenne> listeBenneVide = null;
-                        FHPesees pesee = Repository<FHPesees>.GetFirstOrDefault(w => w.Type == 1 && !w.Annule && w.FGBadge_Id == Mouvement.FGBadge.Id);
+                        FHPesees pesee = (Mouvement == null || Mouvement.FGBadge == null) ? null : Repository<FHPesees>.GetFirstOrDefault(w => w.Type == 1 && !w.Annule && w.FGBadge_Id == Mouvement.FGBadge.Id);
 
                         if (String.IsNullOrEmpty(VelvaVo.Parametrage.Parametres.V_SiteId))
                         {
