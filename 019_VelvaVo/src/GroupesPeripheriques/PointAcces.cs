@@ -816,7 +816,7 @@ namespace VelvaVo.GroupesPeripheriques
                             else
                             {
 
-                                if ((detecteur as DetecteurRadioactivite).SensPassagePriseMesure != null)
+                                if (detecteur is DetecteurRadioactivite)
                                 {
                                     if ((detecteur as DetecteurRadioactivite).SensPassagePriseMesure != null)
                                     {
