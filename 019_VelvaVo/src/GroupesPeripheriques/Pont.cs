@@ -287,6 +287,15 @@ namespace VelvaVo.GroupesPeripheriques
         {
             if (Id is int && (int)Id == -1)
             {
+                switch (Parametres.ModeFonctionnementActivite)
+                {
+                    case 1:
+                        List<FGProduit> produits = Repository<FGProduit>.Get(w => w.Actif);
+                        return produits != null ? produits.Select(w => w.CalcReference).ToList() : new List<string>();
+                    case 2:
+                        List<FGTiers> tiers = Repository<FGTiers>.Get(w => w.Actif);
+                        return tiers != null ? tiers.Select(w => w.CalcReference).ToList() : new List<string>();
+                }
                 List<PAActivite> activites = Repository<PAActivite>.Get(w => w.Actif);
                 return activites != null ? activites.Select(w => w.Designation).ToList() : new List<string>();
             }
