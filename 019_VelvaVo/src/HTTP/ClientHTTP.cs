@@ -31,7 +31,7 @@ namespace VelvaVo.HTTP
                 response.EnsureSuccessStatusCode();
                 Console.WriteLine(await response.Content.ReadAsStringAsync());
             }
-            catch (HttpRequestException e)
+            catch (Exception e)
             {
                 GestionEvenement.AjoutEvenement(GestionEvenement.ETypeEvenement.Exception, e.Message, "PostAsync");
                 Console.WriteLine(e.Message);
