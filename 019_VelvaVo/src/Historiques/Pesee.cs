@@ -266,7 +266,7 @@ namespace VelvaVo.Historiques
                 }
                 else
                 {
-                    if (FGVehicule.Tare.HasValue)
+                    if (FGVehicule.Tare.HasValue && FGVehicule.Tare.Value > 0)
                     {
                         TypePesee = ETypePesee.PeseeAvecTare;
                         PoidsTare = FGVehicule.Tare.Value;
