@@ -99,7 +99,8 @@ namespace VelvaVo.Historiques
                                     adr += "\\" + fichierPhoto;
                                     if (File.Exists(adr))
                                     {
-                                        Image image = Image.FromFile(adr);
+                                        using (Image image = Image.FromFile(adr))
+                                        {
                                         byte[] arr = new byte[0];
 
                                         using (MemoryStream ms = new MemoryStream())
@@ -108,6 +109,7 @@ namespace VelvaVo.Historiques
                                             ms.Close();
                                             arr = ms.ToArray();
                                             fhCameraLAPI.Photo = arr;
+                                        }
                                         }
                                     }
 
