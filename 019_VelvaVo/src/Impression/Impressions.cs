@@ -240,7 +240,7 @@ namespace VelvaVo.Impression
                             switch (DataImpression.TypeImpression)
                             {
                                 case 0: // Ticket
-                                    ImpressionTicketGraphique(DataImpression.Imprimante, DataImpression.NbEdition, DataImpression.pAActiviteImpression_Id);
+                                    retour = ImpressionTicketGraphique(DataImpression.Imprimante, DataImpression.NbEdition, DataImpression.pAActiviteImpression_Id);
                                     break;
                                 case 1: // Facture
                                     break;
@@ -262,7 +262,7 @@ namespace VelvaVo.Impression
 
                             }
                             if (pont != null)
-                                ImpressionTicketBorne(pont.RalroTix, DataImpression.NbEdition, qrCode);
+                                retour = ImpressionTicketBorne(pont.RalroTix, DataImpression.NbEdition, qrCode);
                             break;
                     }
                 }
@@ -1812,6 +1812,7 @@ namespace VelvaVo.Impression
                         {
                             etatTicket = new EvbeRel.Extended.ViewModel.ReeditionTicketRDLC(fHPesees, pAActiviteImpression.Imprimante, pAActiviteImpression.NbEdition, pAActiviteImpression);
                         }
+                        retour = true;
                         if (pAActiviteImpression != null)
                         {
                             if (pAActiviteImpression.Dematerialise == true)
@@ -1862,6 +1863,7 @@ namespace VelvaVo.Impression
                         {
                             etatTicket = new EvbeRel.Extended.ViewModel.ReeditionTicketApportRDLC(fHApport, pAActiviteImpression.Imprimante, pAActiviteImpression.NbEdition, pAActiviteImpression);
                         }
+                        retour = true;
                         if (pAActiviteImpression != null)
                         {
                             if (pAActiviteImpression.Dematerialise == true)
