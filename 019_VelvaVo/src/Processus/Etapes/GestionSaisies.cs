@@ -1477,7 +1477,7 @@ namespace VelvaVo.Processus.Etapes
                     }
                 }
             }
-            else if (sum != null)
+            else
             {
                 listRetour = sum;
             }
