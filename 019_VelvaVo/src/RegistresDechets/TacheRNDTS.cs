@@ -256,7 +256,7 @@ namespace VelvaVo.RegistresDechets
                                 break;
                             //Pas trouvé en update, il faut renvoyer
                             case HttpStatusCode.NotFound:
-                                p.ExportRNDTS = 4;
+                                p.ExportRNDTS = 2;
                                 p.InfosRNDTS = nouvReponse.erreur;
                                 break;
                             //Serveur injoignable
