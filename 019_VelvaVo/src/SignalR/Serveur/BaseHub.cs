@@ -20,6 +20,8 @@ namespace VelvaVo.SignalR.Serveur
         /// </summary>
         public static List<SignalRClient> ListSignalRClient { get; private set; } = new List<SignalRClient>();
 
+        private static readonly object _verrouListe = new object();
+
         public SignalRClient SignalRClient { get; private set; } = null;
 
         /// <summary>
@@ -42,7 +44,10 @@ namespace VelvaVo.SignalR.Serveur
             {
                 SignalRClient = new SignalRClient() { UserContext = Context };
             }
-            ListSignalRClient.Add(SignalRClient);
+            lock (_verrouListe)
+            {
+                ListSignalRClient.Add(SignalRClient);
+            }
             return base.OnConnected();
         }
 
@@ -69,9 +74,12 @@ namespace VelvaVo.SignalR.Serveur
                 {
                     Console.WriteLine(String.Format("Client {0} timed out.", Context.ConnectionId));
                 }
-                var x = ListSignalRClient.FirstOrDefault(w => w.UserContext.ConnectionId == Context.ConnectionId);
+                lock (_verrouListe)
+                {
+                    var x = ListSignalRClient.FirstOrDefault(w => w.UserContext.ConnectionId == Context.ConnectionId);
 
-                ListSignalRClient.Remove(x);
+                    ListSignalRClient.Remove(x);
+                }
             }
             catch (Exception exc)
             {
@@ -100,7 +108,11 @@ namespace VelvaVo.SignalR.Serveur
             {
                 SignalRClient = new SignalRClient() { UserContext = Context };
             }
-            ListSignalRClient.Add(SignalRClient);
+            lock (_verrouListe)
+            {
+                ListSignalRClient.RemoveAll(w => w.UserContext.ConnectionId == Context.ConnectionId);
+                ListSignalRClient.Add(SignalRClient);
+            }
 
             Console.WriteLine(Context.ConnectionId + " reconnected.");
             return base.OnReconnected();
@@ -111,7 +123,10 @@ namespace VelvaVo.SignalR.Serveur
         /// </summary>
         public bool IsConnected()
         {
-            return ListSignalRClient.Any(w => w.UserContext.ConnectionId == Context.ConnectionId);
+            lock (_verrouListe)
+            {
+                return ListSignalRClient.Any(w => w.UserContext.ConnectionId == Context.ConnectionId);
+            }
         }
     }
 }
