@@ -659,7 +659,7 @@ namespace VelvaVo
 
                                 if (workEntities.ConnectionString.Contains(@"(LocalDb)\"))
                                 {
-                                    String vsource = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Substring(0, workEntities.ConnectionString.IndexOf(";") - (workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length));
+                                    String vsource = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Split(';')[0];
                                     String vins = vsource.Substring(vsource.IndexOf(@"(LocalDb)\") + @"(LocalDb)\".Length);
                                     String result = null;
                                     try
@@ -690,7 +690,7 @@ namespace VelvaVo
                                 }
                                 if (paramsEntities.ConnectionString.Contains(@"(LocalDb)\"))
                                 {
-                                    String vsource = paramsEntities.ConnectionString.Substring(paramsEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Substring(0, paramsEntities.ConnectionString.IndexOf(";") - (paramsEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length));
+                                    String vsource = paramsEntities.ConnectionString.Substring(paramsEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Split(';')[0];
                                     String vins = vsource.Substring(vsource.IndexOf(@"(LocalDb)\") + @"(LocalDb)\".Length);
                                     String result = null;
                                     try
