@@ -59,8 +59,10 @@ namespace VelvaVo.WCF
                                         if (File.Exists(fichier))
                                         {
                                             photo = new MemoryStream();
-                                            Image image = Image.FromFile(fichier);
-                                            image.Save(photo, ImageFormat.Jpeg);
+                                            using (Image image = Image.FromFile(fichier))
+                                            {
+                                                image.Save(photo, ImageFormat.Jpeg);
+                                            }
                                             photo.Close();
                                         }
                                         else
