@@ -81,6 +81,7 @@ namespace VelvaVo.WCF
                         }
                         catch (Exception)
                         {
+                            ErreurCommunication = true;
                         }
                     }
                     else
