@@ -409,7 +409,7 @@ namespace VelvaVo.WCF
 
                             Impressions impression = new Impressions(pesee);
                             if (pesee.PAActivite != null)
-                                impression.LanceImpressionManuelle(pesee.PAActivite.Id, Impression);
+                                resultat = impression.LanceImpressionManuelle(pesee.PAActivite.Id, Impression);
 
 
                             Thread.Sleep(Pont.TemporisationMessage);
@@ -1460,6 +1460,7 @@ namespace VelvaVo.WCF
                         var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Borne>(Id);
                         if (groupe != null && peripherique != null)
                             etatRelais.Lecture<ValmeTia.Borne>(groupe, peripherique.RalroTix as ValmeTia.Borne);
+                        Actif = etatRelais.actif;
                     }
                     else
                         Actif = etatRelais.actif;
@@ -2947,6 +2948,7 @@ namespace VelvaVo.WCF
                         var groupe = GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.Indicateur>(Id);
                         if (groupe != null && peripherique != null)
                             etatRelais.Lecture<ElroVex.Indicateur>(groupe, peripherique.RalroTix as ElroVex.Indicateur);
+                        Actif = etatRelais.actif;
                     }
                     else
                         Actif = etatRelais.actif;
@@ -3677,6 +3679,7 @@ namespace VelvaVo.WCF
                 var groupe=GestionGroupesPeripheriques.getGroupePeripheriqueSelonPeripherique<Peripheriques.ModuleES>(Id);
                 if(groupe != null && peripherique != null)
                     etatRelais.Lecture<TelneTec.ModuleES>(groupe, peripherique.RalroTix as TelneTec.ModuleES);
+                Actif=etatRelais.actif;
             }
             else //si le temps, on a pas fait de lecture, on renvoi la réponse précédente par défaut pour ce relais et ce peripherique
                 Actif=etatRelais.actif;
