@@ -14,25 +14,33 @@ namespace PWExportService.Apis
 
         public static SignalRUser AddOrGet(string name,HubCallerContext user)
         {
-            var u = _Users.FirstOrDefault(w => w.Name == name);
-            if (u == null)
+            lock (_UsersLock)
             {
-                u = new SignalRUser { Name = name };
-                _Users.Add(u);
+                var u = _Users.FirstOrDefault(w => w.Name == name);
+                if (u == null)
+                {
+                    u = new SignalRUser { Name = name };
+                    _Users.Add(u);
+                }
+                u.UserContext = user;
+                return u;
             }
-            u.UserContext = user;
-            return u;
         }
 
         public static void Remove(string connectionId)
         {
-            var u = _Users.FirstOrDefault(w => w.UserContext.ConnectionId == connectionId);
-            if (u != null)
+            lock (_UsersLock)
             {
-                _Users.Remove(u);
+                var u = _Users.FirstOrDefault(w => w.UserContext.ConnectionId == connectionId);
+                if (u != null)
+                {
+                    _Users.Remove(u);
+                }
             }
         }
 
         public static List<SignalRUser> _Users = new List<SignalRUser>();
+
+        private static readonly object _UsersLock = new object();
     }
 }
