@@ -81,16 +81,16 @@ namespace PWExportService.Apis
                 res = GetNextValue(baseObject, path);
             }
             else
-                res = baseObject.GetType().GetProperty(field.Column);
+                res = baseObject.GetType().GetProperty(field.Column).GetValue(baseObject);
             return res;
         }
 
         public static object GetNextValue(object origin, string[] path)
         {
             var res = origin;
-            if (path.Count() > 1)
+            if (path.Count() > 0)
             {
-                res = origin.GetType().GetProperty(path[0]).GetValue(origin);
+                res = GetNextValue(origin.GetType().GetProperty(path[0]).GetValue(origin), path.Skip(1).ToArray());
             }
             return res;
         }
@@ -161,7 +161,7 @@ namespace PWExportService.Apis
                 }
                 if (originMemeberInfo == null)
                 {
-                        object defval = Activator.CreateInstance(destMemberInfo.PropertyType);
+                        object defval = destMemberInfo.PropertyType.IsValueType ? Activator.CreateInstance(destMemberInfo.PropertyType) : null;
                         if(defval == null)
                         {
                             if (destMemberInfo.PropertyType == typeof(Guid?))
@@ -171,7 +171,7 @@ namespace PWExportService.Apis
                             if (destMemberInfo.PropertyType == typeof(DateTime?))
                                 defval = DateTime.MinValue;
                         }
-                    return Expression.Bind(destMemberInfo, Expression.Constant(defval));
+                    return Expression.Bind(destMemberInfo, Expression.Constant(defval, destMemberInfo.PropertyType));
                 }
                 return Expression.Bind(destMemberInfo, originMemeberInfo);
             });
