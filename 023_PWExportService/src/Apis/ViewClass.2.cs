@@ -62,6 +62,7 @@ namespace PWExportService.Apis
             catch (Exception ex)
             {
                 ExceptionApi.Log("ViewClass Instance", ex, ".ctor");
+                throw;
             }
         }
 
@@ -215,7 +216,7 @@ namespace PWExportService.Apis
                     SimpleReporter reporter = new SimpleReporter(_Model.Fields.Select(w => new ColumnSelect
                     {
                         ColLength = w.Length.ToString(),
-                        ColPhysicLength = (double)w.Length,
+                        ColPhysicLength = w.Length ?? 4,
                         DoTot = false,
                         enTonne = false,
                         FakeLibelle = w.Column,
