@@ -27,7 +27,7 @@ namespace PWExportService.Apis
 
         public static readonly CombinedExportedData _CombinedExportedData = RWExportFiles.Get().GetAll();
 
-        public static Dictionary<Guid, ViewClass> _Dico = _CombinedExportedData.Models.Select(w => New(w,true)).ToDictionary(w => w._Id, w => w);
+        public static Dictionary<Guid, ViewClass> _Dico = _CombinedExportedData.Models.Select(w => New(w,true)).Where(w => w != null).ToDictionary(w => w._Id, w => w);
 
         public static void ResetModel(Model model)
         {
