@@ -190,12 +190,12 @@ namespace PWLicenceService.Hubs
 
         internal static SignalRUser UserFromUserName(string name)
         {
-            return Users.FirstOrDefault(w => w.Z_Utilisateur.Id == name);
+            return Users.FirstOrDefault(w => w.Z_Utilisateur?.Id == name);
         }
 
         internal static List<SignalRUser> UsersFromUserName(string name)
         {
-            return Users.Where(w => w.Z_Utilisateur.Id == name).ToList();
+            return Users.Where(w => w.Z_Utilisateur?.Id == name).ToList();
         }
 
         public static void UserOperation(SignalRUser user, Operation operation)
@@ -323,7 +323,7 @@ namespace PWLicenceService.Hubs
             using (EvbeRel.Work.workEntities db = new EvbeRel.Work.workEntities())
             {
                 EvbeRel.Work.Z_Utilisateur utilisateur = db.Z_Utilisateur.FirstOrDefault(w => w.Id == id && w.MotDePasse == pwd);
-                int count = BaseHub.Users.AsQueryable().Where(w => w.Z_Utilisateur.Id == id).Count();
+                int count = BaseHub.Users.AsQueryable().Where(w => w.Z_Utilisateur != null && w.Z_Utilisateur.Id == id).Count();
                 if (utilisateur != null && count == 0)
                 {
                     canConnect = true;
