@@ -243,7 +243,7 @@ namespace PWLicenceService.Hubs
             {
                 var context = new EvbeRel.Work.workEntities();
 
-                if (Keys != null)
+                if (IsConnected() && Keys != null)
                 {
                     // les clés entières arrivent du JSON en long
                     Keys = Keys.Select(k => k is long l ? (object)(int)l : k).ToArray();
