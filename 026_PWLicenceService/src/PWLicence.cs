@@ -122,7 +122,8 @@ namespace PWLicenceService
 
                       try
                       {
-                          string source = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Substring(0, workEntities.ConnectionString.IndexOf(";") - (workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length));
+                          string afterSource = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length);
+                          string source = afterSource.Split(';')[0];
                           string updateableSource = source.Substring(source.IndexOf(@"(LocalDb)\") + @"(LocalDb)\".Length);
 
                           while (!stopTaskLocalDb)
@@ -351,6 +352,7 @@ namespace PWLicenceService
         protected override void OnStop()
         {
             EventLogApi.SetLog("In OnStop.", EventLogEntryType.Information);
+            stopTaskLocalDb = true;
             try
             {
                 if (SignalRApp != null)
