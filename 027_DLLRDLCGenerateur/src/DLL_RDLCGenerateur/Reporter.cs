@@ -151,7 +151,7 @@ namespace DLL_RDLCGenerateur
                         columnsName[i] = columnzero[0];
 
                         //pour chaque colonne
-                        for (int j = 0; j < LenSplited; j++)
+                        for (int j = 0; j < LenSplited - 1; j++)
                         {
                             //reelName =  A
                             columnsReal.Add(columnzero[j]);
