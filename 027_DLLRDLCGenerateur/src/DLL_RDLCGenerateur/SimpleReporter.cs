@@ -266,7 +266,7 @@ namespace DLL_RDLCGenerateur
             string valueToUse = "";
             if (withData) {
                 nameToUse = string.Format("{0}1", columns.Libelle);
-                if (columns.StringFormat == null)
+                if (columns.StringFormat != "Date")
                     valueToUse = string.Format("=Fields!{0}.Value", columns.Libelle);
                 else {
                     if (columns.StringFormat == "Date") {
