@@ -1084,7 +1084,7 @@ namespace EvbeRel.RDLC
                         {
                             object t = r.ElementAt(i);
 
-                            string val = t.GetType().GetProperty(colonnes.ToArray()[j].ToString()).GetValue(t, null).ToString();
+                            string val = this.getValue(t, colonnes[j].Split('.')).ToString();
                             decimal xWidth = left + j * width_column;
 
                             try
