@@ -57,7 +57,7 @@ namespace EvbeRel.RDLC
                 try
                 {
                     StreamReport report = new StreamReport();
-                    using (var reportStream = report.Stream = new RDLCFlatGenerator().getReport(input.TicketName, input.TObject))
+                    report.Stream = new RDLCFlatGenerator().getReport(input.TicketName, input.TObject);
                     {
                         if (report.Stream != null)
                         {
