@@ -431,7 +431,7 @@ namespace EvbeRel.Work
     }
     
     [Table("FGProduit")]
-    [CalcRef(typeof(FGProduit), " - ", "Id", "Pays")]
+    [CalcRef(typeof(FGProduit), " - ", "Id", "Designation")]
     public class FGProduit
     {
         public FGProduit()
