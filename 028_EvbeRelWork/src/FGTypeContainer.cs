@@ -10,7 +10,7 @@ namespace EvbeRel.Work
     #region entity FGTypeContainer
 
     [Table("FGTypeContainer")]
-    [CalcRef(typeof(FGTiers_Destination), " - ", "Id", "Designation")]
+    [CalcRef(typeof(FGTypeContainer), " - ", "Id", "Designation")]
     public class FGTypeContainer
     {
         public FGTypeContainer()
