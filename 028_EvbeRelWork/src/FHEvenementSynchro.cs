@@ -15,7 +15,7 @@ namespace EvbeRel.Work
             if (workEntities.IsSQLiteDataBase) Id = System.Guid.NewGuid();
         }
 
-        [DatabaseGenerated(DatabaseGeneratedOption.Identity)] public System.Guid Id { get; set; }
+        [DatabaseGenerated(DatabaseGeneratedOption.None)] public System.Guid Id { get; set; }
 
         public System.DateTime Date { get; set; }
 
