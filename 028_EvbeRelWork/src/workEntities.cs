@@ -19,7 +19,7 @@ namespace EvbeRel.Work
         }
 
         public workEntities(Type provider, string connectionString)
-            : base(Activator.CreateInstance(Provider, ConnectionString) as DbConnection, true)
+            : base(Activator.CreateInstance(provider, connectionString) as DbConnection, true)
         {
         }
         public virtual DbSet<FGBadge> FGBadge { get; set; }
@@ -187,7 +187,7 @@ namespace EvbeRel.Work
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
-            IsSQLiteDataBase = Provider.FullName.ToUpper().Contains("SQLITE");
+            IsSQLiteDataBase = Database.Connection.GetType().FullName.ToUpper().Contains("SQLITE");
             if (IsSQLiteDataBase)
                 modelBuilder.Entity<V_PeseeComplete>().Ignore(e => e.Heure1).Ignore(e => e.Heure2).Ignore(e => e.Heure);
             if (!IsSQLiteDataBase)
