@@ -908,6 +908,7 @@ namespace ElroVex
                                 byte[] donnees2 = new byte[38];
                                 int nbLu = 0;
                                 bool termine = true;
+                                int nbTour = 100;
                                 do
                                 {
                                     if (this.Liaison.lire(this.NoStation, this.adresseReponse, donnees2.Length, ref donnees2, ref nbLu))
@@ -944,6 +945,13 @@ namespace ElroVex
                                     {
                                         termine = true;
                                         retour = EReponseFonction.ErreurCommunication;
+                                    }
+                                    if (!termine)
+                                    {
+                                        if (nbTour-- > 0)
+                                            System.Threading.Thread.Sleep(100);
+                                        else
+                                            termine = true;
                                     }
                                 }
                                 while (!termine);
