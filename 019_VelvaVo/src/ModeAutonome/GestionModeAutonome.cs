@@ -130,8 +130,11 @@ namespace VelvaVo.ModeAutonome
                 return false;
             }
             List<int> attendus = Repository<PMPointPassage>.Get(w => w.Actif && w.ModeAutonomeDisponible && w.UrlServiceAutonome != null && w.UrlServiceAutonome != "").Select(w => w.Id).ToList();
+            lock (BaseHub._verrouListe)
+            {
             List<int> connectes = BaseHub.ListSignalRClient.ToList().OfType<SignalRClientProcessAutonome>().Where(w => !w.ModeAutonomeActif).Select(w => w.PontId).ToList();
             return attendus.Any(id => !connectes.Contains(id));
+            }
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace VelvaVo.SignalR.Serveur
         /// </summary>
         public static List<SignalRClient> ListSignalRClient { get; private set; } = new List<SignalRClient>();
 
-        private static readonly object _verrouListe = new object();
+        internal static readonly object _verrouListe = new object();
 
         public SignalRClient SignalRClient { get; private set; } = null;
 

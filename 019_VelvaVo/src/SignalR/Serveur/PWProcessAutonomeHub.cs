@@ -38,10 +38,13 @@ namespace VelvaVo.SignalR.Serveur
         /// </summary>
         public void GetModeAutonome(bool actif)
         {
+            lock (_verrouListe)
+            {
             SignalRClientProcessAutonome client = ListSignalRClient.ToList().OfType<SignalRClientProcessAutonome>().FirstOrDefault(w => w.UserContext.ConnectionId == Context.ConnectionId);
             if (client != null)
             {
                 client.ModeAutonomeActif = actif;
+            }
             }
         }
     }
