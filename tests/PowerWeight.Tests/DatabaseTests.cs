@@ -57,6 +57,39 @@ namespace PowerWeight.Tests
             Assert.Throws<NullReferenceException>(() => Messages.initMessages("FR"));
         }
 
+        // installé sous un dossier dont le nom contient "work" (network, workspace...) : un script paramsEntities va à la base params
+        [Fact]
+        public void ScriptParams_SousUnDossierNetwork_VaDansLaBaseParams()
+        {
+            BaseDeTest.Creer();
+            string dossier = Path.Combine(Path.GetTempPath(), "pw-network-" + Guid.NewGuid().ToString("N"));
+            string update = Path.Combine(dossier, "UPDATE");
+            Directory.CreateDirectory(Path.Combine(update, "ARCHIVE"));
+            Directory.CreateDirectory(Path.Combine(update, "ERREUR"));
+            string work = "Data Source=" + Path.Combine(dossier, "work.db");
+            string param = "Data Source=" + Path.Combine(dossier, "params.db");
+            workEntities.ConnectionString = work;
+            paramsEntities.ConnectionString = param;
+            string script = Path.Combine(update, "009_paramsEntities.sql");
+            File.WriteAllText(script, "CREATE TABLE Essai (Id int);");
+            MethodInfo executeScript = typeof(VelvaVo.GestionMajBDD).GetMethod("executeScript", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.True((bool)executeScript.Invoke(null, new object[] { script }));
+            Func<string, long> essai = connexion =>
+            {
+                using (var c = new System.Data.SQLite.SQLiteConnection(connexion))
+                {
+                    c.Open();
+                    using (var cmd = c.CreateCommand())
+                    {
+                        cmd.CommandText = "SELECT count(*) FROM sqlite_master WHERE name = 'Essai'";
+                        return (long)cmd.ExecuteScalar();
+                    }
+                }
+            };
+            Assert.Equal(1L, essai(param));
+            Assert.Equal(0L, essai(work));
+        }
+
         [Fact]
         public void ScriptEnErreur_AnnuleEtRangeDansERREUR()
         {

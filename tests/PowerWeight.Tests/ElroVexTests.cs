@@ -96,6 +96,8 @@ namespace PowerWeight.Tests
                 Assert.True(entree3 && sortie2);
                 Assert.Equal(FonctionReussie, ind.EcritureRelaisSortie(4, true));
                 Assert.Equal(8, pair.Lire(1024));
+                Assert.Equal(FonctionReussie, ind.EcritureRelaisSortie(4, false));
+                Assert.Equal(0, pair.Lire(1024) & 8);
                 Assert.Equal(FonctionReussie, ind.MiseAZero());
                 Assert.Equal(1, pair.Lire(1025));
                 Assert.Equal(FonctionReussie, ind.TareManuelle(500));
@@ -270,7 +272,12 @@ namespace PowerWeight.Tests
         public void EsclaveAPlus_decouvre_son_protocole_pese_met_a_zero_et_tare()
         {
             var appareil = new AppareilEsclaveAPlus();
-            using (var pair = new PairIndicateurSerie(appareil.Repondre))
+            bool negatif = false; // bit 3 du premier octet d'état (bloc 04) : poids net négatif
+            using (var pair = new PairIndicateurSerie(t =>
+            {
+                byte[] r = appareil.Repondre(t);
+                return negatif && r != null ? Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(r).Replace("\u0002040200", "\u0002048200")) : r;
+            }))
             using (var liaison = ElroVexTests.Relier(pair.Port, 300))
             {
                 var ind = new EsclaveAPlus(1, "A+", liaison, true, 0);
@@ -287,6 +294,13 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, ind.MiseAZero());
                 Assert.Equal(0m, appareil.Brut);
                 Assert.Equal(FonctionIndisponible, ind.TestLiaison());
+
+                // le bloc d'état suit les blocs de poids dans la trame du DSD
+                negatif = true;
+                appareil.Brut = 200;
+                appareil.Tare = 0;
+                Assert.Equal(FonctionReussie, ind.PoidsImmobilite());
+                Assert.Equal(new[] { -200m, 0m, -200m }, new[] { ind.pBrut, ind.pTare, ind.pNet });
             }
         }
     }

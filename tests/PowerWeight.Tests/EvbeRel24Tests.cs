@@ -146,6 +146,15 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void SansUtilisateurConnecte_AucunDroitSurUneFenetre()
+        {
+            SansClientLicence();
+            UserApi.deconnection();
+            Assert.Null(UserApi.CurrentUser);
+            Assert.Empty(UserApi.takeRules("FUniPesee"));
+        }
+
+        [Fact]
         public void Connexion_PrendUnePlaceDeLicence_LaSecondeRefusee_LaDeconnexionLaRend()
         {
             BaseDeTest.Creer();

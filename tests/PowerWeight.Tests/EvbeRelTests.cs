@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -39,6 +40,15 @@ namespace PowerWeight.Tests
             using (var ctx = new workEntities())
                 Assert.Null(ctx.FGUnite.Find("T"));
             Assert.Equal("Id", Repo<workEntities>.getPrimaryOfEntity(typeof(FGUnite)).KeyName);
+        }
+
+        [Fact]
+        public void ExceptionManager_DbUpdateExceptionSansInterne_RendSonTypeEtSonMessage()
+        {
+            // getLastException ne passe à dbUpdateException que l'exception sans InnerException
+            ExceptionContainer ex = ExceptionManager<workEntities>.getLastException(new DbUpdateException("Échec de l'enregistrement"));
+            Assert.Equal(typeof(DbUpdateException), ex.ExceptionType);
+            Assert.Equal("Échec de l'enregistrement", ex.Message);
         }
 
         [Fact]
@@ -171,6 +181,26 @@ namespace PowerWeight.Tests
             Assert.Equal("Center", textes[0].Descendants(ns + "TextAlign").Single().Value);
             Assert.Equal("Solid", textes[0].Element(ns + "Style").Element(ns + "Border").Element(ns + "Style").Value);
             Assert.Equal("10cm", report.Descendants(ns + "Rectangle").Single().Element(ns + "Width").Value);
+        }
+
+        [Fact]
+        public void NavigationObject_ChaqueNiveauLuSurSonObjet()
+        {
+            // list print and export (TFrameList, FUniExport): the value, on the object before the last segment
+            var pesee = new FHPesees { PAActivite = new PAActivite { Id = "ACT1", FGPays = new FGPays { Id = "FR" } } };
+            var valeur = new NavigationObject(pesee, "PAActivite.FGPays.Id", false);
+            valeur.setToLastElement();
+            valeur.Previus();
+            Assert.Equal("FR", valeur.Navigation.Object.getPropertyValue("Id"));
+
+            // the column types, read on a new object: null links are built from their type, not the last value
+            foreach (string chemin in new[] { "PAActivite.Designation", "PAActivite.FGPays.Id" })
+            {
+                var type = new NavigationObject(new FHPesees(), chemin, true);
+                type.setToLastElement();
+                type.Previus();
+                Assert.Equal(typeof(string), type.Navigation.Object.getPropertyType(chemin.Split('.').Last()).PropertyType);
+            }
         }
 
         [Fact]

@@ -154,6 +154,18 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void SortiePdf_ChampSansLongueur_FaitUnFichierPdf()
+        {
+            Model modele = Modele("Pesées PDF sans longueur");
+            modele.Fields[1].Length = null;
+            Pack pack = Pack(m => Sortie(m, "PDF"), modele);
+            FHPesees pesee = Pesee("AB-123-CD", DateTime.Now);
+
+            Assert.True(Exporter(pack, "Id|Equal|" + pesee.Id));
+            Assert.Contains("AB-123-CD", File.ReadAllText(Path.Combine(dossier, modele.Name + ".pdf"), Encoding.GetEncoding(1252)));
+        }
+
+        [Fact]
         public void PackAvecMail_EnvoieLeFichierAuServeurSmtp()
         {
             using (var smtp = new PairSmtp(25))
@@ -222,6 +234,18 @@ namespace PowerWeight.Tests
 
             Assert.True(Exporter(pack, "Id|Equal|" + pesee.Id));
             Assert.Contains("AB-123-CD", Lire(modele.Name + ".csv"));
+        }
+
+        [Fact]
+        public void FiltreDuModeleIllisible_LeModeleNExportePasToutesLesPesees()
+        {
+            Model modele = Modele("Pesées filtre illisible");
+            modele.Filter = "Inconnue|Equal|1";
+            Pack pack = Pack(m => Sortie(m, "CSV"), modele);
+            Pesee("AB-123-CD", DateTime.Now);
+
+            Assert.False(hub.Invoke<bool>("WaitSyncOneFilter", pack.Name, new List<Tuple<string, string>>()).Result);
+            Assert.False(Directory.Exists(dossier));
         }
 
         [Fact]

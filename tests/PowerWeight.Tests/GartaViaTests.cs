@@ -52,6 +52,29 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void RNDTS_communes_et_dechetPOP_donnes_en_constantes()
+        {
+            using (var serveur = new PairHttp(Tuple.Create(201, "{\"id\":\"DND-3\"}"), Tuple.Create(201, "{\"id\":\"DND-4\"}")))
+            {
+                var p = Parametrage("RNDTS-C", serveur.Url);
+                p.DonneesEntrant.communes_codeInsee = "@75056"; p.DonneesEntrant.communes_libelle = "@Paris"; p.DonneesEntrant.dechetPOP = "@true";
+                Interface.AjoutDechet(Pesee("RNDTS-C", 1));
+                var corps = JObject.Parse(serveur.Requetes[0].Corps);
+                Assert.Equal("75056", (string)corps["communes"][0]["codeInsee"]);
+                Assert.Equal("Paris", (string)corps["communes"][0]["libelle"]);
+                Assert.True((bool)corps["dechetPOP"]);
+
+                // communes left empty: no commune, the producer is sent
+                p.DonneesEntrant.communes_codeInsee = ""; p.DonneesEntrant.communes_libelle = "";
+                var pesee = Pesee("RNDTS-C", 1); pesee.FGChantier_Designation = "Chantier Y";
+                Interface.AjoutDechet(pesee);
+                corps = JObject.Parse(serveur.Requetes[1].Corps);
+                Assert.True(corps["communes"] == null || !corps["communes"].HasValues);
+                Assert.Equal("Chantier Y", (string)corps["producteur"]["raisonSociale"]);
+            }
+        }
+
+        [Fact]
         public void RNDTS_relit_met_a_jour_un_dechet_sortant_et_lit_l_erreur()
         {
             using (var serveur = new PairHttp(Tuple.Create(200, "{\"id\":\"DND-2\",\"communes\":[{\"codeInsee\":\"75056\",\"libelle\":\"Paris\"}]}"),
@@ -114,6 +137,23 @@ namespace PowerWeight.Tests
                 Assert.Equal(new[] { "Vous n'êtes pas connecté" }, refus.erreurs);
                 Assert.Null(panne.data);
                 Assert.Contains("InternalServerError", panne.erreurs[0]);
+            }
+        }
+
+        [Fact]
+        public void Trackdechets_erreurs_GraphQL_sans_donnees()
+        {
+            using (var serveur = new PairHttp(Tuple.Create(200, "{\"data\":null,\"errors\":[{\"message\":\"Jeton invalide\"}]}"),
+                Tuple.Create(200, "{\"data\":null,\"errors\":[{\"message\":\"Jeton expiré\"}]}")))
+            {
+                TD.Interface.urlBase = serveur.Url;
+                var refus = TD.Interface.QuiSuisJe();
+                var refusListe = TD.Interface.GetEcoOrganismes();
+
+                Assert.Null(refus.data);
+                Assert.Equal(new[] { "Jeton invalide" }, refus.erreurs);
+                Assert.Null(refusListe.data);
+                Assert.Equal(new[] { "Jeton expiré" }, refusListe.erreurs);
             }
         }
     }

@@ -41,6 +41,19 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void SimpleReporter_colonne_au_format_vide_garde_sa_valeur()
+        {
+            // FUniExport gives every column the format ""
+            var colonnes = new List<ColumnSelect> { new ColumnSelect { Libelle = "Immatriculation", UserLibelle = "Immat.", TypeOfColumn = "String", ColPhysicLength = 100, StringFormat = "" } };
+            var reporter = new SimpleReporter(colonnes, "FHPesees", "Export", "Export", true, null, true);
+            reporter.launch();
+            var rdlc = XDocument.Load(reporter.Stream);
+
+            var rangees = Tous(rdlc, "TablixRow").Select(r => Tous(r, "TextRun").Select(t => t.Elements().First().Value).ToArray()).ToArray();
+            Assert.Equal(new[] { "=Fields!Immatriculation.Value" }, rangees[1]);
+        }
+
+        [Fact]
         public void SimpleReporter_en_portrait_sans_logo()
         {
             var rdlc = Rapport(false, null);

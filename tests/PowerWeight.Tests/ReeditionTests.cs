@@ -95,6 +95,31 @@ namespace PowerWeight.Tests
             Assert.Contains("(C042 - DUPONT TP)", Encoding.GetEncoding("ISO-8859-1").GetString(reedition.ToPDF().ToArray()));
         }
 
+        [Fact]
+        public void Reedition_d_un_ticket_personnalise_sur_une_imprimante_absente_leve_aussi_l_erreur()
+        {
+            FHPesees pesee = PeseeEnBase();
+            var ticket = new TKTicket { Font = "Arial", Format = 4, TKObjet = new System.Collections.Generic.List<TKObjet> { new TKTextBlockPropriete { Id = 1, Propriete = "Poids", Top = 1m, Left = 1m, Width = 4m, Height = 0.5m, FontSize = 10 } } };
+
+            // the activity's own ticket layout (TKTicket_Id) goes the same way: VelvaVo catches and logs the error
+            var erreur = Assert.Throws<ArgumentException>(() => new ReeditionTicketRDLC(pesee, ticket, ImprimanteAbsente, 1));
+            Assert.Contains(ImprimanteAbsente, erreur.Message);
+        }
+
+        [Fact]
+        public void Facture_d_une_piece_sans_activite_quand_le_parametrage_general_n_en_a_pas()
+        {
+            BaseDeTest.Creer(); // the shipped PGParametre row has no activity
+            Messages.initMessages("FR");
+            var piece = new FHPiece { Type = 0, Numero = 12, FGTiers_Id = "C042", FGTiers_Designation = "DUPONT TP", DatePiece = new DateTime(2026, 1, 15) };
+            piece.FHLignePiece.Add(new FHLignePiece { Designation = "Grave 0/20", Quantite = 2m, Prix = 10m, TotalHT = 20m });
+
+            FactureRDLC facture = FactureRDLC.New(piece);
+
+            var rapport = (MemoryStream)new RDLCFlatGenerator().getReport(facture.TKTicket, facture);
+            Assert.Contains("DUPONT TP", Encoding.UTF8.GetString(rapport.ToArray()));
+        }
+
         // The ids the ticket, invoice, report and reprint classes of 015 read as literals each have a shipped text.
         [Fact]
         public void Messages_lus_par_numero_par_les_tickets_factures_et_rapports_livres()

@@ -89,6 +89,23 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void Vigile_rend_la_liaison_apres_un_message_hors_latin1()
+        {
+            using (var pair = new PairModbus(rtu: true))
+            using (var liaison = new Ethernet(new JBus(), "127.0.0.1", pair.Port, 300))
+            {
+                var v = new Vigile(1, "Vigile", liaison, 2, 1, true, true);
+                // « Œ » (U+0152) ne tient pas dans un octet : la conversion échoue pendant que la ligne 2 est réservée
+                Assert.Throws<OverflowException>(() => v.AfficheMessage(2, "CŒUR"));
+                bool pris = false;
+                var autre = new System.Threading.Thread(() => { pris = liaison.verrouilleRessource(100, "autre"); liaison.deverrouilleRessource(); });
+                autre.Start();
+                autre.Join();
+                Assert.True(pris);
+            }
+        }
+
+        [Fact]
         public void Gardiane_lit_badge_et_code_et_pilote_ses_relais_sans_afficheur()
         {
             using (var pair = new PairModbus(rtu: true))

@@ -292,6 +292,45 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void Pesee_VehiculeDeTareZero_PeseEnEntreeCommeLeBadge()
+        {
+            using (var ctx = new workEntities())
+            {
+                ctx.FGVehicule.Add(new FGVehicule { Id = "TZ-000-TZ", Actif = true, Tare = 0m });
+                ctx.SaveChanges();
+            }
+            var pesee = new Pesee(new workEntities().FGVehicule.First(w => w.Id == "TZ-000-TZ"));
+            Assert.Equal(Pesee.ETypePesee.PeseeEntree, pesee.TypePesee);
+            Assert.Null(pesee.PoidsTare);
+        }
+
+        [Fact]
+        public void TacheRNDTS_ModificationIntrouvable_RenvoieLaPeseeEnAjout()
+        {
+            // la lecture puis la modification répondent 404 (le registre ne connaît plus la pesée), l'ajout 201
+            using (var serveur = new PairHttp(Tuple.Create(404, "{}"), Tuple.Create(404, "{}"), Tuple.Create(201, "{\"id\":\"DND-16\",\"createdYearUtc\":\"2026\"}")))
+            {
+                var parametrage = ParametrageRNDTS.GetInstance().GetParametrageActivite("RNDTS-16");
+                parametrage.UrlBase = serveur.Url; parametrage.UserKey = "cle-16"; parametrage.IdEtablissement = "12345678900011"; parametrage.Actif = true;
+                Guid id = Guid.NewGuid();
+                using (var ctx = new workEntities())
+                {
+                    ctx.FHPesees.Add(new FHPesees { Id = id, Type = 2, Numero = 16, PAActivite = new PAActivite { Id = "RNDTS-16", Designation = "Déchets" }, FGSensMouvement_Sens = 1, PoidsNet = 4200m,
+                        DateHeure = DateTime.Now, FGCodeNomenclatureDechet_Id = "20 03 01", FGCodeTraitementDechet_Id = "R3", ExportRNDTS = 4, IdRNDTS = "DND-ANCIEN", TypeRNDTS = 1, AnneeCreationRNDTS = 2026 });
+                    ctx.SaveChanges();
+                }
+
+                TacheRNDTS.EcriturePesee(id);
+                Assert.Equal(2, new workEntities().FHPesees.First(w => w.Id == id).ExportRNDTS);
+                TacheRNDTS.EcriturePesee(id);
+                FHPesees envoyee = new workEntities().FHPesees.First(w => w.Id == id);
+                Assert.Equal(3, envoyee.ExportRNDTS);
+                Assert.Equal("DND-16", envoyee.IdRNDTS);
+                Assert.Equal("POST", serveur.Requetes.Last().Methode);
+            }
+        }
+
+        [Fact]
         public void TacheRNDTS_EnvoieLesPeseesEnAttenteAuRegistre()
         {
             using (var serveur = new PairHttp(Tuple.Create(201, "{\"id\":\"DND-15\",\"createdYearUtc\":\"2026\"}")))

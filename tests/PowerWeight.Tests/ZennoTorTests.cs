@@ -123,6 +123,32 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void Afficheur_garde_la_fin_d_un_message_de_plus_de_16_caracteres()
+        {
+            var afficheur = new RenleNix.Ditel_DT_NE(9201, "Afficheur", null, 1, 1, true);
+            var pont = new Pont(9200, "Pont", new List<Peripherique> { afficheur }, true, 500);
+            // ligne 0 : le message est coupé par 16 sur les lignes de l'afficheur, la dernière part est plus courte
+            Assert.True(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, "PONT LIBRE      AVANCEZ").Execute(pont));
+            Assert.Equal(new[] { "PONT LIBRE      ", "AVANCEZ" }, afficheur.dernierMessageAffiche);
+            // de même pour un message donné par son numéro, comme VelvaVo les donne
+            ZennoTor.Messages.Messages.setMessage(new ZennoTor.Messages.Message { LangueId = "FR", Id = 99204, Libelle = "PESEE EN COURS  SUR AUTRE BORNE" });
+            Assert.True(new ActionAfficheMessage(true, false, false, ETypePeripherique.Afficheur, 0, 99204).Execute(pont));
+            Assert.Equal(new[] { "PESEE EN COURS  ", "SUR AUTRE BORNE" }, afficheur.dernierMessageAffiche);
+        }
+
+        [Fact]
+        public void Pont_reste_gere_quand_le_poids_depasse_la_ligne_de_la_borne()
+        {
+            var indicateur = new IndicateurDemo(9301, "Indicateur", true, 1);
+            var borne = new BorneDemo(9302, "Borne", 1, 1, true);
+            var pont = new Pont(9300, "Pont", new List<Peripherique> { indicateur, borne }, true, 500);
+            var identification = new EtapeIdentification(true, null, new List<Saisie>(), g => null);
+            indicateur.setPoidsBrut(12340.123456789m, 0, 0); // "12340.123456789 kg" : 18 caractères, la ligne de la borne en a 16
+            using (var pg = new ProcessGeneral(pont, 50, 50, false, new EtapePontLibre(), identification, new EtapeHorsService(), new EtapeReservationRessource()))
+                Attendre(() => pg.EtapeEnCours == identification, 20, "identification malgré un poids plus long que la ligne");
+        }
+
+        [Fact]
         public void PointAcces_ouvre_la_barriere_sur_un_badge_valide()
         {
             using (var pairBorne = new PairModbus(rtu: true))
