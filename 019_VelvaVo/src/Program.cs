@@ -1,14 +1,30 @@
-using System;
-using System.Diagnostics;
-using System.Reflection;
+using ValmeTia;
+using EvbeNex;
+using ElroVex;
+using RALVALIN_LAPI;
+using PellaBex;
+using BelriRen;
+using Owin;
+using VelvaVo.Evenements;
+using VelvaVo.GroupesPeripheriques;
+using VelvaVo.Messages;
+using VelvaVo.Peripheriques;
+using VelvaVo.WCF;
+using System.Data.Entity;
+using System.ServiceProcess;
+using System.ServiceProcess.Design;
 
 namespace VelvaVo
 {
-    public static class Version
+    static class Program
     {
-        public static string getVersion()
+        /// <summary>
+        /// Point d'entrée principal de l'application.
+        /// </summary>
+        static void Main()
         {
-          return  FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion;
+            ServiceVelvaVo SurchargeService = new ServiceVelvaVo();
+            ServiceBase.Run(new ServiceBase[] { SurchargeService });
         }
     }
 }
