@@ -17,7 +17,7 @@ namespace PowerWeight.Tests.Helpers
 {
     /// <summary>
     /// Le service de licences puis VelvaVo démarrés comme au OnStart, sur 127.0.0.1 ; le client WCF de Power-Weight ouvert sur
-    /// leur point de terminaison (PowerWeight17WcfTests, PowerWeight25Tests)
+    /// leur point de terminaison (PowerWeightWcfTests, PowerWeightEcransPesageTests)
     /// </summary>
     public sealed class ServiceProcessEnMarche : IDisposable
     {

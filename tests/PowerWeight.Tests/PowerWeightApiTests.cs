@@ -14,7 +14,7 @@ namespace PowerWeight.Tests
     /// the orphan drop-off details), on the SQLite database the shipped scripts make.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight17Tests
+    public class PowerWeightApiTests
     {
         private static FHPesees NouvellePesee(string activite)
         {

@@ -25,12 +25,12 @@ namespace PowerWeight.Tests
     /// Le client WCF de Power-Weight (PW.ServiceProcess) contre le service VelvaVo démarré comme au OnStart, sur 127.0.0.1
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight17WcfTests : IDisposable
+    public class PowerWeightWcfTests : IDisposable
     {
         private readonly ServiceProcessEnMarche processus;
         private PW.ServiceProcess.VelvaVoServiceCommunicationClient client;
 
-        public PowerWeight17WcfTests()
+        public PowerWeightWcfTests()
         {
             BaseDeTest.Creer();
             processus = new ServiceProcessEnMarche();

@@ -28,7 +28,7 @@ namespace PowerWeight.Tests
     /// custom table labels, pieces and truck-bin lots
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight26Tests
+    public class PowerWeightGestionTests
     {
         private static void Base()
         {

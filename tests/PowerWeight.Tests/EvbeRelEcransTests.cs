@@ -24,7 +24,7 @@ namespace PowerWeight.Tests
     /// et la place de licence prise à la connexion (UserApi contre le service de licences sur 127.0.0.1, licence d'1 utilisateur).
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class EvbeRel24Tests
+    public class EvbeRelEcransTests
     {
         // the frame namespaces of EvbeRel and Power-Weight (their WPF types can't be loaded under Mono: found by name)
         private static readonly string[] EspacesFenetres = { "EvbeRel.Frames.LorriraFrames", "PW.Frames.LorriraFramesViews",

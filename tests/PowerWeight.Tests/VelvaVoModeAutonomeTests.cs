@@ -29,21 +29,21 @@ using Xunit;
 namespace PowerWeight.Tests
 {
     /// <summary>
-    /// VelvaVo (019), issue 15 : le mode autonome (process principal dans son propre AppDomain, donc ses propres statiques comme
+    /// VelvaVo (019) : le mode autonome (process principal dans son propre AppDomain, donc ses propres statiques comme
     /// son propre service ; process secondaire dans celui des tests), la reconstruction des pesées autonomes, le déclenchement
     /// de l'export après une pesée (PWExportService démarré sur 127.0.0.1) et la tâche RNDTS.
     /// Les deux process partagent la base de test ; le secondaire est celui dont le poste (localhost) est l'UrlServiceAutonome
     /// du pont 2, autre que son UrlProcessPrincipal (127.0.0.1) ; le principal a UrlProcessPrincipal = localhost.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class VelvaVo15Tests : IDisposable
+    public class VelvaVoModeAutonomeTests : IDisposable
     {
         private static readonly int PortPrincipal = PortLibre();
         private static ApplicationSettingsBase Reglages => (ApplicationSettingsBase)typeof(GestionModeAutonome).Assembly
             .GetType("VelvaVo.Properties.Settings").GetProperty("Default").GetValue(null);
         private readonly string connexion;
 
-        public VelvaVo15Tests()
+        public VelvaVoModeAutonomeTests()
         {
             connexion = BaseDeTest.Creer();
         }
@@ -110,7 +110,7 @@ namespace PowerWeight.Tests
             public bool ProcessAutonomesConnectesInsuffisants => GestionModeAutonome.processAutonomesConnectesInsuffisants();
             public void Arreter() => SignalRApp.Stop();
             public void Redemarrer() => SignalRApp.Start();
-            public Guid Peser(string badge, decimal poids) => VelvaVo15Tests.Peser(badge, poids, 1);
+            public Guid Peser(string badge, decimal poids) => VelvaVoModeAutonomeTests.Peser(badge, poids, 1);
 
             public bool Reconstruire()
             {

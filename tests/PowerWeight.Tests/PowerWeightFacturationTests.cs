@@ -17,7 +17,7 @@ namespace PowerWeight.Tests
     /// Power-Weight (018), lots, pieces, delivery notes, waste slips and custom tables: the rules their view models hold
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight19Tests
+    public class PowerWeightFacturationTests
     {
         private static FFFamilleTaxe famille;
 

@@ -30,16 +30,16 @@ namespace PowerWeight.Tests
     /// <summary>
     /// Power-Weight's weighing, supervision and weighing-detail view models as their views drive them, without WPF:
     /// the manual weight entry and the supervision's states against VelvaVo's WCF service started in-process on 127.0.0.1
-    /// (as PowerWeight17WcfTests starts it), the rebuild of autonomous weighings and the operator's tickets on the database,
+    /// (as PowerWeightWcfTests starts it), the rebuild of autonomous weighings and the operator's tickets on the database,
     /// the weight-reading loops when the screen is left.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight25Tests : IDisposable
+    public class PowerWeightEcransPesageTests : IDisposable
     {
         private readonly ServiceProcessEnMarche processus;
         private PW.ServiceProcess.VelvaVoServiceCommunicationClient client;
 
-        public PowerWeight25Tests()
+        public PowerWeightEcransPesageTests()
         {
             BaseDeTest.Creer();
             TrameAppManager<workEntities>.disposeContext();

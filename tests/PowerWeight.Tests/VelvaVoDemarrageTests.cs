@@ -31,14 +31,14 @@ namespace PowerWeight.Tests
     /// hôte WCF net.tcp, écouteurs HTTP des apports et du quai de transfert ; base SQLite neuve, périphériques des lignes PM* du test.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class VelvaVo14Tests : IDisposable
+    public class VelvaVoDemarrageTests : IDisposable
     {
         private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private IDisposable licence;
         private ServiceVelvaVo service;
         private readonly System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>> fabriques = new System.Collections.Generic.List<ChannelFactory<IVelvaVoServiceCommunication>>();
 
-        public VelvaVo14Tests()
+        public VelvaVoDemarrageTests()
         {
             BaseDeTest.Creer();
             Reglage("PortGestionProcessAutonomes", PortLibre());

@@ -10,10 +10,10 @@ namespace PowerWeight.Tests
 {
     /// <summary>
     /// The weighing rules of Power-Weight's weighing screens (FUniPeseeViewModel and its pending entries), without WPF.
-    /// Pesage against VelvaVo's WCF service on 127.0.0.1 (gross, tare and net from the bridge) is in PowerWeight17WcfTests.
+    /// Pesage against VelvaVo's WCF service on 127.0.0.1 (gross, tare and net from the bridge) is in PowerWeightWcfTests.
     /// </summary>
     [Collection(BaseDeTest.Collection)]
-    public class PowerWeight18Tests
+    public class PowerWeightPesageTests
     {
         private static FHPesees Entree(string vehicule, decimal poids)
         {
