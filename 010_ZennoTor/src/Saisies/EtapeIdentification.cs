@@ -121,8 +121,8 @@ namespace ZennoTor.Saisies
                                             if (cmdE.Retour.ToString() == EReponseFonction.FonctionReussie.ToString())
                                             {
                                                 bool pSaisie = (bool)objE[0];
-                                                bool pSaisieEnCours = (bool)objE[1];
-                                                bool pSaisieAvortee = (bool)objE[2];
+                                                bool pSaisieAnnulee = (bool)objE[1];
+                                                bool pSaisieEnCours = (bool)objE[2];
                                                 string pChaineSaisie = (string)objE[3];
 
                                                 if (pSaisie)
@@ -159,7 +159,7 @@ namespace ZennoTor.Saisies
                                                     }
                                                 }
 
-                                                if (!pSaisieAvortee)
+                                                if (!pSaisieEnCours)
                                                 {
                                                     bool lanceSaisie = false;
                                                     // on efface la saisie
