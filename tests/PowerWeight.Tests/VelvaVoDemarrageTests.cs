@@ -192,6 +192,8 @@ namespace PowerWeight.Tests
             {
                 Reglage("PrefixeHTTPApport", "http://127.0.0.1:" + PortLibre() + "/");
                 Reglage("UrlApportImmatriculation", pair.Url + "immatriculation");
+                // l'instance qu'un point d'accès d'un autre test a faite sans préfixe (inactive) ne sert pas ici
+                GestionApport.GetInstance().Dispose();
                 GestionApport apport = GestionApport.GetInstance();
                 try
                 {
