@@ -23,6 +23,8 @@ namespace PowerWeight.Tests
 {
     // Le moteur tel que VelvaVo le monte : groupes Pont/PointAcces, étapes, fonctions de rappel, files d'alarmes.
     // Un périphérique en erreur de communication n'est relancé que toutes les 10 s (TachePeripherique) : d'où les attentes.
+    // La file d'alarmes du moteur est celle du process : les tests où VelvaVo la vide (TachesGestionQueuesProcess) ne tournent pas en même temps.
+    [Collection(BaseDeTest.Collection)]
     public class ZennoTorTests
     {
         // Borne de démonstration dont le clavier rend la saisie frappée
