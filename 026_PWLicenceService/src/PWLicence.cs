@@ -122,8 +122,7 @@ namespace PWLicenceService
 
                       try
                       {
-                          string afterSource = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length);
-                          string source = afterSource.Split(';')[0];
+                          string source = workEntities.ConnectionString.Substring(workEntities.ConnectionString.ToLower().IndexOf("data source=") + "data source=".Length).Split(';')[0];
                           string updateableSource = source.Substring(source.IndexOf(@"(LocalDb)\") + @"(LocalDb)\".Length);
 
                           while (!stopTaskLocalDb)
