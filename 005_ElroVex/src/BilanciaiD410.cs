@@ -39,6 +39,7 @@ namespace ElroVex
                 if (retour == EReponseFonction.FonctionReussie && Liaison != null)
                 {
                     byte[] ecritureTrame = { Convert.ToByte('X'), Convert.ToByte('B'), 0x0D };     // XB + <CR>
+                    retour = EReponseFonction.ErreurInconnue;
 
                     Liaison.videBufferReception();
                     if (Liaison.ecrire(ecritureTrame, ecritureTrame.Length))
@@ -633,10 +634,10 @@ namespace ElroVex
                 switch (unitePoids)
                 {
                     case UnitePoids.gramme:
-                        coef = (Decimal)1000;
+                        coef = (Decimal)0.001;
                         break;
                     case UnitePoids.tonne:
-                        coef = (Decimal)0.001;
+                        coef = (Decimal)1000;
                         break;
                     default:
                         coef = 1;

@@ -753,10 +753,10 @@ namespace ElroVex
                 switch (this.unitePoids)
                 {
                     case Indicateur.UnitePoids.gramme:
-                        coefUnite = 1000M;
+                        coefUnite = 0.001M;
                         break;
                     case Indicateur.UnitePoids.tonne:
-                        coefUnite = 0.001M;
+                        coefUnite = 1000M;
                         break;
                 }
                 switch (nbDecimal)

@@ -53,7 +53,7 @@ namespace ElroVex
                     trameEmission[0] = Convert.ToByte('B');
                     if (NoStation > 0)
                     {   //gestion d'une station
-                        trameEmission[1] = Convert.ToByte(NoStation);
+                        trameEmission[1] = Convert.ToByte(NoStation + 48);
                         lgTrameEmission++;
                     }
                     Liaison.videBufferReception();
@@ -713,10 +713,10 @@ namespace ElroVex
                 switch (unitePoids)
                 {
                     case Indicateur.UnitePoids.gramme:
-                        facteur = 1000;
+                        facteur = 0.001M;
                         break;
                     case Indicateur.UnitePoids.tonne:
-                        facteur = 0.001M;
+                        facteur = 1000;
                         break;
                 }
                 switch (nbDecimal)

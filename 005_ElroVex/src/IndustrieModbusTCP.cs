@@ -369,10 +369,10 @@ namespace ElroVex
             switch (this.unitePoids)
             {
                 case UnitePoids.gramme:
-                    coeffMultiplicateur = 1000;
+                    coeffMultiplicateur = 0.001m;
                     break;
                 case UnitePoids.tonne:
-                    coeffMultiplicateur = 0.001m;
+                    coeffMultiplicateur = 1000;
                     break;
                 default:
                     break;
@@ -407,10 +407,10 @@ namespace ElroVex
             switch (unitePoids)
             {
                 case UnitePoids.gramme:
-                    coeffDivision = 0.001m;
+                    coeffDivision = 1000;
                     break;
                 case UnitePoids.tonne:
-                    coeffDivision = 1000;
+                    coeffDivision = 0.001m;
                     break;
                 default:
                     break;

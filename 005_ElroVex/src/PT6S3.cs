@@ -539,10 +539,10 @@ namespace ElroVex
                 switch (unitePoids)
                 {
                     case UnitePoids.gramme:
-                        poidsMultiplicateur = 1000;
+                        poidsMultiplicateur = 0.001M;
                         break;
                     case UnitePoids.tonne:
-                        poidsMultiplicateur = 0.001M;
+                        poidsMultiplicateur = 1000;
                         break;
                     default:
                         break;

@@ -176,7 +176,8 @@ namespace ElroVex
                                                 break;
                                         }
 
-                                        retour = EReponseFonction.FonctionReussie;
+                                        if (msgResp[26] != 0x30)
+                                            retour = EReponseFonction.ErreurCommandeImpossible;
                                     }
                                 }
                             }
@@ -267,10 +268,10 @@ namespace ElroVex
                 switch (unitePoids)
                 {
                     case UnitePoids.gramme:
-                        poidsMultiplicateur = 1000;
+                        poidsMultiplicateur = 0.001M;
                         break;
                     case UnitePoids.tonne:
-                        poidsMultiplicateur = 0.001M;
+                        poidsMultiplicateur = 1000;
                         break;
                     default:
                         break;

@@ -796,10 +796,10 @@ namespace ElroVex
             switch (this.unitePoids)
             {
                 case UnitePoids.gramme:
-                    coefUnite = 1000;
+                    coefUnite = Convert.ToDecimal(0.001);
                     break;
                 case UnitePoids.tonne:
-                    coefUnite = Convert.ToDecimal(0.001);
+                    coefUnite = 1000;
                     break;
             }
             switch (this.nbDecimal)
@@ -825,10 +825,10 @@ namespace ElroVex
             switch (this.unitePoids)
             {
                 case UnitePoids.gramme:
-                    coefUnite = Convert.ToDecimal(0.001);
+                    coefUnite = 1000;
                     break;
                 case UnitePoids.tonne:
-                    coefUnite = 1000;
+                    coefUnite = Convert.ToDecimal(0.001);
                     break;
             }
             switch (this.nbDecimal)

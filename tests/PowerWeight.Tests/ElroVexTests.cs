@@ -73,6 +73,13 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, w.LectureRelaisSortie(2, ref actif));
                 Assert.True(actif);
                 Assert.Equal(FonctionIndisponible, w.LectureRelaisEntree(1, ref actif));
+
+                // en tonnes (registre d'état) : 12 t lues 12 000 kg, une tare de 2 000 kg écrite 2 t
+                pair.EcrireMots(0x1692, 0x4000, 0x0074, 0, 12, 0, 0, 0, 12);
+                Assert.Equal(FonctionReussie, w.PoidsVolee());
+                Assert.Equal(12000m, w.brut);
+                Assert.Equal(FonctionReussie, w.TareManuelle(2000));
+                Assert.Contains(pair.Recues, t => Encoding.ASCII.GetString(t).Contains("00002"));
             }
         }
 
@@ -115,6 +122,12 @@ namespace PowerWeight.Tests
                 pair.EcrireMots(10, 0); // plus d'immobilité : la pesée est refusée
                 Assert.Equal(ErreurCommandeImpossible, essieux.PoidsImmobilite());
                 Assert.Equal(-1, essieux.noDSD);
+
+                var tonnes = new IndustrieModbusTCP(3, "DSC t", liaison, 1, true, UnitePoids.tonne);
+                Assert.Equal(FonctionReussie, tonnes.PoidsVolee());
+                Assert.Equal(1500000m, tonnes.brut);
+                Assert.Equal(FonctionReussie, tonnes.TareManuelle(2000));
+                Assert.Equal(2, pair.Lire(1027));
             }
         }
 
@@ -139,6 +152,11 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, eric.TareSemiAutomatique());
                 Assert.Equal(new[] { 700m, 0m }, new[] { eric.tare, eric.net });
                 Assert.Equal(FonctionIndisponible, eric.EcritureSeuilBas(100));
+
+                var ericStation1 = new ERIC(3, "ERIC t", liaison, true, 1, 0, UnitePoids.tonne);
+                Assert.Equal(FonctionReussie, ericStation1.TestLiaison());
+                Assert.Equal(FonctionReussie, ericStation1.PoidsVolee());
+                Assert.Equal(700000m, ericStation1.brut);
 
                 // ERIC2 lit la dernière pesée à sa construction : seule une nouvelle pesée (DSD suivant) est rendue
                 var eric2 = new ERIC2(2, "ERIC2", liaison, true, 1, 1, 0, UnitePoids.kilogramme);
@@ -168,6 +186,9 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, ind.PoidsImmobilite());
                 Assert.Equal(7, ind.noDSD);
                 Assert.Equal(1234m, ind.pBrut);
+                var tonnes = new PT6S3(2, "PT6S3 t", liaison, true, 0, 0, UnitePoids.tonne);
+                Assert.Equal(FonctionReussie, tonnes.PoidsVolee());
+                Assert.Equal(1234000m, tonnes.brut);
                 Assert.Equal(FonctionReussie, ind.MiseAZero());
                 Assert.Equal(0, appareil.Brut);
                 Assert.Equal(FonctionIndisponible, ind.TareSemiAutomatique());
@@ -178,7 +199,8 @@ namespace PowerWeight.Tests
         public void BilanciaiD410_pese_met_a_zero_et_tare()
         {
             var appareil = new AppareilBilanciai();
-            using (var pair = new PairIndicateurSerie(appareil.Repondre))
+            string xb = null; // la réponse à XB quand le test la donne
+            using (var pair = new PairIndicateurSerie(t => xb != null && Encoding.ASCII.GetString(t) == "XB\r" ? PairIndicateurSerie.Ascii(xb) : appareil.Repondre(t)))
             using (var liaison = Relier(pair.Port, 500))
             {
                 var ind = new BilanciaiD410(1, "D410", liaison, true);
@@ -195,6 +217,74 @@ namespace PowerWeight.Tests
                 Assert.Equal(FonctionReussie, ind.MiseAZero());
                 Assert.Equal(0, appareil.Brut);
                 Assert.Equal(FonctionIndisponible, ind.EcritureDateHeure(DateTime.Now));
+
+                // l'unité de la trame : 12,340 t = 12 340 kg ; une trame de fin inattendue n'est pas un poids
+                xb = "   12.340  tXB\r\n";
+                Assert.Equal(FonctionReussie, ind.PoidsVolee());
+                Assert.Equal(12340m, ind.brut);
+                xb = "     1234 kgXT\r\n";
+                Assert.Equal(ErreurInconnue, ind.PoidsVolee());
+            }
+        }
+
+        [Fact]
+        public void COMIDM_pese_dans_l_unite_de_sa_trame()
+        {
+            // prise de ligne (ENQ station) puis P : ACK et la trame (poids, décimales, unité, état, somme XOR en deux chiffres)
+            using (var pair = new PairIndicateurSerie(t =>
+            {
+                if (t[0] == 0x05) return PairIndicateurSerie.Ascii("\u0006\r\n");
+                if (t.Length != 7 || t[1] != 'P') return null;
+                byte[] r = PairIndicateurSerie.Ascii("\u0006\r\n\u0002+0001200000+000125t  I   00\r\n");
+                int somme = r.Skip(3).Take(26).Aggregate(0, (x, o) => x ^ o);
+                r[29] = (byte)(0x30 | somme >> 4);
+                r[30] = (byte)(0x30 | somme & 0x0F);
+                return r;
+            }))
+            using (var liaison = Relier(pair.Port, 300))
+            {
+                var ind = new COMIDM(1, "COM IDM", liaison, 1, true);
+                Assert.Equal(FonctionReussie, ind.PoidsVolee());
+                Assert.Equal(new[] { 12000m, 0m, 12000m }, new[] { ind.brut, ind.tare, ind.net });
+                Assert.True(ind.immobilite);
+            }
+        }
+
+        [Fact]
+        public void SURCOM_pese_en_tonnes_et_refuse_un_DSD_illisible_ou_un_poids_instable()
+        {
+            string dsd = "000042";
+            byte etat = 0x30; // poids brut calibré
+            using (var pair = new PairIndicateurSerie(t =>
+            {
+                if (t.Length != 9 || t[4] != 'P') return null;
+                byte[] r = new byte[39];
+                new byte[] { 1, t[1], t[2], 0x20, 0x50, t[5] }.CopyTo(r, 0);
+                Encoding.ASCII.GetBytes("15032024101500" + dsd).CopyTo(r, 6);
+                r[26] = etat;
+                Encoding.ASCII.GetBytes("000000012").CopyTo(r, 27);
+                for (int i = 0; i < 36; i++)
+                {
+                    r[36] ^= r[i];
+                    int c = r[37] ^ r[i];
+                    r[37] = (byte)((c >> 1 | c << 7) & 0xFF);
+                }
+                r[38] = 4;
+                return r;
+            }))
+            using (var liaison = Relier(pair.Port, 300))
+            {
+                var ind = new SURCOM(1, "SURCOM", liaison, true, 1, 1, 1, 0, UnitePoids.tonne);
+                Assert.Equal(FonctionReussie, ind.PoidsImmobilite());
+                Assert.Equal(42, ind.noDSD);
+                Assert.Equal(12000m, ind.pBrut);
+                Assert.Equal(new DateTime(2024, 3, 15, 10, 15, 0), ind.pDateHeure);
+
+                dsd = "0000A2";
+                Assert.NotEqual(FonctionReussie, ind.PoidsImmobilite());
+                dsd = "000043";
+                etat = 0x31; // non immobile
+                Assert.NotEqual(FonctionReussie, ind.PoidsImmobilite());
             }
         }
 

@@ -67,6 +67,7 @@ namespace PowerWeight.Tests.Helpers
 
         public byte[] Repondre(byte[] t)
         {
+            if (t.Length == 2 && !char.IsDigit((char)t[1])) return null; // la station en chiffre ASCII
             bool voie = t.Length >= 3;
             string p(int poids) => poids.ToString("D6");
             switch ((char)t[0])
