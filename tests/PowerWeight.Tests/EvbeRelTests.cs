@@ -98,7 +98,8 @@ namespace PowerWeight.Tests
             using (var ctx = new workEntities())
             {
                 ctx.FGUnite.Add(new FGUnite { Id = "L" });
-                Assert.Equal(1, saveChangesExt.Invoke(null, new object[] { ctx, new List<string> { "SITE2" } }));
+                ctx.FGUnite.Add(new FGUnite { Id = "M" });
+                Assert.Equal(2, saveChangesExt.Invoke(null, new object[] { ctx, new List<string> { "SITE2" } }));
             }
             using (var ctx = new workEntities())
                 Assert.NotNull(ctx.FGUnite.Find("L"));
@@ -117,7 +118,9 @@ namespace PowerWeight.Tests
                     DataPackLocal.Get().remove(lu.Item1);
             }
             Assert.NotNull(paquet);
-            Assert.Equal(EntityState.Added, paquet.Item1.SyncItems.Single().Action);
+            // two lines of one type: each keeps its own key
+            Assert.Equal(new[] { "L", "M" }, paquet.Item1.SyncItems.Select(w => (string)w.EntityKey.Single().Value).OrderBy(v => v));
+            Assert.All(paquet.Item1.SyncItems, w => Assert.Equal(EntityState.Added, w.Action));
             Assert.Equal(new[] { "SITE2" }, paquet.Item2);
             DataPackLocal.Get().remove(paquet.Item1);
         }

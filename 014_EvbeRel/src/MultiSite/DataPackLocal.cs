@@ -126,15 +126,16 @@ namespace EvbeRel.MultiSite
                             commandLine.Parameters.AddWithValue("@EntityType", item.EntityType);
 
                             commandLine.ExecuteNonQuery();
+                            long noLigne = connection.LastInsertRowId;
 
 
                             foreach (var itemKey in item.EntityKey.ToList())
                             {
                                 sql = "INSERT INTO EntityKey(SyncPack_Id, EntityType_Line, Key, Value) VALUES (";
                                 sql += (pack.PackNumber.ToString() + ", ");
-                                sql += "@EntityType, @Key, @Value)";
+                                sql += "@Ligne, @Key, @Value)";
                                 SQLiteCommand commandKey = new SQLiteCommand(sql, connection);
-                                commandKey.Parameters.AddWithValue("@EntityType", item.EntityType);
+                                commandKey.Parameters.AddWithValue("@Ligne", noLigne.ToString());
                                 commandKey.Parameters.AddWithValue("@Key", itemKey.Key);
                                 commandKey.Parameters.AddWithValue("@Value", itemKey.Value.ToString());
 
@@ -245,7 +246,7 @@ namespace EvbeRel.MultiSite
 
                     if (result != null)
                     {
-                        sql = "SELECT Action, EntityType, CreatedAt FROM SyncLine WHERE SyncPack_Id = " + result.PackNumber.ToString();
+                        sql = "SELECT Action, EntityType, CreatedAt, rowid FROM SyncLine WHERE SyncPack_Id = " + result.PackNumber.ToString();
                         SQLiteCommand commandLine = new SQLiteCommand(sql, connection);
                         SQLiteDataReader dataReaderLine = commandLine.ExecuteReader();
 
@@ -260,9 +261,11 @@ namespace EvbeRel.MultiSite
 
                             List<KeyValuePair<string, object>> entityKeys = new List<KeyValuePair<string, object>>();
 
-                            string sqlKey = "SELECT Key, Value FROM EntityKey WHERE SyncPack_Id = " + result.PackNumber.ToString() + " AND EntityType_Line = @EntityType";
+                            // les clés de cette ligne : EntityType_Line tient son rowid (le type de l'entité dans les paquets gardés avant)
+                            string sqlKey = "SELECT Key, Value FROM EntityKey WHERE SyncPack_Id = " + result.PackNumber.ToString() + " AND EntityType_Line IN (@EntityType, @Ligne)";
                             SQLiteCommand command2 = new SQLiteCommand(sqlKey, connection);
                             command2.Parameters.AddWithValue("@EntityType", line.EntityType);
+                            command2.Parameters.AddWithValue("@Ligne", dataReaderLine.GetInt64(3).ToString());
                             SQLiteDataReader dataReaderLine2 = command2.ExecuteReader();
 
                             while (dataReaderLine2.Read())

@@ -296,8 +296,8 @@ namespace EvbeRel.Frames.LorriraFrames
                         {
                             Key = w[0],
                             TypeOfExpression = w[1],
-                            Value = w[2],
-                            Libelle = w[3]
+                            Value = Uri.UnescapeDataString(w[2]),
+                            Libelle = Uri.UnescapeDataString(w[3])
                         }).ToList();
                         OperationsListFiltreLibre.ItemsSource = _ReflectionSelectors;
                     }
@@ -1196,7 +1196,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 }
                 else
                 {
-                    string filtres = String.Join("&", _ReflectionSelectors.Select(w => String.Format("{0}|{1}|{2}|{3}", w.Key, w.TypeOfExpression,w.Value, w.Libelle)));
+                    string filtres = String.Join("&", _ReflectionSelectors.Select(w => String.Format("{0}|{1}|{2}|{3}", w.Key, w.TypeOfExpression, Uri.EscapeDataString($"{w.Value}"), Uri.EscapeDataString($"{w.Libelle}"))));
                     z_Export.Filtres = filtres;
                 }
             }

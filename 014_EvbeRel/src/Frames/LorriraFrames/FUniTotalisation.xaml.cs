@@ -101,7 +101,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 var filtre = _Z_Totalisation.Filtres;
                 if (filtre != null)
                 {
-                    _ReflectionSelectors = filtre.Split('&').Select(w => w.Split('|')).Select(w => new ReflectionSelector { Key = w[0], TypeOfExpression = w[1], Value = w[2], Libelle = w[3] }).ToList();
+                    _ReflectionSelectors = filtre.Split('&').Select(w => w.Split('|')).Select(w => new ReflectionSelector { Key = w[0], TypeOfExpression = w[1], Value = Uri.UnescapeDataString(w[2]), Libelle = Uri.UnescapeDataString(w[3]) }).ToList();
                     OperationsList.ItemsSource = _ReflectionSelectors;
                 }
             }
@@ -119,7 +119,7 @@ namespace EvbeRel.Frames.LorriraFrames
                 var filtre = _Z_Totalisation.Filtres;
                 if (filtre != null)
                 {
-                    _ReflectionSelectors = filtre.Split('&').Select(w => w.Split('|')).Select(w => new ReflectionSelector { Key = w[0], TypeOfExpression = w[1], Value = w[2], Libelle = w[3] }).ToList();
+                    _ReflectionSelectors = filtre.Split('&').Select(w => w.Split('|')).Select(w => new ReflectionSelector { Key = w[0], TypeOfExpression = w[1], Value = Uri.UnescapeDataString(w[2]), Libelle = Uri.UnescapeDataString(w[3]) }).ToList();
                     OperationsList.ItemsSource = _ReflectionSelectors;
                 }
             }
@@ -819,7 +819,7 @@ namespace EvbeRel.Frames.LorriraFrames
 
         private void EnregistrerFiltre_Click(object sender, RoutedEventArgs e)
         {
-            string Filtres = string.Join("&", _ReflectionSelectors.Select(w => $"{w.Key}|{w.TypeOfExpression}|{w.Value}|{w.Libelle}"));
+            string Filtres = string.Join("&", _ReflectionSelectors.Select(w => $"{w.Key}|{w.TypeOfExpression}|{Uri.EscapeDataString($"{w.Value}")}|{Uri.EscapeDataString($"{w.Libelle}")}"));
             Z_Totalisation z_Totalisation = Repo<workEntities, Z_Totalisation>.findElement(w => w.Id == _Z_Totalisation.Id);
             if (_ReflectionSelectors.Count == 0)
             {
