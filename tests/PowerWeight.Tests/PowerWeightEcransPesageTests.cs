@@ -140,6 +140,12 @@ namespace PowerWeight.Tests
             ecran.FGVehicule = new workEntities().FGVehicule.First(w => w.Id == "WX-901-YZ");
             Assert.True(Attendre(() => ecran.PriseTare(client)), ecran.MessageErreur);
             Assert.Equal(7400, Repository<FGVehicule>.GetFirstOrDefault(w => w.Id == "WX-901-YZ").Tare);
+
+            // its indicator out of service: no weight, and the bridge is given back to its process
+            var pont = (VelvaVo.GroupesPeripheriques.Pont)VelvaVo.GroupesPeripheriques.GestionGroupesPeripheriques.getGroupePeripherique<VelvaVo.GroupesPeripheriques.Pont>(62);
+            pont.AMKGroupePeripherique.Peripherique.OfType<ElroVex.Indicateur>().Single().Actif = false;
+            Assert.True(Attendre(() => client.PrisePoidsImmobilite(62).ReservationRessourcePont));
+            Assert.True(client.PrisePoidsImmobilite(62).ReservationRessourcePont);
         }
 
         [Fact]

@@ -413,7 +413,11 @@ namespace VelvaVo.Processus
                                 });
                                 titem.Start();
                             }
+                            else
+                                Pont.finReservation(IdReservation, etapeApres);
                         }
+                        else
+                            Pont.finReservation(IdReservation);
                     }
                 }
             }
