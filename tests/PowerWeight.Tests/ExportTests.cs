@@ -270,6 +270,13 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void TypesApi_ExpressionGeneriqueDUnePropriete()
+        {
+            var expression = (System.Linq.Expressions.Expression<Func<FHPesees, string>>)TypesApi.getExpressionGenerique<FHPesees>("FGVehicule_Id");
+            Assert.Equal("AB-123-CD", expression.Compile()(new FHPesees { FGVehicule_Id = "AB-123-CD" }));
+        }
+
+        [Fact]
         public void UtilisateurDuHub_RetireASaDeconnexion()
         {
             Assert.Contains(SignalRUser._Users, w => w.Name == "TestExport" && w.UserContext.ConnectionId == connexion.ConnectionId);

@@ -54,6 +54,14 @@ namespace PowerWeight.Tests
         }
 
         [Fact]
+        public void Reporter_signale_l_erreur_du_rapport()
+        {
+            // FUniTotalisation shows launch's error in its popup
+            var reporter = new Reporter { ListOfColumns = new List<ColumnSelect>() };
+            Assert.ThrowsAny<System.Exception>(() => reporter.launch());
+        }
+
+        [Fact]
         public void SimpleReporter_en_portrait_sans_logo()
         {
             var rdlc = Rapport(false, null);

@@ -217,7 +217,7 @@ namespace PWExportService.Apis
             if (!string.IsNullOrWhiteSpace(propertyName))
             {
                 var w = typeof(W);
-                var x = typeof(TypesApi);
+                var x = typeof(EvbeRel.API.OrderByOrSelectApi);
                 Type t;
                 if (w.GetProperty(propertyName) != null)
                 {

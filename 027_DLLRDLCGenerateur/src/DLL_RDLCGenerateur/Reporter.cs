@@ -229,7 +229,7 @@ namespace DLL_RDLCGenerateur
 
             catch (Exception)
             {
-
+                throw;
             }
 
 
