@@ -139,7 +139,7 @@ namespace GartaVia.Trackdechets
     public class WorkSiteInput : InputObj<WorkSiteInput>
     {
         public string name { get; set; }
-        public string adress { get; set; }
+        public string address { get; set; }
         public string city { get; set; }
         public string postalCode { get; set; }
         public string infos { get; set; }

@@ -239,14 +239,14 @@ namespace PW.Frames.LorriraFramesViewModel
                         FHPesees.PoidsNet = FHPesees.PoidsBrut.Value - FHPesees.PoidsTare.Value;
                     }
                     break;
-                case (int)EvbeRel.ENUMS.TypeCalculPoidsNet.SECONDE_PESEE_MOINS_PREMIERE_PESEE:
+                case (int)EvbeRel.ENUMS.TypeCalculPoidsNet.PREMIERE_PESEE_MOINS_SECONDE_PESEE:
                     //Poids Net = Poids 1 - Poids 2
                     if (FHPesees.Poids2.HasValue && FHPesees.Poids1.HasValue)
                     {
                         FHPesees.PoidsNet = FHPesees.Poids1.Value - FHPesees.Poids2.Value;
                     }
                     break;
-                case (int)EvbeRel.ENUMS.TypeCalculPoidsNet.PREMIERE_PESEE_MOINS_SECONDE_PESEE:
+                case (int)EvbeRel.ENUMS.TypeCalculPoidsNet.SECONDE_PESEE_MOINS_PREMIERE_PESEE:
                 default:
                     //Poids Net = Poids 2 - Poids 1
                     if (FHPesees.Poids2.HasValue && FHPesees.Poids1.HasValue)
