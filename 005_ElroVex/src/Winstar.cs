@@ -620,6 +620,9 @@ namespace ElroVex
                             {
                                 switch (noRelais)
                                 {
+                                    case 1:
+                                        donnees[1] = Convert.ToByte(donnees[1] | 0b00000001);
+                                        break;
                                     case 2:
                                         donnees[1] = Convert.ToByte(donnees[1] | 0b00000010);
                                         break;

@@ -55,6 +55,8 @@ namespace NorreVel
             }
             catch (Exception)
             {
+                finTache = true;
+                throw;
             }
             this.timeoutTCP = timeoutTCP;
         }

@@ -72,6 +72,8 @@ namespace PowerWeight.Tests
                 Assert.Equal(0x02, pair.Lire(0x168A));
                 Assert.Equal(FonctionReussie, w.LectureRelaisSortie(2, ref actif));
                 Assert.True(actif);
+                Assert.Equal(FonctionReussie, w.EcritureRelaisSortie(1, true));
+                Assert.Equal(0x03, pair.Lire(0x168A));
                 Assert.Equal(FonctionIndisponible, w.LectureRelaisEntree(1, ref actif));
 
                 // en tonnes (registre d'état) : 12 t lues 12 000 kg, une tare de 2 000 kg écrite 2 t

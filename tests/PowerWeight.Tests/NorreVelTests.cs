@@ -102,6 +102,23 @@ namespace PowerWeight.Tests
             }
         }
 
+        // le port du serveur est déjà pris : le constructeur le signale au lieu de rendre un serveur qui n'écoute pas
+        [Fact]
+        public void ServeurModbus_signale_un_port_deja_pris()
+        {
+            var occupe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            occupe.Start();
+            try
+            {
+                int port = ((System.Net.IPEndPoint)occupe.LocalEndpoint).Port;
+                Assert.ThrowsAny<System.Net.Sockets.SocketException>(() => new ServeurModbus("127.0.0.1", port, 300, 1));
+            }
+            finally
+            {
+                occupe.Stop();
+            }
+        }
+
         private static bool SurUnAutreThread(System.Func<bool> action)
         {
             bool resultat = false;

@@ -16,5 +16,6 @@ namespace EvbeRel.Extended.ENUMS
         Valider,
         Annuler,
         Specifique,
+        Synchro,
     }
 }

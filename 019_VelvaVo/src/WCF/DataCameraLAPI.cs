@@ -63,7 +63,7 @@ namespace VelvaVo.WCF
                                             {
                                                 image.Save(photo, ImageFormat.Jpeg);
                                             }
-                                            photo.Close();
+                                            photo.Position = 0;
                                         }
                                         else
                                         {

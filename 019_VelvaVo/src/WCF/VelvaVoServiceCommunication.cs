@@ -2078,8 +2078,8 @@ namespace VelvaVo.WCF
                 resultat = false;
             else if (groupe.AMKProcessGeneral != null)
             {
-                //	Commande peripherique AcquittementAlarme						
-                CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as Detecteur, (peripherique.RalroTix as Detecteur).GetType().GetMethod("AcquittementAlarme"), null, false);
+                //	Commande peripherique LectureMesure						
+                CommandePeripherique Commande = new CommandePeripherique(peripherique.RalroTix as Detecteur, (peripherique.RalroTix as Detecteur).GetType().GetMethod("LectureMesure"), null, false);
                 if (groupe.AMKProcessGeneral.ExecuteCommandePeripherique(Commande, 1000))
                 {
                     DataDetecteurRadioactivite = new DataDetecteurRadioactivite(peripherique);

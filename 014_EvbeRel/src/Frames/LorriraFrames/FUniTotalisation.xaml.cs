@@ -774,10 +774,13 @@ namespace EvbeRel.Frames.LorriraFrames
                             ColumnSelect colunmReference = columnsSelect.FirstOrDefault(w => w.Libelle == _PTotalisation.NomColonneTotalisation);
                             columnsSelect.Remove(colunmReference);
                             columnsSelect.Insert(0, colunmReference);
-                            for (int i = 0; i < columnsSelect.Count; i++)
+                            bool proprietesEnregistrees = _Z_Totalisation.Z_TotalisationProperty.Count > 0;
+                            for (int i = 0; !proprietesEnregistrees && i < columnsSelect.Count; i++)
                             {
                                 Repo<workHeavyEntities, Z_TotalisationProperty>.addElement(new Z_TotalisationProperty
                                 {
+                                    Z_Totalisation_Id = _Z_Totalisation.Id,
+                                    Z_Totalisation_Id1 = _Z_Totalisation.Id,
                                     EstAffiche = columnsSelect[i].isDisplayed,
                                     Libelle = columnsSelect[i].Libelle,
                                     LibelleAffiche = columnsSelect[i].FakeLibelle,

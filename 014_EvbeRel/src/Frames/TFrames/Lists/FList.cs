@@ -516,7 +516,7 @@ namespace EvbeRel.Frames.TFrames.Lists
         public override void BPSynchro_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             Console.WriteLine("in BPSynchro_Click");
-            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Specifique, this)))
+            if ((ExtendedGeneric.Extended(FenetreId, FrameAction.Synchro, this)))
                 return;
             if (((Button)sender).Visibility == System.Windows.Visibility.Visible && ((Button)sender).IsEnabled)
             {
